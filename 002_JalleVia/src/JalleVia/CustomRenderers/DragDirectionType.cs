@@ -1,0 +1,12 @@
+namespace JalleVia.CustomRenderers
+{
+    /// <summary>
+    /// Axes along which a dragged view may move.
+    /// </summary>
+    public enum DragDirectionType
+    {
+        All,
+        Vertical,
+        Horizontal
+    }
+}

@@ -1,0 +1,14 @@
+namespace JalleVia.Interfaces
+{
+    /// <summary>
+    /// Status values returned by IPermissions.
+    /// </summary>
+    public enum PermissionStatus
+    {
+        Denied,
+        Disabled,
+        Granted,
+        Restricted,
+        Unknown
+    }
+}

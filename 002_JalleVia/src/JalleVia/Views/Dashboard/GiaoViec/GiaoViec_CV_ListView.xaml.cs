@@ -1,0 +1,38 @@
+using System;
+
+using Xamarin.Forms;
+
+namespace JalleVia.Views.Dashboard.GiaoViec
+{
+    public partial class GiaoViec_CV_ListView : ContentPage
+    {
+        public GiaoViec_CV_ListView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Walks exactly five parents up to the row's ViewCell. If the XAML nesting changes, the
+        /// cast gives null and this throws.
+        /// </summary>
+        void forceUpdateGrid(System.Object sender, System.EventArgs e)
+        {
+            if (Device.RuntimePlatform == "iOS")
+            {
+                (((sender as Grid).Parent.Parent.Parent.Parent.Parent as ViewCell) as Cell).ForceUpdateSize();
+            }
+
+        }
+
+        /// <summary>
+        /// Labels sit four parents below their ViewCell, so the same nesting rule applies here.
+        /// </summary>
+        void forceUpdateLabel(System.Object sender, System.EventArgs e)
+        {
+            if (Device.RuntimePlatform == "iOS")
+            {
+                (((sender as Label).Parent.Parent.Parent.Parent as ViewCell) as Cell).ForceUpdateSize();
+            }
+        }
+    }
+}

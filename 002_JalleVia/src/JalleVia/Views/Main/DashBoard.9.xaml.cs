@@ -1,0 +1,14 @@
+using JalleVia.ViewModels.Main;
+using Prism.Navigation;
+using Syncfusion.SfChart.XForms;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace JalleVia.Views.Main
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class DashBoard : ContentPage
+	{
+        
+    }
+}

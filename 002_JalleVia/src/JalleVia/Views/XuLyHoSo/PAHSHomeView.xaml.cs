@@ -1,0 +1,18 @@
+using JalleVia.ViewModels.XuLyHoSo;
+using JalleVia.Helper;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace JalleVia.Views.XuLyHoSo
+{
+    public partial class PAHSHomeView : ContentPage
+    {
+        /// <summary>
+        /// The caller must set BindingContext; the list and tap command bind to it.
+        /// </summary>
+        public PAHSHomeView()
+        {
+            InitializeComponent();
+        }
+    }
+}

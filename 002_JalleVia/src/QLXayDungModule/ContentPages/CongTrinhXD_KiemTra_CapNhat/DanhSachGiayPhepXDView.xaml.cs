@@ -1,0 +1,14 @@
+using QLXayDungModule.CommonsView;
+using QLXayDungModule.Controls;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DanhSachGiayPhepXDView : ContentPage
+    {
+       
+    }
+}

@@ -1,0 +1,15 @@
+using Autofac;
+using Newtonsoft.Json;
+using QLXayDungModule.CommonsView;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class KiemTraCongTrinhView : ContentPage
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace ShareXayDung.Enums
+{
+    /// <summary>
+    /// Violation type codes: building without a permit, or building differently from the permit.
+    /// </summary>
+    public enum LoaiViPhamXayDung
+    {
+        XDKP,
+        XDSP
+    }
+}
