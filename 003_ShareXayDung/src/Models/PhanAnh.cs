@@ -1,9 +1,6 @@
-using ShareXayDung.Entities;
-using ShareXayDung.Library;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using static ShareXayDung.Library.ConstLib;
 
 namespace ShareXayDung.Models
 {
