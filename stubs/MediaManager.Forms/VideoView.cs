@@ -1,0 +1,18 @@
+// Stand-in for MediaManager.Forms' VideoView: a View that holds its source and playback
+// settings. Playing is done through CrossMediaManager (the MediaManager stand-in); nothing is
+// shown here.
+using Xamarin.Forms;
+
+namespace MediaManager.Forms
+{
+    public class VideoView : View
+    {
+        public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(object), typeof(VideoView));
+        public static readonly BindableProperty AutoPlayProperty = BindableProperty.Create(nameof(AutoPlay), typeof(bool), typeof(VideoView), true);
+        public static readonly BindableProperty ShowControlsProperty = BindableProperty.Create(nameof(ShowControls), typeof(bool), typeof(VideoView), true);
+
+        public object Source { get => GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
+        public bool AutoPlay { get => (bool)GetValue(AutoPlayProperty); set => SetValue(AutoPlayProperty, value); }
+        public bool ShowControls { get => (bool)GetValue(ShowControlsProperty); set => SetValue(ShowControlsProperty, value); }
+    }
+}
