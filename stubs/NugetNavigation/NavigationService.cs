@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Autofac;
 using NugetNavigation.Mvvm;
@@ -40,6 +41,10 @@ namespace NugetNavigation
         static IContainer container;
         static Assembly assembly;
         static readonly Dictionary<Type, Type> pageTypes = new Dictionary<Type, Type>();
+        static readonly ConditionalWeakTable<NavigationPage, object> watched = new ConditionalWeakTable<NavigationPage, object>();
+        static Application watchedApp;
+        /// <summary>More than zero while this service pops pages itself.</summary>
+        static int ownPops;
 
         /// <summary>Keeps the container the view models are resolved from and the assembly that holds the pages.</summary>
         public static void Init(IContainer viewModelContainer, Assembly pagesAssembly)
@@ -115,7 +120,7 @@ namespace NugetNavigation
                 if (last is FlyoutPage flyout)
                 {
                     last = CreatePage(viewModelType, PageTypeOf(viewModelType), arrived);
-                    flyout.Detail = navigation = new NavigationPage(last);
+                    flyout.Detail = navigation = Wrap(last);
                     continue;
                 }
                 if (last is TabbedPage tabbed && TabOf(tabbed, viewModelType) is Page tab)
@@ -137,13 +142,13 @@ namespace NugetNavigation
                 var page = CreatePage(viewModelType, PageTypeOf(viewModelType), arrived);
                 if (navigation == null)
                 {
-                    root = navigation = new NavigationPage(root);
+                    root = navigation = Wrap(root);
                 }
                 await navigation.PushAsync(page, false);
                 last = page;
             }
             if (!(root is FlyoutPage || root is NavigationPage || root is MultiPage<Page>))
-                root = new NavigationPage(root);
+                root = Wrap(root);
             await SetMainPage(root);
             await Arrive(arrived, parameters, NavigationType.New);
         }
@@ -163,20 +168,26 @@ namespace NugetNavigation
             if (main == null) return;
             var navigation = CurrentNavigationPage();
             Page popped, shown;
-            if (navigation != null && navigation.Navigation.NavigationStack.Count > 1)
+            ownPops++;
+            try
             {
-                popped = await navigation.PopAsync();
-                shown = navigation.CurrentPage;
+                if (navigation != null && navigation.Navigation.NavigationStack.Count > 1)
+                {
+                    popped = await navigation.PopAsync();
+                    shown = navigation.CurrentPage;
+                }
+                else if (main.Navigation.ModalStack.Count > 0)
+                {
+                    popped = await main.Navigation.PopModalAsync();
+                    shown = TopPage();
+                }
+                else return;
             }
-            else if (main.Navigation.ModalStack.Count > 0)
+            finally
             {
-                popped = await main.Navigation.PopModalAsync();
-                var modals = main.Navigation.ModalStack;
-                shown = modals.Count > 0 ? modals.Last() : main;
+                ownPops--;
             }
-            else return;
-            Destroy(popped);
-            await Arrive(Visible(shown), parameters, NavigationType.Back);
+            await Returned(popped, shown, parameters);
         }
 
         /// <summary>Closes every modal page and pops the visible navigation page to its first page.</summary>
@@ -184,18 +195,48 @@ namespace NugetNavigation
         {
             var main = App?.MainPage;
             if (main == null) return;
-            while (main.Navigation.ModalStack.Count > 0)
-                Destroy(await main.Navigation.PopModalAsync());
-            var navigation = CurrentNavigationPage();
-            Page shown = main;
-            if (navigation != null)
+            var popped = new List<Page>();
+            NavigationPage navigation;
+            ownPops++;
+            try
             {
-                var above = navigation.Navigation.NavigationStack.Skip(1).ToList();
-                await navigation.PopToRootAsync();
-                above.ForEach(Destroy);
-                shown = navigation.CurrentPage;
+                while (main.Navigation.ModalStack.Count > 0)
+                    popped.Add(await main.Navigation.PopModalAsync());
+                navigation = CurrentNavigationPage();
+                if (navigation != null)
+                {
+                    popped.AddRange(navigation.Navigation.NavigationStack.Skip(1));
+                    await navigation.PopToRootAsync();
+                }
             }
-            await Arrive(Visible(shown), null, NavigationType.Back);
+            finally
+            {
+                ownPops--;
+            }
+            popped.ForEach(Destroy);
+            await Arrive(Visible(navigation?.CurrentPage ?? main), null, NavigationType.Back);
+        }
+
+        /// <summary>
+        /// A page popped other than by this service (the back button, a popup closing): its view
+        /// models are destroyed and those now visible are told of the return.
+        /// </summary>
+        static async void OnPopped(object sender, NavigationEventArgs e)
+        {
+            if (ownPops == 0)
+                await Returned(e.Page, ((NavigationPage)sender).CurrentPage, null);
+        }
+
+        static async void OnModalPopped(object sender, ModalPoppedEventArgs e)
+        {
+            if (ownPops == 0)
+                await Returned(e.Modal, TopPage(), null);
+        }
+
+        static async Task Returned(Page popped, Page shown, INavigationParameters parameters)
+        {
+            Destroy(popped);
+            await Arrive(Visible(shown), parameters, NavigationType.Back);
         }
         #endregion
 
@@ -210,11 +251,11 @@ namespace NugetNavigation
             var page = CreatePage(viewModelType, pageType, arrived);
             var main = App.MainPage;
             if (mode == PageMode.Reset)
-                await SetMainPage(new NavigationPage(page));
+                await SetMainPage(Wrap(page));
             else if (mode == PageMode.ClearOnlyNavigation)
                 await SetMainPage(page);
             else if (main == null)
-                App.MainPage = new NavigationPage(page);
+                App.MainPage = Wrap(page);
             else
             {
                 var navigation = CurrentNavigationPage();
@@ -356,13 +397,24 @@ namespace NugetNavigation
             var main = App.MainPage;
             if (main != null)
             {
-                while (main.Navigation.ModalStack.Count > 0)
-                    Destroy(await main.Navigation.PopModalAsync(false));
+                var popped = new List<Page>();
+                ownPops++;
+                try
+                {
+                    while (main.Navigation.ModalStack.Count > 0)
+                        popped.Add(await main.Navigation.PopModalAsync(false));
+                }
+                finally
+                {
+                    ownPops--;
+                }
+                popped.ForEach(Destroy);
                 App.MainPage = root;
                 Destroy(main);
             }
             else
                 App.MainPage = root;
+            Watch(null);
         }
 
         /// <summary>The innermost navigation page that holds the page on top; null when none does.</summary>
@@ -370,8 +422,39 @@ namespace NugetNavigation
         {
             var main = App?.MainPage;
             if (main == null) return null;
-            var modals = main.Navigation.ModalStack;
-            return Visible(modals.Count > 0 ? modals.Last() : main).OfType<NavigationPage>().LastOrDefault();
+            Watch(null);
+            var navigation = Visible(TopPage()).OfType<NavigationPage>().LastOrDefault();
+            if (navigation != null) Watch(navigation);
+            return navigation;
+        }
+
+        /// <summary>The top modal page, else the main page.</summary>
+        static Page TopPage()
+        {
+            var modals = App.MainPage.Navigation.ModalStack;
+            return modals.Count > 0 ? modals.Last() : App.MainPage;
+        }
+
+        static NavigationPage Wrap(Page root)
+        {
+            var navigation = new NavigationPage(root);
+            Watch(navigation);
+            return navigation;
+        }
+
+        /// <summary>Follows the pops of the navigation page and the modal pops of the app.</summary>
+        static void Watch(NavigationPage navigation)
+        {
+            if (App != watchedApp)
+            {
+                watchedApp = App;
+                App.ModalPopped += OnModalPopped;
+            }
+            if (navigation != null && !watched.TryGetValue(navigation, out _))
+            {
+                watched.Add(navigation, null);
+                navigation.Popped += OnPopped;
+            }
         }
 
         /// <summary>The page and the pages it shows inside it, outermost first.</summary>
