@@ -119,6 +119,11 @@ namespace Services
                 }
                 catch (JsonException) { }
             }
+            else if (type.Length == 0)
+            {
+                // A body sent without a type (as the SignalR client posts "data=..."): read as a form.
+                foreach (var kv in ParseForm(BodyText)) Form[kv.Key] = kv.Value;
+            }
         }
 
         public static IEnumerable<KeyValuePair<string, string>> ParseForm(string text)

@@ -24,6 +24,10 @@ namespace Services.Endpoints
             public readonly Queue<(long Id, JObject Message)> Pending = new Queue<(long, JObject)>();
             public SemaphoreSlim Signal = new SemaphoreSlim(0);
             public CancellationTokenSource Closed = new CancellationTokenSource();
+            public int Streams;
+            public DateTime LastSeen = DateTime.Now;
+            /// <summary>An open event stream, or a request within the disconnect timeout.</summary>
+            public bool Alive => !Closed.IsCancellationRequested && (Streams > 0 || DateTime.Now - LastSeen < TimeSpan.FromSeconds(30));
         }
 
         readonly ConcurrentDictionary<string, Connection> _connections = new ConcurrentDictionary<string, Connection>();
@@ -50,7 +54,9 @@ namespace Services.Endpoints
         Connection Known(Request r)
         {
             var token = r["connectionToken"];
-            return token != null && _connections.TryGetValue(token, out var c) && !c.Closed.IsCancellationRequested ? c : null;
+            if (token == null || !_connections.TryGetValue(token, out var c) || c.Closed.IsCancellationRequested) return null;
+            c.LastSeen = DateTime.Now;
+            return c;
         }
 
         static IEnumerable<string> HubNames(Request r)
@@ -64,6 +70,8 @@ namespace Services.Endpoints
             var c = new Connection { Id = Guid.NewGuid().ToString(), Query = new Dictionary<string, string>(r.Query, StringComparer.OrdinalIgnoreCase) };
             c.Token = c.Id + ":" + Guid.NewGuid().ToString("N");
             c.Hubs.UnionWith(HubNames(r));
+            foreach (var gone in _connections.Where(x => !x.Value.Alive && DateTime.Now - x.Value.LastSeen > TimeSpan.FromMinutes(10)).ToList())
+                _connections.TryRemove(gone.Key, out _);
             _connections[c.Token] = c;
             var prefix = r.Path.Substring(0, r.Path.LastIndexOf("/negotiate", StringComparison.OrdinalIgnoreCase));
             return new JObject
@@ -112,7 +120,9 @@ namespace Services.Endpoints
                 Streamed = async (write, stop) =>
                 {
                     using (var both = CancellationTokenSource.CreateLinkedTokenSource(stop, c.Closed.Token))
+                    try
                     {
+                        Interlocked.Increment(ref c.Streams);
                         await write("data: initialized\n\n");
                         if (first) await write("data: " + Take(c, true).ToString(Formatting.None) + "\n\n");
                         while (!both.IsCancellationRequested)
@@ -122,6 +132,11 @@ namespace Services.Endpoints
                             var message = Take(c, false);
                             await write("data: " + (((JArray)message["M"]).Count > 0 ? message.ToString(Formatting.None) : "{}") + "\n\n");
                         }
+                    }
+                    finally
+                    {
+                        Interlocked.Decrement(ref c.Streams);
+                        c.LastSeen = DateTime.Now;
                     }
                 },
             };
@@ -149,6 +164,7 @@ namespace Services.Endpoints
             bool waiting;
             lock (c.Pending) waiting = c.Pending.Count == 0;
             if (waiting) await WaitFor(c, r.Aborted);
+            c.LastSeen = DateTime.Now;
             return Take(c, false);
         }
 
@@ -162,7 +178,7 @@ namespace Services.Endpoints
             catch (JsonException) { return Response.Text("Invalid hub call", 400); }
             var hub = Store.Text(call["H"]);
             var message = new JObject { ["H"] = hub, ["M"] = call["M"], ["A"] = call["A"] ?? new JArray() };
-            var targets = _connections.Values.Where(o => o != c && !o.Closed.IsCancellationRequested && (hub == null || o.Hubs.Contains(hub))).ToList();
+            var targets = _connections.Values.Where(o => o != c && o.Alive && (hub == null || o.Hubs.Contains(hub))).ToList();
             foreach (var o in targets)
             {
                 lock (o.Pending)
