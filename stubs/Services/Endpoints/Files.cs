@@ -29,7 +29,8 @@ namespace Services.Endpoints
         {
             var file = r.Files.FirstOrDefault();
             if (file == null || file.Data.Length == 0) return null;
-            var name = Regex.Replace(Path.GetFileName((file.FileName ?? "").Replace('\\', '/')), @"[^\w.\-]", "_");
+            var name = Path.GetFileName((file.FileName ?? "").Replace('\\', '/')).Normalize(System.Text.NormalizationForm.FormD);
+            name = Regex.Replace(Regex.Replace(name, @"\p{Mn}", "").Replace('đ', 'd').Replace('Đ', 'D'), @"[^A-Za-z0-9.\-]", "_");
             if (name.Trim('.', '_').Length == 0) name = "file";
             var path = folder + "/" + name;
             for (int n = 1; r.Store.GetFile(path) != null; n++)
