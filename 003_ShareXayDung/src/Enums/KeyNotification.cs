@@ -10,6 +10,8 @@ namespace ShareXayDung.Enums
         CanBoThamDinh_DKSC,
         LanhDaoDuyet_DKSC,
         CanBoBaoCao_MoiNgayChoLanhDao,
-        NhacViecKiemTra_HangNgayChoPhongBan
+        NhacViecKiemTra_HangNgayChoPhongBan,
+        ThamDinh,
+        DuyetVPXD
     }
 }

@@ -8,6 +8,14 @@ namespace ShareXayDung.Enums
         TP = 0,
         SN = 1,
         QH = 2,
-        PX = 3
+        PX = 3,
+        admin,
+        quan,
+        phuong,
+        nguoidan,
+        Admin,
+        Lanhdao,
+        Quanhuyen,
+        Phuongxa
     }
 }

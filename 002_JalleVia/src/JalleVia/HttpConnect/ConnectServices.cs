@@ -9,6 +9,7 @@ using JalleVia.Models.Member;
 using JalleVia.Models.Realm_data;
 using JalleVia.Models.VPTT;
 using Newtonsoft.Json;
+using ShareXayDung.Models;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
@@ -18,9 +19,7 @@ using System.Net.Http.Headers;
 using System.Reactive.Disposables;
 using System.Threading;
 using System.Threading.Tasks;
-using JalleVia.Models.MucDoHaiLong;
 using JalleVia.Models.ThongKeHSDaXuLy;
-using JalleVia.Resources;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -1,4 +1,4 @@
-using FensaTia;
+using Xamarin.Forms;
 
 namespace JalleVia.Service
 {

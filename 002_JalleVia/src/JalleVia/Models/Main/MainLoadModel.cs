@@ -1,4 +1,3 @@
-using JalleVia.Views.Chats.Lichsu;
 using Plugin.Calendars.Abstractions;
 using SQLite;
 using System.Collections.Generic;

@@ -24,7 +24,7 @@ namespace JalleVia.Services.Notifications
         /// </summary>
         void PushSnackbar(string title, string body, string avatar, IDictionary<string, string> data);
 
-        void PushSnackbar(string title, string body, string avatar, Action<NotificationResult> callback, IDictionary<string, string> data);
+        void PushSnackbar(string title, string body, string avatar, Action<NotificationResult> callback, IDictionary<string, string> data = null);
 
         void PushSnackbar(string title, string body, IDictionary<string, string> data);
 

@@ -1,5 +1,4 @@
 using JalleVia.Commons.Settings;
-using JalleVia.Models.Chats.DanhBa;
 using JalleVia.Models.Main;
 using SQLite;
 using System;

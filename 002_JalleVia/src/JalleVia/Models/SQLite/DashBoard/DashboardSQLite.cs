@@ -39,6 +39,16 @@ namespace JalleVia.Models.SQLite.DashBoard
         {
             return database.UpdateAllAsync(items);
         }
+        public Task<List<DashBoardModel>> GetItemsNotDoneAsync()
+        {
+            return Task.FromResult(new List<DashBoardModel>());
+        }
+
+        public Task<List<DashBoardModel>> DeleteItemAsync(int userid)
+        {
+            return Task.FromResult(new List<DashBoardModel>());
+        }
+
         public Task<int> DeleteAllAsync()
         {
             return database.ExecuteAsync("DELETE FROM DashBoardModel");

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using JalleVia.Models.DatDai;
 
 namespace JalleVia.Models.SQLite.DatDai
 {

@@ -1,4 +1,3 @@
-using JalleVia.Models.Chats.DanhBa;
 using JalleVia.Models.Chats.Lichsu;
 using SQLite;
 using System;

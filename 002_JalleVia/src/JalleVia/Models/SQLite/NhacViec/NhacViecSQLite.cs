@@ -41,6 +41,11 @@ namespace JalleVia.Models.SQLite.NhacViec
             return await database.InsertAllAsync(items);
         }
 
+        public Task<List<ThongKeNhacViec>> GetItemsNotDoneAsync()
+        {
+            return Task.FromResult(new List<ThongKeNhacViec>());
+        }
+
         public Task<int> UpdateItemAsync(List<ThongKeNhacViec> items)
         {
             return database.UpdateAllAsync(items);

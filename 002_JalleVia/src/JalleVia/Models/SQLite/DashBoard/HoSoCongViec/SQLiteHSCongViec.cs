@@ -1,8 +1,6 @@
 using JalleVia.Commons;
 using JalleVia.Commons.Settings;
 using JalleVia.Models.Main;
-using JalleVia.Services.Authen;
-using Prism.Services;
 using SQLite;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,381 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using JalleVia.Models;
+using SQLite;
+
+namespace JalleVia.Models.Main
+{
+    // The shapes of the results the services return and of the parameters sent to them, with the
+    // members their callers read and write (the service stand-in answers in these shapes).
+    public class App_Get_DGHL_Result : ObservableProperty
+    {
+        public long ID { get; set; }
+        private bool _isLoading;
+        public bool IsLoading { get => _isLoading; set => SetProperty(ref _isLoading, value); }
+        private bool _isShow;
+        public bool IsShow { get => _isShow; set => SetProperty(ref _isShow, value); }
+        public string LstIDCanBo { get; set; }
+        private ObservableCollection<KetQuaDanhGia> _lstKQDanhGia;
+        public ObservableCollection<KetQuaDanhGia> LstKQDanhGia { get => _lstKQDanhGia; set => SetProperty(ref _lstKQDanhGia, value); }
+        private string _urlImage;
+        public string UrlImage { get => _urlImage; set => SetProperty(ref _urlImage, value); }
+    }
+
+    public class App_PAHS_Chuyen_Result
+    {
+        public string Token { get; set; }
+    }
+
+    public class App_ThongKe_CTNV_Tong_Result
+    {
+        public int ConHan { get; set; }
+        public int ConHan_TT { get; set; }
+        public long ID { get; set; }
+        public bool IsDonVi { get; set; }
+        public long NguoiGiaoID { get; set; }
+        public int QuaHan { get; set; }
+        public int QuaHan_TT { get; set; }
+        public string SapDenHan { get; set; }
+        public int Tong_TT { get; set; }
+        public int userID { get; set; }
+    }
+
+    public class App_ThongKe_GiaoViecByUserID_Result : ObservableProperty
+    {
+        private List<ListFile> _attachFileBaoCao;
+        public List<ListFile> attachFileBaoCao { get => _attachFileBaoCao; set => SetProperty(ref _attachFileBaoCao, value); }
+        private List<ListFile> _attachFileEntrys;
+        public List<ListFile> attachFileEntrys { get => _attachFileEntrys; set => SetProperty(ref _attachFileEntrys, value); }
+        public long DonViThucHienID { get; set; }
+        public string FileBaoCao { get; set; }
+        public string FileGiaoViec { get; set; }
+        public long GiaoViecID { get; set; }
+        public DateTime HanXuLy { get; set; }
+        private bool _isHideButton;
+        public bool IsHideButton { get => _isHideButton; set => SetProperty(ref _isHideButton, value); }
+        private bool _isListFile;
+        public bool IsListFile { get => _isListFile; set => SetProperty(ref _isListFile, value); }
+        private bool _isListFileBaoCao;
+        public bool IsListFileBaoCao { get => _isListFileBaoCao; set => SetProperty(ref _isListFileBaoCao, value); }
+        public bool IsShow { get; set; }
+        public bool IsShow_BC { get; set; }
+        private bool _isXemThem;
+        public bool IsXemThem { get => _isXemThem; set => SetProperty(ref _isXemThem, value); }
+        public DateTime NgayGiaoViec { get; set; }
+        public long NguoiTheoDoiID { get; set; }
+        public long NguoiThucHienID { get; set; }
+        public string NoiDungGiaoViec { get; set; }
+        private string _noiDungRutGon;
+        public string noiDungRutGon { get => _noiDungRutGon; set => SetProperty(ref _noiDungRutGon, value); }
+        public string TenNguoiTheoDoi { get; set; }
+        public string TenNguoiThucHien { get; set; }
+        private string _textXemThem;
+        public string TextXemThem { get => _textXemThem; set => SetProperty(ref _textXemThem, value); }
+        public string totalCount { get; set; }
+        public string totalCount_XuLy { get; set; }
+    }
+
+    public class ChartDataModel
+    {
+    }
+
+    public class DanhBaObject : ObservableProperty
+    {
+        private string _avatar;
+        public string Avatar { get => _avatar; set => SetProperty(ref _avatar, value); }
+        public long ChucVuId { get; set; }
+        public long ChucVuID { get; set; }
+        public long DonViId { get; set; }
+        public string Email { get; set; }
+        private string _fullName;
+        public string FullName { get => _fullName; set => SetProperty(ref _fullName, value); }
+        public long Id { get; set; }
+        public string idFlag { get; set; }
+        private bool _isCreate;
+        public bool isCreate { get => _isCreate; set => SetProperty(ref _isCreate, value); }
+        private bool _isSelected;
+        public bool IsSelected { get => _isSelected; set => SetProperty(ref _isSelected, value); }
+        private bool _isVisible;
+        public bool isVisible { get => _isVisible; set => SetProperty(ref _isVisible, value); }
+        public string NameSort { get; set; }
+        public long PhongBanId { get; set; }
+        public string Sdt { get; set; }
+        public string SoDienThoai { get; set; }
+        public string TenChucVu { get; set; }
+        public string TenDonVi { get; set; }
+        private string _tenPhongBan;
+        public string TenPhongBan { get => _tenPhongBan; set => SetProperty(ref _tenPhongBan, value); }
+        public string ThuTu { get; set; }
+        private string _urlImage;
+        public string UrlImage { get => _urlImage; set => SetProperty(ref _urlImage, value); }
+        [PrimaryKey]
+        public long UserId { get; set; }
+        public string UserName { get; set; }
+        public string UserPortal { get; set; }
+    }
+
+    public class DanhSachDonThuItem
+    {
+    }
+
+    public class DanhSachHoSo
+    {
+        public long hoSoMotCuaId { get; set; }
+        public string soBienNhan { get; set; }
+        public string tenLoaiHoSo { get; set; }
+    }
+
+    public class DashBoardModel
+    {
+        public int ch { get; set; }
+        public string donviID { get; set; }
+        public int dxl { get; set; }
+        [PrimaryKey]
+        public string keyModule { get; set; }
+        public string name { get; set; }
+        public int qh { get; set; }
+    }
+
+    public class GiaoViec_Params
+    {
+        public long? DonViThucHienID { get; set; }
+        public long GiaoViec_ParentID { get; set; }
+        public long GiaoViecID { get; set; }
+        public DateTime HanXuLyGV { get; set; }
+        public bool IsDuyet { get; set; }
+        public string ListCB { get; set; }
+        public int NguoiGiaoViecID { get; set; }
+        public long NguoiTheoDoiID { get; set; }
+        public long? NguoiThucHienID { get; set; }
+        public string NoiDungGiaoViec { get; set; }
+        public string TenNguoiGiaoViec { get; set; }
+        public string TenNguoiTheoDoi { get; set; }
+        public string TenNguoiThucHien { get; set; }
+        public string TepTin { get; set; }
+    }
+
+    public class GiaoViec_Token_Result
+    {
+        public long GiaoViecID { get; set; }
+        public int Row_Inserted { get; set; }
+        public string ThongBao { get; set; }
+    }
+
+    public class KetQuaDanhGia
+    {
+    }
+
+    public class LichCongTac_Service : ObservableProperty
+    {
+        public string giohop { get; set; }
+        public string ngayhop { get; set; }
+        private string _ngayhopStr;
+        public string ngayhopStr { get => _ngayhopStr; set => SetProperty(ref _ngayhopStr, value); }
+        public string noidung { get; set; }
+        private string _textXemThem;
+        public string TextXemThem { get => _textXemThem; set => SetProperty(ref _textXemThem, value); }
+        public string thanhphanthamdu { get; set; }
+        private string _thanhPhanThamDuRutGon;
+        public string ThanhPhanThamDuRutGon { get => _thanhPhanThamDuRutGon; set => SetProperty(ref _thanhPhanThamDuRutGon, value); }
+    }
+
+    public class ListFile
+    {
+        public string name { get; set; }
+        public string path { get; set; }
+    }
+
+    public class ListUser_DonVi_Result : ObservableProperty
+    {
+        private string _avatar;
+        public string Avatar { get => _avatar; set => SetProperty(ref _avatar, value); }
+        public long? DonViID { get; set; }
+        public string FullName { get; set; }
+        public bool IsDonVi { get; set; }
+        private bool _isSelected;
+        public bool IsSelected { get => _isSelected; set => SetProperty(ref _isSelected, value); }
+        public string Loai { get; set; }
+        public int UserID { get; set; }
+    }
+
+    public class LstphanAnhVPByDonVi
+    {
+        public long DonViID { get; set; }
+    }
+
+    public class NhacViecCD_Main
+    {
+        public int conHan { get; set; }
+        public string conHanCode { get; set; }
+        public long donViId { get; set; }
+        public int quaHan { get; set; }
+        public string quaHanCode { get; set; }
+    }
+
+    public class NhacViecXLCaNhanModel
+    {
+        public int cd { get; set; }
+        public string hsmc { get; set; }
+        public string kntc { get; set; }
+    }
+
+    public class NhacViec_KNTC_Tong
+    {
+        public int CGQ_TreHan { get; set; }
+        public int CGQ_TrongHan { get; set; }
+        public long loaiDonID { get; set; }
+    }
+
+    public class TKCD_Main
+    {
+        public int conHan { get; set; }
+        public string conHanCode { get; set; }
+        public long donViId { get; set; }
+        public int quaHan { get; set; }
+        public string quaHanCode { get; set; }
+    }
+
+    public class TK_KNTC_Tong
+    {
+        public int chuaXuLyDungHan { get; set; }
+        public int chuaXuLyTreHan { get; set; }
+        public long phongBanId { get; set; }
+    }
+
+    public class ThongKeChiDao_List : ObservableProperty
+    {
+        public long chiDaoId { get; set; }
+        public long nhiemVuId { get; set; }
+        private string _noiDung;
+        public string noiDung { get => _noiDung; set => SetProperty(ref _noiDung, value); }
+        public string noiDungChiDao { get; set; }
+        private string _trichYeu;
+        public string trichYeu { get => _trichYeu; set => SetProperty(ref _trichYeu, value); }
+    }
+
+    public class ThongKeIso_List
+    {
+    }
+
+    public class ThongKeIso_ThuTuc
+    {
+        public int conHan { get; set; }
+        public long loaiHoSoId { get; set; }
+        public int quaHan { get; set; }
+    }
+
+    public class ThongKeIso_Tong
+    {
+        public int conHan { get; set; }
+        public string maLinhVuc { get; set; }
+        public long phongBanID { get; set; }
+        public int quaHan { get; set; }
+    }
+
+    public class ThongKeKNTC
+    {
+        public string DonThuID { get; set; }
+        public string TrichYeu { get; set; }
+    }
+
+    public class ThongKeKNTC_Detail : ObservableProperty
+    {
+        private string _trichYeu;
+        public string TrichYeu { get => _trichYeu; set => SetProperty(ref _trichYeu, value); }
+    }
+
+    public class ThongKeNVIso_Tong
+    {
+        public int ConHan { get; set; }
+        public long linhVucID { get; set; }
+        public int QuaHan { get; set; }
+    }
+
+    public class ThongKeNhacViec
+    {
+        [PrimaryKey]
+        public int ID { get; set; }
+        public string NgayNhacNhoStr { get; set; }
+        public string NoiDung { get; set; }
+        public string TieuDe { get; set; }
+    }
+
+    public class ThongKePhanAnhHoSo_List : ObservableProperty
+    {
+        public long LinhVucID { get; set; }
+        public string NguoiChuyen { get; set; }
+        public string NoiDungChuyen { get; set; }
+        public string NoiDungPhanAnh { get; set; }
+        public long PhanAnhHoSoID { get; set; }
+        public string TenLinhVuc { get; set; }
+        public string TenNguoiBaoCao { get; set; }
+        public string TenTinhTrang { get; set; }
+        public DateTime ThoiGianChuyen { get; set; }
+        public DateTime ThoiGianPhanAnh { get; set; }
+        public int? TinhTrangID { get; set; }
+        private string _uRL1;
+        public string URL1 { get => _uRL1; set => SetProperty(ref _uRL1, value); }
+        private string _uRL2;
+        public string URL2 { get => _uRL2; set => SetProperty(ref _uRL2, value); }
+        private string _uRL3;
+        public string URL3 { get => _uRL3; set => SetProperty(ref _uRL3, value); }
+        public string URLBaoCaoSauXL { get; set; }
+        public string ViTri { get; set; }
+    }
+
+    public class ThongKePhanAnhHoSo_LoaiVP
+    {
+        public int ConhanBB { get; set; }
+        public long LoaiViPhamID { get; set; }
+        public int QuaHanBB { get; set; }
+    }
+
+    public class ThongKeVPTT_DonVi
+    {
+        public long ConHan { get; set; }
+        public long QuaHan { get; set; }
+        public string UserName { get; set; }
+    }
+
+    public class ThongKeVPTT_LoaiViPham
+    {
+        public long ConHanBb { get; set; }
+        public long ConhanQd { get; set; }
+        public long LoaiViPhamId { get; set; }
+        public long QuaHanBb { get; set; }
+        public long QuaHanQd { get; set; }
+    }
+
+    public class ThongKeVPTT_TongHop
+    {
+        public List<ThongKeVPTT_DonVi> DonVi { get; set; }
+        public List<ThongKeVPTT_LoaiViPham> LoaiViPham { get; set; }
+    }
+
+    public class TinNongTong
+    {
+        public long ConhanBB { get; set; }
+        public long ConhanQD { get; set; }
+        public long LoaiViPhamID { get; set; }
+        public long QuaHanBB { get; set; }
+        public long QuaHanQD { get; set; }
+    }
+
+    public class VP_DM_LinhVuc
+    {
+        public int LinhVucID { get; set; }
+        public string TenLinhVuc { get; set; }
+    }
+
+    public class attachFileEntryDTOS
+    {
+        public string companyid { get; set; }
+        public string fileentryid { get; set; }
+        public string title { get; set; }
+    }
+
+    public class listDocument
+    {
+    }
+}
