@@ -6,7 +6,6 @@ using JalleVia.HttpConnect;
 using JalleVia.Interfaces;
 using JalleVia.ViewModels.MenuLeft;
 using Plugin.Media.Abstractions;
-using QLXayDungModule.Configs;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

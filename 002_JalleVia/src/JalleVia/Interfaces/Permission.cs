@@ -1,0 +1,12 @@
+namespace JalleVia.Interfaces
+{
+    /// <summary>
+    /// Device permissions the app asks IPermissions about.
+    /// </summary>
+    public enum Permission
+    {
+        Camera,
+        Photos,
+        Phone
+    }
+}
