@@ -23,7 +23,7 @@ namespace JalleVia.Models.Chats
         public string Avatar { get => _avatar; set => SetProperty(ref _avatar, value); }
         public string FullName { get; set; }
         public long Id { get; set; }
-        public string idFlag { get; set; }
+        public long idFlag { get; set; }
         private bool _isCreate;
         public bool isCreate { get => _isCreate; set => SetProperty(ref _isCreate, value); }
         public string TenChucVu { get; set; }

@@ -63,8 +63,8 @@ namespace JalleVia.Models.Main
         private bool _isXemThem;
         public bool IsXemThem { get => _isXemThem; set => SetProperty(ref _isXemThem, value); }
         public DateTime NgayGiaoViec { get; set; }
-        public long NguoiTheoDoiID { get; set; }
-        public long NguoiThucHienID { get; set; }
+        public int NguoiTheoDoiID { get; set; }
+        public int NguoiThucHienID { get; set; }
         public string NoiDungGiaoViec { get; set; }
         private string _noiDungRutGon;
         public string noiDungRutGon { get => _noiDungRutGon; set => SetProperty(ref _noiDungRutGon, value); }
@@ -85,13 +85,13 @@ namespace JalleVia.Models.Main
         private string _avatar;
         public string Avatar { get => _avatar; set => SetProperty(ref _avatar, value); }
         public long ChucVuId { get; set; }
-        public long ChucVuID { get; set; }
-        public long DonViId { get; set; }
+        public long? ChucVuID { get; set; }
+        public long? DonViId { get; set; }
         public string Email { get; set; }
         private string _fullName;
         public string FullName { get => _fullName; set => SetProperty(ref _fullName, value); }
         public long Id { get; set; }
-        public string idFlag { get; set; }
+        public long idFlag { get; set; }
         private bool _isCreate;
         public bool isCreate { get => _isCreate; set => SetProperty(ref _isCreate, value); }
         private bool _isSelected;
@@ -311,8 +311,8 @@ namespace JalleVia.Models.Main
         public string TenLinhVuc { get; set; }
         public string TenNguoiBaoCao { get; set; }
         public string TenTinhTrang { get; set; }
-        public DateTime ThoiGianChuyen { get; set; }
-        public DateTime ThoiGianPhanAnh { get; set; }
+        public DateTime? ThoiGianChuyen { get; set; }
+        public DateTime? ThoiGianPhanAnh { get; set; }
         public int? TinhTrangID { get; set; }
         private string _uRL1;
         public string URL1 { get => _uRL1; set => SetProperty(ref _uRL1, value); }
@@ -333,8 +333,8 @@ namespace JalleVia.Models.Main
 
     public class ThongKeVPTT_DonVi
     {
-        public long ConHan { get; set; }
-        public long QuaHan { get; set; }
+        public int ConHan { get; set; }
+        public int QuaHan { get; set; }
         public string UserName { get; set; }
     }
 

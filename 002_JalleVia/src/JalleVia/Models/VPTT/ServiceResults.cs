@@ -44,7 +44,7 @@ namespace JalleVia.Models.VPTT
     public class GeoLocationRecive
     {
         public int? ChonDuongID { get; set; }
-        public string MaPhuong { get; set; }
+        public int MaPhuong { get; set; }
     }
 
     public class GeoLocationReciveClass
@@ -82,8 +82,8 @@ namespace JalleVia.Models.VPTT
         public bool IsXuLyLai { get; set; }
         public long LoaiViPhamID { get; set; }
         public string MaLoaiViPham { get; set; }
-        public DateTime NgayLapBB { get; set; }
-        public DateTime NgayLapQD { get; set; }
+        public DateTime? NgayLapBB { get; set; }
+        public DateTime? NgayLapQD { get; set; }
         public string NguoiChuyen { get; set; }
         public string NguoiPhanHoi { get; set; }
         public string NoiDungBaoCaoSauXL { get; set; }
@@ -95,9 +95,9 @@ namespace JalleVia.Models.VPTT
         public string TenLoaiViPham { get; set; }
         public string TenNguoiBaoCao { get; set; }
         public string TenTinhTrang { get; set; }
-        public DateTime ThoiGianChuyen { get; set; }
-        public DateTime ThoiGianPhanAnh { get; set; }
-        public DateTime ThoiGianPhanHoi { get; set; }
+        public DateTime? ThoiGianChuyen { get; set; }
+        public DateTime? ThoiGianPhanAnh { get; set; }
+        public DateTime? ThoiGianPhanHoi { get; set; }
         public long? TinhTrangID { get; set; }
         private string _uRL1;
         public string URL1 { get => _uRL1; set => SetProperty(ref _uRL1, value); }
@@ -182,9 +182,9 @@ namespace JalleVia.Models.VPTT
         public string FileBB { get; set; }
         public string FileQD { get; set; }
         public long LoaiViPhamID { get; set; }
-        public DateTime NgayBaoCaoSauXL { get; set; }
-        public DateTime NgayLapBB { get; set; }
-        public DateTime NgayLapQD { get; set; }
+        public DateTime? NgayBaoCaoSauXL { get; set; }
+        public DateTime? NgayLapBB { get; set; }
+        public DateTime? NgayLapQD { get; set; }
         public string NguoiChuyen { get; set; }
         public string NguoiPhanHoi { get; set; }
         public string NoiDungBaoCaoSauXL { get; set; }
@@ -203,9 +203,9 @@ namespace JalleVia.Models.VPTT
         public string TenLoaiViPham { get; set; }
         public string TenNguoiBaoCao { get; set; }
         public string TenTinhTrang { get; set; }
-        public DateTime ThoiGianChuyen { get; set; }
-        public DateTime ThoiGianPhanAnh { get; set; }
-        public DateTime ThoiGianPhanHoi { get; set; }
+        public DateTime? ThoiGianChuyen { get; set; }
+        public DateTime? ThoiGianPhanAnh { get; set; }
+        public DateTime? ThoiGianPhanHoi { get; set; }
         public int TinhTrangID { get; set; }
         private string _uRL1;
         public string URL1 { get => _uRL1; set => SetProperty(ref _uRL1, value); }
@@ -214,7 +214,7 @@ namespace JalleVia.Models.VPTT
         private string _uRL3;
         public string URL3 { get => _uRL3; set => SetProperty(ref _uRL3, value); }
         public string URLBaoCaoSauXL { get; set; }
-        public long ViPhamID { get; set; }
+        public long? ViPhamID { get; set; }
         public string ViTri { get; set; }
     }
 
