@@ -10,6 +10,7 @@ using JalleVia.Models.Realm_data;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Realms;
+using ShareXayDung.Models;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -3,6 +3,7 @@ using JalleVia.Interfaces;
 using JalleVia.Models.Member;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
+using ShareXayDung.Models;
 using System;
 using System.Collections.Generic;
 using System.IO;

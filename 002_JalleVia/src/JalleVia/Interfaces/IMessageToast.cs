@@ -8,6 +8,6 @@ namespace JalleVia.Interfaces
     {
         void ShowToast(string message, int duration, int gravity, StyleToast style, string backgroundcolor);
         
-        void ShowToast(string message, int duration, int gravity, string style, string backgroundcolor);
+        void ShowToast(string message, int time, int viTri, string style, string background);
     }
 }

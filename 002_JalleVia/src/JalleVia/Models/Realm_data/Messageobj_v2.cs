@@ -1,4 +1,5 @@
 using Realms;
+using System;
 
 namespace JalleVia.Models.Realm_data
 {
@@ -21,5 +22,6 @@ namespace JalleVia.Models.Realm_data
         public bool IsDelete { get; set; }
         public string Viewer { get; set; }
         public int ViewerNumber { get; set; }
+        public DateTimeOffset dateGet { get; set; }
     }
 }
