@@ -8,7 +8,7 @@ namespace ShareXayDung.Models
     /// A repair registration with its check history, attachments, work items and leadership
     /// opinion.
     /// </summary>
-    public class SuaChuaResult
+    public class SuaChuaResult : System.ComponentModel.INotifyPropertyChanged
     {
         public long ID { get; set; }
         public long KiemTraID { get; set; }
@@ -77,6 +77,14 @@ namespace ShareXayDung.Models
         public string NoiDungHenKiemTra { get; set; }
         public DateTime? NgayHenKiemTra { get; set; }
 
+        bool _isShowHangMuc;
+        /// <summary>Whether the list shows the work items (toggled on the screen, not sent by the service).</summary>
+        public bool isShowHangMuc
+        {
+            get => _isShowHangMuc;
+            set { _isShowHangMuc = value; PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(isShowHangMuc))); }
+        }
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
     }
 
     /// <summary>

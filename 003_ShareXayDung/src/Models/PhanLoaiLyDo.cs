@@ -6,6 +6,8 @@ namespace ShareXayDung.Models
     public enum PhanLoaiLyDo
     {
         ThamDinhCongTrinh = 0,
-        XacNhanKhoiCong = 1
+        XacNhanKhoiCong = 1,
+        THAMDINH = ThamDinhCongTrinh,
+        LanhDaoDuyet = 2
     }
 }

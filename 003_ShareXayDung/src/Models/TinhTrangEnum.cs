@@ -8,6 +8,8 @@ namespace ShareXayDung.Models
         BoSung = 0,
         Huy = 1,
         ThamDinh = 2,
-        Duyet = 3
+        Duyet = 3,
+        BO_SUNG = BoSung,
+        TLD = 4
     }
 }

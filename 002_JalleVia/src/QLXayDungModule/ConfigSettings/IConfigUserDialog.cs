@@ -15,7 +15,7 @@ namespace QLXayDungModule.ConfigSettings
         /// <summary>
         /// Returns the text of the chosen button.
         /// </summary>
-        Task<string> ActionSheet(string title, string cancelText, string detrustion, string[] buttons);
+        Task<string> ActionSheet(string title, string cancelText, string detrustion, params string[] buttons);
         /// <summary>
         /// True when the OK button is chosen.
         /// </summary>

@@ -3,7 +3,6 @@ using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using NugetNavigation;
-using Rg.Plugins.Popup.Events;
 using Acr.UserDialogs;
 using QLXayDungModule.ConfigSettings;
 using JalleVia.Extensions;

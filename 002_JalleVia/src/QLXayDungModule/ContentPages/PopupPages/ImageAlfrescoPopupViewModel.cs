@@ -4,9 +4,7 @@ using JalleVia.Interfaces;
 using FFImageLoading;
 using NugetNavigation;
 using QLXayDungModule.ConfigSettings;
-using QLXayDungModule.ExecuteProcedure;
 using QLXayDungModule.Models;
-using QLXayDungModule.Models.Alfresco;
 using QLXayDungModule.Utils;
 using Rg.Plugins.Popup.Services;
 using System;
@@ -14,7 +12,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Input;
 using Xamarin.Forms;
-using static QLXayDungModule.Utils.Validation;
 
 namespace QLXayDungModule.ContentPages.PopupPages
 {

@@ -23,7 +23,7 @@ namespace QLXayDungModule.ContentPages.PopupPages
             ObservableCollection<DanhMucSelectedModel> danhmuc,
             string NoiDung,
             List<TepDinhKemResult> file,
-            IXacNhanCongTrinhServiceAPI confirmServiceAPI, IConfigData configData, bool ThamDinh, ICommand command)
+            IXacNhanCongTrinhServiceAPI confirmServiceAPI, IConfigData configData, bool ThamDinh = false, ICommand command = null)
         {
             InitializeComponent();
             // The rejected icon replaces the accepted one only when danhmuc is null and ThamDinh

@@ -22,7 +22,7 @@ namespace QLXayDungModule.ContentPages.PopupPages
         /// <summary>
         /// The command passed in is handed to the view model, not to the page's Command property.
         /// </summary>
-        public PopupUnAcceptView(INavigationService navigation, object suachua, ObservableCollection<DanhMucSelectedModel> danhmuc, string NoiDung, List<ShareXayDung.Models.TepDinhKemResult> FileP, IXacNhanCongTrinhServiceAPI confirmServiceAPI, IConfigData configData, bool ThamDinh , System.Windows.Input.ICommand command)
+        public PopupUnAcceptView(INavigationService navigation, object suachua, ObservableCollection<DanhMucSelectedModel> danhmuc, string NoiDung, List<ShareXayDung.Models.TepDinhKemResult> FileP, IXacNhanCongTrinhServiceAPI confirmServiceAPI, IConfigData configData, bool ThamDinh , System.Windows.Input.ICommand command = null)
         {
             InitializeComponent();
             // All popup state and commands (image list, reason text, confirm, close) live in this

@@ -1,5 +1,4 @@
 using JalleVia.Dependencys;
-using JalleVia.Hubs;
 using JalleVia.Interfaces;
 using MediaManager;
 using Microsoft.AspNet.SignalR.Client;
@@ -17,8 +16,6 @@ using System.Net.Http.Headers;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
-using ShareXayDung.Agrs.QLVPXD;
-using JalleVia.ContentPages.PopupPages;
 using QLXayDungModule.ContentPages.PopupPages;
 
 namespace QLXayDungModule.ContentPages.PopupPages

@@ -1,6 +1,5 @@
 using JalleVia.Dependencys;
 using JalleVia.Extensions;
-using JalleVia.Hubs;
 using JalleVia.Interfaces;
 using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json;
@@ -10,7 +9,6 @@ using QLXayDungModule.Utils;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Services;
-using ShareXayDung.Agrs.QLVPXD;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,10 +1,4 @@
-using JalleVia.Models.DanhSachCaNhan;
-using JalleVia.Models.SuaChuaDuocDuyet;
 using JalleVia.Models.VPTT;
-using JalleVia.Services.SuaChua;
-using JalleVia.ViewModels;
-using JalleVia.ViewModels.Popup;
-using JalleVia.ViewModels.ThongBao;
 using NugetNavigation;
 using Rg.Plugins.Popup.Extensions;
 using System;

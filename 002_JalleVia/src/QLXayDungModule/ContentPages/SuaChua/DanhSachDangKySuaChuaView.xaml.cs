@@ -1,7 +1,3 @@
-using JalleVia.Modules.QLXayDungModule.ViewModel;
-using JalleVia.Modules.QLXayDungModule.WebRequest;
-using JalleVia.Services;
-using JalleVia.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

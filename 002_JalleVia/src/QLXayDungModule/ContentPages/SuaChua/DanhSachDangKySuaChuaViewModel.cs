@@ -1,17 +1,15 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using QLXayDungModule.GlobalVariables;
 using System.Windows.Input;
 using Xamarin.Forms;
-using JalleVia.Modules.QLXayDung.Models;
 using ShareXayDung.Models;
 using QLXayDungModule.ConfigSettings;
 using ShareXayDung.Interfaces;
 using Rg.Plugins.Popup.Services;
 using NugetNavigation;
 using Acr.UserDialogs;
-using SuaChuaResult = JalleVia.Modules.QLXayDung.Models.SuaChuaResult;
+using SuaChuaResult = ShareXayDung.Models.SuaChuaResult;
 
 namespace QLXayDungModule.ContentPages.SuaChua
 {

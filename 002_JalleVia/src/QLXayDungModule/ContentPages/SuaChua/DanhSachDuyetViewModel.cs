@@ -3,20 +3,17 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using JalleVia.Modules.QLXayDung.Models;
-using JalleVia.Modules.QLXayDung.ViewModels.ThamDinh;
 
 using NugetNavigation;
 using QLXayDungModule.ConfigSettings;
 using QLXayDungModule.ContentPages.PopupPages;
-using QLXayDungModule.ContentPages.PopupPages.Media;
 using QLXayDungModule.ContentPages.PopupPages.Media.OpenFiles;
 using QLXayDungModule.Models;
 using QLXayDungModule.Utils;
 using ShareXayDung.Interfaces;
 using ShareXayDung.Models;
 using Xamarin.Forms;
-using SuaChuaResult = JalleVia.Modules.QLXayDung.Models.SuaChuaResult;
+using SuaChuaResult = ShareXayDung.Models.SuaChuaResult;
 
 
 
@@ -327,7 +324,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
                         }
                         else
                         {
-                            configUserDialog.Toast("Gửi không thành công.", ConfigSettings.StyleMessageToast.WARNING);
+                            configUserDialog.Toast("Gửi không thành công.", 2000, 1, ConfigSettings.StyleMessageToast.WARNING);
                         }
                     }
 

@@ -1,5 +1,4 @@
 using ShareXayDung.Models;
-using ShareXayDung.Services;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,14 +10,13 @@ using Xamarin.Forms;
 using Acr.UserDialogs;
 using Rg.Plugins.Popup.Services;
 using NugetNavigation;
-using JalleVia.Modules.QLXayDung.Models;
 using JalleVia.Modules.QLXayDung.ContentPages.PopupPages;
 using QLXayDungModule;
 using QLXayDungModule.Models;
 using QLXayDungModule.Utils;
 using QLXayDungModule.ConfigSettings;
 using QLXayDungModule.ContentPages.PopupPages.Media.OpenFiles;
-using SuaChuaResult = JalleVia.Modules.QLXayDung.Models.SuaChuaResult;
+using SuaChuaResult = ShareXayDung.Models.SuaChuaResult;
 
 namespace QLXayDungModule.ContentPages.SuaChua
 {

@@ -1,11 +1,9 @@
 using MediaManager;
-using MediaManager.Player;
 using NugetNavigation;
 using QLXayDungModule.ConfigSettings;
 using QLXayDungModule.ContentPages.PopupPages;
 using QLXayDungModule.ContentPages.PopupPages.Media.OpenFiles;
 using QLXayDungModule.Models;
-using QLXayDungModule.Resources;
 using QLXayDungModule.Utils;
 using Rg.Plugins.Popup.Services;
 using ShareXayDung.Interfaces;
@@ -18,11 +16,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using JalleVia.Modules.QLXayDung.Models;
-using AppUtil = QLXayDungModule.Utils.AppUtil;
 using Newtonsoft.Json;
 using Path = System.IO.Path;
-using MediaManager.Library;
 
 namespace QLXayDungModule.ContentPages.SuaChua
 {

@@ -18,7 +18,7 @@ namespace JalleVia.Modules.QLXayDung.ContentPages.PopupPages
                                             QLXayDungModule.ConfigSettings.IConfigUserDialog configUserDialog,
                                             IXacNhanCongTrinhServiceAPI confirmServiceAPI,
                                             QLXayDungModule.ConfigSettings.IConfigData configData,
-                                            Models.SuaChuaResult suaChuaResult,
+                                            ShareXayDung.Models.SuaChuaResult suaChuaResult,
                                             ICommand command)
         {
             // InitializeComponent must run first so the compiled XAML exists before BindingContext

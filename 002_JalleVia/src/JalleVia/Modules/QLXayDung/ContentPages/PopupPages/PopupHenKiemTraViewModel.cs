@@ -1,10 +1,7 @@
 using ShareXayDung.Interfaces;
 using ShareXayDung.Models;
-using JalleVia.Modules.QLXayDung.Models;
 using QLXayDungModule;
 using QLXayDungModule.ConfigSettings;
-using QLXayDungModule.Message;
-using QLXayDungModule.Message.Sender;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Windows.Input;
