@@ -11,5 +11,9 @@ namespace ShareXayDung.Enums
         PhanHoi_QLXD = 3,
         LapQuyetDinh_QLXD = 4,
         ThiHanhQuyetDinh_QLXD = 5,
+        CapNhatTinNhan,
+        PhanPhoi,
+        YeuCauNghiepVu,
+        LapQD,
     }
 }

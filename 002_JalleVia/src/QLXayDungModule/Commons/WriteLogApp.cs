@@ -11,7 +11,7 @@ namespace QLXayDungModule.Utils
     /// </summary>
     public static class WriteLogApp
     {
-        public static void ExceptionLog(Exception ex, string className, string methodName)
+        public static void ExceptionLog(this Exception ex, string className, string methodName = null)
         {
             Debug.WriteLine($"{className}.{methodName}: {ex}");
             Crashes.TrackError(ex, new Dictionary<string, string>

@@ -3,7 +3,6 @@ using ShareXayDung.Models;
 using System;
 using QLXayDungModule.Utils;
 using QLXayDungModule.Models;
-using ShareXayDung.Controls;
 using System.Windows.Input;
 using Xamarin.Forms.Xaml;
 

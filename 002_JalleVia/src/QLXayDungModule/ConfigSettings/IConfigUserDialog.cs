@@ -8,7 +8,7 @@ namespace QLXayDungModule.ConfigSettings
     /// </summary>
     public interface IConfigUserDialog
     {
-        void ShowLoading(string message = null, MaskType mask = default(MaskType));
+        void ShowLoading(string message = null, MaskType maskType = default(MaskType));
         void HideLoading();
         void Alert(string title, string message, string cancelText);
         void Toast(string message, int time, int viTri, StyleMessageToast style);

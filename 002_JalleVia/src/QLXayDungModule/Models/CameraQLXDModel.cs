@@ -1,4 +1,5 @@
 using JalleVia.Models;
+using Xamarin.Forms;
 
 namespace QLXayDungModule.Models
 {
@@ -15,8 +16,8 @@ namespace QLXayDungModule.Models
 
         public string PathFile { get; set; }
 
-        private string _imgShow;
-        public string IMGShow { get => _imgShow; set => SetProperty(ref _imgShow, value); }
+        private ImageSource _imgShow;
+        public ImageSource IMGShow { get => _imgShow; set => SetProperty(ref _imgShow, value); }
 
         private string _urlIMG;
         public string UrlIMG { get => _urlIMG; set => SetProperty(ref _urlIMG, value); }

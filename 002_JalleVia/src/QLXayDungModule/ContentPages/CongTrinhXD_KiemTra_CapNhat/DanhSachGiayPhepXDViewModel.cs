@@ -495,7 +495,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                 IsBusy = true;
                 INavigationParameters parameters = new NavigationParameters();
                 string soNha = item.SoNha;
-                string duongID = item.DuongID;
+                long duongID = item.DuongID;
                 string duongName = item.TenDuong;
                 string maPhuong = item.MaPhuongXa;
                 string tenPhuong = item.TenPhuongXa;
@@ -520,7 +520,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                 IsBusy = true;
                 INavigationParameters parameters = new NavigationParameters();
                 string soNha = item.SoNha;
-                string duongID = item.DuongID;
+                long duongID = item.DuongID;
                 string duongName = item.TenDuong;
                 string maPhuong = item.MaPhuongXa;
                 string tenPhuong = item.TenPhuongXa;

@@ -6,6 +6,43 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
 {
     public partial class KiemTraCongTrinhView : ContentPage
     {
+        bool isShowFiles;
+
+        public KiemTraCongTrinhView()
+        {
+            InitializeComponent();
+            BindableLayout.SetItemTemplate(listthuadat, CreateThuaDatTemplate());
+        }
+
+        void Template_CongTrinh_TapXemFile(object sender, System.Collections.Generic.List<string> e)
+        {
+            _lstFile.ListFileSource = e;
+            OnAnimationViewFilesState(true);
+        }
+
+        void TappedCloseXuLy_TappedView(object sender, System.EventArgs e)
+        {
+            OnAnimationViewFilesState(false);
+        }
+
+        async void OnAnimationViewFilesState(bool isShow)
+        {
+            if (isShowFiles == isShow) return;
+            if (isShow)
+            {
+                stackContainFilter.IsVisible = true;
+                _lstFile.IsVisible = true;
+                await _lstFile.ScaleTo(1, 250);
+            }
+            else
+            {
+                await _lstFile.ScaleTo(0, 250);
+                _lstFile.IsVisible = false;
+                stackContainFilter.IsVisible = false;
+            }
+            isShowFiles = isShow;
+        }
+
         /// <summary>
         /// Fields are filled by name after the XAML loads. A name missing from the XAML leaves its
         /// field null, and CreateThuaDatTemplate relies on thuadatview.

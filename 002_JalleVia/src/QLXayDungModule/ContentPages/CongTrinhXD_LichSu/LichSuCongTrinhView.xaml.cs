@@ -1,3 +1,4 @@
+using QLXayDungModule.CommonsView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -6,5 +7,44 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LichSuCongTrinhView : ContentPage
     {
+        private CollectionView giayphepxd, phananhs;
+        private StackLayout stackContainFilter;
+        private Template_ListFile _lstFile;
+        bool isShowFiles;
+
+        public LichSuCongTrinhView()
+        {
+            InitializeComponent();
+        }
+
+        private void Template_CongTrinh_TapXemFile(object sender, System.Collections.Generic.List<string> e)
+        {
+            _lstFile.ListFileSource = e;
+            OnAnimationViewFilesState(true);
+        }
+
+        private void TappedCloseXuLy_TappedView(object sender, System.EventArgs e)
+        {
+            OnAnimationViewFilesState(false);
+        }
+
+        private async void OnAnimationViewFilesState(bool isShow)
+        {
+            if (isShowFiles == isShow)
+                return;
+            if (isShow)
+            {
+                stackContainFilter.IsVisible = true;
+                _lstFile.IsVisible = true;
+                await _lstFile.ScaleTo(1, 250);
+            }
+            else
+            {
+                await _lstFile.ScaleTo(0, 250);
+                _lstFile.IsVisible = false;
+                stackContainFilter.IsVisible = false;
+            }
+            isShowFiles = isShow;
+        }
     }
 }

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Acr.UserDialogs;
 using NugetNavigation;
 using QLXayDungModule.ConfigSettings;
-using QLXayDungModule.ContentPages.XLPhanAnhVPXD_CheckXD;
 using QLXayDungModule.Utils;
 using ShareXayDung.Interfaces;
 using ShareXayDung.Models;

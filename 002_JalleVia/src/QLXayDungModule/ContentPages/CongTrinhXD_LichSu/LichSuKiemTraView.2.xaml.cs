@@ -5,6 +5,35 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
 {
     public partial class LichSuKiemTraView : ContentPage
     {
+        public LichSuKiemTraView()
+        {
+            InitializeComponent();
+            BindableLayout.SetItemTemplate(lstFileBB, new DataTemplate(LoadDataTemplate));
+        }
+
+        /// <summary>Opens the tapped inspection's details over the list.</summary>
+        async void ItemKiemTra_Tapped(object sender, System.EventArgs e)
+        {
+            if (!(((TappedEventArgs)e).Parameter is ShareXayDung.Models.LichSuCongTrinh_GetLichSuKiemTra_Result item)) return;
+            stackContainFilter.IsVisible = true;
+            thongTinKiemTraView.IsVisible = true;
+            await thongTinKiemTraView.ScaleTo(1, 250);
+            await ((LichSuKiemTraViewModel)BindingContext).InitChiTietKiemTra(item.ViPhamID, item.ThongTinKiemTraID);
+        }
+
+        async void TappedClose_TappedView(object sender, System.EventArgs e)
+        {
+            await thongTinKiemTraView.ScaleTo(0, 250);
+            thongTinKiemTraView.IsVisible = false;
+            stackContainFilter.IsVisible = false;
+        }
+
+        void TappedCloseXuLy_TappedView(object sender, System.EventArgs e)
+        {
+            TappedClose_TappedView(sender, e);
+            _lstFile.IsVisible = false;
+        }
+
         object LoadDataTemplate()
         {
             var tapGesture = new TapGestureRecognizer();

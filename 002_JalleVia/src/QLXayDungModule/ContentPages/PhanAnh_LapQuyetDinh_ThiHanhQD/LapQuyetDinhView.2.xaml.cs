@@ -1,6 +1,5 @@
 using QLXayDungModule.Controls;
 using QLXayDungModule.Utils;
-using QLXayDungModule.ViewModels;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 

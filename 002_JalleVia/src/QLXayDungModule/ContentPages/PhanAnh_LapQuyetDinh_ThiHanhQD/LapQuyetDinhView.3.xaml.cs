@@ -13,7 +13,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
 
             // Rows are built in code rather than XAML; each call yields a fresh Grid per item, so
             // the converter and gesture recognizer are never shared between rows.
-            BindableLayout.SetItemTemplate(this.LstDSQD, new DataTemplate(() =>
+            BindableLayout.SetItemTemplate(this.viewXuLyQD, new DataTemplate(() =>
             {
                 var backgroundColorByIndexConverter = new BackgroundColorByIndexConverter();
                 var root = new Grid()
@@ -100,6 +100,41 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
                 return root;
             }));
 
+        }
+
+        void TitleThongTinViPham_Tapped(object sender, System.EventArgs e)
+        {
+            viphamview.IsVisible = !viphamview.IsVisible;
+            lblIconViPham.RotateTo(viphamview.IsVisible ? 45 : 0, 250);
+        }
+
+        void TitleThongTinXuLy_Tapped(object sender, System.EventArgs e)
+        {
+            xulyview.IsVisible = !xulyview.IsVisible;
+            lblIconXuLy.RotateTo(xulyview.IsVisible ? 45 : 0, 250);
+        }
+
+        /// <summary>
+        /// Shows the tapped decision with its files over the page.
+        /// </summary>
+        async void XuLyQD_Tapped(object sender, System.EventArgs e)
+        {
+            if (!(((TappedEventArgs)e).Parameter is Models.XuLyLapQuyetDinhModel item)) return;
+            lblSoQD.Text = "Số quyết định: " + item.SoQuyetDinh + "/" + item.SufixSoQuyetDinh;
+            lblNgayQD.Text = "Ngày quyết định: " + item.NgayXuLy.ToString("dd/MM/yyyy");
+            lblLoaiQD.Text = "Loại quyết định: " + item.LoaiQuyetDinh?.TenLoaiQuyetDinh;
+            lblNoiDung.Text = "Nội dung: " + item.NoiDungXuLy;
+            BindableLayout.SetItemsSource(listFileQD, item.Medias);
+            stackContainFilter.IsVisible = true;
+            detailXuLy.IsVisible = true;
+            await detailXuLy.ScaleTo(1, 250);
+        }
+
+        async void TappedCloseXuLy_TappedView(object sender, System.EventArgs e)
+        {
+            await detailXuLy.ScaleTo(0, 250);
+            detailXuLy.IsVisible = false;
+            stackContainFilter.IsVisible = false;
         }
 
         /// <summary>

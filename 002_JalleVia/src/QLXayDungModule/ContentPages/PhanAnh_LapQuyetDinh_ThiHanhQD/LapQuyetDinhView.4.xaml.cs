@@ -7,7 +7,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD {
         /// Builds one attached-file row; LoadDataTemplate runs once per item, and root must be set
         /// before it is called.
         /// </summary>
-        private sealed class FileItemTemplate {
+        private sealed class FileQuyetDinhTemplate {
             internal LapQuyetDinhView root;
 
             internal object LoadDataTemplate() {

@@ -4,27 +4,26 @@ using System.Windows.Input;
 using FFImageLoading.Forms;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
-using QLXayDungModule.IServices;
 using QLXayDungModule.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Microsoft.AppCenter.Crashes;
-using NugetNavigation.Extension;
-using NugetNavigation.IRegionProvider;
 using QLXayDungModule.CommonsView;
 using QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD;
 using QLXayDungModule.Controls;
 using QLXayDungModule.Models;
-using QLXayDungModule.Models.PhanAnhSoLieu;
-using QLXayDungModule.ServicesApp;
-using QLXayDungModule.Views;
-using Message = NugetNavigation.Message;
 
 namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LapQuyetDinhView : ContentPage
     {
+        private ContentPage contentpage;
+        private Label lblIconViPham, lblIconXuLy, lblSoQD, lblNgayQD, lblLoaiQD, lblNoiDung;
+        private Frame viphamview, detailXuLy;
+        private Grid xulyview;
+        private StackLayout viewTapTin, listmedia, viewXuLyQD, stackContainFilter, listFileQD;
+        private FlexLayout viewButton;
+
         /// <summary>
         /// Builds the page in code. The pop-up and the overlay are added after the main stack, so
         /// they draw above it. Both start hidden, and the pop-up also starts at scale zero.
@@ -36,7 +35,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             contentpage = this;
             Title = "Lập quyết định";
 
-            var rootLayout = new RelativeLayout();
+            Layout<View> rootLayout = new RelativeLayout();
 
             // Main content
             var mainStack = new StackLayout { Spacing = 0 };
@@ -230,7 +229,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
 
             listmedia = new StackLayout { Spacing = 4 };
             listmedia.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("DanhSachMedia"));
-            BindableLayout.SetItemTemplate(listmedia, new DataTemplate(new DanhSachMediaTemplate { root = this }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(listmedia, CreateMediaItemTemplate());
             viewTapTin.Children.Add(listmedia);
             xuLyStack.Children.Add(viewTapTin);
 
@@ -293,7 +292,6 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
                 Spacing = 2
             };
             viewXuLyQD.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("XuLyLapQuyetDinhs"));
-            BindableLayout.SetItemTemplate(viewXuLyQD, new DataTemplate(new XuLyLapQuyetDinhTemplate { root = this }.LoadDataTemplate));
             xuLyStack.Children.Add(viewXuLyQD);
 
             xuLyFrame.Content = xuLyStack;

@@ -10,7 +10,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu {
         private void InitializeComponent() {
             Title = "Lịch sử công trình";
 
-            RelativeLayout rootLayout = new RelativeLayout();
+            Layout<View> rootLayout = new RelativeLayout();
 
             // Tabs
             TabbedView tabbedView = new TabbedView();
@@ -59,11 +59,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu {
             giayphepxd.SetBinding(ItemsView.RemainingItemsThresholdProperty, new Binding("ItemThreshold"));
             giayphepxd.SetBinding(ItemsView.RemainingItemsThresholdReachedCommandProperty, new Binding("ItemThresholdReachedCommand"));
             giayphepxd.ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Vertical) { ItemSpacing = 5d };
-            giayphepxd.ItemTemplate = new DataTemplate(() => {
-                Template_ListGiayPhepXD item = new Template_ListGiayPhepXD();
-                item.SetBinding(Template_ListGiayPhepXD.GoPhanAnhCommandProperty, new Binding("GoPhanAnhCommand"));
-                return item;
-            });
+            giayphepxd.ItemTemplate = LoadDataTemplate();
             giayPhepGrid.Children.Add(giayphepxd);
             rootLayout.Children.Add(giayPhepGrid);
 
@@ -96,11 +92,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu {
             phananhs.SetBinding(ItemsView.RemainingItemsThresholdProperty, new Binding("ItemThreshold_PhanAnh"));
             phananhs.SetBinding(ItemsView.RemainingItemsThresholdReachedCommandProperty, new Binding("ItemThresholdReached_PhanAnhCommand"));
             phananhs.ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Vertical) { ItemSpacing = 5d };
-            phananhs.ItemTemplate = new DataTemplate(() => {
-                Template_ListGiayPhepXD item = new Template_ListGiayPhepXD();
-                item.SetBinding(Template_ListGiayPhepXD.GoPhanAnhCommandProperty, new Binding("GoPhanAnhCommand"));
-                return item;
-            });
+            phananhs.ItemTemplate = new DataTemplate(typeof(LichSuCongTrinhItem));
             phanAnhGrid.Children.Add(phananhs);
             rootLayout.Children.Add(phanAnhGrid);
 
