@@ -7,6 +7,25 @@ namespace QLXayDungModule.ContentPages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardMainView : ContentPage
     {
+        public DashboardMainView()
+        {
+            InitializeComponent();
+            BindableLayout.SetItemTemplate(lstNhacViec, new DataTemplate(LoadDataTemplate));
+        }
+
+        /// <summary>Hands the per-unit tables the view model's commands that open their lists.</summary>
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            if (BindingContext is DashboardMainViewModel viewModel)
+            {
+                capPhepTheoDonVi.SetGoDanhSachCommand(viewModel.CapPhepByDonViCommand);
+                kiemTraTheoDonVi.SetGoDanhSachCommand(viewModel.KiemTraByDonViCommand);
+                khongDangKyMain.SetGoDanhSachCommand(viewModel.KhongDangKyByDonViCommand);
+                quyetDinhTheoDonVi.SetGoDanhSachCommand(viewModel.QuyetDinhByDonViCommand);
+            }
+        }
+
         #region Load Data Template for Phan Anh, Kien Nghi
         /// <summary>
         /// Builds one feedback row as a two-row Grid: a title column that takes the leftover width,

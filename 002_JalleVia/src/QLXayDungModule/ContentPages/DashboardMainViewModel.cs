@@ -8,7 +8,6 @@ using QLXayDungModule.CommonsView.ThongKe_PhanAnhXD;
 using QLXayDungModule.CommonsView.ThongKe_QuyetDinh;
 using QLXayDungModule.ConfigSettings;
 using QLXayDungModule.ContentPages.ThongKe_CapPhepXD;
-using QLXayDungModule.ModuleXayDung.ContentPages.Users;
 using ShareXayDung.Interfaces;
 using ShareXayDung.Models;
 using System;

@@ -1,5 +1,3 @@
-using JalleVia.Common;
-using JalleVia.Converters;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using ShareXayDung.Models;

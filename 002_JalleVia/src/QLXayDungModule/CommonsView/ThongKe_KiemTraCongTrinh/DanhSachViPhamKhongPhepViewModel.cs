@@ -1,9 +1,7 @@
 using Acr.UserDialogs;
 using Rg.Plugins.Popup.Services;
 using NugetNavigation;
-using QLXayDungModule.CommonsView.HoSoMoiCapNhat;
 using QLXayDungModule.ConfigSettings;
-using QLXayDungModule.ContentPages.CongTrinhXayDung;
 using ShareXayDung.Interfaces;
 using ShareXayDung.Models;
 using System;
@@ -13,7 +11,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using QLXayDungModule.ContentPages.ThongKe_CapPhepXD;
 using Xamarin.Forms;
-using QLXayDungModule.ContentPages.CongTrinhDuLieuCu;
 using QLXayDungModule.Utils;
 
 namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh

@@ -1,6 +1,3 @@
-using QLXayDungModule.CommonsViewModel.ThongKe_QuyetDinh;
-using ShareBaseModuleXayDung.CommonsViewModel;
-using ShareXayDung.CommonsView;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

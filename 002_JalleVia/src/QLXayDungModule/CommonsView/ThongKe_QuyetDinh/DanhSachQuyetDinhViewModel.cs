@@ -1,7 +1,6 @@
 using QLXayDungModule.Utils;
 using ShareXayDung.Interfaces;
 using ShareXayDung.Models;
-using ShareXayDung.UserRoles;
 using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics;

@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using Intelligent_traffic;
 using NugetNavigation;
 using ShareXayDung.Models;
 using System;

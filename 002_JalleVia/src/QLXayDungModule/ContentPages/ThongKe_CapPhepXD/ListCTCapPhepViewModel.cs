@@ -10,15 +10,11 @@ using Xamarin.Forms;
 using System.Windows;
 using System.Linq;
 using QLXayDungModule.Utils;
-using static ShareXayDung.Models.DropDownModel;
-using QLXayDungModule.DapperMOLIS_XayDung;
 using FileManager;
 using MediaManager;
 using FFImageLoading;
-using QLXayDungModule.CustomComponents;
 using QLXayDungModule.ConfigSettings;
 using PanCardView;
-using QLXayDungModule.ContentPages.CongTrinhXD;
 using QLXayDungModule.ContentPages.CongTrinhXD_LichSu;
 using Acr.UserDialogs;
 
