@@ -437,7 +437,7 @@ namespace NugetNavigation
 
         static NavigationPage Wrap(Page root)
         {
-            var navigation = new NavigationPage(root);
+            var navigation = new CustomNavigationPage(root);
             Watch(navigation);
             return navigation;
         }

@@ -11,7 +11,7 @@ using JalleVia.Commons.Settings;
 using JalleVia.Dependencys;
 using JalleVia.HttpConnect;
 using JalleVia.Models.Chats;
-using JalleVia.Models.Chats.HttpService;
+using ShareXayDung.Models;
 using JalleVia.Models.Realm_data;
 using JalleVia.Models.SQLite.GiaoViec;
 using JalleVia.Models.SQLite.Login;
@@ -43,7 +43,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ShareXayDung.Interfaces;
 using QLXayDungModule.CallApi;
-using ShareXayDung.Logger;
 using QLXayDungModule.Interfaces;
 using QLXayDungModule.Controls;
 using AppDashBoard.DatabaseOnService;
@@ -67,6 +66,10 @@ namespace JalleVia
         public static bool IsDanhBa = false;
         public static int ScreenHeight { get; set; }
         public static int IsHistory = 0;
+        /// <summary>
+        /// The SQLite database file of the caches; the platform head sets it before the app starts.
+        /// </summary>
+        public static string sqlitepath;
         public static IAppSettings _appSetting;
         public static ConnectServices _connectAPI;
         public static IDependency _dependency;

@@ -6,7 +6,7 @@ namespace JalleVia.Interfaces
     /// </summary>
     public interface IMessageToast
     {
-        void ShowToast(string message, int duration, int gravity, StyleToast style, string backgroundcolor);
+        void ShowToast(string message, int time, int viTri, StyleToast style, string background);
         
         void ShowToast(string message, int time, int viTri, string style, string background);
     }

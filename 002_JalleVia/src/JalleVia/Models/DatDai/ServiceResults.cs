@@ -25,4 +25,20 @@ namespace JalleVia.Models.DatDai
         public int inProcessOnTime { get; set; }
         public string inProcessOnTimeCode { get; set; }
     }
+
+    // The envelopes the land-dossier calls answer in: the result sits under data.
+    public class MapDatDai_Main
+    {
+        public List<Chilrden_Main> data { get; set; }
+    }
+
+    public class MapDatDai_List
+    {
+        public List<Chilrden_List> data { get; set; }
+    }
+
+    public class MapDatDai_Detail
+    {
+        public Chilrden_Detail data { get; set; }
+    }
 }

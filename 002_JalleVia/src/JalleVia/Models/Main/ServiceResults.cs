@@ -378,4 +378,31 @@ namespace JalleVia.Models.Main
     public class listDocument
     {
     }
+
+    // The envelopes the dashboard api answers in: the list sits under one member.
+    public class ThongTinNhacViecbyCodeModel
+    {
+        public List<DanhSachDonThuItem> danhSachDonThu { get; set; }
+    }
+
+    public class LichCT
+    {
+        public List<LichCongTac_Service> listSchedule { get; set; }
+        public int total { get; set; }
+    }
+
+    public class TimKiemHoSo
+    {
+        public List<DanhSachHoSo> danhSachHoSoMotCua { get; set; }
+    }
+
+    public class MapKNTC
+    {
+        public List<ThongKeKNTC> listStatisticDept { get; set; }
+    }
+
+    public class TraCuuVanBan
+    {
+        public List<listDocument> listDocument { get; set; }
+    }
 }

@@ -63,4 +63,10 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
         private string _tenCap;
         public string tenCap { get => _tenCap; set => SetProperty(ref _tenCap, value); }
     }
+
+    // The envelope of the dossier-by-level list.
+    public class MapHoSo
+    {
+        public List<ThongKeIsoList> danhSachHoSoMotCua { get; set; }
+    }
 }

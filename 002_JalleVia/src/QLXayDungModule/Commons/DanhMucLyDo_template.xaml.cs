@@ -1,4 +1,3 @@
-using JalleVia.Abstract;
 using JalleVia.Commons;
 using JalleVia.Extensions;
 using FFImageLoading.Forms;
