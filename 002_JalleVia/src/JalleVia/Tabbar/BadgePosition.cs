@@ -1,5 +1,3 @@
-using Xamarin.Essentials;
-
 namespace JalleVia.Tabbar
 {
     /// <summary>
