@@ -13,8 +13,6 @@ using FFImageLoading.Transformations;
 using JalleVia.Converters;
 
 
-using JalleVia.Data;
-using JalleVia.ModelViews;
 
 namespace JalleVia.CustomCell
 {

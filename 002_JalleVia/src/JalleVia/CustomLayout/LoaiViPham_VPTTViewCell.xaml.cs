@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JalleVia.Models.VPTT;
-using JalleVia.Resources;
 using Microsoft.AppCenter.Crashes;
 
 namespace JalleVia.CustomLayout

@@ -1,19 +1,49 @@
 using System;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
-using Xamarin.Essentials;
-using FensaTia;
-using FensaTia.Xaml;
+using Xamarin.Forms;
 
 namespace JalleVia.Extensions
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChiTietVPTTView : ContentView
     {
-        public ChiTietVPTTView()
-        {
-            InitializeComponent();
-        }
+        private CachedImage imgURL1;
+        private CachedImage imgURL2;
+        private CachedImage imgURL3;
+        private Label lblBaoCaoSauXL;
+        private Label lblChuyen;
+        private Label lblChuyenQD;
+        private Label lblNgayBaoCao;
+        private Label lblPhanHoi;
+        private Label lblQuanTamIcon;
+        private Label lblQuanTamText;
+        private Label lblSoBB;
+        private Label lblSoQD;
+        private Label lblTinhTrang;
+        private Label lblXuLyBB;
+        private Label lbl_diachi;
+        private Label lbl_hanhvi;
+        private Label lblnoidung;
+        private Label lblthongtin;
+        private Grid noiDungXuLy;
+        private Span spanBaoCao;
+        private Span spanBaoCaoSauXL;
+        private Span spanChuyen;
+        private Span spanChuyenQD;
+        private Span spanNgayBB;
+        private Span spanNgayBaoCao;
+        private Span spanNgayQD;
+        private Span spanNoiDung;
+        private Span spanPhanHoi;
+        private Span spanSoBB;
+        private Span spanSoQD;
+        private Span spanTenLoaiVP;
+        private Span spanThoiGian;
+        private Span spanThongTin;
+        private Span spanViTri;
+        private Span spanXuLyBB;
+        private StackLayout stackPhanHoi;
+        private StackLayout stackSoBB;
 
         /// <summary>
         /// Built in code; resources "MaterialIcons" and the label and span styles must exist in the

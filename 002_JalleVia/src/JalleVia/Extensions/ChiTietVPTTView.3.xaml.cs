@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using JalleVia.Class;
 using JalleVia.Models.VPTT;
 using Syncfusion.SfChart.XForms;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using JalleVia.Models.VPTT;
 using System;
-using Xamarin.Essentials;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

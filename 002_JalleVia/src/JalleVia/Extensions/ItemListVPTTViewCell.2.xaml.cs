@@ -1,7 +1,6 @@
 using JalleVia.Commons;
 using JalleVia.Models.VPTT;
 using System.Windows.Input;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

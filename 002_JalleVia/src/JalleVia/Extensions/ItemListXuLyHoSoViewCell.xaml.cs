@@ -2,10 +2,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JalleVia.Models.Main;
-using JalleVia.Resources;
-using JalleVia.Views.ListHoSo;
 using System.Windows.Input;
-using ShareXayDung.Extensions;
 
 namespace JalleVia.Extensions
 {

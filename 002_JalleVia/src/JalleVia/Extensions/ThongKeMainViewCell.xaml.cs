@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 namespace JalleVia.Extensions
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Extensions\\ThongKeMainViewCell.xaml")]
 	public partial class ThongKeMainViewCell : ViewCell
 	{
         /// <summary>

@@ -1,4 +1,3 @@
-using JalleVia.Resources;
 using ShareXayDung.Models;
 using System;
 using System.Collections.Generic;

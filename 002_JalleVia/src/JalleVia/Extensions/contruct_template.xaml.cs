@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using ShareXayDung.Models;
-using ShareXayDung.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -5,12 +5,6 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using ShareXayDung;
 using Newtonsoft.Json;
-using QLXayDungModule.MyModels.Signalr;
-using static QLXayDungModule.MyModels.ModelsView;
-using QLXayDungModule.MyModels;
-using AkavacheService;
-using NugetNavigation.Controls;
-using Acr.UserDialogs;
 using Newtonsoft.Json.Serialization;
 namespace QLXayDungModule.CommonsView
 {

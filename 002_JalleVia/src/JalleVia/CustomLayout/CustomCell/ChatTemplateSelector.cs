@@ -1,4 +1,5 @@
 using JalleVia.Models.Chats;
+using JalleVia.CustomCell;
 using Xamarin.Forms;
 
 namespace JalleVia.CustomLayout.CustomCell

@@ -5,6 +5,28 @@ using Xamarin.Forms;
 namespace JalleVia.Extensions {
 
     public partial class ItemListVPTTViewCell : ViewCell {
+        private Button btnChat;
+        private Button btnChiTiet;
+        private Button btnXuLy;
+        private Frame frameTinhTrang;
+        private Grid gridChuyen;
+        private Grid gridPhanHoi;
+        private CachedImage imgURL;
+        private Label lblBaoCaoSauXL;
+        private Label lblNoiDungPA;
+        private Label lblSoBB;
+        private Label lblSoQD;
+        private Label lblTenLoaiVP;
+        private Label lblThoiGian;
+        private Label lblTinhTrang;
+        private Label lblViTri;
+        private Label lblfileBB;
+        private Label lblfileBCSauXL;
+        private Label lblfileQD;
+        private Span spanChuyen;
+        private Span spanPhanHoi;
+        private StackLayout stlNoiDungPA;
+
         private void InitializeComponent() {
             ResourceDictionary resources = Application.Current.Resources;
             Color buttonTextColor = Color.FromHex("#757575");
