@@ -6,6 +6,7 @@ namespace ShareXayDung.Enums
     public enum LoaiViPhamXayDung
     {
         XDKP,
-        XDSP
+        XDSP,
+        xu_phat_khong_phep
     }
 }

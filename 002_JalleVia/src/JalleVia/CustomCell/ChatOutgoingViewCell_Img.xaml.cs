@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using NugetNavigation;
-using static JalleVia.Models.Chats.ProcessTimeLineModels;
 
 using FFImageLoading.Cache;
 using FFImageLoading.Transformations;

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms.Xaml;
-using JalleVia.Models.PA.model;
 
 namespace JalleVia.CustomLayout
 {

@@ -1,5 +1,4 @@
 using JalleVia.Extensions;
-using JalleVia.Models.ThucThiPhapLuat;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -354,5 +354,368 @@ namespace QLXayDungModule.CommonsView
         public static BindableProperty GiayPhepXayDungIDProperty =
             BindableProperty.Create(nameof(GiayPhepXayDungID), typeof(long), typeof(Template_CongTrinh), default(long),
                 defaultBindingMode: BindingMode.OneWay);
+
+        /// <summary>
+        /// Raised when a file link is tapped, with the files of that link (permit, drawings,
+        /// record, decision or enforced decision); the page shows them.
+        /// </summary>
+        public event EventHandler<List<string>> TapXemFile;
+
+        public string SoTo
+        {
+            get => (string)GetValue(SoToProperty);
+            set => SetValue(SoToProperty, value);
+        }
+
+        public string SoThua
+        {
+            get => (string)GetValue(SoThuaProperty);
+            set => SetValue(SoThuaProperty, value);
+        }
+
+        public string SoGiayPhep
+        {
+            get => (string)GetValue(SoGiayPhepProperty);
+            set => SetValue(SoGiayPhepProperty, value);
+        }
+
+        public string ChuDauTu
+        {
+            get => (string)GetValue(ChuDauTuProperty);
+            set => SetValue(ChuDauTuProperty, value);
+        }
+
+        public string SoQuyetDinh
+        {
+            get => (string)GetValue(SoQuyetDinhProperty);
+            set => SetValue(SoQuyetDinhProperty, value);
+        }
+
+        public string SoBienBan
+        {
+            get => (string)GetValue(SoBienBanProperty);
+            set => SetValue(SoBienBanProperty, value);
+        }
+
+        public string DiaChi
+        {
+            get => (string)GetValue(DiaChiProperty);
+            set => SetValue(DiaChiProperty, value);
+        }
+
+        public string SoLuotKiemTra
+        {
+            get => (string)GetValue(SoLuotKiemTraProperty);
+            set => SetValue(SoLuotKiemTraProperty, value);
+        }
+
+        public string NgayKiemTraCuoi
+        {
+            get => (string)GetValue(NgayKiemTraCuoiProperty);
+            set => SetValue(NgayKiemTraCuoiProperty, value);
+        }
+
+        public string DienTich
+        {
+            get => (string)GetValue(DienTichProperty);
+            set => SetValue(DienTichProperty, value);
+        }
+
+        public string DienTichDat
+        {
+            get => (string)GetValue(DienTichDatProperty);
+            set => SetValue(DienTichDatProperty, value);
+        }
+
+        public DateTime NgayCap
+        {
+            get => (DateTime)GetValue(NgayCapProperty);
+            set => SetValue(NgayCapProperty, value);
+        }
+
+        public DateTime NgayKhoiCong
+        {
+            get => (DateTime)GetValue(NgayKhoiCongProperty);
+            set => SetValue(NgayKhoiCongProperty, value);
+        }
+
+        public DateTime NgayHoanThanh
+        {
+            get => (DateTime)GetValue(NgayHoanThanhProperty);
+            set => SetValue(NgayHoanThanhProperty, value);
+        }
+
+        public List<string> FileGiayPhep
+        {
+            get => (List<string>)GetValue(FileGiayPhepProperty);
+            set => SetValue(FileGiayPhepProperty, value);
+        }
+
+        public List<string> FileBanVe
+        {
+            get => (List<string>)GetValue(FileBanVeProperty);
+            set => SetValue(FileBanVeProperty, value);
+        }
+
+        public List<string> FileBienBan
+        {
+            get => (List<string>)GetValue(FileBienBanProperty);
+            set => SetValue(FileBienBanProperty, value);
+        }
+
+        public List<string> FileQuyetDinh
+        {
+            get => (List<string>)GetValue(FileQuyetDinhProperty);
+            set => SetValue(FileQuyetDinhProperty, value);
+        }
+
+        public List<string> FileThiHanhQD
+        {
+            get => (List<string>)GetValue(FileThiHanhQDProperty);
+            set => SetValue(FileThiHanhQDProperty, value);
+        }
+
+        public DateTime NgayKiemTra
+        {
+            get => (DateTime)GetValue(NgayKiemTraProperty);
+            set => SetValue(NgayKiemTraProperty, value);
+        }
+
+        public DateTime NgayBienBan
+        {
+            get => (DateTime)GetValue(NgayBienBanProperty);
+            set => SetValue(NgayBienBanProperty, value);
+        }
+
+        public DateTime NgayQuyetDinh
+        {
+            get => (DateTime)GetValue(NgayQuyetDinhProperty);
+            set => SetValue(NgayQuyetDinhProperty, value);
+        }
+
+        public DateTime NgayThiHanhQD
+        {
+            get => (DateTime)GetValue(NgayThiHanhQDProperty);
+            set => SetValue(NgayThiHanhQDProperty, value);
+        }
+
+        public string NoiDung
+        {
+            get => (string)GetValue(NoiDungProperty);
+            set => SetValue(NoiDungProperty, value);
+        }
+
+        public string TinhTrang
+        {
+            get => (string)GetValue(TinhTrangProperty);
+            set => SetValue(TinhTrangProperty, value);
+        }
+
+        public ICommand XemListKiemTraCommand
+        {
+            get => (ICommand)GetValue(XemListKiemTraCommandProperty);
+            set => SetValue(XemListKiemTraCommandProperty, value);
+        }
+
+        public ICommand XemListPhanAnhCommand
+        {
+            get => (ICommand)GetValue(XemListPhanAnhCommandProperty);
+            set => SetValue(XemListPhanAnhCommandProperty, value);
+        }
+
+        public bool IsShowSoLuotPhanAnh
+        {
+            get => (bool)GetValue(IsShowSoLuotPhanAnhProperty);
+            set => SetValue(IsShowSoLuotPhanAnhProperty, value);
+        }
+
+        public int SoLuotPhanAnh
+        {
+            get => (int)GetValue(SoLuotPhanAnhProperty);
+            set => SetValue(SoLuotPhanAnhProperty, value);
+        }
+
+        public long GiayPhepXayDungID
+        {
+            get => (long)GetValue(GiayPhepXayDungIDProperty);
+            set => SetValue(GiayPhepXayDungIDProperty, value);
+        }
+
+        private static void SoGiayPhepPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowText(((Template_CongTrinh)bindable).lbl_sogiayphep, null, (string)newValue);
+        }
+
+        private static void ChuDauTuPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowText(((Template_CongTrinh)bindable).lbl_chudautu, ((Template_CongTrinh)bindable).span_chudautu, (string)newValue);
+        }
+
+        private static void SoQuyetDinhPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowText(((Template_CongTrinh)bindable).lbl_soquyetdinh, ((Template_CongTrinh)bindable).span_soquyetdinh, (string)newValue);
+        }
+
+        private static void SoBienBanPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowText(((Template_CongTrinh)bindable).lbl_sobienban, ((Template_CongTrinh)bindable).span_sobienban, (string)newValue);
+        }
+
+        private static void DiaChiPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowText(((Template_CongTrinh)bindable).lbl_diachi, null, (string)newValue);
+        }
+
+        private static void SoLuotKiemTraPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowText(((Template_CongTrinh)bindable).viewThongTinKiemTra, ((Template_CongTrinh)bindable).span_SoLuotKiemTra, (string)newValue);
+        }
+
+        private static void NgayKiemTraCuoiPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ((Template_CongTrinh)bindable).span_NgayKiemTraCuoi.Text = (string)newValue;
+        }
+
+        private static void DienTichPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowText(((Template_CongTrinh)bindable).lbl_dientich, ((Template_CongTrinh)bindable).span_dientich, (string)newValue);
+        }
+
+        private static void DienTichDatPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowText(((Template_CongTrinh)bindable).lbl_dientichdat, ((Template_CongTrinh)bindable).span_dientichdat, (string)newValue);
+        }
+
+        private static void NgayCapPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowDate(((Template_CongTrinh)bindable).lbl_ngaycap, ((Template_CongTrinh)bindable).span_ngaycap, (DateTime)newValue);
+        }
+
+        private static void NgayKhoiCongPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowDate(((Template_CongTrinh)bindable).lbl_ngaykhoicong, ((Template_CongTrinh)bindable).span_ngaykhoicong, (DateTime)newValue);
+        }
+
+        private static void NgayHoanThanhPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowDate(((Template_CongTrinh)bindable).lbl_ngayhoanthanh, ((Template_CongTrinh)bindable).span_ngayhoanthanh, (DateTime)newValue);
+        }
+
+        private static void FileGiayPhepPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ((Template_CongTrinh)bindable).grid_filegiayphep.IsVisible = ((List<string>)newValue)?.Count > 0;
+        }
+
+        private static void FileBanVePropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ((Template_CongTrinh)bindable).grid_filebanve.IsVisible = ((List<string>)newValue)?.Count > 0;
+        }
+
+        private static void FileBienBanPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ((Template_CongTrinh)bindable).grid_filebienban.IsVisible = ((List<string>)newValue)?.Count > 0;
+        }
+
+        private static void FileQuyetDinhPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ((Template_CongTrinh)bindable).grid_filequyetdinh.IsVisible = ((List<string>)newValue)?.Count > 0;
+        }
+
+        private static void FileThiHanhQDPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ((Template_CongTrinh)bindable).grid_filethihanhqd.IsVisible = ((List<string>)newValue)?.Count > 0;
+        }
+
+        private static void NgayKiemTraPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowDate(((Template_CongTrinh)bindable).lbl_ngaykiemtra, ((Template_CongTrinh)bindable).span_ngaykiemtra, (DateTime)newValue);
+        }
+
+        private static void NgayBienBanPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowDate(((Template_CongTrinh)bindable).lbl_ngaybienban, ((Template_CongTrinh)bindable).span_ngaybienban, (DateTime)newValue);
+        }
+
+        private static void NgayQuyetDinhPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowDate(((Template_CongTrinh)bindable).lbl_ngayquyetdinh, ((Template_CongTrinh)bindable).span_ngayquyetdinh, (DateTime)newValue);
+        }
+
+        private static void NgayThiHanhQDPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowDate(((Template_CongTrinh)bindable).lbl_ngaythihanhqd, ((Template_CongTrinh)bindable).span_ngaythihanhqd, (DateTime)newValue);
+        }
+
+        private static void NoiDungPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowText(((Template_CongTrinh)bindable).lbl_noidung, null, (string)newValue);
+        }
+
+        private static void TinhTrangPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ShowText(((Template_CongTrinh)bindable).lbl_tinhtrang, null, (string)newValue);
+        }
+
+        /// <summary>
+        /// A null or empty value hides the row; any other text shows it, in the value span when
+        /// the row has one, else as the row's own text.
+        /// </summary>
+        private static void ShowText(View row, Span span, string value)
+        {
+            row.IsVisible = !string.IsNullOrEmpty(value);
+            if (span != null)
+            {
+                span.Text = value;
+            }
+            else if (row is Label label)
+            {
+                label.Text = value;
+            }
+        }
+
+        /// <summary>
+        /// A date that was never set (the minimum date) hides the row; any other shows it as
+        /// dd/MM/yyyy.
+        /// </summary>
+        private static void ShowDate(Label row, Span span, DateTime value)
+        {
+            row.IsVisible = value != default(DateTime);
+            span.Text = value.ToString("dd/MM/yyyy");
+        }
+
+        /// <summary>
+        /// Hands the files of the tapped link to TapXemFile.
+        /// </summary>
+        private void ShowListFile_Tapped(object sender, EventArgs e)
+        {
+            List<string> files = null;
+            if (sender == grid_filegiayphep)
+                files = FileGiayPhep;
+            else if (sender == grid_filebanve)
+                files = FileBanVe;
+            else if (sender == grid_filebienban)
+                files = FileBienBan;
+            else if (sender == grid_filequyetdinh)
+                files = FileQuyetDinh;
+            else if (sender == grid_filethihanhqd)
+                files = FileThiHanhQD;
+            TapXemFile?.Invoke(this, files);
+        }
+
+        /// <summary>
+        /// Opens the inspections of this permit through XemListKiemTraCommand.
+        /// </summary>
+        private void ShowListKiemTra_Tapped(object sender, EventArgs e)
+        {
+            XemListKiemTraCommand?.Execute(GiayPhepXayDungID);
+        }
+
+        /// <summary>
+        /// Opens the complaints about this permit through XemListPhanAnhCommand.
+        /// </summary>
+        private void ShowListPhanAnh_TappedView(object sender, EventArgs e)
+        {
+            XemListPhanAnhCommand?.Execute(GiayPhepXayDungID);
+        }
     }
 }
