@@ -7,8 +7,17 @@ using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Extensions
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class contruct_template : ContentView
 	{
+        /// <summary>
+        /// The card of one repair registration; its fields come in through the properties below.
+        /// </summary>
+        public contruct_template()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Nullable DateTime with no explicit default, so the property starts as null; the changed
         /// handler only runs once a page assigns a different value.
@@ -120,6 +129,309 @@ namespace JalleVia.Extensions
         /// </summary>
         public static readonly BindableProperty TappedCommandParamProperty = BindableProperty.Create<contruct_template, object>(w => w.TappedCommandParam, default(object), BindingMode.TwoWay);
 
+        public DateTime? NgayCap
+        {
+            get => (DateTime?)GetValue(NgayCapProperty);
+            set => SetValue(NgayCapProperty, value);
+        }
 
+        public string SoGP
+        {
+            get => (string)GetValue(SoGPProperty);
+            set => SetValue(SoGPProperty, value);
+        }
+
+        public string CDT
+        {
+            get => (string)GetValue(CDTProperty);
+            set => SetValue(CDTProperty, value);
+        }
+
+        public bool BtnUnAcceptIsvisible
+        {
+            get => (bool)GetValue(BtnUnAcceptIsvisibleProperty);
+            set => SetValue(BtnUnAcceptIsvisibleProperty, value);
+        }
+
+        public string DiaChi
+        {
+            get => (string)GetValue(DiaChiProperty);
+            set => SetValue(DiaChiProperty, value);
+        }
+
+        public DateTime? NgayKiemTraGan
+        {
+            get => (DateTime?)GetValue(NgayKiemTraGanProperty);
+            set => SetValue(NgayKiemTraGanProperty, value);
+        }
+
+        public string SoLanKT
+        {
+            get => (string)GetValue(SoLanKTProperty);
+            set => SetValue(SoLanKTProperty, value);
+        }
+
+        public DateTime? NgayKiemTraKe
+        {
+            get => (DateTime?)GetValue(NgayKiemTraKeProperty);
+            set => SetValue(NgayKiemTraKeProperty, value);
+        }
+
+        public DateTime? NgayDanhGiaGanNhat
+        {
+            get => (DateTime?)GetValue(NgayDanhGiaGanNhatProperty);
+            set => SetValue(NgayDanhGiaGanNhatProperty, value);
+        }
+
+        public DateTime? NgayKhoiCong
+        {
+            get => (DateTime?)GetValue(NgayKhoiCongProperty);
+            set => SetValue(NgayKhoiCongProperty, value);
+        }
+
+        public bool isvisibleFileOne
+        {
+            get => (bool)GetValue(isvisibleFileOneProperty);
+            set => SetValue(isvisibleFileOneProperty, value);
+        }
+
+        public bool isvisibleFileTwo
+        {
+            get => (bool)GetValue(isvisibleFileTwoProperty);
+            set => SetValue(isvisibleFileTwoProperty, value);
+        }
+
+        public string NoiDungHenXacMinh
+        {
+            get => (string)GetValue(NoiDungHenXacMinhProperty);
+            set => SetValue(NoiDungHenXacMinhProperty, value);
+        }
+
+        public string MaTinhTrang
+        {
+            get => (string)GetValue(MaTinhTrangProperty);
+            set => SetValue(MaTinhTrangProperty, value);
+        }
+
+        private static void NgayCapPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowDate(view.lbl_ngaycap, view.span_ngaycap, (DateTime?)newValue);
+        }
+
+        private static void SoGPPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.lbl_sogp, view.span_sogp, (string)newValue);
+        }
+
+        private static void CDTPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.lbl_cdt, view.span_cdt, (string)newValue);
+        }
+
+        private static void DetailPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            view.lbl_detail.Text = (string)newValue;
+        }
+
+        private static void DetailIsvisiblePropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            view.lbl_detail.IsVisible = (bool)newValue;
+        }
+
+        private static void BtnUnAcceptIsvisiblePropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            view.btn_second.IsVisible = (bool)newValue;
+        }
+
+        private static void DiaChiPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.dc_text, null, (string)newValue);
+        }
+
+        private static void NgayKiemTraGanPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowDate(view.lbl_ngaykiemtragan, view.span_ngaykiemtragan, (DateTime?)newValue);
+        }
+
+        private static void SoLanKTPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.lbl_solankt, view.span_solankt, (string)newValue);
+        }
+
+        private static void NgayKiemTraKePropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowDate(view.lbl_ngaykiemtrake, view.span_ngaykiemtrake, (DateTime?)newValue);
+        }
+
+        private static void NgayDanhGiaGanNhatPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowDate(view.lbl_ngaydanhgia, view.span_ngaydanhgia, (DateTime?)newValue);
+        }
+
+        private static void NKCPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowDate(view.lbl_ngaykhoicong, view.span_ngaykhoicong, (DateTime?)newValue);
+        }
+
+        private static void NHTPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowDate(view.lbl_ngayhoanthanh, view.span_ngayhoanthanh, (DateTime?)newValue);
+        }
+
+        private static void NDDKPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.lbl_nddk, view.span_nddk, (string)newValue);
+        }
+
+        private static void TenTinhTrangPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.lbl_tinhtrang, null, (string)newValue);
+        }
+
+        private static void NgayTaoPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.lbl_ngaytao, view.span_ngaytao, (string)newValue);
+        }
+
+        private static void SoToPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.lbl_soto, view.span_soto, (string)newValue);
+        }
+
+        private static void SoThuaPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.lbl_sothua, view.span_sothua, (string)newValue);
+        }
+
+        private static void file_tittle1PropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            view.lbl_file1.Text = (string)newValue;
+        }
+
+        private static void isvisibleFileOnePropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            view.lbl_file1.IsVisible = (bool)newValue;
+        }
+
+        private static void isvisibleFileTwoPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            view.lbl_file2.IsVisible = (bool)newValue;
+        }
+
+        private static void file_tittle2PropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            view.lbl_file2.Text = (string)newValue;
+        }
+
+        private static void First_ButtonPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.btn_first, null, (string)newValue);
+        }
+
+        private static void Second_ButtonPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.btn_second, null, (string)newValue);
+        }
+
+        private static void Button3TitlePropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.btn_3, null, (string)newValue);
+        }
+
+        private static void Update_ButtonPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.btn_update, null, (string)newValue);
+        }
+
+        private static void NoiDungHenXacMinhChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            ShowText(view.lbl_henxacminh, view.span_henxacminh, (string)newValue);
+        }
+
+        /// <summary>
+        /// The repair items, one row each (name, note, and the appraisal result once there is
+        /// one); their heading shows only when there are items, and the rows while isShowHangMuc.
+        /// </summary>
+        private static void DSHangMucPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            var items = (List<HangMucModel>)newValue;
+            view.lbl_hangmuc.IsVisible = items?.Count > 0;
+            BindableLayout.SetItemTemplate(view.stack_hangmuc, new DataTemplate(new buk().LoadDataTemplate));
+            BindableLayout.SetItemsSource(view.stack_hangmuc, items);
+        }
+
+        /// <summary>
+        /// The status code colours the status: approved by the leader (LDD) green, cancelled (HUY)
+        /// or not handled (KGQ) red, any other the primary colour.
+        /// </summary>
+        private static void MaTinhTrangPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = (contruct_template)bindable;
+            switch ((string)newValue)
+            {
+                case "LDD":
+                    view.lbl_tinhtrang.TextColor = (Color)Application.Current.Resources["ColorGreen"];
+                    break;
+                case "HUY":
+                case "KGQ":
+                    view.lbl_tinhtrang.TextColor = (Color)Application.Current.Resources["ColorRed"];
+                    break;
+                default:
+                    view.lbl_tinhtrang.TextColor = (Color)Application.Current.Resources["ColorPrimary"];
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// A null or empty value hides the row; any other text shows it, in the value span when
+        /// the row has one, else as the row's (or button's) own text.
+        /// </summary>
+        private static void ShowText(View row, Span span, string value)
+        {
+            row.IsVisible = !string.IsNullOrEmpty(value);
+            if (span != null)
+                span.Text = value;
+            else if (row is Label label)
+                label.Text = value;
+            else if (row is Button button)
+                button.Text = value;
+        }
+
+        /// <summary>
+        /// No date hides the row; a date shows as dd/MM/yyyy.
+        /// </summary>
+        private static void ShowDate(Label row, Span span, DateTime? value)
+        {
+            row.IsVisible = value.HasValue;
+            span.Text = value?.ToString("dd/MM/yyyy");
+        }
     }
 }

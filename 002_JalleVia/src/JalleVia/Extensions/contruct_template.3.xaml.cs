@@ -3,8 +3,6 @@ using System;
 using JalleVia.Converters;
 using JalleVia.Extensions.Templates.StyleTemplates;
 
-using ShareXayDung.PostEventWebService;
-
 using Xamarin.Forms;
 
 namespace JalleVia.Extensions
