@@ -6,15 +6,12 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using NugetNavigation;
-using static JalleVia.Models.Chats.ProcessTimeLineModels;
 
 using FFImageLoading.Cache;
 using FFImageLoading.Transformations;
 using JalleVia.Converters;
 
 
-using JalleVia.Data;
-using JalleVia.ModelViews;
 
 namespace JalleVia.CustomCell
 {
