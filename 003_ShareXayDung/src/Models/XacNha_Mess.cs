@@ -154,7 +154,7 @@ namespace ShareXayDung.Models
 
     public class App_CheckUserNameIsFirst_Result
     {
-        public long User_PortalID { get; set; }
+        public int? User_PortalID { get; set; }
 
         public string RoleName { get; set; }
 
@@ -189,6 +189,13 @@ namespace ShareXayDung.Models
         public string MaPhuongXa { get; set; }
 
         public int QuanHuyenID { get; set; }
+
+        public int? PhongBanID { get; set; }
+
+        public string RoleNameXayDung { get; set; }
+
+        /// <summary>The HTTP status of the check, set by the caller (ConnectServices.CheckLoginByUserName).</summary>
+        public string StatusCode { get; set; }
     }
 
     /// <summary>

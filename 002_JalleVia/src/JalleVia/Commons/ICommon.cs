@@ -64,8 +64,8 @@ namespace JalleVia.Commons
         /// </summary>
         void Toast(
             string message,
-            int time, 
-            int viTri,
+            int time = 2000, 
+            int viTri = 3,
             string style = "", 
             string background = "");
 

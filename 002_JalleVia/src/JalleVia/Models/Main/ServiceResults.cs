@@ -78,6 +78,13 @@ namespace JalleVia.Models.Main
 
     public class ChartDataModel
     {
+        public ChartDataModel(string name, double value)
+        {
+            Name = name;
+            Value = value;
+        }
+        public string Name { get; set; }
+        public double Value { get; set; }
     }
 
     public class DanhBaObject : ObservableProperty
@@ -117,6 +124,17 @@ namespace JalleVia.Models.Main
 
     public class DanhSachDonThuItem
     {
+        public string maHoSo { get; set; }
+        public string soBienNhan { get; set; }
+        public string soBienNhanSapXep { get; set; }
+        public string tenLoaiDon { get; set; }
+        public string phongTiepNhan { get; set; }
+        public string nguoiXuLy { get; set; }
+        public string ngayNhan { get; set; }
+        public string ngayHenTra { get; set; }
+        public string ngayHoanThanh { get; set; }
+        public string tenTrangThai { get; set; }
+        public string trichYeu { get; set; }
     }
 
     public class DanhSachHoSo
@@ -180,6 +198,12 @@ namespace JalleVia.Models.Main
         public string ThanhPhanThamDuRutGon { get => _thanhPhanThamDuRutGon; set => SetProperty(ref _thanhPhanThamDuRutGon, value); }
     }
 
+    public class LichCT
+    {
+        public int total { get; set; }
+        public List<LichCongTac_Service> listSchedule { get; set; }
+    }
+
     public class ListFile
     {
         public string name { get; set; }
@@ -213,11 +237,14 @@ namespace JalleVia.Models.Main
         public string quaHanCode { get; set; }
     }
 
-    public class NhacViecXLCaNhanModel
+    public class NhacViecXLCaNhanModel : ObservableProperty
     {
-        public int cd { get; set; }
-        public string hsmc { get; set; }
-        public string kntc { get; set; }
+        private int _cd;
+        public int cd { get => _cd; set => SetProperty(ref _cd, value); }
+        private string _hsmc;
+        public string hsmc { get => _hsmc; set => SetProperty(ref _hsmc, value); }
+        private string _kntc;
+        public string kntc { get => _kntc; set => SetProperty(ref _kntc, value); }
     }
 
     public class NhacViec_KNTC_Tong
@@ -290,6 +317,12 @@ namespace JalleVia.Models.Main
         public int ConHan { get; set; }
         public long linhVucID { get; set; }
         public int QuaHan { get; set; }
+    }
+
+    public class ThongTinNhacViecbyCodeModel
+    {
+        public int tongSo { get; set; }
+        public List<DanhSachDonThuItem> danhSachDonThu { get; set; }
     }
 
     public class ThongKeNhacViec

@@ -12,6 +12,7 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
         public bool? isDefault { get; set; }
         public DateTime? NgayBatDau { get; set; }
         public DateTime? NgayKetThuc { get; set; }
+        public string TenThoiGian { get; set; }
     }
 
     public class ThongKeHoSo_DungHan

@@ -4,7 +4,6 @@ using JalleVia.HttpConnect;
 using JalleVia.Models;
 using JalleVia.Models.CaiDat;
 using JalleVia.Models.Main;
-using JalleVia.Models.MucDoHaiLong;
 using JalleVia.Models.SQLite.SettingModule;
 using JalleVia.Models.ThongKeHSDaXuLy;
 using JalleVia.Views.ThongKe;

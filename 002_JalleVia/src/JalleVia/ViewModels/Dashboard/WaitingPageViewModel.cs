@@ -9,7 +9,7 @@ using NugetNavigation;
 using System.Diagnostics;
 using JalleVia.Models.SQLite.SettingModule;
 using JalleVia.Models.Main;
-using JalleVia.Models.Member;
+using ShareXayDung.Models;
 using JalleVia.ViewModels.MenuLeft;
 using Acr.UserDialogs;
 using Xamarin.Forms;

@@ -1,6 +1,6 @@
 using JalleVia.Commons;
 using JalleVia.Commons.Settings;
-using JalleVia.Models.Member;
+using ShareXayDung.Models;
 using JalleVia.Models.SQLite.Login;
 using NugetNavigation;
 using Plugin.Connectivity;

@@ -3,7 +3,7 @@ using JalleVia.Commons.Settings;
 using JalleVia.HttpConnect;
 using JalleVia.Interfaces;
 using JalleVia.Models;
-using JalleVia.Models.CaiDat;
+using JalleVia.Models.Main;
 using JalleVia.Models.Member;
 using JalleVia.Models.SQLite.Login;
 using JalleVia.ViewModels.CaiDat;

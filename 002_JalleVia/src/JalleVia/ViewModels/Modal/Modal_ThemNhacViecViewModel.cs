@@ -2,9 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using JalleVia.Base;
 using JalleVia.Commons;
-using JalleVia.Helper;
 using Microsoft.AppCenter.Crashes;
 using NugetNavigation;
 using Plugin.Calendars;
@@ -384,6 +382,17 @@ namespace JalleVia.ViewModels.Modal
 
         public Modal_ThemNhacViecViewModel(INavigationService navigationServices) : base(navigationServices)
         {
+            _calendar = new Calendar();
+            _event = new CalendarEvent();
+            _reminders = new CalendarEventReminder();
+            _event.Reminders = new ObservableCollection<CalendarEventReminder>();
+            Title = "Thêm mới nhắc việc";
+            ButtomText = "Thêm";
+            NgayBatDau = DateTime.Now.Date;
+            GioBatDau = DateTime.Now.TimeOfDay;
+            ThemPikerItem();
+            ThemRecurringItem();
+            GetLoaiThongBao();
         }
 
         /// <summary>
@@ -479,5 +488,6 @@ namespace JalleVia.ViewModels.Modal
         public string ImageURL { get; set; }
         public ImageSource VideoThumb { get; set; }
         public string LoaiFile { get; set; }
+        public Command XemFile { get; set; }
     }
 }

@@ -1,4 +1,3 @@
-using JalleVia.Base;
 using JalleVia.Models.Main;
 using NugetNavigation;
 using System;

@@ -1,6 +1,5 @@
 using JalleVia.Models;
 using JalleVia.Models.Main;
-using JalleVia.Models.ThuHoi;
 using JalleVia.Services;
 using Microsoft.AppCenter.Crashes;
 using NugetNavigation;
