@@ -1,6 +1,7 @@
-// Stand-in for the district services' sign-in calls (J1, J2): the account check by user name, the
-// first-time contact registration with its SMS code, the activation-code check and the token.
-// Users come from data/users.json (activation code in "Code"); SMS sent are kept in "sms".
+// Stand-in for the district services' account calls (J1-J4): the account check by user name, the
+// first-time contact registration with its SMS code, the activation-code check and the token, the
+// profile and its change, and the sign-out. Users come from data/users.json (activation code in
+// "Code"); SMS sent are kept in "sms", sign-outs in "logouts".
 using System;
 using System.Linq;
 using System.Security.Cryptography;
@@ -18,6 +19,9 @@ namespace Services.Endpoints
             r.Post("ServiceAPI_new/api/Insert_UserLogin_First", InsertUserLoginFirst);
             r.Post("ServiceAPI_new/api/CheckCodeByUser_Login", CheckCode);
             r.Post("ServiceAPI_new/getToken", GetToken);
+            r.Get("ServiceAPI_new/api/GetThongTinUser/{userid}", UserInfo);
+            r.Post("ServiceAPI_new/api/GetModuleChangeUser", ChangeUser);
+            r.Post("ServiceAPI_new/api/Chat_RemoveUserOnline", RemoveUserOnline);
         }
 
         public static JObject UserByName(Store store, string userName) =>
@@ -96,6 +100,46 @@ namespace Services.Endpoints
             if (user == null || !Store.Same(user["Code"], code)) return false;
             r.Store.Insert("logins", new JObject { ["UserID"] = user["UserID"], ["Time"] = DateTime.Now.ToString(Store.DateFormat) }, "LoginID");
             return true;
+        }
+
+        /// <summary>The profile (App_GetThongTinUser) of the user with that UserID; null for an unknown one.</summary>
+        static object UserInfo(Request r)
+        {
+            var user = r.Store.Find("users", "UserID", r["userid"]);
+            if (user == null) return null;
+            var info = new JObject
+            {
+                ["FullName"] = user["FullName"],
+                ["Email"] = user["Email"],
+                ["Phone"] = user["Phone"],
+                ["Address"] = user["Address"],
+                ["Avatar"] = user["UrlImage"],
+                ["ChucVuID"] = Store.Text(user["ChucVuID"]),
+            };
+            if (Store.Date(user["NgaySinh"]) is DateTime born) info["NgaySinh"] = born.ToString(Store.DateFormat);
+            return info;
+        }
+
+        /// <summary>Stores the profile's new name, e-mail, address, phone and position; an empty Avatar keeps the picture.</summary>
+        static object ChangeUser(Request r)
+        {
+            var user = r.Store.Find("users", "UserID", r["UserID"]);
+            if (user == null) return false;
+            user["FullName"] = r["FullName"];
+            user["Email"] = r["Email"];
+            user["Address"] = r["Address"];
+            user["Phone"] = r["Phone"];
+            if (!string.IsNullOrEmpty(r["Avatar"])) user["UrlImage"] = r["Avatar"];
+            if (!string.IsNullOrEmpty(r["chucvuID"])) user["ChucVuID"] = r["chucvuID"];
+            return true;
+        }
+
+        /// <summary>Sign-out: the device's push token (the app sends the UserID as userName) is dropped and the sign-out kept.</summary>
+        static object RemoveUserOnline(Request r)
+        {
+            var removed = r.Store.Remove("pushtokens", t => Store.Same(t["UserID"], r["userName"]) && Store.Same(t["Token"], r["token"]));
+            r.Store.Insert("logouts", new JObject { ["UserID"] = r.Long("userName"), ["DonViID"] = r.Long("donviID"), ["Time"] = DateTime.Now.ToString(Store.DateFormat) }, "LogoutID");
+            return removed > 0;
         }
 
         /// <summary>

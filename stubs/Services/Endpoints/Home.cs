@@ -1,6 +1,7 @@
 // Stand-in for the district services' home-page figures (J5, and the reminder lists of J8): module
 // totals (data/modules.json says which collection each module counts), assigned-task totals, the
-// report periods, one-stop dossier and complaint figures of vi-dashboard-api, and the day's schedule.
+// report periods, one-stop dossier and complaint figures of vi-dashboard-api, the day's schedule and
+// the user's open directives.
 // Every figure is counted from the store's records at the time of the call.
 using System;
 using System.Collections.Generic;
@@ -27,6 +28,7 @@ namespace Services.Endpoints
             r.Post(VanBan + "kntc/thongke_KNTC", r2 => ComplaintTotals(r2.Store.All("complaints")));
             r.Post(VanBan + "kntc/thongkebyDept_KNTC", ComplaintsByDepartment);
             r.Post(VanBan + "lich_cong_tac/lichTrongTuanTheoNguoiDung", Schedule);
+            r.Post("ServiceAPI_new/api/thongKeChiDaoNhacViec", MyDirectives);
         }
 
         static string Iso(DateTime? d) => d?.ToString(Store.DateFormat, CultureInfo.InvariantCulture);
@@ -123,6 +125,26 @@ namespace Services.Endpoints
             };
         }
 
+        /// <summary>The user's open directives ("directives": NguoiXuLy, HanXuLy, NgayXuLy) by unit, in time (CH) and overdue (QH).</summary>
+        static object MyDirectives(Request r)
+        {
+            var now = DateTime.Now;
+            return r.Store.Where("directives", "NguoiXuLy", r["userName"]).Where(x => Open(x, "NgayXuLy"))
+                .GroupBy(x => Store.Text(x["DonViID"])).Select(g =>
+                {
+                    int overdue = g.Count(x => Store.State(x, "HanXuLy", "NgayXuLy", now) == "overdue");
+                    return new JObject
+                    {
+                        ["donViId"] = Store.Number(g.First()["DonViID"]) ?? 0,
+                        ["tenDonVi"] = r.Store.Find("units", "DonViID", g.Key)?["TenDonVi"] ?? g.First()["TenDonVi"],
+                        ["conHan"] = g.Count() - overdue,
+                        ["conHanCode"] = "CH",
+                        ["quaHan"] = overdue,
+                        ["quaHanCode"] = "QH",
+                    };
+                }).ToList();
+        }
+
         /// <summary>Dossiers finished between tuNgay and denNgay (whole days).</summary>
         static List<JObject> Finished(Request r)
         {
@@ -161,9 +183,9 @@ namespace Services.Endpoints
                 .OrderByDescending(g => (double)g.Late / g.Count).ThenByDescending(g => g.Late).FirstOrDefault();
             return new JObject
             {
-                ["linhVucId"] = worst?.First["linhVucId"],
+                ["linhVucId"] = worst?.First["linhVucId"] ?? 0,
                 ["tenLinhVuc"] = worst?.First["tenLinhVuc"] ?? "",
-                ["donViId"] = worst?.First["donViId"],
+                ["donViId"] = worst?.First["donViId"] ?? 0,
                 ["cap"] = worst?.First["cap"],
                 ["soLuongDaGQ"] = worst?.Count ?? 0,
                 ["soLuongDaGQQH"] = worst?.Late ?? 0,
@@ -188,7 +210,7 @@ namespace Services.Endpoints
                 {
                     ["cap"] = first["cap"],
                     ["tenCap"] = Store.Same(first["cap"], "capXa") ? "Hồ sơ cấp Xã" : "Hồ sơ cấp Huyện",
-                    ["donViId"] = string.IsNullOrEmpty(cap) ? null : first["donViId"],
+                    ["donViId"] = string.IsNullOrEmpty(cap) ? 0 : first["donViId"],
                     ["tenDonVi"] = string.IsNullOrEmpty(cap) ? null : first["tenDonVi"],
                     ["conHan"] = g.Count() - overdue,
                     ["quaHan"] = overdue,
