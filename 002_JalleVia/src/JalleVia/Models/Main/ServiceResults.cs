@@ -76,7 +76,14 @@ namespace JalleVia.Models.Main
         public string totalCount_XuLy { get; set; }
     }
 
+    public class AttachFile
+    {
+        public string tenTepTin { get; set; }
+        public string url { get; set; }
+    }
+
     public class ChartDataModel
+
     {
     }
 
@@ -204,6 +211,13 @@ namespace JalleVia.Models.Main
         public long DonViID { get; set; }
     }
 
+    /// <summary>A page of complaints with their total.</summary>
+    public class MapKNTC
+    {
+        public List<ThongKeKNTC> listStatisticDept { get; set; }
+        public int tongSo { get; set; }
+    }
+
     public class NhacViecCD_Main
     {
         public int conHan { get; set; }
@@ -243,7 +257,15 @@ namespace JalleVia.Models.Main
         public long phongBanId { get; set; }
     }
 
+    /// <summary>A page of one-stop dossiers with their total.</summary>
+    public class TimKiemHoSo
+    {
+        public List<DanhSachHoSo> danhSachHoSoMotCua { get; set; }
+        public int tongSo { get; set; }
+    }
+
     public class ThongKeChiDao_List : ObservableProperty
+
     {
         public long chiDaoId { get; set; }
         public long nhiemVuId { get; set; }

@@ -14,7 +14,15 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
         public DateTime? NgayKetThuc { get; set; }
     }
 
+    /// <summary>A page of dossiers with their total.</summary>
+    public class MapHoSo
+    {
+        public List<ThongKeIsoList> danhSachHoSoMotCua { get; set; }
+        public int tongSo { get; set; }
+    }
+
     public class ThongKeHoSo_DungHan
+
     {
         public string phantramDungHan { get; set; }
     }

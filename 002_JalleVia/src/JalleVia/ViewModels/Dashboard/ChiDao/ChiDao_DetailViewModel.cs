@@ -8,6 +8,7 @@ using JalleVia.Models.Main;
 using JalleVia.ViewModels.Chats;
 using NugetNavigation;
 using Plugin.Clipboard;
+using ShareXayDung.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -57,7 +58,8 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                 IsBusy = true;
                 if (obj != null)
                 {
-                    _common.OpenFileDocument(obj.tenTepTin, obj.url, "", "VB_CD");
+                    _common.OpenFileDocument(obj.tenTepTin, obj.url, "", "VB_CD", false);
+
                 }
                 IsBusy = false;
             });
@@ -102,7 +104,7 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                 // TextCopy may still be null if the modal was never opened through
                 // ClickOpenModalCopy.
                 CrossClipboard.Current.SetText(TextCopy);
-                _common.Toast("Đã sao chép", 3000);
+                _common.Toast("Đã sao chép", 3000, 3);
             });
         }
         public Command ShareApp

@@ -14,6 +14,7 @@ using JalleVia.Models.Chats;
 using JalleVia.ViewModels.Chats;
 using System.Diagnostics;
 using JalleVia.Models.Chats.Lichsu;
+using ShareXayDung.Models;
 
 namespace JalleVia.ViewModels.Dashboard.ChiDao
 {
@@ -144,7 +145,8 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                 IsBusy = true;
                 if (obj != null)
                 {
-                    _common.OpenFileDocument(obj.tenTepTin, obj.url, "", "VB_CD");
+                    _common.OpenFileDocument(obj.tenTepTin, obj.url, "", "VB_CD", false);
+
                 }
                 IsBusy = false;
             });
@@ -185,7 +187,7 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
             {
                 IsModalCopy = false;
                 CrossClipboard.Current.SetText(TextCopy);
-                _common.Toast("Đã sao chép", 3000);
+                _common.Toast("Đã sao chép", 3000, 3);
             });
         }
         public Command ShareApp

@@ -10,7 +10,6 @@ using JalleVia.Models.Main;
 using JalleVia.Models.SQLite;
 using JalleVia.Models.SQLite.SettingModule;
 using JalleVia.Models.SQLite.ThongKe;
-using JalleVia.ViewModels.Dashboard.ListModule;
 using NugetNavigation;
 using Plugin.Connectivity;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using JalleVia.Commons;
 using JalleVia.Commons.Settings;
-using JalleVia.Configure;
 using JalleVia.Models.Chats;
 using JalleVia.Models.DatDai;
 using JalleVia.ViewModels.Chats;

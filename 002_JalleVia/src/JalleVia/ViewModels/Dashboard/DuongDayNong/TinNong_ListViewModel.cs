@@ -228,7 +228,7 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
 
                         // "5" is passed as the group type for this lookup; a null result means no
                         // work chat to open, and nothing is shown to the user.
-                        Models.Chats.resultDanhSachNhom _groupChats = await App._connectAPI.CheckGroupCongViec(obj.ViTri, "5", viPhamID, App._appSetting.UserID, App._appSetting.DonViID);
+                        ShareXayDung.Models.resultDanhSachNhom _groupChats = await App._connectAPI.CheckGroupCongViec(obj.ViTri, "5", viPhamID, App._appSetting.UserID, App._appSetting.DonViID);
 
                         if (_groupChats != null)
                         {
@@ -355,7 +355,8 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
                 {
                     this.IsModalCopy = false;
                     Plugin.Clipboard.CrossClipboard.Current.SetText(this.TextCopy);
-                    _common.Toast("Đã sao chép", 2000);
+                    _common.Toast("Đã sao chép", 2000, 3);
+
                 });
             }
         }

@@ -107,7 +107,8 @@ namespace JalleVia.ViewModels.Dashboard.Iso
         {
             IsModalCopy = false;
             Plugin.Clipboard.CrossClipboard.Current.SetText(TextCopy);
-            _common.Toast("Đã sao chép", 3000, ToastMessageType.Success);
+            _common.Toast("Đã sao chép", 3000, 3);
+
         });
 
         public Command ShareApp => new Command(async () =>

@@ -223,7 +223,8 @@ namespace JalleVia.ViewModels.Dashboard.Iso
                 if (check == 1)
                 {
                     _common.HideLoading();
-                    _common.Toast("Đã đồng bộ dữ liệu.", 3000, ToastMessageType.Success);
+                    _common.Toast("Đã đồng bộ dữ liệu.", 3000, 3);
+
                 }
 
             }

@@ -1,8 +1,6 @@
 using JalleVia.Commons;
 using JalleVia.Commons.Settings;
 using JalleVia.InfiniteScrolling;
-using JalleVia.Models.Dashboards;
-using JalleVia.Models.Json.Main.Iso;
 using JalleVia.Models.Main;
 using JalleVia.ViewModels.Chats;
 using NugetNavigation;

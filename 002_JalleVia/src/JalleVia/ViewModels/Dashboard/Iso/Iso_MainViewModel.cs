@@ -1,6 +1,5 @@
 using JalleVia.Commons;
 using JalleVia.InfiniteScrolling;
-using JalleVia.Models.Json.Main.Iso;
 using JalleVia.Models.Main;
 using JalleVia.Models.SQLite.SettingModule;
 using JalleVia.Models.SQLite.ThongKe;

@@ -1,5 +1,4 @@
 using JalleVia.Commons;
-using JalleVia.Models.Json.Main.Iso;
 using JalleVia.Models.Main;
 using JalleVia.Models.SQLite.SettingModule;
 using JalleVia.Models.SQLite.ThongKe;

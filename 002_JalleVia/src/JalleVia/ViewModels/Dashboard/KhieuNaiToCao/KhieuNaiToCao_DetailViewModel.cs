@@ -2,7 +2,6 @@ using JalleVia.Commons;
 using JalleVia.Models;
 using JalleVia.Models.Chats;
 using JalleVia.Models.Main;
-using JalleVia.Models.ThuHoi;
 using JalleVia.Services;
 using JalleVia.ViewModels.Chats;
 using Microsoft.AppCenter.Crashes;
@@ -100,7 +99,7 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
                     // file name.
                     if (!string.IsNullOrEmpty(obj.path))
                     {
-                        App._common.OpenFileDocument(obj.name, obj.path, "", "NhiemVu");
+                        App._common.OpenFileDocument(obj.name, obj.path, "", "NhiemVu", false);
                     }
                     IsBusy = false;
                 });

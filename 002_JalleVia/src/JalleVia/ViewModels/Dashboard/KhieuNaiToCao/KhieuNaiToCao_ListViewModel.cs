@@ -2,8 +2,8 @@ using JalleVia.Commons;
 using JalleVia.InfiniteScrolling;
 using JalleVia.Models;
 using JalleVia.Models.Chats;
+using ShareXayDung.Models;
 using JalleVia.Models.Main;
-using JalleVia.Models.ThuHoi;
 using JalleVia.Services;
 using JalleVia.ViewModels.Chats;
 using JalleVia.Views.Dashboard.KhieuNaiToCao;
@@ -243,7 +243,7 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
                     IsBusy = true;
                     if (!string.IsNullOrEmpty(obj.path))
                     {
-                        App._common.OpenFileDocument(obj.name, obj.path, "", "NhiemVu");
+                        App._common.OpenFileDocument(obj.name, obj.path, "", "NhiemVu", false);
                     }
                     IsBusy = false;
                 });

@@ -1,4 +1,5 @@
 using JalleVia.Commons;
+using NugetNavigation;
 using JalleVia.InfiniteScrolling;
 using JalleVia.Models.ChiTieu;
 using Plugin.Connectivity;

@@ -1,10 +1,9 @@
 using JalleVia.Commons;
-using JalleVia.Helpers;
 using JalleVia.InfiniteScrolling;
 using JalleVia.Models;
 using JalleVia.Models.Chats;
+using ShareXayDung.Models;
 using JalleVia.Models.Main;
-using JalleVia.Models.ThuHoi;
 using JalleVia.Services;
 using JalleVia.ViewModels.Chats;
 using JalleVia.Views.Chats;
@@ -118,7 +117,7 @@ namespace JalleVia.ViewModels.Dashboard.NhiemVu
                         {
                             fileName = obj.FileUrl.Substring(lastSlashIndex + 1);
                         }
-                        _common.OpenFileDocument(fileName, obj.FileUrl, "", "NhiemVu");
+                        _common.OpenFileDocument(fileName, obj.FileUrl, "", "NhiemVu", false);
                     }
                     IsBusy = false;
                 });

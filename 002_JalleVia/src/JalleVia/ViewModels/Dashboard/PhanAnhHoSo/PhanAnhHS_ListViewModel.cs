@@ -1,6 +1,8 @@
 using JalleVia.Commons;
+using NugetNavigation;
 using JalleVia.InfiniteScrolling;
 using JalleVia.Models.Chats;
+using ShareXayDung.Models;
 using JalleVia.Models.Chats.Lichsu;
 using JalleVia.Models.Main;
 using JalleVia.ViewModels.Chats;
@@ -165,7 +167,8 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
             // TextCopy was set by ClickOpenModalCopy; the modal closes before the copy and the
             // toast confirms it for 2000 ms.
             CrossClipboard.Current.SetText(TextCopy);
-            _common.Toast("Đã sao chép", 2000, ToastPlugin.ToastPosition.Bottom);
+            _common.Toast("Đã sao chép", 2000, 3);
+
         });
 
         //Command Event Open Modal

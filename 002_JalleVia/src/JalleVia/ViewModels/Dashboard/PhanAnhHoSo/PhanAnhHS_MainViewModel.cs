@@ -1,4 +1,5 @@
 using JalleVia.Commons;
+using NugetNavigation;
 using JalleVia.Models.Main;
 using JalleVia.Models.SQLite.SettingModule;
 using JalleVia.Models.SQLite.ThongKe;
@@ -204,7 +205,7 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
                 // no-network toast shows in both cases.
                 if (check == 1)
                     _common.HideLoading();
-                _common.Toast("Không có đường truyền mạng.", 4000, ToastPlugin.ToastPosition.Bottom, "style", "background");
+                _common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
                 return;
             }
 
@@ -251,7 +252,8 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
                 if (check == 1)
                 {
                     _common.HideLoading();
-                    _common.Toast("Đã đồng bộ dữ liệu.");
+                    _common.Toast("Đã đồng bộ dữ liệu.", 3000, 3);
+
                 }
             }
             catch (Exception ex)

@@ -13,11 +13,7 @@ using JalleVia.Models.Chats.Lichsu;
 using JalleVia.Commons.Settings;
 using Xamarin.Forms.Internals;
 using JalleVia.ViewModels.Modal;
-using static JalleVia.Models.Main.GiaoViec_ThuCap_Result;
-using ImageEntry.Sample.Models;
-using JalleVia.Models.ModelHelper;
 using JalleVia.Views.Modal;
-using JalleVia.Utils;
 
 namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
 {

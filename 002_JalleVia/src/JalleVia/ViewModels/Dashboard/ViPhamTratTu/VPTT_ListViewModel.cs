@@ -10,8 +10,8 @@ using JalleVia.InfiniteScrolling;
 using Plugin.Clipboard;
 using JalleVia.Commons;
 using JalleVia.Models.Chats;
+using ShareXayDung.Models;
 using JalleVia.Models.Chats.Lichsu;
-using static JalleVia.InfiniteScrolling.InfiniteListView;
 
 namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
 {

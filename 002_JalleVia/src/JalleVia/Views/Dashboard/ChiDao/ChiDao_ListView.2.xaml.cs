@@ -1,4 +1,3 @@
-using JalleVia.Configs;
 using JalleVia.Converters;
 using JalleVia.CustomCell.Partial;
 using JalleVia.Extensions;

@@ -2,24 +2,19 @@ using System;
 using JalleVia.Converters;
 using JalleVia.Effects;
 using JalleVia.ViewModels.Dashboard.ChiDao;
-using JalleVia.ViewModels.ThongBao;
 using JalleVia.Views.Menu;
-using JalleVia.Views.ThongBao;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.ChiDao
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChiDao_ListView : ContentPage
     {
-        public ChiDao_ListView()
-        {
-            InitializeComponent();
-        }
-
         private sealed partial class ItemTemplateLoader
         {
+            internal ChiDao_ListView root;
+            internal object[] parentValues;
+
+
             /// <summary>
             /// Builds one list card: rows 0–7 are auto-height, row 8 is a fixed 45-unit footer.
             /// Each child's row is set where it is created, so the order of adding to the grid does

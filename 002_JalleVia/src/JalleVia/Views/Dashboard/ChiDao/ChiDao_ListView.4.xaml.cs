@@ -1,12 +1,19 @@
 using JalleVia.InfiniteScrolling;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.ChiDao
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChiDao_ListView : ContentPage
     {
+        /// <summary>The attachment rows of a card, built by CreateAttachmentTemplate.</summary>
+        private sealed class AttachmentTemplateLoader
+        {
+            internal ChiDao_ListView root;
+
+            internal object LoadDataTemplate() => root.CreateAttachmentTemplate().CreateContent();
+        }
+
+
         /// <summary>
         /// Builds the row template for one attachment: icon in a fixed 30-unit column, a 1-unit
         /// divider sized by Auto, and the file name taking the remaining width.

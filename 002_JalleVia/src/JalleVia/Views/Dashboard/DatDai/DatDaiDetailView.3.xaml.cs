@@ -9,7 +9,8 @@ namespace JalleVia.Views.Dashboard.DatDai
         /// DataTemplate factory expects; each call yields a fresh cell, so no views are shared
         /// between rows.
         /// </summary>
-        object LoadDataTemplate()
+        object LoadQuaTrinhTemplate()
+
         {
             var viewCell = new ViewCell();
 

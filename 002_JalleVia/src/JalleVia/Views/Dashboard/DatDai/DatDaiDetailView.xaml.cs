@@ -2,9 +2,7 @@ using JalleVia.CustomCell;
 using JalleVia.CustomCell.Partial;
 using JalleVia.Converters;
 using JalleVia.Effects;
-using JalleVia.Enums;
 using JalleVia.Extensions;
-using JalleVia.Models.MobileDTO;
 using JalleVia.ViewModels.Dashboard.DatDai;
 using System;
 using Xamarin.Forms;
@@ -15,7 +13,11 @@ namespace JalleVia.Views.Dashboard.DatDai
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DatDaiDetailView : ContentPage
     {
+        private StackLayout chiTiet;
+        private ListView listQuaTrinh;
+
         public DatDaiDetailView()
+
         {
             InitializeComponent();
         }

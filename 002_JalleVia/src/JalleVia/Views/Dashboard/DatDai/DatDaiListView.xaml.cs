@@ -1,9 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using JalleVia.Views.Dashboard.HoSo;
-using JalleVia.Views.Dashboard.TraCuuHoSo;
-using JalleVia.ModelViews.Dashboard.QuanLyHoSo;
-using JalleVia.Models.Dashboard.QuanLyHoSo;
 
 namespace JalleVia.Views.Dashboard.DatDai
 {

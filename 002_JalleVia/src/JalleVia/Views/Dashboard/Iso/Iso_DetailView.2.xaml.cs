@@ -1,15 +1,13 @@
 using JalleVia.Converters;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.Iso {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Iso_DetailView : ContentPage {
-		public Iso_DetailView () {
-			InitializeComponent ();
-		}
-
 		private sealed class StepItemTemplate {
+			internal Iso_DetailView root;
+			internal object[] parentValues;
+
+
 			/// <summary>
 			/// Builds one ViewCell per step, with the timeline in a fixed 30-unit column and the
 			/// step's details in the remaining width. All values are bound, so the binding context

@@ -1,10 +1,9 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.Iso
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class Iso_DetailView : ContentPage
+    public partial
+ class Iso_DetailView : ContentPage
     {
 	private
 	global::Xamarin.Forms.StackLayout chiTiet;

@@ -4,13 +4,8 @@ using JalleVia.Converters;
 using JalleVia.CustomCell;
 using JalleVia.CustomCell.Partial;
 using JalleVia.Effects;
-using JalleVia.Entities;
 using JalleVia.Extensions;
-using JalleVia.Resources;
-using JalleVia.Services.Dashboard;
-using JalleVia.Services.ISO;
 using JalleVia.ViewModels.Dashboard.Iso;
-using JalleVia.ViewModels.Messages;
 using Realms;
 using System;
 using System.Linq;
@@ -240,7 +235,8 @@ namespace JalleVia.Views.Dashboard.Iso
             listQuaTrinh.SetBinding(ListView.ItemsSourceProperty, "ChiTiet_Iso.danhSachQuaTrinh");
 
             var quaTrinhTemplate = new DataTemplate();
-            var quaTrinhCell = new aad
+            var quaTrinhCell = new StepItemTemplate
+
             {
                 parentValues = new object[] { quaTrinhTemplate, listQuaTrinh, grid, layout, this },
                 root = this

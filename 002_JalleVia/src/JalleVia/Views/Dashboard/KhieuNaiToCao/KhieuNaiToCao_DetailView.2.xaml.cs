@@ -1,17 +1,11 @@
 using System;
 using JalleVia.Effects;
-using JalleVia.Interface;
-using JalleVia.ModelsAPI;
-using JalleVia.SQLite;
-using JalleVia.Styles;
-using JalleVia.Views.Popup;
 using FFImageLoading;
 using FFImageLoading.Work;
 using Newtonsoft.Json;
 using Plugin.FirebasePushNotification;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.KhieuNaiToCao

@@ -4,6 +4,10 @@ using Xamarin.Forms;
 namespace JalleVia.Views.Dashboard.ViPhamTratTu {
     public partial class VPTT_MainView : ContentPage {
         private sealed partial class DonViTemplate {
+            internal VPTT_MainView root;
+            private object[] parentValues => new object[] { root };
+
+
             /// <summary>
             /// Builds one list row in code: a name column that takes the remaining width, two fixed
             /// 65-unit count columns, and a 1-unit second row used as a divider line.
