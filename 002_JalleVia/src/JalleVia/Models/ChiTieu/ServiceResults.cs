@@ -9,7 +9,10 @@ namespace JalleVia.Models.ChiTieu
     public class ListChiTieu
     {
         public string ChiTieuID { get; set; }
+        public string SoGiao { get; set; }
+        public string SoThucHien { get; set; }
         public string TenChiTieu { get; set; }
+        public string TenDonViTinh { get; set; }
     }
 
     public class ListChiTieu_Main
@@ -17,12 +20,15 @@ namespace JalleVia.Models.ChiTieu
         public long Dat { get; set; }
         public long DonViID { get; set; }
         public long KhongDat { get; set; }
+        public string TenDonVi { get; set; }
     }
 
     public class ListNhiemVu
     {
+        public string FileName { get; set; }
         public string FileUrl { get; set; }
         public long ID { get; set; }
+        public bool IsHoanThanh { get; set; }
         public string NgayNopBaoCao { get; set; }
         public string NoiDungPhanHoi { get; set; }
         public string NoiDungThucHien { get; set; }
@@ -35,5 +41,6 @@ namespace JalleVia.Models.ChiTieu
         public long ChuaThucHien_ConHan { get; set; }
         public long ChuaThucHien_HetHan { get; set; }
         public long DonViID { get; set; }
+        public string TenDonVi { get; set; }
     }
 }

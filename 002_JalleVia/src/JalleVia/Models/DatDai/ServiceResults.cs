@@ -64,4 +64,3 @@ namespace JalleVia.Models.DatDai
         public string roleName { get; set; }
     }
 }
-

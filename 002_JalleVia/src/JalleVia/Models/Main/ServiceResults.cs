@@ -83,7 +83,6 @@ namespace JalleVia.Models.Main
     }
 
     public class ChartDataModel
-
     {
     }
 
@@ -128,9 +127,17 @@ namespace JalleVia.Models.Main
 
     public class DanhSachHoSo
     {
+        public List<QuaTrinhHoSo> danhSachQuaTrinh { get; set; }
+        public string diaChiThuongTru { get; set; }
         public long hoSoMotCuaId { get; set; }
+        public string ngayHenTra { get; set; }
+        public string ngayNhan { get; set; }
+        public string nguoiXuLy { get; set; }
         public string soBienNhan { get; set; }
+        public string tenLinhVuc { get; set; }
         public string tenLoaiHoSo { get; set; }
+        public string tenNguoiGui { get; set; }
+        public string tinhTrang { get; set; }
     }
 
     public class DashBoardModel
@@ -241,6 +248,16 @@ namespace JalleVia.Models.Main
         public long loaiDonID { get; set; }
     }
 
+    /// <summary>A step of a one-stop dossier's processing.</summary>
+    public class QuaTrinhHoSo
+    {
+        public string ngayNhanXuLy { get; set; }
+        public string nguoiXuLy { get; set; }
+        public int? soNgayXuLy { get; set; }
+        public string tenBuoc { get; set; }
+        public string thoiGianThucHien { get; set; }
+    }
+
     public class TKCD_Main
     {
         public int conHan { get; set; }
@@ -248,6 +265,7 @@ namespace JalleVia.Models.Main
         public long donViId { get; set; }
         public int quaHan { get; set; }
         public string quaHanCode { get; set; }
+        public string tenDonVi { get; set; }
     }
 
     public class TK_KNTC_Tong
@@ -255,6 +273,7 @@ namespace JalleVia.Models.Main
         public int chuaXuLyDungHan { get; set; }
         public int chuaXuLyTreHan { get; set; }
         public long phongBanId { get; set; }
+        public string tenPhongBan { get; set; }
     }
 
     /// <summary>A page of one-stop dossiers with their total.</summary>
@@ -265,13 +284,21 @@ namespace JalleVia.Models.Main
     }
 
     public class ThongKeChiDao_List : ObservableProperty
-
     {
         public long chiDaoId { get; set; }
+        public string hanXuLy { get; set; }
+        public string ngayPhatHanh { get; set; }
         public long nhiemVuId { get; set; }
         private string _noiDung;
         public string noiDung { get => _noiDung; set => SetProperty(ref _noiDung, value); }
         public string noiDungChiDao { get; set; }
+        public string soKyHieuGoc { get; set; }
+        public string tenDonViThucHien { get; set; }
+        public string tenLinhVuc { get; set; }
+        public string tenLoaiVanBan { get; set; }
+        public string tenNguoiThucHien { get; set; }
+        public string tenTinhTrang { get; set; }
+        public List<AttachFile> tepTinDinhKem { get; set; }
         private string _trichYeu;
         public string trichYeu { get => _trichYeu; set => SetProperty(ref _trichYeu, value); }
     }
@@ -285,6 +312,7 @@ namespace JalleVia.Models.Main
         public int conHan { get; set; }
         public long loaiHoSoId { get; set; }
         public int quaHan { get; set; }
+        public string tenloaiHoSo { get; set; }
     }
 
     public class ThongKeIso_Tong
@@ -293,16 +321,34 @@ namespace JalleVia.Models.Main
         public string maLinhVuc { get; set; }
         public long phongBanID { get; set; }
         public int quaHan { get; set; }
+        public string tenLinhVuc { get; set; }
     }
 
     public class ThongKeKNTC
     {
         public string DonThuID { get; set; }
+        public string HoTen { get; set; }
+        public string NgayHenTra { get; set; }
+        public string NgayHoanThanh { get; set; }
+        public string NgayNhan { get; set; }
+        public string PhongTiepNhan { get; set; }
+        public string SoBienNhan { get; set; }
+        public string TenLoaiDon { get; set; }
+        public string TenTrangThai { get; set; }
         public string TrichYeu { get; set; }
     }
 
     public class ThongKeKNTC_Detail : ObservableProperty
     {
+        public string HoTen { get; set; }
+        /// <summary>The complaint's steps, each with its dates, content and state.</summary>
+        public List<ThongKeKNTC> listQuaTrinh { get; set; }
+        public string NgayHenTra { get; set; }
+        public string NgayHoanThanh { get; set; }
+        public string NgayNhan { get; set; }
+        public string SoBienNhan { get; set; }
+        public string TenLoaiDon { get; set; }
+        public string TenTrangThai { get; set; }
         private string _trichYeu;
         public string TrichYeu { get => _trichYeu; set => SetProperty(ref _trichYeu, value); }
     }

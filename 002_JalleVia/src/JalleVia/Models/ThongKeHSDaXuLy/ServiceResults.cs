@@ -22,7 +22,6 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
     }
 
     public class ThongKeHoSo_DungHan
-
     {
         public string phantramDungHan { get; set; }
     }
@@ -55,9 +54,15 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
 
     public class ThongKeIsoList
     {
+        public string diaChiThuongTru { get; set; }
         public long hoSoMotCuaId { get; set; }
+        public string ngayHenTra { get; set; }
+        public string ngayNhan { get; set; }
+        public string nguoiXuLy { get; set; }
         public string soBienNhan { get; set; }
         public string tenLoaiHoSo { get; set; }
+        public string tenNguoiGui { get; set; }
+        public string tinhTrang { get; set; }
     }
 
     public class ThongKeIsoTong : ObservableProperty
@@ -70,5 +75,8 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
         public long quaHan { get; set; }
         private string _tenCap;
         public string tenCap { get => _tenCap; set => SetProperty(ref _tenCap, value); }
+        public string tenDonVi { get; set; }
+        public string tenLinhVuc { get; set; }
+        public string tenLoaiHoSo { get; set; }
     }
 }

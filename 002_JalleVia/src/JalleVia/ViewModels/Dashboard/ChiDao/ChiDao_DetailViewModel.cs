@@ -59,7 +59,6 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                 if (obj != null)
                 {
                     _common.OpenFileDocument(obj.tenTepTin, obj.url, "", "VB_CD", false);
-
                 }
                 IsBusy = false;
             });

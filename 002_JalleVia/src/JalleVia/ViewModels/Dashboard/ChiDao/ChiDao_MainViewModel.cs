@@ -236,7 +236,6 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                 {
                     _common.HideLoading();
                     _common.Toast("Đã đồng bộ dữ liệu.", 3000, 3);
-
                 }
             }
             catch (Exception)

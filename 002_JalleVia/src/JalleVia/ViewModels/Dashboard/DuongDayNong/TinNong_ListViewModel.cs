@@ -356,7 +356,6 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
                     this.IsModalCopy = false;
                     Plugin.Clipboard.CrossClipboard.Current.SetText(this.TextCopy);
                     _common.Toast("Đã sao chép", 2000, 3);
-
                 });
             }
         }

@@ -108,7 +108,6 @@ namespace JalleVia.ViewModels.Dashboard.Iso
             IsModalCopy = false;
             Plugin.Clipboard.CrossClipboard.Current.SetText(TextCopy);
             _common.Toast("Đã sao chép", 3000, 3);
-
         });
 
         public Command ShareApp => new Command(async () =>

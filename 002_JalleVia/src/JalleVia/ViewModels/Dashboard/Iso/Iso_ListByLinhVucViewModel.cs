@@ -224,7 +224,6 @@ namespace JalleVia.ViewModels.Dashboard.Iso
                 {
                     _common.HideLoading();
                     _common.Toast("Đã đồng bộ dữ liệu.", 3000, 3);
-
                 }
 
             }

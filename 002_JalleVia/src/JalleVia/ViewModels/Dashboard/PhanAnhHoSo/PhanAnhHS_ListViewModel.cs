@@ -168,7 +168,6 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
             // toast confirms it for 2000 ms.
             CrossClipboard.Current.SetText(TextCopy);
             _common.Toast("Đã sao chép", 2000, 3);
-
         });
 
         //Command Event Open Modal

@@ -253,7 +253,6 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
                 {
                     _common.HideLoading();
                     _common.Toast("Đã đồng bộ dữ liệu.", 3000, 3);
-
                 }
             }
             catch (Exception ex)

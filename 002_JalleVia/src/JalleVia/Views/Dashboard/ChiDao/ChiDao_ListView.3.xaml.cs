@@ -14,7 +14,6 @@ namespace JalleVia.Views.Dashboard.ChiDao
             internal ChiDao_ListView root;
             internal object[] parentValues;
 
-
             /// <summary>
             /// Builds one list card: rows 0–7 are auto-height, row 8 is a fixed 45-unit footer.
             /// Each child's row is set where it is created, so the order of adding to the grid does

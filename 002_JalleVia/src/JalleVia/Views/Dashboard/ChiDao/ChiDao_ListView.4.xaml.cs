@@ -13,7 +13,6 @@ namespace JalleVia.Views.Dashboard.ChiDao
             internal object LoadDataTemplate() => root.CreateAttachmentTemplate().CreateContent();
         }
 
-
         /// <summary>
         /// Builds the row template for one attachment: icon in a fixed 30-unit column, a 1-unit
         /// divider sized by Auto, and the file name taking the remaining width.

@@ -10,7 +10,6 @@ namespace JalleVia.Views.Dashboard.DatDai
         /// between rows.
         /// </summary>
         object LoadQuaTrinhTemplate()
-
         {
             var viewCell = new ViewCell();
 

@@ -17,7 +17,6 @@ namespace JalleVia.Views.Dashboard.DatDai
         private ListView listQuaTrinh;
 
         public DatDaiDetailView()
-
         {
             InitializeComponent();
         }

@@ -7,7 +7,6 @@ namespace JalleVia.Views.Dashboard.Iso {
 			internal Iso_DetailView root;
 			internal object[] parentValues;
 
-
 			/// <summary>
 			/// Builds one ViewCell per step, with the timeline in a fixed 30-unit column and the
 			/// step's details in the remaining width. All values are bound, so the binding context

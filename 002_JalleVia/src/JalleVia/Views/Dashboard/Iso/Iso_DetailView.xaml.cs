@@ -236,7 +236,6 @@ namespace JalleVia.Views.Dashboard.Iso
 
             var quaTrinhTemplate = new DataTemplate();
             var quaTrinhCell = new StepItemTemplate
-
             {
                 parentValues = new object[] { quaTrinhTemplate, listQuaTrinh, grid, layout, this },
                 root = this

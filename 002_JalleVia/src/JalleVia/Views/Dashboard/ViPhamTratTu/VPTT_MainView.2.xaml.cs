@@ -7,7 +7,6 @@ namespace JalleVia.Views.Dashboard.ViPhamTratTu {
             internal VPTT_MainView root;
             private object[] parentValues => new object[] { root };
 
-
             /// <summary>
             /// Builds one list row in code: a name column that takes the remaining width, two fixed
             /// 65-unit count columns, and a 1-unit second row used as a divider line.

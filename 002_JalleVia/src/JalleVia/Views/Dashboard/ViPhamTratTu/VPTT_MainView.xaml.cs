@@ -16,7 +16,6 @@ namespace JalleVia.Views.Dashboard.ViPhamTratTu
             InitializeComponent();
         }
 
-
         private void InitializeComponent()
         {
             Title = "Thống kê vi phạm";
