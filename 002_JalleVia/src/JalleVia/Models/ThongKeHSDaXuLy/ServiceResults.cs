@@ -15,6 +15,13 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
         public string TenThoiGian { get; set; }
     }
 
+    /// <summary>A page of dossiers with their total.</summary>
+    public class MapHoSo
+    {
+        public List<ThongKeIsoList> danhSachHoSoMotCua { get; set; }
+        public int tongSo { get; set; }
+    }
+
     public class ThongKeHoSo_DungHan
     {
         public string phantramDungHan { get; set; }
@@ -48,9 +55,15 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
 
     public class ThongKeIsoList
     {
+        public string diaChiThuongTru { get; set; }
         public long hoSoMotCuaId { get; set; }
+        public string ngayHenTra { get; set; }
+        public string ngayNhan { get; set; }
+        public string nguoiXuLy { get; set; }
         public string soBienNhan { get; set; }
         public string tenLoaiHoSo { get; set; }
+        public string tenNguoiGui { get; set; }
+        public string tinhTrang { get; set; }
     }
 
     public class ThongKeIsoTong : ObservableProperty
@@ -63,6 +76,9 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
         public long quaHan { get; set; }
         private string _tenCap;
         public string tenCap { get => _tenCap; set => SetProperty(ref _tenCap, value); }
+        public string tenDonVi { get; set; }
+        public string tenLinhVuc { get; set; }
+        public string tenLoaiHoSo { get; set; }
     }
 
     // The envelope of the dossier-by-level list.
