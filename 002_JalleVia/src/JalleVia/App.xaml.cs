@@ -65,6 +65,8 @@ namespace JalleVia
         /// </summary>
         public static EventHandler OnReceiverMessage;
         public static bool IsDanhBa = false;
+        /// <summary>Set while a task list that reloads on appearing is on screen (GiaoViec_TP_ListView).</summary>
+        public static bool IsDiChuyenManHinh;
         public static int ScreenHeight { get; set; }
         public static int IsHistory = 0;
         public static IAppSettings _appSetting;

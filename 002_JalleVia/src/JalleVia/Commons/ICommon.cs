@@ -33,7 +33,7 @@ namespace JalleVia.Commons
         /// <summary>
         /// maxSize defaults to 5000. Its unit is set by the implementation.
         /// </summary>
-        Task<IList<MediaFile_Custom>> SelectMultiFile(string loaiFile, long maxSize =5000);
+        Task<IList<MediaFile_Custom>> SelectMultiFile(string loaiFile = "", long maxSize =5000);
 
         string  CompressVideo(string input, string output) ;
 
@@ -47,7 +47,7 @@ namespace JalleVia.Commons
 
         string GetPathFile(string filename);
 
-        void OpenFileDocument(string tenfile, string fileid, string url, string loai,bool isLinkOnline);
+        void OpenFileDocument(string tenfile, string fileid, string url, string loai,bool isLinkOnline = false);
         void OpenFileDocument(string url, string loai, bool isLinkOnline);
 
         string PathFile(string tenfile, string fileid, string url, string loai, string base64);
@@ -64,8 +64,8 @@ namespace JalleVia.Commons
         /// </summary>
         void Toast(
             string message,
-            int time, 
-            int viTri,
+            int time = 3000, 
+            int viTri = 3,
             string style = "", 
             string background = "");
 

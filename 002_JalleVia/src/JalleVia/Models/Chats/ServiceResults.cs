@@ -14,6 +14,12 @@ namespace JalleVia.Models.Chats
         public List<ListFile> attachFileEntrys { get => _attachFileEntrys; set => SetProperty(ref _attachFileEntrys, value); }
         private bool _isListFile;
         public bool IsListFile { get => _isListFile; set => SetProperty(ref _isListFile, value); }
+        public DateTime? NgayChuyen { get; set; }
+        public string NguoiChuyen { get; set; }
+        public string NguoiNhan { get; set; }
+        public string NoiDung { get; set; }
+        public string TenTrangThai { get; set; }
+        public int TinhTrangID { get; set; }
         public string UpLoadURL { get; set; }
     }
 

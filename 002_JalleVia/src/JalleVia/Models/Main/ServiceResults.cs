@@ -31,6 +31,7 @@ namespace JalleVia.Models.Main
     {
         public int ConHan { get; set; }
         public int ConHan_TT { get; set; }
+        public string FullName { get; set; }
         public long ID { get; set; }
         public bool IsDonVi { get; set; }
         public long NguoiGiaoID { get; set; }
@@ -48,30 +49,38 @@ namespace JalleVia.Models.Main
         private List<ListFile> _attachFileEntrys;
         public List<ListFile> attachFileEntrys { get => _attachFileEntrys; set => SetProperty(ref _attachFileEntrys, value); }
         public long DonViThucHienID { get; set; }
+        public string DuyetBaoCao { get; set; }
         public string FileBaoCao { get; set; }
         public string FileGiaoViec { get; set; }
         public long GiaoViecID { get; set; }
-        public DateTime HanXuLy { get; set; }
+        public DateTime? HanXuLy { get; set; }
         private bool _isHideButton;
         public bool IsHideButton { get => _isHideButton; set => SetProperty(ref _isHideButton, value); }
         private bool _isListFile;
         public bool IsListFile { get => _isListFile; set => SetProperty(ref _isListFile, value); }
         private bool _isListFileBaoCao;
         public bool IsListFileBaoCao { get => _isListFileBaoCao; set => SetProperty(ref _isListFileBaoCao, value); }
-        public bool IsShow { get; set; }
-        public bool IsShow_BC { get; set; }
+        private bool _isShow;
+        public bool IsShow { get => _isShow; set => SetProperty(ref _isShow, value); }
+        private bool _isShow_BC;
+        public bool IsShow_BC { get => _isShow_BC; set => SetProperty(ref _isShow_BC, value); }
         private bool _isXemThem;
         public bool IsXemThem { get => _isXemThem; set => SetProperty(ref _isXemThem, value); }
+        public DateTime? NgayBaoCao { get; set; }
         public DateTime NgayGiaoViec { get; set; }
         public int NguoiTheoDoiID { get; set; }
         public int NguoiThucHienID { get; set; }
+        public string NoiDungBaoCao { get; set; }
         public string NoiDungGiaoViec { get; set; }
+        public string NoiDungTraLai { get; set; }
         private string _noiDungRutGon;
         public string noiDungRutGon { get => _noiDungRutGon; set => SetProperty(ref _noiDungRutGon, value); }
+        public string TenNguoiGiaoViec { get; set; }
         public string TenNguoiTheoDoi { get; set; }
         public string TenNguoiThucHien { get; set; }
         private string _textXemThem;
         public string TextXemThem { get => _textXemThem; set => SetProperty(ref _textXemThem, value); }
+        public int TinhTrangID { get; set; }
         public string totalCount { get; set; }
         public string totalCount_XuLy { get; set; }
     }
@@ -196,7 +205,8 @@ namespace JalleVia.Models.Main
         private bool _isSelected;
         public bool IsSelected { get => _isSelected; set => SetProperty(ref _isSelected, value); }
         public string Loai { get; set; }
-        public int UserID { get; set; }
+        public string TenDonVi { get; set; }
+        public int? UserID { get; set; }
     }
 
     public class LstphanAnhVPByDonVi

@@ -13,10 +13,8 @@ using JalleVia.Models.Chats;
 using JalleVia.Models.Chats.Lichsu;
 using System.Diagnostics;
 using JalleVia.HttpConnect;
-using NugetNavigation.Services;
 using NugetNavigation;
 using JalleVia.Commons.Settings;
-using JalleVia.Commons.XuLi;
 
 namespace JalleVia.ViewModels.Dashboard.GiaoViec
 {

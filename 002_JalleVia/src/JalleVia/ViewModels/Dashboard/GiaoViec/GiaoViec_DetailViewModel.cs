@@ -14,7 +14,6 @@ using Xamarin.Essentials;
 using JalleVia.ViewModels.Chats;
 using JalleVia.Models.Chats;
 using JalleVia.Models.Chats.Lichsu;
-using NugetNavigation.Services;
 using NugetNavigation;
 
 namespace JalleVia.ViewModels.Dashboard.GiaoViec

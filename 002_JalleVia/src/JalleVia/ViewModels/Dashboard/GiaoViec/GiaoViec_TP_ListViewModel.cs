@@ -9,6 +9,7 @@ using JalleVia.ViewModels.Chats;
 using NugetNavigation;
 using Plugin.Clipboard;
 using Plugin.Geolocator;
+using ShareXayDung.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -17,6 +17,7 @@ using Xamarin.Essentials;
 using JalleVia.Commons.Settings;
 using JalleVia.Models.SQLite.SettingModule;
 using Plugin.Clipboard;
+using ShareXayDung.Models;
 
 namespace JalleVia.ViewModels.Dashboard.GiaoViec
 {

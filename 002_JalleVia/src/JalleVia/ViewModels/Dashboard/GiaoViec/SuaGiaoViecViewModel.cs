@@ -1,7 +1,6 @@
 using Acr.UserDialogs;
 using FileManager.Plugin;
 using FileManager.Plugin.Abstractions;
-using JalleVia.Helper;
 using JalleVia.Models.Main;
 using JalleVia.Models.Media;
 using Microsoft.AppCenter.Crashes;

@@ -2,28 +2,12 @@ using JalleVia.Converters;
 using JalleVia.CustomCell.Partial;
 using JalleVia.CustomRenderers;
 using JalleVia.Effects;
-using JalleVia.Services;
 using JalleVia.Views.Modal;
-using JalleVia.Views.Popup;
-using JalleVia.Views.Share;
-using FileManager;
-using Newtonsoft.Json;
-using Rg.Plugins.Popup.Services;
-using ShareXayDung.Constant;
-using ShareXayDung.Models;
-using ShareXayDung.Models.MenuHomes;
-using ShareXayDung.ModelView;
-using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Net.Http;
-using System.Threading.Tasks;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class BaoCaoView : ContentPage
 	{
 		private Frame listGiaoViec;
@@ -31,11 +15,6 @@ namespace JalleVia.Views.Dashboard.GiaoViec
 		private CustomEditor TextMessage;
 		private StackLayout listfile;
 		private ModalTapTin_GiaoViec mdl_taptin;
-
-		public BaoCaoView ()
-		{
-			InitializeComponent ();
-		}
 
 		/// <summary>
 		/// Resources is replaced before any FindResource call, so TitleLabel and TitleSpan resolve

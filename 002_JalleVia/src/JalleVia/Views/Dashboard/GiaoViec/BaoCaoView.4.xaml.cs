@@ -1,4 +1,3 @@
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
@@ -95,25 +94,6 @@ namespace JalleVia.Views.Dashboard.GiaoViec
 
 				return grid;
 			});
-		}
-
-		/// <summary>
-		/// Looks in page resources first, then application resources, so a page entry overrides an
-		/// app-wide one with the same key.
-		/// </summary>
-		private object FindResource(string key)
-		{
-			if (Resources != null && Resources.TryGetValue(key, out object value))
-			{
-				return value;
-			}
-			if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-			{
-				return value;
-			}
-			// A missing key yields null; the casts above then leave FontFamily or Style null
-			// instead of throwing.
-			return null;
 		}
 	}
 }

@@ -1,29 +1,18 @@
-using System.Linq;
 using JalleVia.Converters;
+using JalleVia.CustomCell.ListItemTemplate;
 using JalleVia.CustomCell.Partial;
 using JalleVia.Extensions;
 using JalleVia.InfiniteScrolling;
-using JalleVia.Models;
-using JalleVia.ViewModels.Dashboard.GiaoViec;
 
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViecListView : ContentPage
     {
-        /// <summary>
-        /// The page builds its whole layout in code; every binding path resolves against whatever
-        /// BindingContext is assigned later.
-        /// </summary>
-        public GiaoViecListView()
-        {
-            InitializeComponent();
-        }
+        private ListView listGiaoViec;
+
+        private object LoadDataTemplate() => new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec } }.LoadDataTemplate();
 
         /// <summary>
         /// Rows 1 and 2 swap visibility on IsHaveData, so exactly one shows.

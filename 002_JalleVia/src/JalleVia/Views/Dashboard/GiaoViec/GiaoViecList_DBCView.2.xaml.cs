@@ -1,31 +1,15 @@
-using System.Linq;
 using JalleVia.Converters;
 using JalleVia.CustomCell.ListItemTemplate;
 using JalleVia.CustomCell.Partial;
 using JalleVia.Extensions;
 using JalleVia.InfiniteScrolling;
-using JalleVia.Resources;
-using JalleVia.Services.AdminZone;
-using JalleVia.Services.Dashboard;
-using JalleVia.Utilities;
-using JalleVia.ViewModels;
-using JalleVia.ViewModels.Dashboard.GiaoViec;
-using FFImageLoading;
-using FFImageLoading.Forms;
-using FFImageLoading.Transformations;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViecList_DBCView : ContentPage
     {
-        public GiaoViecList_DBCView()
-        {
-            // Builds every child view and binding in code.
-            InitializeComponent();
-        }
+        private ListView listGiaoViec;
 
         /// <summary>
         /// Builds the page in code: row 2 stacks the list and the initial spinner, and the copy

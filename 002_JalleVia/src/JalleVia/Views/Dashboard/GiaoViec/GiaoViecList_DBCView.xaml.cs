@@ -1,5 +1,3 @@
-using JalleVia.Cauhinh;
-using JalleVia.Views.Dashboard.VanBan;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

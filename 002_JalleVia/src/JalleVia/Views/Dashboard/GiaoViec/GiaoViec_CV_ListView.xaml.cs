@@ -1,5 +1,5 @@
 using System;
-
+using JalleVia.CustomCell.ListItemTemplate;
 using Xamarin.Forms;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
@@ -9,6 +9,7 @@ namespace JalleVia.Views.Dashboard.GiaoViec
         public GiaoViec_CV_ListView()
         {
             InitializeComponent();
+            listGiaoViec.ItemTemplate = new DataTemplate(new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec }, kind = "CV" }.LoadDataTemplate);
         }
 
         /// <summary>

@@ -9,6 +9,8 @@ namespace JalleVia.Views.Dashboard.GiaoViec
         public GiaoViec_DetailView()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(fileGiaoViec, CreateAttachmentTemplate());
+            BindableLayout.SetItemTemplate(fileBaoCao, CreateAttachmentTemplate());
         }
 
         /// <summary>

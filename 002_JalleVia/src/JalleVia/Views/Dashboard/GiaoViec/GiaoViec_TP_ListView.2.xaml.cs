@@ -1,28 +1,21 @@
 using JalleVia.Converters;
+using JalleVia.CustomCell.ListItemTemplate;
 using JalleVia.CustomCell.Partial;
 using JalleVia.CustomRenderers;
 using JalleVia.Extensions;
-using JalleVia.Helpers.Static;
 using JalleVia.InfiniteScrolling;
-using JalleVia.Models.Dashboard.GiaoViec;
 using JalleVia.ViewModels.Dashboard.GiaoViec;
-using ShareXayDung.Models.Dashboard;
-using System.Linq;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViec_TP_ListView : ContentPage
     {
         private ListView listGiaoViec;
         private CustomEditor TextNoiDung;
 
-        public GiaoViec_TP_ListView()
-        {
-            InitializeComponent();
-        }
+        /// <summary>The task row, with the buttons of the current tab (tasks given or tasks to do).</summary>
+        private object LoadGiaoViecTemplate() => new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec }, kind = "TP" }.LoadDataTemplate();
 
         private void InitializeComponent()
         {
@@ -206,10 +199,10 @@ namespace JalleVia.Views.Dashboard.GiaoViec
             App.IsDiChuyenManHinh = true;
             base.OnAppearing();
 
-            // The binding context must be a ViewModelGiaoViec_TP_BGD; any other type makes abc
+            // The binding context must be a GiaoViec_TP_ListViewModel; any other type makes abc
             // null and the Execute call throws.
-            ViewModelGiaoViec_TP_BGD abc =  BindingContext as ViewModelGiaoViec_TP_BGD;
-            abc.GoCapNhatCommand.Execute(null);
+            GiaoViec_TP_ListViewModel abc =  BindingContext as GiaoViec_TP_ListViewModel;
+            abc.GoCapNhat.Execute(null);
         }
 
         protected override void OnDisappearing()

@@ -1,19 +1,6 @@
-using JalleVia;
-using JalleVia.Models;
-using JalleVia.MyHelper;
 using System;
-using System.Net.Http;
-
-using JalleVia.RestAPIs;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Services;
-using Newtonsoft.Json;
-using System.Dynamic;
-using Syncfusion.SfChart.XForms;
-using JalleVia.DataModels.CongViec;
-using JalleVia.DataModels.CongViec.GiaoViec;
-using JalleVia.Utilities;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
 {

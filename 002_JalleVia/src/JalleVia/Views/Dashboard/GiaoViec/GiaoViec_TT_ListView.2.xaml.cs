@@ -1,25 +1,20 @@
 using JalleVia.Converters;
+using JalleVia.CustomCell.ListItemTemplate;
 using JalleVia.CustomCell.Partial;
 using JalleVia.CustomRenderers;
 using JalleVia.Extensions;
 using JalleVia.InfiniteScrolling;
-using System.Linq;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViec_TT_ListView : ContentPage
     {
-        /// <summary>
-        /// Constructor builds the whole page in code; every binding resolves against a
-        /// BindingContext assigned after construction.
-        /// </summary>
-        public GiaoViec_TT_ListView()
-        {
-            InitializeComponent();
-        }
+        private ListView listGiaoViec;
+        private CustomEditor TextNoiDung;
+
+        /// <summary>The task row, with the buttons of a leader's list.</summary>
+        private object LoadItemTemplate() => new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec }, kind = "TT" }.LoadDataTemplate();
 
         /// <summary>
         /// Layering follows insertion order: grid, copy overlay, action overlay, backdrop, then

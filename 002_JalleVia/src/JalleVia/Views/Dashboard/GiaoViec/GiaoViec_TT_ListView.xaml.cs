@@ -1,11 +1,4 @@
-using JalleVia.CustomRenderers;
-using JalleVia.Models.GiaoViec_LMP;
-using JalleVia.ResModels.GiaoViec_LMP;
-using JalleVia.Services.GiaoViec;
-using JalleVia.ViewModels.Dashboard.GiaoViec;
-using JalleVia.Views.Dashboards;
 using System;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

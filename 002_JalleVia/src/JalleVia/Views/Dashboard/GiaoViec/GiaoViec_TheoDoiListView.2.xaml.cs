@@ -1,13 +1,12 @@
 using JalleVia.Converters;
+using JalleVia.CustomCell.ListItemTemplate;
 using JalleVia.CustomCell.Partial;
 using JalleVia.Extensions;
 using JalleVia.InfiniteScrolling;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViecTheoDoiListView : ContentPage
     {
         /// <summary>
@@ -58,6 +57,7 @@ namespace JalleVia.Views.Dashboard.GiaoViec
             Grid.SetRow(listGiaoViec, 2);
             listGiaoViec.SetBinding(VisualElement.IsVisibleProperty, "IsHaveData");
             listGiaoViec.Behaviors.Add(new InfiniteScrollBehavior());
+            listGiaoViec.ItemTemplate = new DataTemplate(new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec } }.LoadDataTemplate);
             mainGrid.Children.Add(listGiaoViec);
 
             var activityView = new ActivityView { Margin = new Thickness(0d) };

@@ -1,4 +1,3 @@
-using JalleVia.ModelViews.Dashboard.GiaoViec;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,15 +1,7 @@
-using JalleVia.ViewModels.Dashboard.GiaoViec;
 using System;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Acr.UserDialogs;
-using FFImageLoading.Forms;
-using FFImageLoading.Transformations;
-using JalleVia.Views.Modal;
-using JalleVia.Models;
-using JalleVia.CodeGeneral;
-using JalleVia.Views.GeneralItemListView;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
 {

@@ -1,4 +1,3 @@
-using JalleVia.ViewModels.Dashboard.GiaoViec;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,3 @@
-using JalleVia.CustomRenderers;
-using JalleVia.ViewModels.Dashboard.GiaoViec;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
