@@ -489,6 +489,12 @@ namespace JalleVia.ViewModels.Chats
                 IsBusy = false;
             });
 
+        /// <summary>Opens a file attached to the record in the media viewer; an Alfresco file opens the same way.</summary>
+        private Task OnNavigationFileViewer(string url) => NavigationService.NavigateToAsync<Modal_ViewMediaViewModel>(
+            new NavigationParameters { { "ImgURL", new List<string> { url } }, { "Pos", 0 } });
+
+        private Task OnNavigationFileViewerAlfresco(string url) => OnNavigationFileViewer(url);
+
         public Command ClickCloseModalCopy => new Command(() =>
         {
             IsModalCopy = false;
@@ -1558,7 +1564,7 @@ namespace JalleVia.ViewModels.Chats
                 IsGroup = true
             });
             GoBottom?.Execute(CurrencyList.LastOrDefault());
-            string filename_result = await App._connectAPI.UploadFile(path, "ChatImg_");
+            string filename_result = await App._connectAPI.UploadFile(path, "ChatImg_", false);
             if (!string.IsNullOrEmpty(filename_result))
             {
                 // The server returns a path starting with '~'; it is removed so the web prefix can

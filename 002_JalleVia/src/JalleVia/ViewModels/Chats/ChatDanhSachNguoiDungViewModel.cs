@@ -1,4 +1,4 @@
-using JalleVia.Models;
+using JalleVia.Models.Realm_data;
 using JalleVia.Models.Chats;
 using JalleVia.Models.Chats.Lichsu;
 using JalleVia.Models.Main;
@@ -238,7 +238,7 @@ namespace JalleVia.ViewModels.Chats
                 IsLoading = true;
                 if(!App.IsDanhBa)
                 {
-                    var dataDB = await App._connectAPI.DownLoadDanhBa();
+                    var dataDB = await App._connectAPI.DownLoadDanhBa(null);
                     var results = dataDB;
                     if (results != null && results.Count > 0)
                     {

@@ -1,6 +1,7 @@
 using JalleVia.Commons;
 using JalleVia.Models.Chats;
 using JalleVia.Models.Chats.Lichsu;
+using ShareXayDung.Models;
 using Newtonsoft.Json;
 using NugetNavigation;
 using System;

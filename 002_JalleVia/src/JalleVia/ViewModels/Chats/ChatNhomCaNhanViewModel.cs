@@ -23,7 +23,7 @@ using NugetNavigation;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
 using Plugin.Media.Abstractions;
-using SignalRClient;
+using ShareXayDung.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -1,5 +1,5 @@
 using JalleVia.Commons;
-using JalleVia.Constant;
+using ShareXayDung.Models;
 using JalleVia.Models.Chats;
 using JalleVia.Models.Chats.Lichsu;
 using JalleVia.Models.Realm_data;

@@ -20,14 +20,9 @@ using JalleVia.Models.Main;
 using JalleVia.ViewModels.Chats.Modal;
 using JalleVia.Views;
 using JalleVia.Views.Chats.Modal;
-using JalleVia.Views.Main;
-using JalleVia.Views.main;
 using JalleVia.Views.Modal;
-using JalleVia.Views.TabbedMenu;
 using ShareXayDung;
-using ShareXayDung.Common;
 using ShareXayDung.Models;
-using ShareXayDung.Models.QuanTracLich;
 
 namespace JalleVia.ViewModels.Chats
 {

@@ -14,7 +14,6 @@ using Plugin.FilePicker;
 using Realms;
 using Xamarin.Forms;
 using Xamarin.Essentials;
-using static JalleVia.Commons.Enum;
 using System;
 using System.Windows.Input;
 using System.Linq;
@@ -22,13 +21,12 @@ using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using System.Globalization;
 using System.Diagnostics;
-using SignalRClient;
+using ShareXayDung.Models;
 using JalleVia.Models.Chats.Lichsu;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using JalleVia.Models.Media;
 using System.Reactive.Disposables;
-using JalleVia.Models.Comom;
 
 namespace JalleVia.ViewModels.Chats
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using JalleVia.Controls;
-using JalleVia.Dependencys;
+using JalleVia.Interfaces;
 using JalleVia.Models.Chats;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;

@@ -1,5 +1,5 @@
 using JalleVia.CustomLayout.CustomCell.Partial;
-using JalleVia.Dependencys;
+using JalleVia.Interfaces;
 using JalleVia.Models.Chats;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using JalleVia.Modules.ChatModule;
-using JalleVia.Modules.ChatModule.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

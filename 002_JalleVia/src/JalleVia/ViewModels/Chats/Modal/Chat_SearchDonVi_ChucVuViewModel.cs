@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using JalleVia.Models.Chats;
 using JalleVia.Models.Main;
-using JalleVia.Services.Noties;
 using NugetNavigation;
 using System;
 using System.Collections.Generic;

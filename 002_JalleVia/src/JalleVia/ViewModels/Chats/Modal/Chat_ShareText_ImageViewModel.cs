@@ -8,7 +8,7 @@ using NugetNavigation;
 using Newtonsoft.Json;
 using Realms;
 using Plugin.FirebasePushNotification;
-using Plugin.FirebasePushNotification.Abstractions;
+using ShareXayDung.Models;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

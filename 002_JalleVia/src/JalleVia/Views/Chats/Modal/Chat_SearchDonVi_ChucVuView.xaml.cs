@@ -1,10 +1,8 @@
-using JalleVia.iModels;
 using JalleVia.ViewModels.Chats.Modal;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JalleVia.Views.Chats;
 using ShareXayDung;
-using ShareXayDung.ViewModels;
 using System.Net.Http;
 
 namespace JalleVia.Views.Chats.Modal
