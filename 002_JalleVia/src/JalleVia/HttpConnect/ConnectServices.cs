@@ -1191,7 +1191,7 @@ namespace JalleVia.HttpConnect
             }
         }
 
-        public async Task<ObservableCollection<ListLoaiViPham>> GetLoaiViPham(string loaivp, string donviid)
+        public async Task<ObservableCollection<ListLoaiViPham>> GetLoaiViPham(string loaivp, string donviid = null)
         {
             try
             {
@@ -2348,7 +2348,7 @@ namespace JalleVia.HttpConnect
 
         #endregion
 
-        public async Task<string> UploadFile(string path, string tenFile, bool isFile)
+        public async Task<string> UploadFile(string path, string tenFile = null, bool isFile = false)
         {
             try
             {

@@ -13,8 +13,8 @@ namespace JalleVia.Models.VPTT
         public string DienThoaiNguoiPhanAnh { get; set; }
         public int DuongID { get; set; }
         public string EmailNguoiPhanAnh { get; set; }
-        public string GPS_lat { get; set; }
-        public string GPS_lng { get; set; }
+        public double GPS_lat { get; set; }
+        public double GPS_lng { get; set; }
         public string Imei { get; set; }
         public string LoaiPADT { get; set; }
         public string LoaiViPhamID { get; set; }
@@ -129,8 +129,14 @@ namespace JalleVia.Models.VPTT
 
     public class PhanAnhSXL
     {
-        public string PhanAnhList { get; set; }
-        public List<string> PhanAnhToken { get; set; }
+        public List<PhananhViPham> PhanAnhList { get; set; }
+        public List<PhanAnhTraVe> PhanAnhToken { get; set; }
+    }
+
+    public class PhanAnhTraVe
+    {
+        public string Token { get; set; }
+        public long? ViPhamID { get; set; }
     }
 
     public class PhanAnhViPhamTong

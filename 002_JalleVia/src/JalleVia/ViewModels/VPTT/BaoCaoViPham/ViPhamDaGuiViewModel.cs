@@ -88,7 +88,7 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                 // The work group is looked up by location, the type code "5", the report id, the
                 // current user and the unit. A null result means no group, and the command only
                 // hides the loader.
-                resultDanhSachNhom dataDanhSach = await App._connectAPI.CheckGroupCongViec(obj.ViTri, "5", _viPhamID, App._appSetting.UserID, App._appSetting.DonViID);
+                ShareXayDung.Models.resultDanhSachNhom dataDanhSach = await App._connectAPI.CheckGroupCongViec(obj.ViTri, "5", _viPhamID, App._appSetting.UserID, App._appSetting.DonViID);
                 if (dataDanhSach != null)
                 {
                     var pra = new NavigationParameters();

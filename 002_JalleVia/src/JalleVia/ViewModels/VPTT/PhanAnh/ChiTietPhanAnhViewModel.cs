@@ -9,8 +9,6 @@ using JalleVia.Commons;
 using JalleVia.Models.VPTT;
 using JalleVia.ViewModels.Modal;
 using JalleVia.ViewModels.MenuLeft;
-using JalleVia.ViewModels.Message;
-using JalleVia.ViewModels.VPTT.Message;
 using NugetNavigation;
 using Xamarin.Forms;
 

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Autofac;
-using JalleVia.Base;
-using JalleVia.Interface;
 using JalleVia.InfiniteScrolling;
 using JalleVia.Models.Chats;
 using JalleVia.Models.Chats.Lichsu;

@@ -17,7 +17,6 @@ using System.IO;
 using System.Collections.Generic;
 using Xamarin.Essentials;
 using JalleVia.Commons;
-using PanCardView.Processors;
 
 namespace JalleVia.ViewModels.VPTT.QuyetDinh
 {

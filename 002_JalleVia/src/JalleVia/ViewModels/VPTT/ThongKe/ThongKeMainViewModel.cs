@@ -8,7 +8,7 @@ using JalleVia.ViewModels.Modal;
 using JalleVia.ViewModels.VPTT.TraCuu;
 using JalleVia.ViewModels.WebView;
 using JalleVia.Views.VPTT;
-using JalleVia.Views.WebView;
+using JalleVia.Models.Main;
 using NugetNavigation;
 using Xamarin.Essentials;
 using Xamarin.Forms;

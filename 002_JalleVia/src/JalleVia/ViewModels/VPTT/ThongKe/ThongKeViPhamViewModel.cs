@@ -5,9 +5,7 @@ using System.Threading.Tasks;
 using JalleVia.Models;
 using JalleVia.Models.Chats.Lichsu;
 using JalleVia.Models.VPTT;
-using JalleVia.ViewModels.VPTT.Tao_ViPham;
 using JalleVia.Views.VPTT;
-using JalleVia.Views.WebView;
 using NugetNavigation;
 using Xamarin.Forms;
 

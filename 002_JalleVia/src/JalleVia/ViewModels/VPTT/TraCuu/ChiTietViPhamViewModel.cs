@@ -2,7 +2,6 @@ using JalleVia.HttpConnect;
 using JalleVia.Models.VPTT;
 using JalleVia.ViewModels.Modal;
 using JalleVia.ViewModels.MenuLeft;
-using JalleVia.ViewModels.VPTT.BienBan;
 using JalleVia.ViewModels.VPTT.QuyetDinh;
 using JalleVia.ViewModels.VPTT.XuLy;
 using JalleVia.Views.VPTT.XuLy;

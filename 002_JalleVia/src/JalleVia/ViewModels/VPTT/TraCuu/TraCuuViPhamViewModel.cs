@@ -122,7 +122,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
 
                         // Navigation to the chat happens only when the check returns a
                         // resultDanhSachNhom; any other result just hides the loader.
-                        if (chkGroup is resultDanhSachNhom)
+                        if (chkGroup is ShareXayDung.Models.resultDanhSachNhom)
                         {
                             var navigationParams = new NavigationParameters();
 

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using AppData;
-using JalleVia.Common;
 using JalleVia.HttpConnect;
 using JalleVia.Interfaces;
 using JalleVia.Models.VPTT;
-using JalleVia.Popups;
-using Model;
 using NugetNavigation;
 using Xamarin.Forms;
 

@@ -4,6 +4,7 @@ using JalleVia.Models.Media;
 using JalleVia.Models.VPTT;
 using JalleVia.Services;
 using JalleVia.ViewModels.Modal;
+using NugetNavigation;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Plugin.Settings;

@@ -1,6 +1,5 @@
 using JalleVia.CustomRenderers;
 using JalleVia.Interfaces;
-using JalleVia.Resources;
 using JalleVia.Views.VPTT.BaoCaoViPham;
 using FFImageLoading.Forms;
 using Plugin.Media;

@@ -1,22 +1,13 @@
-using JalleVia.ContentPages.VPTT.PhanAnh;
 using JalleVia.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static JalleVia.ContentPages.VPTT.ThongBao.ChiTietThongBao;
-using JalleVia.Service.ModelView;
-using JalleVia.Service.ModelView.VPTT.PhanAnh;
 using PanCardView;
-using PanCardView.EventArgs;
 using Xamarin.Essentials;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
-using JalleVia.Service.ModelView.VPTT.ThongBao;
-using JalleVia.Service.ModelView.Converter;
 using Newtonsoft.Json;
-using JalleVia.ContentPages.VPTT.ThongBao;
-using Plugin.FileManager;
 
 namespace JalleVia.Views.VPTT.PhanAnh
 {

@@ -1,6 +1,4 @@
 using JalleVia.Converters.VPTT;
-using JalleVia.Model.TTHC;
-using JalleVia.Model.VPTT;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;

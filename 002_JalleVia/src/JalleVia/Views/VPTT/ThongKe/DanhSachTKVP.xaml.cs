@@ -1,17 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using JalleVia.ResModel;
-using JalleVia.Services.Thread;
 using Newtonsoft.Json;
-using JalleVia.Services.Http;
-using JalleVia.Services.Settings;
 using System.Linq.Expressions;
-using JalleVia.Services.InternetConnect;
-using JalleVia.Services.Notify;
 using Acr.UserDialogs;
-using JalleVia.Services.Resources;
-using JalleVia.Models.General;
-using JalleVia.Services.ShowError;
 
 namespace JalleVia.Views.VPTT.ThongKe
 {

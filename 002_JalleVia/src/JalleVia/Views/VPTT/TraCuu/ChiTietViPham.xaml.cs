@@ -1,6 +1,5 @@
 using JalleVia.Converters;
 using JalleVia.CustomLayout.Shimmer;
-using JalleVia.ObjectModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

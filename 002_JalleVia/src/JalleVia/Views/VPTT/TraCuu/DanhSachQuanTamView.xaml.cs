@@ -1,12 +1,7 @@
 using JalleVia.Extensions;
-using JalleVia.ModelsAPI.Output.VPTT;
-using JalleVia.Models.Danhmuc;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using JalleVia.Services.VPTT;
 using Syncfusion.XForms.ProgressBar;
-using JalleVia.Views.VPTT.TaoMoi;
-using JalleVia.Helpers;
 
 namespace JalleVia.Views.VPTT.TraCuu
 {

@@ -3,10 +3,8 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using AutofacSoftware.src.Context;
 using JalleVia.Commons;
 using JalleVia.Models;
-using ShareXayDung.Connection;
 using Newtonsoft.Json;
 using JalleVia.Extensions;
 using Rg.Plugins.Popup.Services;

@@ -27,7 +27,7 @@ namespace JalleVia.Views.VPTT.XuLy
             {
                 // The keyboard is dismissed as well, since the reason editor may have opened it.
                 modalhuybb.IsVisible = false;
-                DependencyService.Get<Dependencys.IHideKeyboard>().OnHide(true);
+                DependencyService.Get<Interfaces.IHideKeyboard>().OnHide(true);
             });
         }
 
@@ -42,7 +42,7 @@ namespace JalleVia.Views.VPTT.XuLy
         private void CloseModal_Tapped(object sender, EventArgs e)
         {
             modalhuybb.IsVisible = false;
-            DependencyService.Get<Dependencys.IHideKeyboard>().OnHide(true);
+            DependencyService.Get<Interfaces.IHideKeyboard>().OnHide(true);
         }
     }
 }
