@@ -39,6 +39,7 @@ namespace JalleVia.Models.VPTT
         private bool _isActive;
         public bool IsActive { get => _isActive; set => SetProperty(ref _isActive, value); }
         public string MaLoai { get; set; }
+        public string TenLoai { get; set; }
     }
 
     public class GeoLocationRecive
@@ -54,6 +55,8 @@ namespace JalleVia.Models.VPTT
 
     public class HanXuLyObject
     {
+        public int ConHan { get; set; }
+        public int QuaHan { get; set; }
     }
 
     public class ListLoaiViPham : ObservableProperty
@@ -118,6 +121,7 @@ namespace JalleVia.Models.VPTT
     public class LoaiQuyetDinh
     {
         public long ID { get; set; }
+        public string Ten { get; set; }
     }
 
     public class PhanAnhClass
@@ -153,6 +157,8 @@ namespace JalleVia.Models.VPTT
         public Color ColorTextTime { get => _colorTextTime; set => SetProperty(ref _colorTextTime, value); }
         private int _gridColunm;
         public int GridColunm { get => _gridColunm; set => SetProperty(ref _gridColunm, value); }
+        public DateTime? NgayPhanAnh { get; set; }
+        public string NoiDung { get; set; }
         private string _margin;
         public string Margin { get => _margin; set => SetProperty(ref _margin, value); }
         public string NguoiPhanHoi { get; set; }
@@ -176,10 +182,21 @@ namespace JalleVia.Models.VPTT
     {
         public long LoaiViPhamID { get; set; }
         public int SoLoaiViPham { get; set; }
+        public string TenLoaiViPham { get; set; }
     }
 
     public class ThongKeXuLy
     {
+        public int BaoCao { get; set; }
+        public int BienBan { get; set; }
+        public int ChuaQD { get; set; }
+        public int DangXL { get; set; }
+        public int DaQD { get; set; }
+        public int Nhan { get; set; }
+        public int SoDangXuLy { get; set; }
+        public int SoDaXuLy { get; set; }
+        public int SoLuotTruyCap { get; set; }
+        public int Ton { get; set; }
     }
 
     public class ViPhamDetail : ObservableProperty
@@ -189,7 +206,8 @@ namespace JalleVia.Models.VPTT
         public string FileQD { get; set; }
         public long LoaiViPhamID { get; set; }
         public DateTime? NgayBaoCaoSauXL { get; set; }
-        public DateTime? NgayLapBB { get; set; }
+        private DateTime? _ngayLapBB;
+        public DateTime? NgayLapBB { get => _ngayLapBB; set => SetProperty(ref _ngayLapBB, value); }
         public DateTime? NgayLapQD { get; set; }
         public string NguoiChuyen { get; set; }
         public string NguoiPhanHoi { get; set; }
@@ -202,7 +220,8 @@ namespace JalleVia.Models.VPTT
         public long phanAnhHoSoID { get; set; }
         public long PhuongID { get; set; }
         public bool QuanTam { get; set; }
-        public string SoBB { get; set; }
+        private string _soBB;
+        public string SoBB { get => _soBB; set => SetProperty(ref _soBB, value); }
         public string SoQD { get; set; }
         public string TenChuViPham { get; set; }
         public string TenLinhVuc { get; set; }

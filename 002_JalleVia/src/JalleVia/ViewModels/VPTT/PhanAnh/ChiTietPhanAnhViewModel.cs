@@ -71,6 +71,15 @@ namespace JalleVia.ViewModels.VPTT.PhanAnh
             set { SetProperty(ref thongTinLienLac, value); }
         }
 
+        private bool _traLoiPhanAnh;
+        public bool TraLoiPhanAnh
+        {
+            get { return _traLoiPhanAnh; }
+            set { SetProperty(ref _traLoiPhanAnh, value); }
+        }
+
+        public Command HienPhanAnh => new Command(() => TraLoiPhanAnh = !TraLoiPhanAnh);
+
         public Command GuiPhanAnhCommand => new Command(() =>
         {
             // Only empty content is rejected; whitespace alone still goes to the server.
