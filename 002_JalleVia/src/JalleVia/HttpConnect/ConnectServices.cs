@@ -1194,7 +1194,7 @@ namespace JalleVia.HttpConnect
             }
         }
 
-        public async Task<ObservableCollection<ListLoaiViPham>> GetLoaiViPham(string loaivp, string donviid)
+        public async Task<ObservableCollection<ListLoaiViPham>> GetLoaiViPham(string loaivp, string donviid = null)
         {
             try
             {
@@ -2351,7 +2351,7 @@ namespace JalleVia.HttpConnect
 
         #endregion
 
-        public async Task<string> UploadFile(string path, string tenFile, bool isFile)
+        public async Task<string> UploadFile(string path, string tenFile = null, bool isFile = false)
         {
             try
             {
