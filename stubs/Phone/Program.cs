@@ -1,12 +1,31 @@
-// The phone stand-in's entry point: starts the app as the platform head would.
+// Phone stand-in: the entry point, as the phone's launcher starting MainActivity. Reads touches, one a line,
+// from standard input and prints each command and the screen after it (see README "Start").
+using System;
+using System.IO;
+using Xamarin.Forms;
+
 namespace Phone
 {
     public static class Program
     {
         public static int Main(string[] args)
+            => Run(() => (Application)Activator.CreateInstance(System.Type.GetType("JalleVia.App, JalleVia", true)), Console.In, Console.Out);
+
+        public static int Run(Func<Application> makeApp, TextReader input, TextWriter output)
         {
-            System.Console.WriteLine("phone stand-in: not written yet");
-            return 0;
+            using (var host = new Host(makeApp))
+            {
+                output.WriteLine(host.Start());
+                string line;
+                while (!host.Quit && (line = input.ReadLine()) != null)
+                {
+                    if (line.Trim().Length == 0) continue;
+                    output.WriteLine("> " + line.Trim());
+                    if (line.TrimStart().StartsWith("//")) continue;
+                    output.WriteLine(host.Do(line));
+                }
+                return host.Crashes.Count == 0 ? 0 : 1;
+            }
         }
     }
 }
