@@ -9,5 +9,18 @@ namespace JalleVia.Tests
         {
             Assert.Contains(typeof(Phone.Program).Assembly.GetReferencedAssemblies(), a => a.Name == "JalleVia");
         }
+
+        // [start] Started with no steps, the app shows its Login page with the user-name entry and the log-in button.
+        [Fact(Skip = "the app's start path is not in the build yet")]
+        public void StartShowsTheLoginPage()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                Assert.Contains("[Login]", phone.Screen);
+                Assert.Contains("entry (Tên đăng nhập): _", phone.Screen);
+                Assert.Contains("[Đăng nhập]", phone.Screen);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
     }
 }
