@@ -153,8 +153,9 @@ namespace Phone
             var screen = new TextScreen();
             Loop.Invoke(() => { screen.Draw(app); return 0; });
             if (said != null) screen.Line("(" + said + ")");
-            lock (notices) { foreach (var notice in notices) screen.Line(notice); notices.Clear(); }
-            foreach (var notice in Phone.Device.Screen.OpenNotices) screen.Line(notice.Key + ": " + notice.Value);
+            var open = Phone.Device.Screen.OpenNotices.Select(notice => notice.Key + ": " + notice.Value).ToList();
+            lock (notices) { foreach (var notice in notices.Where(n => !open.Contains(n))) screen.Line(notice); notices.Clear(); }
+            foreach (var notice in open) screen.Line(notice);
             lock (dialogs)
                 foreach (var dialog in dialogs)
                     screen.Line(dialog.Text + (dialog.Buttons.Count > 0 ? "  " + string.Join(" ", dialog.Buttons.Select(b => "[" + b + "]")) : ""));
@@ -220,6 +221,15 @@ namespace Phone
 
         string Tap(string what)
         {
+            if (what == "outside")
+            {
+                // Around a popup: the popup stand-in's background click.
+                var popup = app?.MainPage?.Navigation.ModalStack.LastOrDefault();
+                var click = popup?.GetType().GetMethod("SendBackgroundClick");
+                if (click == null) return "no popup open";
+                click.Invoke(popup, null);
+                return null;
+            }
             Target target;
             if (what.StartsWith("#") && int.TryParse(what.Substring(1), out var number))
                 target = last?.Targets.FirstOrDefault(t => t.Number == number);
