@@ -219,7 +219,7 @@ namespace Phone
                     {
                         int gi = g, ii = i;
                         var cell = group[i];
-                        CellRow(cell, () => controller.NotifyRowTapped(gi, ii, cell));
+                        CellRow(cell, () => controller.NotifyRowTapped(gi, ii, cell), list.SelectedItem);
                     }
                 }
             else
@@ -227,14 +227,15 @@ namespace Phone
                 {
                     int ii = i;
                     var cell = templated[i];
-                    CellRow(cell, () => controller.NotifyRowTapped(ii, cell));
+                    CellRow(cell, () => controller.NotifyRowTapped(ii, cell), list.SelectedItem);
                 }
             if (controller.FooterElement != null) Walk(controller.FooterElement);
         }
 
-        void CellRow(Cell cell, Action tap)
+        void CellRow(Cell cell, Action tap, object selected)
         {
             var actions = cell.ContextActions.Select(item => Number(item.Text, () => ((IMenuItemController)item).Activate()) + " ⋮" + item.Text).ToList();
+            if (selected != null && Equals(selected, cell.BindingContext)) actions.Add("(selected)");
             if (cell is ViewCell viewCell)
             {
                 if (viewCell.View == null || !viewCell.View.IsVisible) return;
@@ -286,8 +287,10 @@ namespace Phone
                     else if (selectable.SelectedItems.Contains(item)) selectable.SelectedItems.Remove(item);
                     else selectable.SelectedItems.Add(item);
                 };
-            if (items.ItemTemplate == null) { Line("  " + (tap != null ? Number(item?.ToString(), tap) + " " : "") + item); return; }
-            Row("  ", tap, new[] { Realize(items, items.ItemTemplate, item) });
+            var selected = items is SelectableItemsView chosen && (Equals(chosen.SelectedItem, item) || chosen.SelectedItems?.Contains(item) == true)
+                ? new[] { "(selected)" } : null;
+            if (items.ItemTemplate == null) { Line("  " + (tap != null ? Number(item?.ToString(), tap) + " " : "") + item + (selected != null ? " | (selected)" : "")); return; }
+            Row("  ", tap, new[] { Realize(items, items.ItemTemplate, item) }, selected);
         }
 
         void Part(ItemsView items, object part, DataTemplate template)
