@@ -281,6 +281,7 @@ namespace Phone
             var (name, value) = Split(rest);
             var input = Input(name);
             if (input == null) return "no field " + name;
+            if (!input.IsEnabled || input.IsReadOnly) return "field " + name + " is read-only";
             var focused = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             var controller = (IElementController)input;
             controller.SetValueFromRenderer(focused, true);
@@ -306,6 +307,7 @@ namespace Phone
             var view = views.Where(Visible).Concat(views).FirstOrDefault(v =>
                 v is Picker picker && Named(v, name, picker.Title) || (v is DatePicker || v is TimePicker) && Named(v, name, null));
             var controller = (IElementController)view;
+            if (view != null && !view.IsEnabled) return "picker " + name + " is disabled";
             switch (view)
             {
                 case Picker picker:
