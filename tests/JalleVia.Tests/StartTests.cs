@@ -2,6 +2,7 @@ using Xunit;
 
 namespace JalleVia.Tests
 {
+    [Collection("app")]
     public class StartTests
     {
         [Fact]
