@@ -25,7 +25,19 @@ namespace Phone
             public Action<string> Answer;   // a button's text or the typed text; null when dismissed with back
         }
 
+        /// <summary>A notice that a tap reaches (a snackbar, a notification): shown on the next screen, gone after the command that follows.</summary>
+        sealed class Banner
+        {
+            public string Text;
+            public Action Tap, Gone;
+            public bool Shown;
+        }
+
+        /// <summary>The host the app runs on (Forms allows one app per process or load context).</summary>
+        public static Host Current { get; private set; }
+
         readonly Func<Application> makeApp;
+        readonly List<Banner> banners = new List<Banner>();
         readonly List<Dialog> dialogs = new List<Dialog>();
         readonly List<string> notices = new List<string>();
         List<Page> shown = new List<Page>();
@@ -47,6 +59,7 @@ namespace Phone
         /// and the start; returns the first screen once the app settles.</summary>
         public string Start()
         {
+            Current = this;
             Loop = new MainLoop();
             Loop.Crashed += e =>
             {
@@ -114,6 +127,12 @@ namespace Phone
             return answered.Task;
         }
 
+        /// <summary>Shows a tappable notice; tap runs on the UI thread if it is tapped, else gone once it has been seen.</summary>
+        public void ShowBanner(string text, Action tap, Action gone)
+        {
+            lock (banners) banners.Add(new Banner { Text = text, Tap = tap, Gone = gone });
+        }
+
         bool WaitingForUser() { lock (dialogs) return dialogs.Count > 0; }
 
         /// <summary>Runs one command (a touch, typing, back, an answer...) and returns the screen after it.</summary>
@@ -124,8 +143,15 @@ namespace Phone
             if (command.Length > 0)
                 said = Loop.Invoke(() =>
                 {
+                    List<Banner> seen;
+                    lock (banners) seen = banners.Where(b => b.Shown).ToList();
                     try { return Act(command); }
                     catch (Exception e) { Loop.Post(_ => throw new TargetInvocationException(command, e), null); return null; }
+                    finally
+                    {
+                        lock (banners) seen = seen.Where(banners.Remove).ToList();
+                        foreach (var banner in seen) banner.Gone?.Invoke();
+                    }
                 });
             return Draw(said);
         }
@@ -156,6 +182,13 @@ namespace Phone
             var open = Phone.Device.Screen.OpenNotices.Select(notice => notice.Key + ": " + notice.Value).ToList();
             lock (notices) { foreach (var notice in notices.Where(n => !open.Contains(n))) screen.Line(notice); notices.Clear(); }
             foreach (var notice in open) screen.Line(notice);
+            lock (banners)
+                foreach (var banner in banners)
+                {
+                    var shown = banner;
+                    shown.Shown = true;
+                    screen.Tappable(banner.Text, () => { lock (banners) banners.Remove(shown); shown.Tap?.Invoke(); });
+                }
             lock (dialogs)
                 foreach (var dialog in dialogs)
                     screen.Line(dialog.Text + (dialog.Buttons.Count > 0 ? "  " + string.Join(" ", dialog.Buttons.Select(b => "[" + b + "]")) : ""));

@@ -75,6 +75,8 @@ namespace Phone
 
         public void Line(string line) => text.AppendLine(line);
 
+        public void Tappable(string line, Action tap) => Line(Number(line, tap) + " " + line);
+
         string Number(string plain, Action tap) => "#" + Add(plain, tap).Number;
 
         Target Add(string plain, Action tap)
