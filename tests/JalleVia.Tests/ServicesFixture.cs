@@ -8,7 +8,7 @@ namespace JalleVia.Tests
 {
     public sealed class ServicesFixture : IDisposable
     {
-        public Services.Server Server { get; } = new Services.Server().Start();
+        public global::Services.Server Server { get; } = new global::Services.Server().Start();
 
         public void Dispose() => Server.Stop();
     }
