@@ -6,6 +6,8 @@ using JalleVia.Converters;
 using JalleVia.Converters.VPTT;
 using JalleVia.Styles;
 using QLXayDungModule.Styles;
+using Color = Xamarin.Forms.Color;
+using Style = Xamarin.Forms.Style;
 
 namespace JalleVia
 {

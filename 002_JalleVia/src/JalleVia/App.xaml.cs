@@ -64,6 +64,12 @@ namespace JalleVia
         /// </summary>
         public static EventHandler OnReceiverMessage;
         public static bool IsDanhBa = false;
+        /// <summary>
+        /// The unit ids and position ids chosen on the unit/position filter page; the directory and
+        /// the chat member lists read them when they are shown again.
+        /// </summary>
+        public static List<string> listSearches = new List<string>();
+        public static List<string> listSearches_CV = new List<string>();
         /// <summary>Set while a task list that reloads on appearing is on screen (GiaoViec_TP_ListView).</summary>
         public static bool IsDiChuyenManHinh;
         public static int ScreenHeight { get; set; }

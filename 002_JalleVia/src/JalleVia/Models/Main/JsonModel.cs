@@ -646,34 +646,18 @@ namespace JalleVia.Models.Main
         /// order.
         /// </summary>
         private bool _use;
+        [PrimaryKey]
         public int ID { get; set; }
         /// <summary>
         /// Mã key của module
         /// </summary>
-        [Ignore]
         public string KeyModule { get; set; }
-        [Ignore]
         public string TenModule { get; set; }
         /// <summary>
         /// Null user and unit ids allow a setting that is not bound to one user or unit.
         /// </summary>
         public int? UserId { get; set; }
-        [Ignore]
         public int? DonViId { get; set; }
-        /// <summary>
-        /// The home page's cached figures of one module for one user (SettingSQLite): key is
-        /// userName + "_" + keyModule; SQLite names are case-blind, so the page's KeyModule,
-        /// TenModule and DonViId above are not stored.
-        /// </summary>
-        [PrimaryKey]
-        public string key { get; set; }
-        public string keyModule { get; set; }
-        public string tenModule { get; set; }
-        public string userName { get; set; }
-        public string tong { get; set; }
-        public string conHan { get; set; }
-        public string quaHan { get; set; }
-        public string donviID { get; set; }
         /// <summary>
         /// Param is stored as raw text for the module to read.
         /// </summary>

@@ -490,28 +490,7 @@ namespace JalleVia.Models.Main
     {
     }
 
-    // The envelopes the dashboard api answers in: the list sits under one member.
-    public class ThongTinNhacViecbyCodeModel
-    {
-        public List<DanhSachDonThuItem> danhSachDonThu { get; set; }
-    }
-
-    public class LichCT
-    {
-        public List<LichCongTac_Service> listSchedule { get; set; }
-        public int total { get; set; }
-    }
-
-    public class TimKiemHoSo
-    {
-        public List<DanhSachHoSo> danhSachHoSoMotCua { get; set; }
-    }
-
-    public class MapKNTC
-    {
-        public List<ThongKeKNTC> listStatisticDept { get; set; }
-    }
-
+    // The envelope of the document search: the list sits under listDocument.
     public class TraCuuVanBan
     {
         public List<listDocument> listDocument { get; set; }

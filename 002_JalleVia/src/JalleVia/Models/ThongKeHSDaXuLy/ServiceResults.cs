@@ -80,10 +80,4 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
         public string tenLinhVuc { get; set; }
         public string tenLoaiHoSo { get; set; }
     }
-
-    // The envelope of the dossier-by-level list.
-    public class MapHoSo
-    {
-        public List<ThongKeIsoList> danhSachHoSoMotCua { get; set; }
-    }
 }

@@ -5,6 +5,7 @@ using JalleVia.Models;
 using JalleVia.Models.CaiDat;
 using JalleVia.Models.Main;
 using JalleVia.Models.SQLite.SettingModule;
+using SettingModuleModel = JalleVia.Models.SQLite.SettingModule.SettingModuleModel;
 using JalleVia.Models.ThongKeHSDaXuLy;
 using JalleVia.Views.ThongKe;
 using NugetNavigation;
