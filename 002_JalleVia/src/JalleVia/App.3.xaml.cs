@@ -21,6 +21,7 @@ namespace JalleVia
             var resources = new ResourceDictionary();
             Resources = resources;
 
+            resources.MergedDictionaries.Add(new JalleVia.Styles.Style());
             resources.MergedDictionaries.Add(new FontsResourceDictionary());
             resources.MergedDictionaries.Add(new ColorsResourceDictionary());
             resources.MergedDictionaries.Add(new ImagesResourceDictionary());
@@ -60,15 +61,15 @@ namespace JalleVia
             resources.Add("ColorTertiary", Color.FromRgb(211, 255, 93));
 
             var materialIcons = new OnPlatform<string> { Android = "MaterialIcons.ttf#MaterialIcons", iOS = "Material Icons" };
-            resources.Add("MaterialIcons", materialIcons);
+            resources.Add("MaterialIcons", (string)materialIcons);
             var themify = new OnPlatform<string> { Android = "themify.ttf#Themify", iOS = "Themify" };
-            resources.Add("Themify", themify);
+            resources.Add("Themify", (string)themify);
             var ionIcons = new OnPlatform<string> { Android = "ionicons.ttf#IonIcons", iOS = "IonIcons" };
-            resources.Add("IonIcons", ionIcons);
+            resources.Add("IonIcons", (string)ionIcons);
             var boldFont = new OnPlatform<string> { Android = "Quicksand-Bold.ttf#Quicksand", iOS = "Quicksand" };
-            resources.Add("BoldFont", boldFont);
+            resources.Add("BoldFont", (string)boldFont);
             var normalFont = new OnPlatform<string> { Android = "Quicksand-Medium.ttf#Quicksand Medium", iOS = "Quicksand Medium" };
-            resources.Add("NormalFont", normalFont);
+            resources.Add("NormalFont", (string)normalFont);
 
             var labelDefault = new Style(typeof(Label));
             labelDefault.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = sizeNormal });

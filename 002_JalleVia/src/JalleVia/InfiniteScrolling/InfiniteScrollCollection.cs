@@ -59,5 +59,14 @@ namespace JalleVia.InfiniteScrolling
                 IsLoadingMore = false;
             }
         }
+
+        /// <summary>Adds a page of items at the end.</summary>
+        public void AddRange(IEnumerable<T> items)
+        {
+            if (items == null)
+                return;
+            foreach (var item in items)
+                Add(item);
+        }
     }
 }

@@ -27,11 +27,4 @@ namespace QLXayDungModule.Models
         private int _progress;
         public int Progress { get => _progress; set => SetProperty(ref _progress, value); }
     }
-
-    /// <summary>
-    /// An item of the media viewers' list.
-    /// </summary>
-    public class MediaModel
-    {
-    }
 }

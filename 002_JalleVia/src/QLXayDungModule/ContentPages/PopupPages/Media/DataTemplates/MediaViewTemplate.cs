@@ -1,5 +1,4 @@
 using Microsoft.AppCenter.Crashes;
-using ShareXayDung.Helpers;
 using System;
 using Xamarin.Forms;
 
