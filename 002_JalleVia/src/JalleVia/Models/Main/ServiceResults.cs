@@ -488,6 +488,12 @@ namespace JalleVia.Models.Main
 
     public class listDocument
     {
+        public string docNum { get; set; }
+        public string subject { get; set; }
+        public string docType { get; set; }
+        public string pubOrgName { get; set; }
+        public string docDate { get; set; }
+        public List<attachFileEntryDTOS> attachFileEntryDTOS { get; set; }
     }
 
     // The envelope of the document search: the list sits under listDocument.

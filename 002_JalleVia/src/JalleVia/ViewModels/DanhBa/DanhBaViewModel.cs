@@ -1,10 +1,9 @@
 using JalleVia.Commons;
 using JalleVia.Models;
+using JalleVia.Models.Realm_data;
 using JalleVia.Models.Chats;
 using JalleVia.Models.Chats.Lichsu;
 using JalleVia.Models.Main;
-using JalleVia.Models.Repository;
-using JalleVia.Utils;
 using JalleVia.ViewModels.Chats;
 using JalleVia.ViewModels.Chats.Modal;
 using NugetNavigation;

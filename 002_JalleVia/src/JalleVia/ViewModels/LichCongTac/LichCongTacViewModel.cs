@@ -1,7 +1,6 @@
 using JalleVia.Commons;
 using JalleVia.Models;
 using JalleVia.Models.Main;
-using JalleVia.Views.Main;
 using NugetNavigation;
 using NugetNavigation.Mvvm.Commands;
 using System;

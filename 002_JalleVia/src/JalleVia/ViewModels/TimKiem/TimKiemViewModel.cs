@@ -1,6 +1,5 @@
 using JalleVia.Commons;
 using JalleVia.InfiniteScrolling;
-using JalleVia.Models.Common;
 using JalleVia.Models.Main;
 using FFImageLoading;
 using Newtonsoft.Json;

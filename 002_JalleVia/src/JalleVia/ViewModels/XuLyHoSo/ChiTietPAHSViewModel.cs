@@ -1,6 +1,5 @@
 using JalleVia.Commons;
 using JalleVia.Models.VPTT;
-using JalleVia.ViewModels.Authorization;
 using JalleVia.ViewModels.Dashboard;
 using JalleVia.ViewModels.MenuLeft;
 using JalleVia.ViewModels.Modal;
@@ -11,7 +10,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static JalleVia.Commons.Globalis;
 
 namespace JalleVia.ViewModels.XuLyHoSo
 {

@@ -1,16 +1,13 @@
 using JalleVia.Commons;
-using JalleVia.Infractstructures;
 using JalleVia.InfiniteScrolling;
 using JalleVia.Models;
 using JalleVia.Models.Chats.Lichsu;
 using JalleVia.Models.Main;
-using JalleVia.Models.Modal;
 using JalleVia.Models.VPTT;
 using JalleVia.ViewModels.Chats;
 using JalleVia.ViewModels.Modal;
 using Newtonsoft.Json;
 using NugetNavigation;
-using NugetNavigation.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

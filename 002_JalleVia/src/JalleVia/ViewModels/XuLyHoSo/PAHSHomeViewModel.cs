@@ -1,6 +1,5 @@
 using JalleVia.Models.VPTT;
 using NugetNavigation;
-using NugetNavigation.Interfaces;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
 

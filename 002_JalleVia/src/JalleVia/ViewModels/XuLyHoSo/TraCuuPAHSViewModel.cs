@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using JalleVia.ViewModels.QuanLy;
 using NugetNavigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -14,7 +13,6 @@ namespace JalleVia.ViewModels.XuLyHoSo
     using JalleVia.Models.Chats;
     using JalleVia.Models.Chats.Lichsu;
     using JalleVia.Models.Main;
-    using JalleVia.Models.Modal;
     using JalleVia.Models.VPTT;
     using JalleVia.ViewModels.Chats;
     using JalleVia.ViewModels.Modal;

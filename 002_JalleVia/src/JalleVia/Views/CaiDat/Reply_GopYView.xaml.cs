@@ -2,9 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JalleVia.ViewModels.CaiDat;
 using JalleVia.Models;
-using WSEmail_VKS.ViewModels.OA;
-using WSEmail_VKS.Views.OA;
-using JalleVia.ViewModels.OA;
 
 namespace JalleVia.Views.CaiDat
 {

@@ -2,18 +2,9 @@ using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using FFImageLoading.Transformations;
-using JalleVia.Share;
-using JalleVia.CaLamViec.PartialView;
-using JalleVia.DanhBa.PartialView;
-using JalleVia.TTNoiBo.PartialView;
-using JalleVia.Share.PartialView;
 using JalleVia.Extensions;
 using Rg.Plugins.Popup.Services;
-using JalleVia.DanhBa.View;
 using JalleVia.CustomRenderers;
-using JalleVia.GiaoBanDienTu.PartialView;
-using JalleVia.Views.Messages;
-using JalleVia.Views.TiepDanTrucTuyen;
 
 namespace JalleVia.Views.DanhBa
 {

@@ -1,8 +1,5 @@
-using JalleVia.API;
-using JalleVia.Api.DichVuCong;
 using JalleVia.Commons;
 using JalleVia.ViewModels.DichVuCong;
-using JalleVia.Views.QuyHoach;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,14 +1,12 @@
 using System;
 using JalleVia.Converters;
 using JalleVia.Effects;
-using JalleVia.ModelViews;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.TimKiem
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimKiemView : ContentPage
     {
         /// <summary>

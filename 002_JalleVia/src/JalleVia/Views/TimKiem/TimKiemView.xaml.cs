@@ -1,12 +1,8 @@
 using System;
 using System.Linq;
 using JalleVia.CustomCell.Partial;
-using JalleVia.Data;
 using JalleVia.Extensions;
 using JalleVia.InfiniteScrolling;
-using JalleVia.Model;
-using JalleVia.Services.Datafram;
-using JalleVia.Utils;
 using JalleVia.ViewModels.TimKiem;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -16,9 +12,42 @@ namespace JalleVia.Views.TimKiem
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimKiemView : ContentPage
     {
+        ListView listVanBan;
+        ListView listHoso;
+
         public TimKiemView()
         {
             InitializeComponent();
+        }
+
+        // A tapped row only clears its selection; its attachments and copy menu have their own
+        // taps.
+        void listVanBan_ItemTapped(object sender, ItemTappedEventArgs e) => listVanBan.SelectedItem = null;
+        void listHoso_ItemTapped(object sender, ItemTappedEventArgs e) => listHoso.SelectedItem = null;
+
+        /// <summary>The row builders the lists' templates call (cells in TimKiemView.2 and .3).</summary>
+        class VanBanItemTemplate
+        {
+            public TimKiemView root;
+            public object LoadDataTemplate() => root.CreateVanBanCell();
+        }
+
+        class HoSoItemTemplate
+        {
+            public TimKiemView root;
+            public object LoadDataTemplate() => root.CreateHoSoCell();
+        }
+
+        /// <summary>One attached file of a document: its title, which opens it when tapped.</summary>
+        View CreateAttachFileView()
+        {
+            var title = new Label { TextColor = Color.FromHex("#1976D2") };
+            title.SetBinding(Label.TextProperty, "title");
+            var tap = new TapGestureRecognizer();
+            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TapTinDinhKiem", source: listVanBan));
+            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+            title.GestureRecognizers.Add(tap);
+            return title;
         }
 
         /// <summary>

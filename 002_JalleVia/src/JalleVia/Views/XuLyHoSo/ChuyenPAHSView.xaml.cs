@@ -1,6 +1,4 @@
-using JalleVia.Statics;
 using JalleVia.ViewModels.XuLyHoSo;
-using JalleVia.ViewModels.XuLyHoSo.DeXuat;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using JalleVia.ViewModels.XuLyViewModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,4 @@
 using JalleVia.ViewModels.XuLyHoSo;
-using JalleVia.Helper;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,5 @@
 using JalleVia.Interfaces;
 using JalleVia.Models.Main;
-using JalleVia.Repositories;
 using JalleVia.ViewModels.Dashboard.DGCanBo;
 using System;
 using Xamarin.Forms;
