@@ -110,7 +110,12 @@ namespace Phone
                 FreeText = true,
                 Answer = answer => args.SetResult(answer == null || answer == args.Cancel ? null : answer == args.Accept ? args.InitialValue ?? "" : answer),
             }));
-            MessagingCenter.Subscribe<Page, bool>(this, Page.BusySetSignalName, (page, busy) => { lock (notices) notices.Add(busy ? "busy: " + page.Title : "busy: done"); });
+            // A busy page: Android spins an indicator in the action bar while it is busy.
+            MessagingCenter.Subscribe<Page, bool>(this, Page.BusySetSignalName, (page, busy) =>
+            {
+                if (busy) Phone.Device.Screen.Open("busy", page.Title);
+                else Phone.Device.Screen.Close("busy");
+            });
         }
 
         void Noticed(string kind, string text) { lock (notices) notices.Add(kind + ": " + text); }
@@ -176,19 +181,11 @@ namespace Phone
                 Loop.Settle(WaitingForUser, Limit);
                 if (!Loop.Invoke(ShowPages)) break;
             }
-            var screen = new TextScreen();
-            Loop.Invoke(() => { screen.Draw(app); return 0; });
+            var screen = Loop.Invoke(() => Compose(true));
             if (said != null) screen.Line("(" + said + ")");
             var open = Phone.Device.Screen.OpenNotices.Select(notice => notice.Key + ": " + notice.Value).ToList();
             lock (notices) { foreach (var notice in notices.Where(n => !open.Contains(n))) screen.Line(notice); notices.Clear(); }
             foreach (var notice in open) screen.Line(notice);
-            lock (banners)
-                foreach (var banner in banners)
-                {
-                    var shown = banner;
-                    shown.Shown = true;
-                    screen.Tappable(banner.Text, () => { lock (banners) banners.Remove(shown); shown.Tap?.Invoke(); });
-                }
             lock (dialogs)
                 foreach (var dialog in dialogs)
                     screen.Line(dialog.Text + (dialog.Buttons.Count > 0 ? "  " + string.Join(" ", dialog.Buttons.Select(b => "[" + b + "]")) : ""));
@@ -197,6 +194,21 @@ namespace Phone
         }
 
         static readonly PropertyInfo platformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+
+        // On the UI thread: the page on top and the banners over it, with what can be tapped.
+        TextScreen Compose(bool seen)
+        {
+            var screen = new TextScreen();
+            screen.Draw(app);
+            lock (banners)
+                foreach (var banner in banners)
+                {
+                    var shown = banner;
+                    shown.Shown |= seen;
+                    screen.Tappable(banner.Text, () => { lock (banners) banners.Remove(shown); shown.Tap?.Invoke(); });
+                }
+            return screen;
+        }
 
         // Sends Disappearing to pages that left the window and Appearing to those that came; true if any did.
         bool ShowPages()
@@ -220,6 +232,7 @@ namespace Phone
             Dialog dialog;
             lock (dialogs) dialog = dialogs.LastOrDefault();
             if (command == "quit") { Quit = true; return "quit"; }
+            if (command == "screen") return null;
             if (dialog != null)
             {
                 string answer = null;
@@ -247,7 +260,6 @@ namespace Phone
                 case "refresh": return Refresh(rest);
                 case "scroll": return Scroll(rest);
                 case "notify": return Notify(rest);
-                case "screen": return null;
                 default: return "unknown command: " + verb + " (tap, type, pick, enter, back, menu, refresh, scroll, notify, screen, quit)";
             }
         }
@@ -268,8 +280,7 @@ namespace Phone
                 target = last?.Targets.FirstOrDefault(t => t.Number == number);
             else
             {
-                var screen = new TextScreen();
-                screen.Draw(app);
+                var screen = Compose(false);
                 target = screen.Targets.FirstOrDefault(t => string.Equals(t.Text.Trim(), what, StringComparison.OrdinalIgnoreCase))
                     ?? screen.Targets.FirstOrDefault(t => t.Text.IndexOf(what, StringComparison.OrdinalIgnoreCase) >= 0);
             }
