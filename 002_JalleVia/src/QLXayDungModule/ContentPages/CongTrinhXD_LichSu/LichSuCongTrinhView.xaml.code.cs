@@ -1,6 +1,7 @@
 using JalleVia.Extensions;
 using QLXayDungModule.CommonsView;
 using QLXayDungModule.Controls;
+using TabbedView = QLXayDungModule.Controls.TabbedView;
 using Xamarin.Forms;
 
 namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu {
