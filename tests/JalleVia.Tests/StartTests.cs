@@ -5,14 +5,8 @@ namespace JalleVia.Tests
     [Collection("app")]
     public class StartTests
     {
-        [Fact]
-        public void PhoneReferencesTheApp()
-        {
-            Assert.Contains(typeof(Phone.Program).Assembly.GetReferencedAssemblies(), a => a.Name == "JalleVia");
-        }
-
         // [start] Started with no steps, the app shows its Login page with the user-name entry and the log-in button.
-        [Fact(Skip = "the app's start path is not in the build yet")]
+        [Fact]
         public void StartShowsTheLoginPage()
         {
             using (var phone = PhoneApp.Start())

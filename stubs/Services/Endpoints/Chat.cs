@@ -28,7 +28,6 @@ namespace Services.Endpoints
             r.Post(Api + "Chat_DeleteMessage", DeleteMessage);
             r.Post(Api + "Chat_UpdateMessageUnRead", UpdateMessageUnRead);
             r.Post(Api + "Chat_GetListUserOnline", x => Online(x.Store).Select(u => ListUser(x.Store, u, 0)).ToList());
-            r.Post(Api + "Chat_RemoveUserOnline", x => x.Store.Remove("logins", l => Store.Same(l["UserID"], x["userName"])));
             r.Get(Api + "DanhSachUserMaster/{userid}", Directory);
             r.Get(Api + "GetListDonVi_V2", Units);
             r.Get(Api + "getchucvu", x => x.Store.All("users").Where(u => u["ChucVuID"] != null).GroupBy(u => Store.Text(u["ChucVuID"]))
