@@ -78,12 +78,16 @@ namespace QLXayDungModule.CommonsView.ThongKe_KhongDanhKy
             };
 
             // XemListKiemTraCommand
-            XemListKiemTraCommand = new Command<long>(async (giayphepid) =>
+            XemListKiemTraCommand = new Command<LichSuCongTrinh_GetLstCongTrinh_KhongPhep_Result>(async item =>
             {
                 if (IsBusy) return;
                 IsBusy = true;
-                var navigationParams = new NavigationParameters();
-                navigationParams.Add("GiayPhepXayDungID", giayphepid);
+                // A site without a permit is known by its address, as the card hands it on.
+                var navigationParams = new NavigationParameters
+                {
+                    { "SoNha", item.SoNha }, { "DuongID", item.DuongID }, { "TenDuong", item.TenDuong }, { "MaPhuong", item.MaPhuongXa },
+                    { "TenPhuong", item.TenPhuongXa }, { "MaQuan", item.MaQuanHuyen }, { "TenQuan", item.TenQuanHuyen }
+                };
                 await NavigationService.NavigateToAsync(typeof(LichSuKiemTraViewModel), navigationParams);
                 IsBusy = false;
             });

@@ -19,6 +19,17 @@ namespace QLXayDungModule.ContentPages.SuaChua
             InitializeComponent();
         }
 
+        // The radio buttons of Xamarin.Forms 5 have no Command: a check runs the view model's rating command.
+        void HangMucDat_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            if (e.Value) ((ThamDinhViewModel)BindingContext).CheckBoxHangMucTrueCommand.Execute(((BindableObject)sender).BindingContext);
+        }
+
+        void HangMucKhongDat_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            if (e.Value) ((ThamDinhViewModel)BindingContext).CheckBoxHangMucFalseCommand.Execute(((BindableObject)sender).BindingContext);
+        }
+
 
     }
 }
