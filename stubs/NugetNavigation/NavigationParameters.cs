@@ -17,7 +17,8 @@ namespace NugetNavigation
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        public object this[string key] => values[key];
+        // A key that wasn't handed on reads as null: callers read optional keys as `parameters[key] as string` or test them for null.
+        public object this[string key] => values.TryGetValue(key, out var value) ? value : null;
 
         public bool ContainsKey(string key) => values.ContainsKey(key);
 

@@ -76,6 +76,7 @@ namespace Phone
                 Xamarin.Forms.Device.SetFlags(new string[0]);
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
                 PlatformParts.Register();
+                JalleVia.App.sqlitepath = System.IO.Path.Combine(Phone.Device.Storage.Folder, "jallevia.db3"); // MainActivity's database file
                 ListenForDialogs();
                 try
                 {
@@ -306,7 +307,12 @@ namespace Phone
         static bool Named(View view, string name, string title)
             => string.Equals(view.StyleId, name, StringComparison.OrdinalIgnoreCase)
                || string.Equals(view.AutomationId, name, StringComparison.OrdinalIgnoreCase)
-               || !string.IsNullOrEmpty(title) && title.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0;
+               || !string.IsNullOrEmpty(title) && title.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0
+               || view.StyleId == null && view.AutomationId == null && string.IsNullOrEmpty(title) && string.Equals(Kind(view), name, StringComparison.OrdinalIgnoreCase);
+
+        // A field with neither name nor placeholder is known by its kind, as the screen shows it.
+        static string Kind(View view)
+            => view is Editor ? "editor" : view is SearchBar ? "search" : view is Entry ? "entry" : view is DatePicker ? "date" : view is TimePicker ? "time" : view is Picker ? "picker" : null;
 
         static (string Field, string Value) Split(string rest)
         {

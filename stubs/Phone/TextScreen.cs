@@ -91,6 +91,12 @@ namespace Phone
             if (element is VisualElement visual && !visual.IsVisible) return;
             if (element is ListView list) { ListRows(list); return; }
             if (element is ItemsView items) { ItemRows(items); return; }
+            if (element is Xamarin.Forms.Maps.Map map)
+            {
+                foreach (var pin in map.Pins.ToList())
+                    Tappable("pin " + pin.Label + (string.IsNullOrEmpty(pin.Address) ? "" : ": " + pin.Address), () => pin.SendMarkerClick());
+                return;
+            }
             if (element is View view && !(element is Label || element is Button || element is ImageButton))
             {
                 var tap = TapOf(view);

@@ -119,8 +119,8 @@ namespace Services.Endpoints
         {
             var permit = r.Store.Find("qlxd_permits", "ID", r["GiayPhepXayDungID"]);
             if (permit == null) return false;
-            var start = r.Date("NgayKhoiCong");
-            var end = r.Date("NgayHoanThanh");
+            var start = Site.Posted(r, "NgayKhoiCong");
+            var end = Site.Posted(r, "NgayHoanThanh");
             if (start != null) permit["NgayKhoiCong"] = start.Value.ToString(Store.DateFormat);
             if (end != null) permit["NgayHoanThanh"] = end.Value.ToString(Store.DateFormat);
             return true;
@@ -134,8 +134,8 @@ namespace Services.Endpoints
         {
             if (string.IsNullOrWhiteSpace(r["NoiDungXuLy"])) return false;
             var inspection = Site.InspectionOf(r, Store.Text(r["GiayPhepXayDungID"]));
-            inspection["NgayKiemTra"] = (r.Date("NgayXuLy") ?? DateTime.Now).ToString(Store.DateFormat);
-            inspection["NgayKiemTraDuKien"] = r.Date("NgayDuKien")?.ToString(Store.DateFormat);
+            inspection["NgayKiemTra"] = (Site.Posted(r, "NgayXuLy") ?? DateTime.Now).ToString(Store.DateFormat);
+            inspection["NgayKiemTraDuKien"] = Site.Posted(r, "NgayDuKien")?.ToString(Store.DateFormat);
             inspection["SoBB"] = r["SoBienBan"];
             inspection["SufixSoBB"] = r["Sufix"];
             inspection["FileBB"] = r["FileXuLy"];
@@ -164,7 +164,7 @@ namespace Services.Endpoints
             var report = r.Store.Find("qlxd_reports", "ID", r["ViPhamXayDungID"]);
             if (report == null || string.IsNullOrWhiteSpace(r["NoiDungXuLy"])) return false;
             bool isViPham = string.Equals(r["IsViPham"], "True", StringComparison.OrdinalIgnoreCase);
-            var date = (r.Date("NgayXuLy") ?? DateTime.Now).ToString(Store.DateFormat);
+            var date = (Site.Posted(r, "NgayXuLy") ?? DateTime.Now).ToString(Store.DateFormat);
             report["SoBB"] = r["SoBienBan"];
             report["SufixSoBB"] = r["Sufix"];
             report["NoiDungXuLyBB"] = r["NoiDungXuLy"];
@@ -193,7 +193,7 @@ namespace Services.Endpoints
             if (report == null || string.IsNullOrWhiteSpace(r["NoiDungXuLy"])) return false;
             report[content] = r["NoiDungXuLy"];
             report[who] = r["TenCanBoXuLy"];
-            report[when] = (r.Date("NgayXuLy") ?? DateTime.Now).ToString(Store.DateFormat);
+            report[when] = (Site.Posted(r, "NgayXuLy") ?? DateTime.Now).ToString(Store.DateFormat);
             if (file != null) report[file] = r[fileParam];
             report["TinhTrangID"] = state;
             return true;
@@ -243,7 +243,7 @@ namespace Services.Endpoints
             var open = Site.Decisions(r.Store, report).Where(d => Store.Date(d["NgayThiHanhQD"]) == null).ToList();
             var decision = open.FirstOrDefault(d => Store.Same(d["QuyetDinhID"], r["QuyetDinhID"])) ?? open.FirstOrDefault();
             if (decision == null) return false;
-            decision["NgayThiHanhQD"] = (r.Date("NgayXuLy") ?? DateTime.Now).ToString(Store.DateFormat);
+            decision["NgayThiHanhQD"] = (Site.Posted(r, "NgayXuLy") ?? DateTime.Now).ToString(Store.DateFormat);
             decision["NoiDungThiHanhQD"] = r["NoiDungXuLy"];
             decision["FileThiHanhQD"] = r["TepDinhKemXuLy"];
             if (open.Count == 1) report["TinhTrangID"] = 4;
@@ -281,6 +281,10 @@ namespace Services.Endpoints
     /// <summary>The construction records as the lists and figures read them, shared by Construction and ConstructionStats.</summary>
     static class Site
     {
+        /// <summary>A date the app posted: its form content writes every DateTime as MM/dd/yyyy HH:mm.</summary>
+        public static DateTime? Posted(Request r, string name) =>
+            DateTime.TryParseExact(r[name]?.Trim(), "MM/dd/yyyy HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : r.Date(name);
+
         /// <summary>The unit (units.json) that looks after a ward.</summary>
         public static JObject UnitOfWard(Store store, string maPhuong) =>
             string.IsNullOrEmpty(maPhuong) ? null : store.Find("units", "MaPhuongXa", maPhuong);
@@ -426,7 +430,7 @@ namespace Services.Endpoints
             rows = Store.Filter(rows, r, "MaLoaiViPham", "MaPhuong", "MaQuan");
             var phuong = r.Long("PhuongXaID") ?? 0;
             if (phuong > 0) rows = rows.Where(p => Store.Same(p["MaPhuong"], phuong));
-            DateTime? from = r.Date("TuNgay"), to = r.Date("DenNgay");
+            DateTime? from = Site.Posted(r, "TuNgay"), to = Site.Posted(r, "DenNgay");
             if (from != null) rows = rows.Where(p => Store.Date(p["ThoiGianPhanAnh"]) >= from.Value.Date);
             if (to != null) rows = rows.Where(p => Store.Date(p["ThoiGianPhanAnh"]) < to.Value.Date.AddDays(1));
             rows = Store.Search(rows, r["KeySearch"], "DiaChi", "ViTri", "NoiDungPhanAnh", "ChuDauTu");
@@ -456,7 +460,7 @@ namespace Services.Endpoints
                 ["TenPhuong"] = r["TenPhuong"],
                 ["MaQuan"] = r["MaQuan"],
                 ["TenQuan"] = r["TenQuan"],
-                ["DiaChi"] = r["DiaChiXayDung"] ?? string.Join(", ", new[] { r["SoNha"] + " " + r["TenDuong"], r["TenPhuong"], r["TenQuan"] }.Where(s => !string.IsNullOrWhiteSpace(s))),
+                ["DiaChi"] = !string.IsNullOrEmpty(r["DiaChiXayDung"]) ? r["DiaChiXayDung"] : string.Join(", ", new[] { r["SoNha"] + " " + r["TenDuong"], r["TenPhuong"], r["TenQuan"] }.Where(s => !string.IsNullOrWhiteSpace(s))),
                 ["NoiDungXuLyBB"] = r["NoiDungXuLy"],
                 ["IsViPham"] = string.Equals(r["IsViPham"], "True", StringComparison.OrdinalIgnoreCase),
                 ["ThuaDats"] = plots,

@@ -53,7 +53,7 @@ namespace Services.Endpoints
 
         /// <summary>The period of the figures: the request's dates, else the last year up to today.</summary>
         static (DateTime from, DateTime to) Period(Request r) =>
-            (r.Date("TuNgay")?.Date ?? DateTime.Today.AddYears(-1), (r.Date("DenNgay") ?? DateTime.Today).Date.AddDays(1));
+            (Site.Posted(r, "TuNgay")?.Date ?? DateTime.Today.AddYears(-1), (Site.Posted(r, "DenNgay") ?? DateTime.Today).Date.AddDays(1));
 
         static bool Within(JToken date, (DateTime from, DateTime to) period)
         {

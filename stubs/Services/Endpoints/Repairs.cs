@@ -107,7 +107,7 @@ namespace Services.Endpoints
         static object HenLich(Request r)
         {
             var record = r.Store.Find("qlxd_repairs", "ID", r["ID"]);
-            var date = r.Date("NgayHenKiemTra");
+            var date = Site.Posted(r, "NgayHenKiemTra");
             if (record == null || date == null) return 0;
             record["NguoiHenKiemTra"] = r["NguoiHenKiemTra"];
             record["NoiDungHenKiemTra"] = r["NoiDungHenKiemTra"];

@@ -65,7 +65,7 @@ namespace QLXayDungModule.Controls
             }
             else if (IsDateNull)
             {
-                picker.Format = " ";
+                picker.Format = "' '"; // a quoted blank: a lone " " is no date format and throws when the date is drawn
             }
         }
     }
