@@ -65,7 +65,7 @@ namespace JalleVia.ViewModels.DanhBa
         /// </summary>
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)
         {
-            if (navigationType == NavigationType.New)
+            if (navigationType == NavigationType.New && _datanotgroup != null)
             {
                 DanhbaGrouped = new ObservableCollection<Grouping<string, DanhBaObject>>();
 
