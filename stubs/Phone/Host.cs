@@ -120,7 +120,12 @@ namespace Phone
             });
         }
 
-        void Noticed(string kind, string text) { lock (notices) notices.Add(kind + ": " + text); }
+        // One-off notices; one that opens (a loading) is shown while it stays open instead.
+        void Noticed(string kind, string text)
+        {
+            if (Phone.Device.Screen.OpenNotices.TryGetValue(kind, out var open) && open == (text ?? "")) return;
+            lock (notices) notices.Add(kind + ": " + text);
+        }
 
         static string Join(string title, string message) => string.IsNullOrEmpty(title) ? message : string.IsNullOrEmpty(message) ? title : title + " — " + message;
 
@@ -180,14 +185,13 @@ namespace Phone
         {
             for (int round = 0; round < 5; round++)
             {
-                Loop.Settle(WaitingForUser, Limit);
+                Loop.Settle(WaitingForUser, () => Phone.Device.Screen.OpenNotices.Count > 0, Limit);
                 if (!Loop.Invoke(ShowPages)) break;
             }
             var screen = Loop.Invoke(() => Compose(true));
             if (said != null) screen.Line("(" + said + ")");
-            var open = Phone.Device.Screen.OpenNotices.Select(notice => notice.Key + ": " + notice.Value).ToList();
-            lock (notices) { foreach (var notice in notices.Where(n => !open.Contains(n))) screen.Line(notice); notices.Clear(); }
-            foreach (var notice in open) screen.Line(notice);
+            lock (notices) { foreach (var notice in notices) screen.Line(notice); notices.Clear(); }
+            foreach (var notice in Phone.Device.Screen.OpenNotices) screen.Line(notice.Key + ": " + notice.Value);
             lock (dialogs)
                 foreach (var dialog in dialogs)
                     screen.Line(dialog.Text + (dialog.Buttons.Count > 0 ? "  " + string.Join(" ", dialog.Buttons.Select(b => "[" + b + "]")) : ""));
@@ -202,6 +206,7 @@ namespace Phone
         {
             var screen = new TextScreen();
             screen.Draw(app);
+            if (screen.Failure != null) Loop.Post(_ => throw new TargetInvocationException("drawing the page", screen.Failure), null);
             lock (banners)
                 foreach (var banner in banners)
                 {
@@ -384,6 +389,13 @@ namespace Phone
             if (modal != null)
             {
                 if (!modal.SendBackButtonPressed()) main.Navigation.PopModalAsync();
+                return null;
+            }
+            // An open side menu closes first, as the drawer does.
+            var flyout = TextScreen.Chain(app).OfType<FlyoutPage>().FirstOrDefault(f => f.IsPresented);
+            if (flyout != null)
+            {
+                if (!flyout.Flyout.SendBackButtonPressed()) flyout.IsPresented = false;
                 return null;
             }
             if (main == null || !main.SendBackButtonPressed()) return "nothing to go back to: Android would close the app";

@@ -118,9 +118,9 @@ namespace Phone
         }
 
         /// <summary>Waits until the app settles: nothing queued and nothing run for a quiet moment, with no
-        /// async handler still running (or one waiting for the user); a handler that waits on something
-        /// else settles after a longer quiet; at most <paramref name="limit"/>.</summary>
-        public void Settle(Func<bool> waitingForUser, TimeSpan limit)
+        /// async handler still running (or one waiting for the user) and nothing loading; a handler that
+        /// waits on something else settles after a longer quiet; at most <paramref name="limit"/>.</summary>
+        public void Settle(Func<bool> waitingForUser, Func<bool> loading, TimeSpan limit)
         {
             var start = DateTime.UtcNow;
             while (DateTime.UtcNow - start < limit)
@@ -130,7 +130,7 @@ namespace Phone
                 TimeSpan quiet;
                 lock (gate) { idle = queue.Count == 0 && !running; quiet = DateTime.UtcNow - lastWork; }
                 if (!idle) continue;
-                if (quiet >= TimeSpan.FromMilliseconds(80) && (Volatile.Read(ref operations) <= 0 || waitingForUser())) return;
+                if (quiet >= TimeSpan.FromMilliseconds(80) && (Volatile.Read(ref operations) <= 0 && !loading() || waitingForUser())) return;
                 if (quiet >= TimeSpan.FromSeconds(3)) return;
             }
         }
@@ -188,7 +188,7 @@ namespace Phone
 
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Task.FromResult<Stream>(new MemoryStream());
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("isolated storage");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStorage();
 
         public void OpenUriAction(Uri uri) => Phone.Device.Screen.Notice("open", uri.ToString());
 
@@ -197,6 +197,19 @@ namespace Phone
         // Nothing is drawn: a view measures as its requested size.
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
             => new SizeRequest(new Size(Math.Max(0, view.WidthRequest), Math.Max(0, view.HeightRequest)));
+    }
+
+    /// <summary>The app's private storage (Forms keeps its image cache there): a folder in the device folder.</summary>
+    sealed class AppStorage : IIsolatedStorageFile
+    {
+        static string PathOf(string path) => Path.Combine(Phone.Device.Storage.Folder, "isolated", path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(PathOf(path)));
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(PathOf(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(PathOf(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(PathOf(path))));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(PathOf(path), mode, access, share));
     }
 
     /// <summary>Animation frames every 16 ms on the main loop while an animation runs.</summary>

@@ -63,15 +63,19 @@ namespace Phone
             Line("== " + (string.IsNullOrEmpty(top.Title) ? "" : top.Title + "  ") + "[" + top.GetType().Name + "]");
             if (chain.OfType<FlyoutPage>().Any()) Line("menu: " + (chain.OfType<FlyoutPage>().First().IsPresented ? "open" : "closed"));
             foreach (var tabbed in chain.OfType<TabbedPage>())
-                Line("tabs: " + string.Join(" | ", tabbed.Children.Select(tab =>
-                    Number(tab.Title, () => tabbed.CurrentPage = tab) + " " + tab.Title + (tab == tabbed.CurrentPage ? " (current)" : ""))));
-            var tools = chain.SelectMany(p => p.ToolbarItems).ToList();
+                Line("tabs: " + string.Join(" | ", tabbed.Children.Select(tab => (Name: !string.IsNullOrEmpty(tab.Title) ? tab.Title : (tab.IconImageSource as FileImageSource)?.File ?? "[" + tab.GetType().Name + "]", Tab: tab))
+                    .Select(t => Number(t.Name, () => tabbed.CurrentPage = t.Tab) + " " + t.Name + (t.Tab == tabbed.CurrentPage ? " (current)" : ""))));
+            var tools = chain.SelectMany(p => p.ToolbarItems).Select(item => (Item: item, Name: !string.IsNullOrEmpty(item.Text) ? item.Text : (item.IconImageSource as FileImageSource)?.File ?? "icon")).ToList();
             if (tools.Count > 0)
-                Line("toolbar: " + string.Join(" | ", tools.Select(item => item.IsEnabled
-                    ? Number(item.Text, () => ((IMenuItemController)item).Activate()) + " " + item.Text
-                    : item.Text + " (disabled)")));
-            Walk(top);
+                Line("toolbar: " + string.Join(" | ", tools.Select(tool => tool.Item.IsEnabled
+                    ? Number(tool.Name, () => ((IMenuItemController)tool.Item).Activate()) + " " + tool.Name
+                    : tool.Name + " (disabled)")));
+            try { Walk(top); }
+            catch (Exception e) { Failure = e; }
         }
+
+        /// <summary>An exception the app's code threw while the page was drawn (a row's template, a binding).</summary>
+        public Exception Failure { get; private set; }
 
         public void Line(string line) => text.AppendLine(line);
 
@@ -109,14 +113,17 @@ namespace Phone
             {
                 case Label label:
                     {
-                        var text = label.Text ?? label.FormattedText?.ToString() ?? "";
+                        var text = Readable(label.Text ?? label.FormattedText?.ToString() ?? "");
                         var tap = TapOf(label);
                         return tap != null ? Number(text, tap) + " " + text : text;
                     }
                 case Button button:
-                    return button.IsEnabled
-                        ? Number(button.Text, () => { var c = (IButtonController)button; c.SendPressed(); c.SendReleased(); c.SendClicked(); }) + " [" + button.Text + "]"
-                        : "[" + button.Text + "] (disabled)";
+                    {
+                        var text = Readable(button.Text);
+                        return button.IsEnabled
+                            ? Number(text, () => { var c = (IButtonController)button; c.SendPressed(); c.SendReleased(); c.SendClicked(); }) + " [" + text + "]"
+                            : "[" + text + "] (disabled)";
+                    }
                 case ImageButton imageButton:
                     return imageButton.IsEnabled
                         ? Number(NameOf(imageButton), () => { var c = (IButtonController)imageButton; c.SendPressed(); c.SendReleased(); c.SendClicked(); }) + " [" + NameOf(imageButton) + "]"
@@ -157,6 +164,10 @@ namespace Phone
             }
             return null;
         }
+
+        // An icon font's glyph (a private-use character) is written as icon-XXXX.
+        static string Readable(string text)
+            => text == null ? "" : string.Concat(text.Select(c => c >= '\uE000' && c <= '\uF8FF' ? "icon-" + ((int)c).ToString("x4") : c.ToString()));
 
         static string Field(string kind, View view, string placeholder)
         {
@@ -241,7 +252,7 @@ namespace Phone
             if (cell is ViewCell viewCell)
             {
                 if (viewCell.View == null || !viewCell.View.IsVisible) return;
-                Row("  ", cell.IsEnabled ? tap : null, new[] { viewCell.View }, actions);
+                RowOf(viewCell.View, cell.IsEnabled ? tap : null, actions);
                 return;
             }
             var line = CellText(cell);
@@ -292,7 +303,19 @@ namespace Phone
             var selected = items is SelectableItemsView chosen && (Equals(chosen.SelectedItem, item) || chosen.SelectedItems?.Contains(item) == true)
                 ? new[] { "(selected)" } : null;
             if (items.ItemTemplate == null) { Line("  " + (tap != null ? Number(item?.ToString(), tap) + " " : "") + item + (selected != null ? " | (selected)" : "")); return; }
-            Row("  ", tap, new[] { Realize(items, items.ItemTemplate, item) }, selected);
+            RowOf(Realize(items, items.ItemTemplate, item), tap, selected);
+        }
+
+        // A row whose whole content takes the tap itself (a tap gesture on the row's root): that is the
+        // row's tap, as the finger on the row reaches the content first.
+        void RowOf(View view, Action tap, IEnumerable<string> extra)
+        {
+            var root = view;
+            while (root is Layout && TapOf(root) == null && Children(root).OfType<View>().Count(v => v.IsVisible) == 1)
+                root = Children(root).OfType<View>().First(v => v.IsVisible);
+            var own = root is Layout ? TapOf(root) : null;
+            if (own != null) Row("  ", own, Children(root), extra);
+            else Row("  ", tap, new[] { view }, extra);
         }
 
         void Part(ItemsView items, object part, DataTemplate template)
