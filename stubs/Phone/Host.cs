@@ -79,8 +79,6 @@ namespace Phone
                 ListenForDialogs();
                 try
                 {
-                    // MainActivity's App.sqlitepath: the caches' database in the app's folder.
-                    Type.GetType("JalleVia.App, JalleVia")?.GetField("sqlitepath")?.SetValue(null, Phone.Device.Storage.PathOf("jallevia.db3"));
                     app = makeApp();
                     app.SendStart();
                 }

@@ -8,8 +8,14 @@ namespace Phone
 {
     public static class Program
     {
-        public static int Main(string[] args)
-            => Run(() => (Application)Activator.CreateInstance(System.Type.GetType("JalleVia.App, JalleVia", true)), Console.In, Console.Out);
+        public static int Main(string[] args) => Run(NewApp, Console.In, Console.Out);
+
+        /// <summary>MainActivity's part: the caches' database path in the app's folder, then LoadApplication(new App()).</summary>
+        public static Application NewApp()
+        {
+            JalleVia.App.sqlitepath = Phone.Device.Storage.PathOf("jallevia.db3");
+            return new JalleVia.App();
+        }
 
         public static int Run(Func<Application> makeApp, TextReader input, TextWriter output)
         {

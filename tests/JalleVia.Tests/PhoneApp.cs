@@ -5,7 +5,6 @@
 // the process's, so tests run one at a time.
 using System;
 using System.IO;
-using System.Linq.Expressions;
 using System.Reflection;
 using System.Runtime.Loader;
 
@@ -34,7 +33,7 @@ namespace JalleVia.Tests
         readonly Type type;
         readonly string home;
 
-        PhoneApp(string appType)
+        PhoneApp()
         {
             home = Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(home);
@@ -43,17 +42,14 @@ namespace JalleVia.Tests
             context = new Context(folder);
             var phone = context.LoadFromAssemblyPath(Path.Combine(folder, "Phone.dll"));
             type = phone.GetType("Phone.Host", true);
-            var app = Type.GetType(appType, name => context.LoadFromAssemblyName(name), null, true);
-            var application = app.BaseType;
-            while (application.FullName != "Xamarin.Forms.Application") application = application.BaseType;
-            var makeApp = Expression.Lambda(typeof(Func<>).MakeGenericType(application), Expression.New(app)).Compile();
-            host = Activator.CreateInstance(type, makeApp);
+            var newApp = phone.GetType("Phone.Program", true).GetMethod("NewApp");
+            host = Activator.CreateInstance(type, Delegate.CreateDelegate(typeof(Func<>).MakeGenericType(newApp.ReturnType), newApp));
         }
 
         /// <summary>Installs and starts the app; the first screen is then in <see cref="Screen"/>.</summary>
-        public static PhoneApp Start(string appType = "JalleVia.App, JalleVia")
+        public static PhoneApp Start()
         {
-            var phone = new PhoneApp(appType);
+            var phone = new PhoneApp();
             phone.Call("Start");
             return phone;
         }
