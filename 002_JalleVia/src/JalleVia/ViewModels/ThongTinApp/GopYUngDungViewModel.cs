@@ -3,10 +3,7 @@ using Prism.Common;
 using Prism.Navigation;
 using System;
 using Xamarin.Forms;
-using static JalleVia.Commons.Global;
 using JalleVia.Commons;
-using JalleVia.Services.ApiConnect;
-using JalleVia.Models.TTDieuHanh;
 using System.Diagnostics;
 using Microsoft.AppCenter.Crashes;
 
@@ -33,10 +30,10 @@ namespace JalleVia.ViewModels.ThongTinApp
             try
             {
                 _common.ShowLoading("Đang xử lý");
-                var data = await _connectAPI.GopY(username, txtGopY);
-                // The server returns a count or ID; only a positive value counts as success, and
-                // null or zero shows the failure toast.
-                if (data != null && data > 0)
+                var data = await _connectAPI.GuiGopY(username, null, txtGopY);
+                // Only a true answer counts as success; false or null shows the failure
+                // toast.
+                if (data == true)
                 {
                     _common.Toast("Gửi thành công. Cám ơn bạn đã góp ý!", 2000, 3);
                     // On success the stack is unwound to the root, so the user does not come back

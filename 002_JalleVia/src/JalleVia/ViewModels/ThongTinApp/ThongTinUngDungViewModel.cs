@@ -5,8 +5,6 @@ using Prism.Navigation;
 using System;
 using Xamarin.Forms;
 using JalleVia.Commons;
-using JalleVia.Commons.LocationUrl;
-using static JalleVia.Commons.Global;
 using Xamarin.Essentials;
 
 namespace JalleVia.ViewModels.ThongTinApp

@@ -37,7 +37,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                         }
                         else
                         {
-                            var result = await _connectAPI.LapBBPhanHon(_viphamid, NoiDungPH, _appSetting.UserName, _appSetting.FullName, "PACA");
+                            var result = await _connectAPI.LapBBPhanHon(_viphamid, NoiDungPH, _appSetting.UserName, _appSetting.FullName);
                             // An empty or null result is treated as a failed send: no message is
                             // shown and the page stays open.
                             if (!string.IsNullOrEmpty(result))

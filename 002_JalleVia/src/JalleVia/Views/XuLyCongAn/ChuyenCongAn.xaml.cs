@@ -1,8 +1,5 @@
-using JalleVia.Helpers;
 using JalleVia.Models;
-using JalleVia.Views.TaoPhanAnh;
 using Syncfusion.DataSource;
-using Syncfusion.XForms.ListView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

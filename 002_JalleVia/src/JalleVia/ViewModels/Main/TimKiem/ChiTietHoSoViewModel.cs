@@ -8,7 +8,6 @@ using JalleVia.Models.Main;
 using Xamarin.Forms;
 using Prism.Navigation;
 using Microsoft.AppCenter.Crashes;
-using JalleVia.Resources;
 using Plugin.Clipboard;
 
 namespace JalleVia.ViewModels.Main.TimKiem

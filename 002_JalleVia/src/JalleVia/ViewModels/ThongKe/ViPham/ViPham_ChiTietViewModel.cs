@@ -1,7 +1,6 @@
 using JalleVia.Commons;
 using JalleVia.Commons.Settings;
 using JalleVia.Models.VPTT;
-using JalleVia.Services.Connect;
 using Microsoft.AppCenter.Crashes;
 using Prism.Navigation;
 using System;
@@ -59,7 +58,7 @@ namespace JalleVia.ViewModels.ThongKe.ViPham
             try
             {
                 IsHaveData = true;
-                var data = await _connectAPI.ChiTietViPham(viPhamID, _appSetting.UserName);
+                var data = (await _connectAPI.ChiTietViPham(viPhamID, _appSetting.UserName))?.FirstOrDefault();
                 if (data != null)
                 {
                     // Server paths are made absolute against Url_Web; empty values stay as they

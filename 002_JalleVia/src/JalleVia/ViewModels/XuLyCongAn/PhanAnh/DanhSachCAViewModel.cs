@@ -6,14 +6,11 @@ using System.Windows.Input;
 using JalleVia.Commons;
 using JalleVia.Models.Main;
 using JalleVia.Models.VPTT;
-using JalleVia.Services.ApiConnect;
 using JalleVia.Services.InfiniteScrolling;
 using Microsoft.AppCenter.Crashes;
-using Prism.AppModel;
 using Prism.Navigation;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Prism.Events;
 using JalleVia.Views.XuLyCongAn.PhanAnh;
 
 
@@ -356,7 +353,7 @@ namespace JalleVia.ViewModels.XuLyCongAn.PhanAnh
         });
 
 
-        public DanhSachCAViewModel(INavigationService navigationService, ICommon common, Settings.IAppSettings appSettings)
+        public DanhSachCAViewModel(INavigationService navigationService, ICommon common, Commons.Settings.IAppSettings appSettings)
            : base(navigationService, common, appSettings)
         {
             // The backing fields are set directly so no change notifications fire before the view

@@ -1,6 +1,3 @@
-using JalleVia.DAL;
-using JalleVia.Model.DangKySuaChua;
-using JalleVia.ViewModels.DangKySuaChua;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,8 +1,6 @@
-using JalleVia.AppCenter;
 using JalleVia.Models;
 using JalleVia.Services;
 using JalleVia.ViewModels.ThongKe;
-using JalleVia.ViewModels.ThongKe.ISO;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

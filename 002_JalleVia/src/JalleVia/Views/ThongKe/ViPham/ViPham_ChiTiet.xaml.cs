@@ -1,5 +1,4 @@
 using JalleVia.CustomLayout;
-using JalleVia.ViewModels.PhanAnhHienTruong;
 using JalleVia.ViewModels.ThongKe;
 using FFImageLoading;
 using FFImageLoading.Forms;

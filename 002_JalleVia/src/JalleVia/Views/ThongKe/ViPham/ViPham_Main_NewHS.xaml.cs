@@ -1,14 +1,9 @@
-using JalleVia.Common;
-using JalleVia.Service.Implement.ViPham;
 using Plugin.Settings;
 using Syncfusion.SfChart.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JalleVia.Models;
-using Prism.Services;
-using JalleVia.Common.Config;
 using JalleVia.Service;
-using JalleVia.Service.Interface.ViPham;
 using JalleVia.CustomLayout;
 using Xamarin.Forms.PlatformConfiguration;
 
