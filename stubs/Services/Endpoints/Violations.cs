@@ -18,9 +18,9 @@ namespace Services.Endpoints
         const string Api = "ServiceAPI_new/api/";
 
         // The states the handling steps move a report to.
-        const int New = 1, Recorded = 2, Decided = 3, ReportedAfter = 4, OnTheSpot = 5, Spam = 6, Transferred = 7, ToDecide = 9, Replied = 10;
+        const int New = 1, Recorded = 2, Decided = 3, ReportedAfter = 4, OnTheSpot = 5, Spam = 6, Transferred = 7, ToDecide = 9;
         static readonly int[] Waiting = { New, Transferred };
-        static readonly int[] Handled = { Decided, ReportedAfter, OnTheSpot, Replied };
+        static readonly int[] Handled = { Decided, ReportedAfter, OnTheSpot };
 
         public void Register(Router r)
         {
@@ -197,14 +197,15 @@ namespace Services.Endpoints
             return new[] { new JObject { ["ViPhamID"] = v["ViPhamID"], ["IsQuanTam"] = following } };
         }
 
-        /// <summary>A handling step's write: the report takes the fields and the state; null when there is no such report.</summary>
-        static JObject Step(Request x, int state, JObject fields)
+        /// <summary>A handling step's write: the report takes the fields and the state (kept when none); null when there is no such report.</summary>
+        static JObject Step(Request x, int? state, JObject fields)
         {
             var v = Find(x);
             if (v == null) return null;
             foreach (var p in fields.Properties()) v[p.Name] = p.Value;
+            if (state == null) return v;
             v["TinhTrangID"] = state;
-            v["NgayXuLy"] = Handled.Contains(state) ? Now : null;
+            v["NgayXuLy"] = Handled.Contains(state.Value) ? Now : null;
             return v;
         }
 
@@ -270,9 +271,9 @@ namespace Services.Endpoints
             return Result(x, v, x["NoiDungBaoCao"]);
         }
 
-        /// <summary>The answer to the reporter (J45).</summary>
+        /// <summary>The answer to the reporter while the report waits to be handled (J45).</summary>
         static object Reply(Request x) =>
-            Step(x, Replied, new JObject { ["NguoiPhanHoi"] = x["FullName"], ["NoiDungPhanHoi"] = x["NoiDung"], ["ThoiGianPhanHoi"] = Now }) == null ? null : "1";
+            Step(x, null, new JObject { ["NguoiPhanHoi"] = x["FullName"], ["NoiDungPhanHoi"] = x["NoiDung"], ["ThoiGianPhanHoi"] = Now }) == null ? null : "1";
 
         /// <summary>
         /// A transfer (J46): to another unit, which then handles the report, or for a decision
@@ -349,13 +350,13 @@ namespace Services.Endpoints
             return totals;
         }
 
-        /// <summary>Since the start: sign-ins to the app, handled and open reports.</summary>
+        /// <summary>Since the start: the reports received, handled and open.</summary>
         static object Cumulative(Request x)
         {
             var reports = Reports(x.Store).Where(v => !Is(v, Spam)).ToList();
             return new JObject
             {
-                ["SoLuotTruyCap"] = x.Store.All("logins").Count,
+                ["SoLuotTruyCap"] = reports.Count,
                 ["SoDaXuLy"] = reports.Count(v => Is(v, Handled)),
                 ["SoDangXuLy"] = reports.Count(v => !Is(v, Handled)),
             };

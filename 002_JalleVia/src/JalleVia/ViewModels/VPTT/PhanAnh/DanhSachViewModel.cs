@@ -429,7 +429,7 @@ namespace JalleVia.ViewModels.VPTT.PhanAnh
                 var maphuong = PhuongItem?.PhuongID.ToString();
                 var maduong = DuongItem?.DuongID.ToString();
 
-                this.DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
+                var dsDaGui = this.DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
                 {
                     OnLoadMore = async () =>
                     {
@@ -472,7 +472,7 @@ namespace JalleVia.ViewModels.VPTT.PhanAnh
                         if (l.SoBB != null) l.CheckSoBB = true;
                         if (l.SoQD != null) l.CheckSoQD = true;
                     }
-                    this.DSDaGui.AddRange(result);
+                    dsDaGui.AddRange(result);
                 }
                 this.IsPhanTrang = result?.Count >= 10;
                 this.IsHaveData = result?.Count > 0;

@@ -122,7 +122,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
             string maduong = DuongItem?.DuongID.ToString();
             // Each call replaces the whole collection, so a filter change discards pages already
             // loaded instead of appending to them.
-            DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
+            var dsDaGui = DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
             {
                 OnLoadMore = async () =>
                 {
@@ -180,7 +180,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                             item.CheckSoQD = true;
                         }
                     }
-                    DSDaGui.AddRange(items);
+                    dsDaGui.AddRange(items);
                 }
                 IsPhanTrang = items?.Count >= 10 ? true : false;
                 // IsHaveData was set true before the request; a null or empty result clears it

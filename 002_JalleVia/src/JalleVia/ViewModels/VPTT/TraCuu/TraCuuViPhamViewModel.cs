@@ -244,7 +244,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
 
                 // Each call builds a new collection with a fresh page counter, so changing any
                 // filter restarts from page 1 instead of appending to the old results.
-                DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
+                var dsDaGui = DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
                 {
                     OnLoadMore = async () =>
                     {
@@ -329,7 +329,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                         }
                     }
 
-                    DSDaGui.AddRange(defaultLoad);
+                    dsDaGui.AddRange(defaultLoad);
                 }
 
                 IsPhanTrang = defaultLoad?.Count >= 10 ? true : false;

@@ -519,7 +519,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                 // that filled the first page.
                 string maphuong = PhuongItem?.PhuongID.ToString();
                 string maduong = DuongItem?.DuongID.ToString();
-                DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
+                var dsDaGui = DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
                 {
                     OnLoadMore = async () =>
                     {
@@ -603,7 +603,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                         }
                     }
 
-                    DSDaGui.AddRange(_obj);
+                    dsDaGui.AddRange(_obj);
                 }
 
                 IsPhanTrang = _obj?.Count >= 10 ? true : false;
