@@ -1,0 +1,410 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Services;
+using Xunit;
+
+namespace JalleVia.Tests
+{
+    // [violations] J40-J55, J74: urban-order violation reports from the side menu's "Xử lý phản ánh",
+    // from the start. Each test works on reports of its own (data/violations.json).
+    [Collection("app")]
+    public class ViolationsTests
+    {
+        readonly Store store;
+
+        public ViolationsTests(ServicesFixture services) { store = services.Server.Store; }
+
+        JObject Report(int id) => store.Find("violations", "ViPhamID", id);
+
+        /// <summary>Logs in as the district leader and opens the entry of the violation menu (its row number).</summary>
+        static string Open(PhoneApp phone, int entry)
+        {
+            phone.Do("type Tên đăng nhập = lanhdao");
+            phone.Do("tap Đăng nhập");
+            phone.Do("type Mã xác thực = 482913");
+            phone.Do("tap Gửi");
+            phone.WaitFor("[Dashboard_MainView]");
+            phone.Do("menu");
+            Assert.Contains("[ViPhamHomeView]", phone.Do("tap Xử lý phản ánh"));
+            return phone.Do("tap #" + entry);
+        }
+
+        /// <summary>The number of what the row with the text shows ("image", "[icon-f2bd]" the handling button).</summary>
+        static string In(string screen, string row, string what) =>
+            Regex.Match(screen.Split('\n').First(l => l.Contains(row)), @"(#\d+) " + Regex.Escape(what)).Groups[1].Value;
+
+        /// <summary>Takes a photo with the camera button numbered on the screen.</summary>
+        static void Photo(PhoneApp phone, string button)
+        {
+            Assert.Contains("action sheet: Chọn chức năng", phone.Do("tap " + button));
+            Assert.Contains("camera: ", phone.Do("Chụp hình"));
+        }
+
+        // J40: a report with a photo, a video and the device's ward and street goes to the sent list.
+        [Fact]
+        public void ReportWithPhotoVideoAndLocationIsSent()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 1);
+                Assert.Contains("picker PhuongPicker (Chọn Phường): Phường 1", screen);
+                Assert.Contains("picker DuongPicker (Chọn Đường): Phan Văn Trị", screen);
+                Photo(phone, "#1");
+                phone.Do("tap #2");
+                Assert.Contains("camera: ", phone.Do("Quay phim"));
+                phone.Do("type Số nhà hoặc mô tả địa điểm (bắt buộc) = 12 Phan Văn Trị");
+                phone.Do("tap Lấn chiếm lòng đường");
+                phone.Do("type Nội dung báo cáo = Xe máy đậu kín lòng đường");
+                screen = phone.Do("tap GỬI TIN");
+                Assert.Contains("[ViPhamDaGuiView]", screen);
+                var sent = store.All("violations").Single(v => (string)v["NoiDung"] == "Xe máy đậu kín lòng đường");
+                Assert.Contains("alert: Thông Báo — Đã gửi phản ánh số " + sent["ViPhamID"], screen);
+                Assert.Contains("12 Phan Văn Trị, Phan Văn Trị, Phường 1", screen);
+                Assert.Equal("26881", (string)sent["MaPhuong"]);
+                Assert.Equal(11, (int)sent["DuongID"]);
+                Assert.Equal(2, (int)sent["LoaiViPhamID"]);
+                Assert.EndsWith(".jpg", (string)sent["URL1"]);
+                Assert.EndsWith(".mp4", (string)sent["URL2"]);
+                Assert.NotNull(store.GetFile((string)sent["URL1"]));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J40 rule: a report needs a photo or a video before anything else.
+        [Fact]
+        public void ReportWithoutPhotoIsRefused()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                Open(phone, 1);
+                var count = store.All("violations").Count;
+                phone.Do("type Nội dung báo cáo = Không có hình");
+                Assert.Contains("alert: Thông Báo — Vui lòng thực hiện ít nhất 1 hình hoặc video", phone.Do("tap GỬI TIN"));
+                Assert.Equal(count, store.All("violations").Count);
+            }
+        }
+
+        // J41: the reports sent from this phone, and one's detail with its handling.
+        [Fact]
+        public void SentReportOpensItsDetail()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 2);
+                Assert.Contains("[ViPhamDaGuiView]", screen);
+                screen = phone.Do("tap " + In(screen, "11 Lê Đức Thọ", "image"));
+                Assert.Contains("[ChiTietViPhamView]", screen);
+                Assert.Contains("Đã xử lý tại chỗ", screen);
+                Assert.Contains("Đã yêu cầu chủ công trình dọn vật liệu khỏi lòng đường", screen);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J42: a report to handle is opened, followed, then marked as spam and leaves the list.
+        [Fact]
+        public void ReportToHandleIsFollowedThenMarkedAsSpam()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 3);
+                Assert.Contains("[DanhSachXuLyView]", screen);
+                screen = phone.Do("tap " + In(screen, "60 Quang Trung", "image"));
+                Assert.Contains("Băng rôn treo trên cây xanh", screen);
+                phone.Do("tap Quan tâm");
+                Assert.Contains(101, Report(2)["NguoiQuanTam"].Values<int>());
+                Assert.Contains("prompt: Thông báo — Bạn có muốn đưa tin này vào mục Tin Rác ?", phone.Do("tap Tin rác"));
+                screen = phone.Do("Tin trùng lặp");
+                Assert.Contains("[DanhSachXuLyView]", screen);
+                Assert.DoesNotContain("60 Quang Trung", screen);
+                Assert.Equal(6, (int)Report(2)["TinhTrangID"]);
+                Assert.Equal("Tin trùng lặp", (string)Report(2)["NoiDungTinRac"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J43: a record with its number and photo; the report moves to the decision list.
+        [Fact]
+        public void RecordIsDrawnUpAndTheReportWaitsForADecision()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 3);
+                phone.Do("tap " + In(screen, "25 Phan Văn Trị", "[icon-f2bd]"));
+                Assert.Contains("[LapBienBanView]", phone.Do("tap Lập biên bản"));
+                Assert.Contains("alert: Thông báo — Chưa lấy số biên bản", phone.Do("tap Gửi Tin"));
+                phone.Do("Đóng");
+                screen = phone.Do("tap Lấy số tự động");
+                var number = (string)store.All("recordnumbers").Last()["SoBienBan"];
+                Assert.Contains(number, screen);
+                Photo(phone, "#3");
+                phone.Do("type Nội dung xử lý = Lập biên bản lấn chiếm vỉa hè");
+                phone.Do("type Nhập tên chủ vi phạm = Quán cà phê Sao Mai");
+                Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi Tin"));
+                Assert.DoesNotContain("25 Phan Văn Trị", phone.Do("Đóng"));
+                var report = Report(1);
+                Assert.Equal(2, (int)report["TinhTrangID"]);
+                Assert.Equal(number, (string)report["SoBB"]);
+                Assert.Equal("Quán cà phê Sao Mai", (string)report["TenChuViPham"]);
+                Assert.EndsWith("@", (string)report["FileBB"]);
+                phone.Do("back");
+                Assert.Contains("25 Phan Văn Trị", phone.Do("tap #4"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J44: handled on the spot with a photo: the report is handled and leaves the list.
+        [Fact]
+        public void HandledOnTheSpot()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 3);
+                phone.Do("tap " + In(screen, "5 Lê Đức Thọ", "[icon-f2bd]"));
+                Assert.Contains("[XuLyTaiChoView]", phone.Do("tap Xử lý tại chỗ"));
+                Photo(phone, "#2");
+                phone.Do("type Nội dung báo cáo = Đã nhắc nhở dọn hàng");
+                Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi"));
+                Assert.DoesNotContain("5 Lê Đức Thọ", phone.Do("Đóng"));
+                Assert.Equal(5, (int)Report(11)["TinhTrangID"]);
+                Assert.Equal("Đã nhắc nhở dọn hàng", (string)Report(11)["NoiDungBaoCaoSauXL"]);
+                Assert.NotNull(Report(11)["NgayXuLy"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J45: a reply to the reporter; the report still waits to be handled.
+        [Fact]
+        public void ReplyToTheReporter()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                Open(phone, 3);
+                var screen = phone.Do("tap Đường dây nóng");
+                phone.Do("tap " + In(screen, "40 Dương Quảng Hàm", "[icon-f2bd]"));
+                Assert.Contains("[LapBienBanPhanHoiView]", phone.Do("tap Phản hồi"));
+                phone.Do("type Nội dung phản hồi = Phường sẽ kiểm tra trong tuần");
+                Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi"));
+                Assert.Contains("40 Dương Quảng Hàm", phone.Do("Đóng"));
+                Assert.Equal("Phường sẽ kiểm tra trong tuần", (string)Report(6)["NoiDungPhanHoi"]);
+                Assert.Equal(1, (int)Report(6)["TinhTrangID"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J46: an "other behaviour" report is transferred to a department with its field.
+        [Fact]
+        public void TransferToAnotherUnit()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 3);
+                phone.Do("tap " + In(screen, "70 Quang Trung", "[icon-f2bd]"));
+                Assert.Contains("[LapBienBanChuyenView]", phone.Do("tap Chuyển"));
+                phone.Do("pick Chọn Phường - Phòng = Phòng Quản lý đô thị");
+                phone.Do("type Nội dung chuyển = Chuyển phòng xử lý");
+                Assert.Contains("alert: Thông Báo — Vui lòng chọn lĩnh vực", phone.Do("tap Gửi"));
+                phone.Do("Đóng");
+                phone.Do("pick Chọn lĩnh vực = Môi trường");
+                Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi"));
+                Assert.Contains("Đã chuyển đơn vị", phone.Do("Đóng"));
+                var report = Report(12);
+                Assert.Equal(7, (int)report["TinhTrangID"]);
+                Assert.Equal(2, (int)report["DonViID"]);
+                Assert.Equal("Môi trường", (string)report["TenLinhVuc"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J47: a report sent back for rework gets another violation type.
+        [Fact]
+        public void ReworkedReportChangesItsType()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                Open(phone, 3);
+                var screen = phone.Do("tap Lấn chiếm vỉa hè");
+                phone.Do("tap " + In(screen, "80 Quang Trung", "[icon-f2bd]"));
+                Assert.Contains("[CapNhatViPhamView]", phone.Do("tap Cập nhật"));
+                phone.Do("pick Lấn chiếm vỉa hè = Quảng cáo sai quy định");
+                Assert.Contains("toast: Cập nhật thành công.", phone.Do("tap Cập nhật"));
+                Assert.Equal(3, (int)Report(13)["LoaiViPhamID"]);
+                Assert.Equal("Quảng cáo sai quy định", (string)Report(13)["TenLoaiViPham"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J48: a penalty decision on a recorded report; it moves to the post-enforcement list.
+        [Fact]
+        public void PenaltyDecisionIsIssued()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 4);
+                Assert.Contains("[DanhSachQuyetDinhView]", screen);
+                phone.Do("tap " + In(screen, "3 Nguyễn Oanh", "[icon-f2bd]"));
+                Assert.Contains("[LapQuyetDinhView]", phone.Do("tap Lập quyết định"));
+                phone.Do("type Số quyết định = 30/QĐ-XPHC");
+                Assert.Contains("alert: Thông báo — Chưa chụp hình biên bản", phone.Do("tap Gửi Tin"));
+                phone.Do("Đóng");
+                phone.Do("pick Chọn loại quyết định = Quyết định buộc khắc phục hậu quả");
+                Photo(phone, "#4");
+                phone.Do("type Nội dung báo cáo = Buộc thay nắp cống trong 3 ngày");
+                Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi Tin"));
+                Assert.DoesNotContain("3 Nguyễn Oanh", phone.Do("Đóng"));
+                var report = Report(4);
+                Assert.Equal(3, (int)report["TinhTrangID"]);
+                Assert.Equal("30/QĐ-XPHC", (string)report["SoQD"]);
+                Assert.Equal(3, (int)report["LoaiQuyetDinhID"]);
+                phone.Do("back");
+                Assert.Contains("3 Nguyễn Oanh", phone.Do("tap #5"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J49: the post-enforcement report of a decided report.
+        [Fact]
+        public void PostEnforcementReport()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 5);
+                Assert.Contains("[BaoCaoSauXuLyView]", screen);
+                Assert.Single(Regex.Matches(screen, "18 Lê Đức Thọ"));
+                Assert.Contains("[NoiDungBaoCaoView]", phone.Do("tap " + In(screen, "18 Lê Đức Thọ", "[icon-f2bd]")));
+                Photo(phone, "#2");
+                phone.Do("type Nhập nội dung báo cáo = Vỉa hè đã thông thoáng");
+                Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi"));
+                Assert.DoesNotContain("18 Lê Đức Thọ", phone.Do("Đóng"));
+                Assert.Equal(4, (int)Report(7)["TinhTrangID"]);
+                Assert.Equal("Vỉa hè đã thông thoáng", (string)Report(7)["NoiDungBaoCaoSauXL"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J50: the look-up shows handled reports only once "Đã xử lý" is chosen.
+        [Fact]
+        public void LookUpHandledReports()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 6);
+                Assert.Contains("[TraCuuViPhamView]", screen);
+                phone.Do("tap " + Regex.Match(screen, @"(#\d+) switch").Groups[1].Value);
+                screen = phone.Do("tap Đã xử lý");
+                Assert.Contains("11 Lê Đức Thọ", screen);
+                Assert.DoesNotContain("80 Quang Trung", screen);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J51: the statistics by state, by violation type, then the reports and one's detail.
+        [Fact]
+        public void StatisticsDrillDownToAReport()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 7);
+                Assert.Contains("[ThongKeViPhamView]", screen);
+                var decided = store.All("violations").Count(v => !string.IsNullOrEmpty((string)v["SoQD"]) && (int)v["TinhTrangID"] != 6
+                    && Store.Date(v["NgayPhanAnh"]) >= DateTime.Today.AddDays(-90));
+                Assert.Contains("Đã quyết định | " + decided, screen);
+                screen = phone.Do("tap Đã quyết định");
+                Assert.Contains("[ThongKeTheoLoaiView]", screen);
+                screen = phone.Do("tap " + Regex.Match(screen.Split('\n').First(l => l.Contains("Lấn chiếm vỉa hè")), @"(#\d+) \d+$").Groups[1].Value);
+                Assert.Contains("[DanhSachTKVPView]", screen);
+                screen = phone.Do("tap " + In(screen, "18 Lê Đức Thọ", "image"));
+                Assert.Contains("[ChiTietViPhamView]", screen);
+                Assert.Contains("Số quyết định: 15/QĐ-XPHC", screen);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J52: the handling statistics open as the services' web page.
+        [Fact]
+        public void HandlingStatisticsWebPage()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 8);
+                Assert.Contains("[ThongKeTinhHinhXuLyView]", screen);
+                Assert.Contains("web: https://vptt.district.example/app.portal/SourceWeb//ThongKe/ThongKeViPhamTongHop", screen);
+            }
+        }
+
+        // J53: a spam report is sent back for rework and waits to be handled again.
+        [Fact]
+        public void SpamReportIsSentBackForRework()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 9);
+                Assert.Contains("[TinRacListView]", screen);
+                Assert.Contains("[XuLyLaiView]", phone.Do("tap " + In(screen, "62 Quang Trung", "[icon-f2bd]")));
+                phone.Do("type lý do xử lý lại = Không phải tin trùng");
+                Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi"));
+                Assert.DoesNotContain("62 Quang Trung", phone.Do("Đóng"));
+                Assert.Equal(1, (int)Report(8)["TinhTrangID"]);
+                Assert.True((bool)Report(8)["IsXuLyLai"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J54: a citizen's feedback after handling is answered in its thread.
+        [Fact]
+        public void FeedbackAfterHandlingIsAnswered()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 10);
+                Assert.Contains("[DanhSachView]", screen);
+                Assert.Contains("[ChiTietPhanAnhView]", phone.Do("tap " + In(screen, "30 Phan Văn Trị", "image")));
+                screen = phone.Do("tap TRẢ LỜI PHẢN ÁNH");
+                Assert.Contains("Sau khi xử lý, buổi tối xe vẫn đậu chiếm lòng đường", screen);
+                phone.Do("type Nội dung phản ánh = Phường sẽ kiểm tra lại vào buổi tối");
+                screen = phone.Do("tap Gửi tin");
+                Assert.Contains("toast: Đã gửi phản ánh", screen);
+                Assert.Contains("Phường sẽ kiểm tra lại vào buổi tối", screen);
+                var answer = (JObject)Report(9)["PhanAnh"].Last;
+                Assert.Equal("lanhdao", (string)answer["NguoiPhanHoi"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J55: the reports the user follows.
+        [Fact]
+        public void FollowedReports()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 11);
+                Assert.Contains("[DanhSachQuanTamView]", screen);
+                Assert.Contains("3 Nguyễn Oanh", screen);
+                Assert.DoesNotContain("80 Quang Trung", screen);
+            }
+        }
+
+        // J74: the side menu's statistics reports open as web pages.
+        [Fact]
+        public void StatisticsReportOpensItsWebPage()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                phone.Do("type Tên đăng nhập = lanhdao");
+                phone.Do("tap Đăng nhập");
+                phone.Do("type Mã xác thực = 482913");
+                phone.Do("tap Gửi");
+                phone.WaitFor("[Dashboard_MainView]");
+                var screen = phone.Do("menu");
+                screen = phone.Do("tap " + Regex.Match(screen, @"(#\d+) insert_chart \| Thống kê\n").Groups[1].Value);
+                Assert.Contains("[ThongKeMainView]", screen);
+                screen = phone.Do("tap Thống kê quyết định xử phạt");
+                screen = phone.Do("tap " + Regex.Match(screen, @"(#\d+) keyboard_backspace \| Quyết định đã ban hành").Groups[1].Value);
+                Assert.Contains("[WebView_ThongKeView]", screen);
+                Assert.Contains("web: https://vptt.district.example/app.portal/SourceWeb/ThongKe/ThongKeQuyetDinh", screen);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+    }
+}
