@@ -42,7 +42,7 @@ namespace JalleVia.Tests
             Assert.Contains("camera: ", phone.Do("Chụp hình"));
         }
 
-        // J40: a report with a photo, a video and the device's ward and street goes to the sent list.
+        // J40: a report with a photo, a video and the device's ward and street goes to the sent list and to the to-handle list.
         [Fact]
         public void ReportWithPhotoVideoAndLocationIsSent()
         {
@@ -68,6 +68,9 @@ namespace JalleVia.Tests
                 Assert.EndsWith(".jpg", (string)sent["URL1"]);
                 Assert.EndsWith(".mp4", (string)sent["URL2"]);
                 Assert.NotNull(store.GetFile((string)sent["URL1"]));
+                phone.Do("Đóng");
+                phone.Do("back");
+                Assert.Contains("12 Phan Văn Trị, Phan Văn Trị, Phường 1", phone.Do("tap #3"));
                 Assert.Equal(0, phone.Crashes);
             }
         }
