@@ -64,7 +64,7 @@ namespace JalleVia.Commons
         /// </summary>
         void Toast(
             string message,
-            int time = 3000, 
+            int time = 2000, 
             int viTri = 3,
             string style = "", 
             string background = "");

@@ -617,7 +617,7 @@ namespace JalleVia.Models.Main
         /// <summary>
         /// Địa chỉ trang được liên kết
         /// </summary>
-        public string UrlPage { get; set; }
+        public Type UrlPage { get; set; }
     }
     public class TestBase64
     {

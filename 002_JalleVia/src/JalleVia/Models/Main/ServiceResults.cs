@@ -85,8 +85,21 @@ namespace JalleVia.Models.Main
         public string totalCount_XuLy { get; set; }
     }
 
+    public class AttachFile
+    {
+        public string tenTepTin { get; set; }
+        public string url { get; set; }
+    }
+
     public class ChartDataModel
     {
+        public ChartDataModel(string name, double value)
+        {
+            Name = name;
+            Value = value;
+        }
+        public string Name { get; set; }
+        public double Value { get; set; }
     }
 
     public class DanhBaObject : ObservableProperty
@@ -126,13 +139,32 @@ namespace JalleVia.Models.Main
 
     public class DanhSachDonThuItem
     {
+        public string maHoSo { get; set; }
+        public string soBienNhan { get; set; }
+        public string soBienNhanSapXep { get; set; }
+        public string tenLoaiDon { get; set; }
+        public string phongTiepNhan { get; set; }
+        public string nguoiXuLy { get; set; }
+        public string ngayNhan { get; set; }
+        public string ngayHenTra { get; set; }
+        public string ngayHoanThanh { get; set; }
+        public string tenTrangThai { get; set; }
+        public string trichYeu { get; set; }
     }
 
     public class DanhSachHoSo
     {
+        public List<QuaTrinhHoSo> danhSachQuaTrinh { get; set; }
+        public string diaChiThuongTru { get; set; }
         public long hoSoMotCuaId { get; set; }
+        public string ngayHenTra { get; set; }
+        public string ngayNhan { get; set; }
+        public string nguoiXuLy { get; set; }
         public string soBienNhan { get; set; }
+        public string tenLinhVuc { get; set; }
         public string tenLoaiHoSo { get; set; }
+        public string tenNguoiGui { get; set; }
+        public string tinhTrang { get; set; }
     }
 
     public class DashBoardModel
@@ -189,6 +221,12 @@ namespace JalleVia.Models.Main
         public string ThanhPhanThamDuRutGon { get => _thanhPhanThamDuRutGon; set => SetProperty(ref _thanhPhanThamDuRutGon, value); }
     }
 
+    public class LichCT
+    {
+        public int total { get; set; }
+        public List<LichCongTac_Service> listSchedule { get; set; }
+    }
+
     public class ListFile
     {
         public string name { get; set; }
@@ -214,6 +252,13 @@ namespace JalleVia.Models.Main
         public long DonViID { get; set; }
     }
 
+    /// <summary>A page of complaints with their total.</summary>
+    public class MapKNTC
+    {
+        public List<ThongKeKNTC> listStatisticDept { get; set; }
+        public int tongSo { get; set; }
+    }
+
     public class NhacViecCD_Main
     {
         public int conHan { get; set; }
@@ -223,11 +268,14 @@ namespace JalleVia.Models.Main
         public string quaHanCode { get; set; }
     }
 
-    public class NhacViecXLCaNhanModel
+    public class NhacViecXLCaNhanModel : ObservableProperty
     {
-        public int cd { get; set; }
-        public string hsmc { get; set; }
-        public string kntc { get; set; }
+        private int _cd;
+        public int cd { get => _cd; set => SetProperty(ref _cd, value); }
+        private string _hsmc;
+        public string hsmc { get => _hsmc; set => SetProperty(ref _hsmc, value); }
+        private string _kntc;
+        public string kntc { get => _kntc; set => SetProperty(ref _kntc, value); }
     }
 
     public class NhacViec_KNTC_Tong
@@ -237,6 +285,16 @@ namespace JalleVia.Models.Main
         public long loaiDonID { get; set; }
     }
 
+    /// <summary>A step of a one-stop dossier's processing.</summary>
+    public class QuaTrinhHoSo
+    {
+        public string ngayNhanXuLy { get; set; }
+        public string nguoiXuLy { get; set; }
+        public int? soNgayXuLy { get; set; }
+        public string tenBuoc { get; set; }
+        public string thoiGianThucHien { get; set; }
+    }
+
     public class TKCD_Main
     {
         public int conHan { get; set; }
@@ -244,6 +302,7 @@ namespace JalleVia.Models.Main
         public long donViId { get; set; }
         public int quaHan { get; set; }
         public string quaHanCode { get; set; }
+        public string tenDonVi { get; set; }
     }
 
     public class TK_KNTC_Tong
@@ -251,15 +310,32 @@ namespace JalleVia.Models.Main
         public int chuaXuLyDungHan { get; set; }
         public int chuaXuLyTreHan { get; set; }
         public long phongBanId { get; set; }
+        public string tenPhongBan { get; set; }
+    }
+
+    /// <summary>A page of one-stop dossiers with their total.</summary>
+    public class TimKiemHoSo
+    {
+        public List<DanhSachHoSo> danhSachHoSoMotCua { get; set; }
+        public int tongSo { get; set; }
     }
 
     public class ThongKeChiDao_List : ObservableProperty
     {
         public long chiDaoId { get; set; }
+        public string hanXuLy { get; set; }
+        public string ngayPhatHanh { get; set; }
         public long nhiemVuId { get; set; }
         private string _noiDung;
         public string noiDung { get => _noiDung; set => SetProperty(ref _noiDung, value); }
         public string noiDungChiDao { get; set; }
+        public string soKyHieuGoc { get; set; }
+        public string tenDonViThucHien { get; set; }
+        public string tenLinhVuc { get; set; }
+        public string tenLoaiVanBan { get; set; }
+        public string tenNguoiThucHien { get; set; }
+        public string tenTinhTrang { get; set; }
+        public List<AttachFile> tepTinDinhKem { get; set; }
         private string _trichYeu;
         public string trichYeu { get => _trichYeu; set => SetProperty(ref _trichYeu, value); }
     }
@@ -273,6 +349,7 @@ namespace JalleVia.Models.Main
         public int conHan { get; set; }
         public long loaiHoSoId { get; set; }
         public int quaHan { get; set; }
+        public string tenloaiHoSo { get; set; }
     }
 
     public class ThongKeIso_Tong
@@ -281,16 +358,34 @@ namespace JalleVia.Models.Main
         public string maLinhVuc { get; set; }
         public long phongBanID { get; set; }
         public int quaHan { get; set; }
+        public string tenLinhVuc { get; set; }
     }
 
     public class ThongKeKNTC
     {
         public string DonThuID { get; set; }
+        public string HoTen { get; set; }
+        public string NgayHenTra { get; set; }
+        public string NgayHoanThanh { get; set; }
+        public string NgayNhan { get; set; }
+        public string PhongTiepNhan { get; set; }
+        public string SoBienNhan { get; set; }
+        public string TenLoaiDon { get; set; }
+        public string TenTrangThai { get; set; }
         public string TrichYeu { get; set; }
     }
 
     public class ThongKeKNTC_Detail : ObservableProperty
     {
+        public string HoTen { get; set; }
+        /// <summary>The complaint's steps, each with its dates, content and state.</summary>
+        public List<ThongKeKNTC> listQuaTrinh { get; set; }
+        public string NgayHenTra { get; set; }
+        public string NgayHoanThanh { get; set; }
+        public string NgayNhan { get; set; }
+        public string SoBienNhan { get; set; }
+        public string TenLoaiDon { get; set; }
+        public string TenTrangThai { get; set; }
         private string _trichYeu;
         public string TrichYeu { get => _trichYeu; set => SetProperty(ref _trichYeu, value); }
     }
@@ -300,6 +395,12 @@ namespace JalleVia.Models.Main
         public int ConHan { get; set; }
         public long linhVucID { get; set; }
         public int QuaHan { get; set; }
+    }
+
+    public class ThongTinNhacViecbyCodeModel
+    {
+        public int tongSo { get; set; }
+        public List<DanhSachDonThuItem> danhSachDonThu { get; set; }
     }
 
     public class ThongKeNhacViec
@@ -387,5 +488,17 @@ namespace JalleVia.Models.Main
 
     public class listDocument
     {
+        public string docNum { get; set; }
+        public string subject { get; set; }
+        public string docType { get; set; }
+        public string pubOrgName { get; set; }
+        public string docDate { get; set; }
+        public List<attachFileEntryDTOS> attachFileEntryDTOS { get; set; }
+    }
+
+    // The envelope of the document search: the list sits under listDocument.
+    public class TraCuuVanBan
+    {
+        public List<listDocument> listDocument { get; set; }
     }
 }

@@ -12,6 +12,14 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
         public bool? isDefault { get; set; }
         public DateTime? NgayBatDau { get; set; }
         public DateTime? NgayKetThuc { get; set; }
+        public string TenThoiGian { get; set; }
+    }
+
+    /// <summary>A page of dossiers with their total.</summary>
+    public class MapHoSo
+    {
+        public List<ThongKeIsoList> danhSachHoSoMotCua { get; set; }
+        public int tongSo { get; set; }
     }
 
     public class ThongKeHoSo_DungHan
@@ -47,9 +55,15 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
 
     public class ThongKeIsoList
     {
+        public string diaChiThuongTru { get; set; }
         public long hoSoMotCuaId { get; set; }
+        public string ngayHenTra { get; set; }
+        public string ngayNhan { get; set; }
+        public string nguoiXuLy { get; set; }
         public string soBienNhan { get; set; }
         public string tenLoaiHoSo { get; set; }
+        public string tenNguoiGui { get; set; }
+        public string tinhTrang { get; set; }
     }
 
     public class ThongKeIsoTong : ObservableProperty
@@ -62,5 +76,8 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
         public long quaHan { get; set; }
         private string _tenCap;
         public string tenCap { get => _tenCap; set => SetProperty(ref _tenCap, value); }
+        public string tenDonVi { get; set; }
+        public string tenLinhVuc { get; set; }
+        public string tenLoaiHoSo { get; set; }
     }
 }

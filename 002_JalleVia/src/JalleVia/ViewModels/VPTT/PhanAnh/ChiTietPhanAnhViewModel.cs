@@ -9,8 +9,6 @@ using JalleVia.Commons;
 using JalleVia.Models.VPTT;
 using JalleVia.ViewModels.Modal;
 using JalleVia.ViewModels.MenuLeft;
-using JalleVia.ViewModels.Message;
-using JalleVia.ViewModels.VPTT.Message;
 using NugetNavigation;
 using Xamarin.Forms;
 
@@ -72,6 +70,15 @@ namespace JalleVia.ViewModels.VPTT.PhanAnh
             get { return thongTinLienLac; }
             set { SetProperty(ref thongTinLienLac, value); }
         }
+
+        private bool _traLoiPhanAnh;
+        public bool TraLoiPhanAnh
+        {
+            get { return _traLoiPhanAnh; }
+            set { SetProperty(ref _traLoiPhanAnh, value); }
+        }
+
+        public Command HienPhanAnh => new Command(() => TraLoiPhanAnh = !TraLoiPhanAnh);
 
         public Command GuiPhanAnhCommand => new Command(() =>
         {
