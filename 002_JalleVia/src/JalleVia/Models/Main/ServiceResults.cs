@@ -178,7 +178,7 @@ namespace JalleVia.Models.Main
         public int qh { get; set; }
     }
 
-    public class GiaoViec_Params
+    public class GiaoViec_Params : ObservableProperty
     {
         public long? DonViThucHienID { get; set; }
         public long GiaoViec_ParentID { get; set; }
@@ -189,7 +189,8 @@ namespace JalleVia.Models.Main
         public int NguoiGiaoViecID { get; set; }
         public long NguoiTheoDoiID { get; set; }
         public long? NguoiThucHienID { get; set; }
-        public string NoiDungGiaoViec { get; set; }
+        private string _noiDungGiaoViec;
+        public string NoiDungGiaoViec { get => _noiDungGiaoViec; set => SetProperty(ref _noiDungGiaoViec, value); }
         public string TenNguoiGiaoViec { get; set; }
         public string TenNguoiTheoDoi { get; set; }
         public string TenNguoiThucHien { get; set; }

@@ -88,11 +88,11 @@ namespace JalleVia.Views.Dashboard.GiaoViec
 
 			// Followers
 			var nguoiTheoDoiLabel = new Label();
-			nguoiTheoDoiLabel.SetBinding(IsVisibleProperty, new Binding("TenNguoiTheoDoi", converter: new CheckNullConverter()));
+			nguoiTheoDoiLabel.SetBinding(IsVisibleProperty, new Binding("GiaoViecItem.TenNguoiTheoDoi", converter: new CheckNullConverter()));
 			var nguoiTheoDoiText = new FormattedString();
 			nguoiTheoDoiText.Spans.Add(CreateBoldSpan("Người theo dõi: "));
 			var nguoiTheoDoiSpan = new Span();
-			nguoiTheoDoiSpan.SetBinding(Span.TextProperty, "TenNguoiTheoDoi");
+			nguoiTheoDoiSpan.SetBinding(Span.TextProperty, "GiaoViecItem.TenNguoiTheoDoi");
 			nguoiTheoDoiText.Spans.Add(nguoiTheoDoiSpan);
 			nguoiTheoDoiLabel.FormattedText = nguoiTheoDoiText;
 			thongTinStack.Children.Add(nguoiTheoDoiLabel);
