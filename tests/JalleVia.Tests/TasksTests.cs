@@ -36,12 +36,12 @@ namespace JalleVia.Tests
             return phone.Do("tap #" + Regex.Matches(line, @"#(\d+) \[?" + Regex.Escape(label)).Cast<Match>().Last().Groups[1].Value);
         }
 
-        /// <summary>Picks a person in the staff list: the row's own tap target (the first number of its line is the list's).</summary>
+        /// <summary>Picks a person in the staff list: the row's own tap target (the last number of its line).</summary>
         static void Choose(PhoneApp phone, string name)
         {
             phone.WaitFor(name);
             var line = phone.Screen.Split('\n').First(l => l.Contains(name));
-            phone.Do("tap #" + Regex.Matches(line, @"#(\d+)")[1].Groups[1].Value);
+            phone.Do("tap #" + Regex.Matches(line, @"#(\d+)").Cast<Match>().Last().Groups[1].Value);
             phone.Do("tap Xong");
         }
 
