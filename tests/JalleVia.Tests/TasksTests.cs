@@ -56,7 +56,7 @@ namespace JalleVia.Tests
             ["NoiDungBaoCao"] = status == 2 ? "Đã xong" : null,
         }, "GiaoViecID");
 
-        // J21: the leader's overdue tasks, one waiting for approval; its detail and its steps.
+        // J21: the leader's overdue tasks, one waiting for approval; its detail and steps; the task push (GV).
         [Fact]
         public void LeaderSeesOverdueTasksAndATasksDetailWithItsProgress()
         {
@@ -73,6 +73,9 @@ namespace JalleVia.Tests
                 var steps = phone.Do("tap Quá trình");
                 Assert.Contains("Tình trạng: Đã giao", steps);
                 Assert.Contains("Tình trạng: Đã báo cáo", steps);
+                var pushed = phone.Do("notify key=GV title=\"Giao việc\" text=\"Công việc mới\"");
+                Assert.Contains("[GiaoViec_TT_ListView]", pushed);
+                Assert.Contains("Kiểm tra công trình xây dựng không phép tại Phường 1", pushed);
             }
         }
 
@@ -211,7 +214,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J27: the side menu's lists of tasks given, followed and reported.
+        // J27: the side menu's lists of tasks given, followed and reported; the push of a followed task (TD_GV).
         [Fact]
         public void HeadOfDepartmentOpensTheTasksGivenFollowedAndReported()
         {
@@ -228,6 +231,9 @@ namespace JalleVia.Tests
                 var reported = phone.Do("tap Công việc đã báo cáo");
                 Assert.Contains("Báo cáo tình hình lấn chiếm vỉa hè trong quý", reported);
                 Assert.DoesNotContain("Tổng hợp phản ánh của người dân", reported);
+                var pushed = phone.Do("notify key=TD_GV title=\"Giao việc\" text=\"Công việc theo dõi\"");
+                Assert.Contains("[GiaoViecTheoDoiListView]", pushed);
+                Assert.Contains("Cập nhật số liệu chỉ tiêu năm", pushed);
             }
         }
 

@@ -157,14 +157,16 @@ namespace JalleVia
             //Thong bao TD_GV
             else if (key == "TD_GV")
             {
+                // The list of the user's followed tasks, as the side menu opens it, directly under
+                // the master-detail page without the tab or dashboard pages.
+                param.Add("LoaiTK", "TheoDoi");
+                param.Add("userID", _appSetting.PortalID.ToString());
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    // No parameters are passed here; the task tracking list opens directly under
-                    // the master-detail page without the tab or dashboard pages.
                     await ServiceLocator.Instance.Resolve<INavigationService>().NavigateToAsync
                            (new List<Type>() {
                         typeof(MasterDetailPageViewModel),
-                        typeof(GiaoViecTheoDoiListViewModel) });
+                        typeof(GiaoViecTheoDoiListViewModel) }, param);
                 });
             }
         }
