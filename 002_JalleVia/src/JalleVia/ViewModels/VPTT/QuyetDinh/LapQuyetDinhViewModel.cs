@@ -521,6 +521,7 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                     }
                 }
             }
+            parameter.Add("ImgURL", ImgList);
             parameter.Add("Loai", "Obj");
             parameter.Add("Pos", pos);
 
