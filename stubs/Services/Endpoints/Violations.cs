@@ -41,7 +41,7 @@ namespace Services.Endpoints
             r.Post(Api + "ViPhamDetail", x => Find(x) is JObject v ? new[] { Row(x, v) } : new JObject[0]);
             r.Post(Api + "ViPhamQuanTam", Follow);
             r.Post(Api + "ViPhamQuanTamTraCuu", x => List(x, Filter(x, Reports(x.Store).Where(v => Has(v["NguoiQuanTam"], x["UserID"])), null, null)));
-            r.Post(Api + "TinRac", SendToSpam);
+            r.Post(Api + "TinRac", x => Dossiers.IsDossier(x) ? Dossiers.SendToSpam(x) : SendToSpam(x));
             r.Get(Api + "XoaViPham/{id}", x => x.Store.Remove("violations", v => Same(v["ViPhamID"], x["id"])));
             r.Post(Api + "getSoBienBan", NewRecordNumber);
             r.Post(Api + "HuySoBienBan", CancelRecordNumber);
@@ -59,11 +59,11 @@ namespace Services.Endpoints
             r.Post(Api + "ThongKeTinhHinhXLTheoLoaiVP", TotalsByType);
             r.Post(Api + "ThongKeTinhHinhXLList", x => List(x, Counted(x).Where(v => Counts(v, x["TinhTrang"]) && Same(v["LoaiViPhamID"], x["LoaiViPhamID"]))));
             r.Post(Api + "ListTinRac", SpamList);
-            r.Post(Api + "XuLyLaiViPham", Rework);
+            r.Post(Api + "XuLyLaiViPham", x => Dossiers.IsDossier(x) ? Dossiers.Rework(x) : Rework(x));
             r.Post(Api + "ListPhanAnh_New", x => List(x, Filter(x, Reports(x.Store).Where(v => v["PhanAnh"] is JArray a && a.Count > 0), null, null)
                 .Where(v => string.IsNullOrEmpty(x["TinhTrang"]) || FeedbackState(v) == x["TinhTrang"])));
             r.Post(Api + "PhanAnhLst", Thread);
-            r.Post(Api + "PhanAnhIns", AddFeedback);
+            r.Post(Api + "PhanAnhIns", x => Dossiers.IsComplaint(x) ? Dossiers.AddFeedback(x) : AddFeedback(x));
         }
 
         static bool Same(JToken field, object value) => Store.Same(field, value);

@@ -16,7 +16,11 @@ namespace JalleVia.Models.CaiDat
         public bool IsShowDetail { get => _isShowDetail; set => SetProperty(ref _isShowDetail, value); }
         private bool _isShowReply;
         public bool IsShowReply { get => _isShowReply; set => SetProperty(ref _isShowReply, value); }
+        public DateTime? NgayGui { get; set; }
+        public string NoiDung { get; set; }
         public string NoiDungTraLoi { get; set; }
+        public string TenNguoiTraLoi { get; set; }
+        public DateTime? ThoiGianTraLoi { get; set; }
         public string ThongTinNguoiGui { get; set; }
         private string _username;
         public string Username { get => _username; set => SetProperty(ref _username, value); }

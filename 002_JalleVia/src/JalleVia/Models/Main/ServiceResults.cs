@@ -10,7 +10,10 @@ namespace JalleVia.Models.Main
     // members their callers read and write (the service stand-in answers in these shapes).
     public class App_Get_DGHL_Result : ObservableProperty
     {
+        public string FullName { get; set; }
         public long ID { get; set; }
+        public bool IsCanBo { get; set; }
+        public bool? IsHaiLong { get; set; }
         private bool _isLoading;
         public bool IsLoading { get => _isLoading; set => SetProperty(ref _isLoading, value); }
         private bool _isShow;
@@ -18,6 +21,8 @@ namespace JalleVia.Models.Main
         public string LstIDCanBo { get; set; }
         private ObservableCollection<KetQuaDanhGia> _lstKQDanhGia;
         public ObservableCollection<KetQuaDanhGia> LstKQDanhGia { get => _lstKQDanhGia; set => SetProperty(ref _lstKQDanhGia, value); }
+        public DateTime? NgayDanhGia { get; set; }
+        public string SoBienNhan { get; set; }
         private string _urlImage;
         public string UrlImage { get => _urlImage; set => SetProperty(ref _urlImage, value); }
     }
@@ -205,6 +210,8 @@ namespace JalleVia.Models.Main
 
     public class KetQuaDanhGia
     {
+        public string TenCauHoi { get; set; }
+        public string TenCauTraLoi { get; set; }
     }
 
     public class LichCongTac_Service : ObservableProperty
@@ -414,6 +421,7 @@ namespace JalleVia.Models.Main
 
     public class ThongKePhanAnhHoSo_List : ObservableProperty
     {
+        public bool IsXuLyLai { get; set; }
         public long LinhVucID { get; set; }
         public string NguoiChuyen { get; set; }
         public string NoiDungChuyen { get; set; }

@@ -116,6 +116,7 @@ namespace JalleVia.Models.VPTT
     public class LoaiPhanAnhDoThi
     {
         public long LoaiViPhamID { get; set; }
+        public string TenLoaiViPham { get; set; }
     }
 
     public class LoaiQuyetDinh

@@ -98,6 +98,15 @@ namespace JalleVia.ViewModels.XuLyHoSo
             set { SetProperty(ref thongTinLienLac, value); }
         }
 
+        bool _traLoiPhanAnh;
+        public bool TraLoiPhanAnh
+        {
+            get { return _traLoiPhanAnh; }
+            set { SetProperty(ref _traLoiPhanAnh, value); }
+        }
+
+        public Command HienPhanAnh => new Command(() => TraLoiPhanAnh = !TraLoiPhanAnh);
+
         /// <summary>  
         /// _phananhVP.  
         /// </summary>  
