@@ -25,7 +25,7 @@ namespace Services.Endpoints
             r.Get(Api + "DM_LoaiViPham_GetByLoaiPADT/{loai}", x => x.Store.Where("dossiercomplainttypes", "LoaiPADT", x["loai"]));
             r.Post(Api + "DanhSachXuLyPAHS", x => List(x, Filter(x, InUnit(x).Where(c => !Is(c, Spam)), x["TinhTrang"], x["HanXuLy"])));
             r.Post(Api + "TinhHanXuLyPAHS", Deadlines);
-            r.Post(Api + "PhanAnhHoSo_Detail", x => Find(x) is JObject c ? new JObject { ["hoso"] = Row(x, c), ["Phananh"] = c["PhanAnh"]?.DeepClone() ?? new JArray() } : null);
+            r.Post(Api + "PhanAnhHoSo_Detail", x => Find(x) is JObject c ? new JObject { ["hoso"] = Row(x, c), ["Phananh"] = c["PhanAnh"]?.DeepClone() } : null);
             r.Post(Api + "PhanAnhHoSoQuanTam", Follow);
             r.Post(Api + "XuLyTaiChoPAHS", Handle);
             r.Post(Api + "ChuyenPAHS", Transfer);

@@ -32,12 +32,9 @@ namespace JalleVia.ViewModels.XuLyHoSo
             get { return _tuNgay; }
             set
             {
-                // The list is rebuilt and reloaded before SetProperty stores the new date, so this
-                // reload still queries with the previous TuNgay; only a later reload uses the
-                // value just picked.
+                SetProperty(ref _tuNgay, value);
                 DSDaGui = new InfiniteScrollCollection<ThongKePhanAnhHoSo_List>();
                 GetDsTraCuuViPham();
-                SetProperty(ref _tuNgay, value);
             }
         }
         private DateTime? _denNgay;
@@ -46,11 +43,9 @@ namespace JalleVia.ViewModels.XuLyHoSo
             get { return _denNgay; }
             set
             {
-                DSDaGui = new InfiniteScrollCollection<ThongKePhanAnhHoSo_List>();
-                // As with TuNgay, the reload runs before the backing field changes, so it queries
-                // with the old DenNgay.
-                GetDsTraCuuViPham();
                 SetProperty(ref _denNgay, value);
+                DSDaGui = new InfiniteScrollCollection<ThongKePhanAnhHoSo_List>();
+                GetDsTraCuuViPham();
             }
         }
 
@@ -298,7 +293,7 @@ namespace JalleVia.ViewModels.XuLyHoSo
                 int _pageIndex = 1;
                 // Each call replaces the collection with one whose page counter starts at 1, so a
                 // filter change never continues paging from an older query.
-                DSDaGui = new InfiniteScrollCollection<ThongKePhanAnhHoSo_List>
+                var dsDaGui = DSDaGui = new InfiniteScrollCollection<ThongKePhanAnhHoSo_List>
                 {
                     OnLoadMore = async () =>
                     {
@@ -362,7 +357,7 @@ namespace JalleVia.ViewModels.XuLyHoSo
                         }
                     }
 
-                    DSDaGui.AddRange(ds);
+                    dsDaGui.AddRange(ds);
                 }
 
                 IsPhanTrang = ds?.Count >= 10;

@@ -1,0 +1,292 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Services;
+using Xunit;
+
+namespace JalleVia.Tests
+{
+    // [dossiers] J56-J59 late-dossier complaints, J73 surveying units, J75 ratings, J76-J77 feedback, from the start.
+    [Collection("app")]
+    public class DossiersTests
+    {
+        readonly Store store;
+
+        public DossiersTests(ServicesFixture services) { store = services.Server.Store; }
+
+        static void LogIn(PhoneApp phone, string user, string code)
+        {
+            phone.Do("type Tên đăng nhập = " + user);
+            phone.Do("tap Đăng nhập");
+            phone.Do("type Mã xác thực = " + code);
+            phone.Do("tap Gửi");
+            phone.WaitFor("[Dashboard_MainView]");
+        }
+
+        /// <summary>Opens a side-menu entry, then one of its section's items.</summary>
+        static string Open(PhoneApp phone, string entry, string item = null)
+        {
+            phone.Do("menu");
+            var screen = phone.Do("tap " + entry);
+            return item == null ? screen : phone.Do("tap " + item);
+        }
+
+        /// <summary>The "#N" of a button in the list row that shows the text: icon-f2bd handles, icon-f378 opens the detail.</summary>
+        static string In(string screen, string row, string button)
+        {
+            var line = screen.Split('\n').First(l => l.Contains(row));
+            return Regex.Match(line, @"(#\d+) \[?" + Regex.Escape(button)).Groups[1].Value;
+        }
+
+        JObject Complaint(int id) => store.Find("dossiercomplaints", "PhanAnhHoSoID", id);
+
+        JObject LastPush() => store.All("push").LastOrDefault();
+
+        // J56: a waiting complaint is handled on the spot with a photo: it is handled, with its report.
+        [Fact]
+        public void ComplaintIsHandledWithPhotos()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                LogIn(phone, "lanhdao", "482913");
+                Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
+                phone.Do("tap " + In(phone.WaitFor("HS-0008"), "HS-0008", "icon-f2bd"));
+                Assert.Contains("[XuLyPAHSView]", phone.Do("tap Xử lý"));
+                Assert.Contains("Chưa chụp hình", phone.Do("type Nội dung báo cáo = Đã trả kết quả") + phone.Do("tap Gửi"));
+                phone.Do("Đóng");
+                phone.Do("tap icon-e412");
+                phone.Do("Chụp hình");
+                Assert.Contains("Đã gửi thông tin thành công", phone.Do("tap Gửi"));
+                Assert.Contains("[DanhSachXuLyPAHSView]", phone.Do("Đóng"));
+                var c = Complaint(101);
+                Assert.Equal(15, (int)c["TinhTrangID"]);
+                Assert.Equal("Đã trả kết quả", (string)c["NoiDungBaoCaoSauXL"]);
+                Assert.StartsWith("/Upload/Images/", (string)c["URLBaoCaoSauXL"]);
+                Assert.Equal("XLHS", (string)LastPush()["data"]["key"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J57 (and J56's push key PAHS): the notified complaint is transferred to another unit.
+        [Fact]
+        public void NotifiedComplaintIsTransferred()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                LogIn(phone, "lanhdao", "482913");
+                var screen = phone.Do("notify key=PAHS ID=103 title=\"Phản ánh hồ sơ\" text=\"Có phản ánh\"");
+                Assert.Contains("[ChiTietPAHSView]", screen);
+                Assert.Contains("Chứng thực bản sao hẹn một ngày", phone.WaitFor("Chứng thực bản sao"));
+                phone.Do("tap Chuyển");
+                Assert.Contains("Chưa chọn đơn vị chuyển", phone.Do("tap Gửi"));
+                phone.Do("Đóng");
+                phone.Do("pick Chọn Phòng Ban = Phòng Quản lý đô thị");
+                phone.Do("type Nội dung chuyển = Phòng QLĐT kiểm tra");
+                Assert.Contains("Đã gửi thông tin thành công", phone.Do("tap Gửi"));
+                var c = Complaint(103);
+                Assert.Equal(2, (int)c["DonViID"]);
+                Assert.Equal("Phòng QLĐT kiểm tra", (string)c["NoiDungChuyen"]);
+                Assert.Equal("PAHS", (string)LastPush()["data"]["key"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J58: the lookup by dates (each complaint once) and state; a complaint's feedback after handling is followed, answered, and leaves the awaiting list.
+        [Fact]
+        public void FeedbackAfterHandlingIsAnsweredAndFollowed()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                LogIn(phone, "lanhdao", "482913");
+                var screen = Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Tra cứu");
+                Assert.Single(Regex.Matches(screen, "Đăng ký khai sinh"));
+                screen = phone.Do("pick tungay = " + System.DateTime.Today.AddDays(-4).ToString("dd/MM/yyyy"));
+                Assert.Contains("Chứng thực bản sao", screen);
+                Assert.DoesNotContain("Đăng ký khai sinh", screen);
+                screen = phone.Do("pick tungay = " + System.DateTime.Today.AddDays(-90).ToString("dd/MM/yyyy"));
+                screen = phone.Do("tap Đã xử lý");
+                Assert.Contains("Bị yêu cầu nộp lại bản vẽ", screen);
+                Assert.DoesNotContain("Đăng ký khai sinh", screen);
+                phone.Do("back");
+                screen = phone.Do("tap Tin phản ánh sau xử lý");
+                Assert.DoesNotContain("trễ hẹn 10 ngày", screen);
+                phone.Do("tap " + In(screen, "Bị yêu cầu nộp lại bản vẽ", "icon-f378"));
+                phone.WaitFor("Bị yêu cầu nộp lại bản vẽ");
+                phone.Do("tap Quan tâm");
+                Assert.Contains(101L, Complaint(104)["NguoiQuanTam"].Select(u => (long)u));
+                screen = phone.Do("tap TRẢ LỜI PHẢN ÁNH");
+                Assert.Contains("entry (Tên người phản ánh): Đỗ Văn Hùng (read-only)", screen);
+                phone.Do("type Nội dung phản ánh = Đã đề nghị cấp lại giấy phép");
+                Assert.Contains("toast: Đã gửi phản ánh", phone.Do("tap Gửi tin"));
+                var last = (JObject)Complaint(104)["PhanAnh"].Last;
+                Assert.Equal("lanhdao", (string)last["NguoiPhanHoi"]);
+                phone.Do("back");
+                phone.Do("back");
+                Assert.DoesNotContain("Bị yêu cầu nộp lại bản vẽ", phone.Do("tap Tin phản ánh sau xử lý"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J59: a spam complaint is sent back for rework and waits to be handled again.
+        [Fact]
+        public void SpamComplaintIsSentBackForRework()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                LogIn(phone, "lanhdao", "482913");
+                Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Tin rác, tin lặp");
+                phone.Do("tap " + In(phone.WaitFor("quá hẹn trả"), "Hồ sơ cấp phép sửa chữa nhà quá hẹn trả", "icon-f2bd"));
+                Assert.Contains("Chưa nhập lý do", phone.Do("tap Gửi"));
+                phone.Do("Đóng");
+                phone.Do("type lý do xử lý lại = Không trùng");
+                Assert.Contains("Đã gửi thông tin thành công", phone.Do("tap Gửi"));
+                Assert.DoesNotContain("Hồ sơ cấp phép sửa chữa nhà quá hẹn trả", phone.Do("Đóng"));
+                Assert.Equal(1, (int)Complaint(106)["TinhTrangID"]);
+                Assert.Equal("PAHS", (string)LastPush()["data"]["key"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J56 rule: a complaint put in the spam list leaves the handling list and shows among the spam.
+        [Fact]
+        public void ComplaintSentToSpamMovesToTheSpamList()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                LogIn(phone, "truongphong", "730154");
+                Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
+                phone.Do("tap " + In(phone.WaitFor("20 ngày"), "20 ngày", "icon-f2bd"));
+                phone.Do("tap Tin rác");
+                var screen = phone.Do("Có");
+                Assert.Contains("toast: Đã chuyển vào tin rác", screen);
+                Assert.DoesNotContain("20 ngày", screen);
+                phone.Do("back");
+                Assert.Contains("20 ngày", phone.Do("tap Tin rác, tin lặp"));
+                Assert.Equal(6, (int)Complaint(107)["TinhTrangID"]);
+            }
+        }
+
+        // J56 rule: the overdue count filters the handling list to the waiting complaints past their deadline.
+        [Fact]
+        public void OverdueCountShowsTheOverdueComplaints()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                LogIn(phone, "lanhdao", "482913");
+                Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
+                phone.WaitFor("HS-0008");
+                var screen = phone.Do("tap #3");
+                Assert.Contains("yêu cầu bổ sung giấy tờ lần thứ ba", screen);
+                Assert.DoesNotContain("Bị yêu cầu nộp lại bản vẽ", screen);
+                Assert.DoesNotContain("HS-0008", screen);
+            }
+        }
+
+        // J73: a user of the unit the code names approves a surveying unit and deletes another.
+        [Fact]
+        public void SurveyingUnitsAreApprovedAndDeleted()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                LogIn(phone, "dodac", "528317");
+                var screen = Open(phone, "Danh sách đơn vị đo vẽ");
+                Assert.Contains("[DanhSachDVTKView]", screen);
+                phone.Do("tap " + In(phone.WaitFor("Phương Nam"), "Phương Nam", "Duyệt"));
+                phone.Do("Đồng ý");
+                Assert.Contains("Đã duyệt thành công", phone.WaitFor("Đã duyệt thành công"));
+                phone.Do("Đóng");
+                Assert.Equal(2, (int)store.Find("surveyingunits", "DonViThietKeID", 1)["TinhTrangID"]);
+                Assert.Equal("dvc-device-dodacphuongnam", (string)LastPush()["Tokens"][0]);
+                phone.Do("tap " + In(phone.Screen, "Sài Gòn", "Xóa"));
+                phone.Do("Đồng ý");
+                Assert.Contains("Xóa thành công", phone.WaitFor("Xóa thành công"));
+                Assert.Null(store.Find("surveyingunits", "DonViThietKeID", 2));
+                Assert.Contains("Phương Nam", phone.Do("Đóng") + phone.Do("tap Đã duyệt"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J73 rule: another unit has no menu entry, and its push DVDV shows the list without approving.
+        [Fact]
+        public void SurveyingUnitsAreOnlyForTheUnitTheCodeNames()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                LogIn(phone, "lanhdao", "482913");
+                Assert.DoesNotContain("Danh sách đơn vị đo vẽ", phone.Do("menu"));
+                phone.Do("menu");
+                var screen = phone.Do("notify key=DVDV title=\"Đơn vị đo vẽ\" text=\"Có đơn vị đăng ký\"");
+                Assert.Contains("[DanhSachDVTKView]", screen);
+                screen = phone.WaitFor("Sài Gòn");
+                Assert.DoesNotContain("[Duyệt]", screen);
+                Assert.DoesNotContain("[Xóa]", screen);
+            }
+        }
+
+        // J75: the unit's staff ratings of the last month; a rating's answers open.
+        [Fact]
+        public void SatisfactionRatingsShowTheirAnswers()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                LogIn(phone, "lanhdao", "482913");
+                Open(phone, "Xem đánh giá hài lòng");
+                var screen = phone.WaitFor("HS-0001");
+                Assert.Contains("Tên cán bộ: Lê Thị Cúc | Ngày/giờ:", screen);
+                Assert.DoesNotContain("HS-0003", screen);
+                Assert.DoesNotContain("HS-0009", screen);
+                Assert.DoesNotContain("HS-0010", screen);
+                phone.Do("tap " + In(screen, "HS-0001", "unfold_more"));
+                Assert.Contains("Thái độ phục vụ: Rất hài lòng", phone.WaitFor("Thái độ phục vụ"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J76: the citizens' feedback; an empty feedback is refused, a new one is stored and listed as the user's.
+        [Fact]
+        public void FeedbackIsListedAndSent()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                LogIn(phone, "lanhdao", "482913");
+                Open(phone, "Danh sách góp ý");
+                var screen = phone.WaitFor("Lê Thị Mai");
+                Assert.Contains("Liên hệ: Lê Thị Mai - 0987654321", screen);
+                Assert.DoesNotContain("Phạm Minh Đức", screen);
+                phone.Do("tap Góp ý");
+                Assert.Contains("toast: Chưa nhập nội dung góp ý", phone.Do("tap GỬI GÓP Ý"));
+                phone.Do("type Nhập nội dung góp ý = Cần thông báo khi có phản ánh mới");
+                Assert.Contains("Gửi thành công", phone.Do("tap GỬI GÓP Ý"));
+                phone.Do("Đóng");
+                var note = store.Where("feedback", "Username", "lanhdao").Last();
+                Assert.Equal("Cần thông báo khi có phản ánh mới", (string)note["NoiDung"]);
+                Assert.True((bool)note["IsCanBo"]);
+                Open(phone, "Danh sách góp ý");
+                Assert.Contains("Cần thông báo khi có phản ánh mới", phone.Do("tap Cán bộ"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J77: a citizen's feedback is answered; the answer is kept and shown under the feedback.
+        [Fact]
+        public void FeedbackIsAnswered()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                LogIn(phone, "lanhdao", "482913");
+                Open(phone, "Danh sách góp ý");
+                phone.Do("tap " + In(phone.WaitFor("Nguyễn Văn An"), "Nguyễn Văn An", "reply"));
+                Assert.Contains("Vui lòng nhập nội dung", phone.Do("tap Lưu"));
+                phone.Do("Đóng");
+                phone.Do("type Nhập nội dung ... = Cảm ơn anh, chúng tôi sẽ bổ sung");
+                Assert.Contains("toast: Đã phản hồi ý kiến thành công", phone.Do("tap Lưu"));
+                var note = store.Find("feedback", "Id", 1);
+                Assert.Equal("Cảm ơn anh, chúng tôi sẽ bổ sung", (string)note["NoiDungTraLoi"]);
+                Assert.Equal("Trần Văn Bình", (string)note["TenNguoiTraLoi"]);
+                var screen = phone.Do("tap " + In(phone.WaitFor("Nguyễn Văn An"), "Nguyễn Văn An", "Xem phản hồi"));
+                Assert.Contains("Đã trả lời: Trần Văn Bình - Cảm ơn anh, chúng tôi sẽ bổ sung", screen);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+    }
+}
