@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace JalleVia.Views.Dashboard
 {
     [DesignTimeVisible(false)]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Dashboard_MainView : ContentPage
     {
         private DataTemplate CreateReminderItemTemplate()

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViecTheoDoiListView : ContentPage
     {
         private DataTemplate CreateAttachmentTemplate()
