@@ -76,7 +76,6 @@ namespace Phone
                 Xamarin.Forms.Device.SetFlags(new string[0]);
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
                 PlatformParts.Register();
-                JalleVia.App.sqlitepath = System.IO.Path.Combine(Phone.Device.Storage.Folder, "jallevia.db3"); // MainActivity's database file
                 ListenForDialogs();
                 try
                 {
