@@ -40,9 +40,9 @@ namespace Services.Endpoints
             r.Post(Api + "PhanAnhVPXD_TraCuuTinhTrangQuyetDinh", x => Store.Page(Site.Reports(x, "3"), x));
             r.Post(Api + "ChiTietPhanAnh", Detail);
             r.Post(Api + "PhanAnhVPXD_DanhSachPhanAnh_ByGiayPhepXayDungID", x =>
-                x.Store.Where("qlxd_reports", "GiayPhepXayDungID", x["GiayPhepXayDungID"]).Select(p => Site.Report(x.Store, p)).ToList());
+                Site.Numbered(x.Store, x.Store.Where("qlxd_reports", "GiayPhepXayDungID", x["GiayPhepXayDungID"])));
             r.Post(Api + "PhanAnhVPXD_DanhSachPhanAnh_ByDiaChiQLKP_VIPHAMXAYDUNG", x =>
-                Site.ReportsAt(x.Store, x["SoNha"], x["DuongID"], x["MaPhuong"]).Select(p => Site.Report(x.Store, p)).ToList());
+                Site.Numbered(x.Store, Site.ReportsAt(x.Store, x["SoNha"], x["DuongID"], x["MaPhuong"])));
             r.Post(Api + "XuLy_PhanAnhVPXD_LapBienBan", Record);
             r.Post(Api + "XuLy_PhanAnhVPXD_XuLyTaiCho", x => Step(x, 5, "NoiDungXLTaiCho", "NguoiXLTaiCho", "NgayXLTaiCho", "FileXLTaiCho", "TepDinhKemXuLy"));
             r.Post(Api + "XuLy_PhanAnhVPXD_TinRac", x => Step(x, 9, "NoiDungXLTinRac", "NguoiXLTinRac", "NgayXLTinRac"));
@@ -151,7 +151,7 @@ namespace Services.Endpoints
             var report = r.Store.Find("qlxd_reports", "ID", r["viPhamID"]);
             if (report == null) return null;
             var result = Site.Report(r.Store, report);
-            result["ListThongTinQuyetDinh"] = new JArray(Site.Decisions(r.Store, report).Select((d, n) => Site.Decision(d, n + 1)));
+            result["ListThongTinQuyetDinh"] = new JArray(Site.Decisions(r.Store, report).Select((d, n) => Site.Decision(d, n + 1, true)));
             return result;
         }
 
@@ -392,15 +392,25 @@ namespace Services.Endpoints
         static List<string> Files(JToken joined) =>
             (Store.Text(joined) ?? "").Split('@').Where(f => f.Length > 0).ToList();
 
-        /// <summary>A decision as a report's detail lists it (PhanAnhVPXD_ThongTinQuyetDinh_ByPhanAnhID_Result).</summary>
-        public static JObject Decision(JObject d, int index)
+        /// <summary>
+        /// A decision as a report's detail lists it (PhanAnhVPXD_ThongTinQuyetDinh_ByPhanAnhID_Result: files
+        /// with their names, TapTinModel) or as the decision list does (files as URLs).
+        /// </summary>
+        public static JObject Decision(JObject d, int index, bool named = false)
         {
             var result = (JObject)d.DeepClone();
+            Func<JToken, JArray> files = joined => named
+                ? new JArray(Files(joined).Select(f => new JObject { ["NameFile"] = f.Split('/').Last(), ["UrlFile"] = f }))
+                : new JArray(Files(joined));
             result["IndexItem"] = index;
-            result["ListFileQDs"] = new JArray(Files(d["FileQD"]));
-            result["ListFileThiHanhQDs"] = new JArray(Files(d["FileThiHanhQD"]));
+            result["ListFileQDs"] = files(d["FileQD"]);
+            result["ListFileThiHanhQDs"] = files(d["FileThiHanhQD"]);
             return result;
         }
+
+        /// <summary>A site's reports, oldest first, each with its place in the series (STT: the n-th report).</summary>
+        public static List<JObject> Numbered(Store store, IEnumerable<JObject> reports) =>
+            reports.OrderBy(p => Store.Date(p["ThoiGianPhanAnh"])).Select((p, n) => { var o = Report(store, p); o["STT"] = n + 1; return o; }).ToList();
 
         /// <summary>A report with its state's name, its unit and its latest decision (PhanAnhVPXD_TraCuu_Result).</summary>
         public static JObject Report(Store store, JObject report)

@@ -21,7 +21,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu {
             tabbedView.HeightRequest = 50d;
             tabbedView.SetValue(TabbedView.TextTap1Property, "Sai phép");
             tabbedView.SetValue(TabbedView.TextTap2Property, "Không phép");
-            tabbedView.SetBinding(TabbedView.TapActiveProperty, new Binding("TapActive"));
+            tabbedView.SetBinding(TabbedView.TapActiveProperty, new Binding("TapActive", BindingMode.TwoWay)); // the tapped tab reaches the view model, whose TapActive picks the list and the search
             rootLayout.Children.Add(tabbedView);
 
             // Search
