@@ -17,8 +17,12 @@ namespace JalleVia.Tests
 
         public ConstructionTests(ServicesFixture services) { store = services.Server.Store; }
 
-        /// <summary>A report at its own address (SoNha on Phan Văn Trị, Phường 3) in that state, made now.</summary>
-        JObject Report(string soNha, int state) => store.Insert("qlxd_reports", new JObject
+        /// <summary>A report at its own address (SoNha on Phan Văn Trị, Phường 3) in that state, made now; from state 2 on, with its record.</summary>
+        JObject Report(string soNha, int state) => store.Insert("qlxd_reports", new JObject(state < 2 ? new JProperty[0] : new[]
+        {
+            new JProperty("SoBB", soNha), new JProperty("SufixSoBB", "BB-XD"), new JProperty("NguoiXuLyBB", "Trần Văn Bình"),
+            new JProperty("NgayLapBB", DateTime.Now.ToString(Store.DateFormat)), new JProperty("NoiDungXuLyBB", "Biên bản số " + soNha),
+        })
         {
             ["GiayPhepXayDungID"] = 0, ["ChuDauTu"] = "Hộ số " + soNha, ["SoNha"] = soNha, ["DuongID"] = 4, ["TenDuong"] = "Phan Văn Trị",
             ["MaPhuong"] = "26882", ["TenPhuong"] = "Phường 3", ["MaQuan"] = "785", ["TenQuan"] = "Huyện Mẫu",
@@ -216,8 +220,6 @@ namespace JalleVia.Tests
         public void PenaltyDecisionIsIssued()
         {
             var report = Report("221", 2);
-            report["SoBB"] = "51";
-            report["SufixSoBB"] = "BB-XD";
             using (var phone = PhoneApp.Start())
             {
                 Open(phone, 3);

@@ -318,6 +318,7 @@ namespace Services.Endpoints
             var result = (JObject)permit.DeepClone();
             var id = Store.Number(permit["ID"]) ?? 0;
             var inspections = Inspections(store, id);
+            result["GiayPhepXayDungID"] = id; // the statistics' permit lists name the permit so
             result["LoaiKiemTra"] = Stage(permit);
             result["SoLuotKiemTra"] = inspections.Count;
             result["SoLuotPhanAnh"] = store.Where("qlxd_reports", "GiayPhepXayDungID", id).Count;
