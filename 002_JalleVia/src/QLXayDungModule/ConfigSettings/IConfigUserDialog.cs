@@ -8,14 +8,14 @@ namespace QLXayDungModule.ConfigSettings
     /// </summary>
     public interface IConfigUserDialog
     {
-        void ShowLoading(string message = null, MaskType mask = default(MaskType));
+        void ShowLoading(string message = null, MaskType maskType = default(MaskType));
         void HideLoading();
         void Alert(string title, string message, string cancelText);
         void Toast(string message, int time, int viTri, StyleMessageToast style);
         /// <summary>
         /// Returns the text of the chosen button.
         /// </summary>
-        Task<string> ActionSheet(string title, string cancelText, string detrustion, string[] buttons);
+        Task<string> ActionSheet(string title, string cancelText, string detrustion, params string[] buttons);
         /// <summary>
         /// True when the OK button is chosen.
         /// </summary>

@@ -31,6 +31,7 @@ namespace JalleVia.Models.Main
     {
         public int ConHan { get; set; }
         public int ConHan_TT { get; set; }
+        public string FullName { get; set; }
         public long ID { get; set; }
         public bool IsDonVi { get; set; }
         public long NguoiGiaoID { get; set; }
@@ -48,30 +49,38 @@ namespace JalleVia.Models.Main
         private List<ListFile> _attachFileEntrys;
         public List<ListFile> attachFileEntrys { get => _attachFileEntrys; set => SetProperty(ref _attachFileEntrys, value); }
         public long DonViThucHienID { get; set; }
+        public string DuyetBaoCao { get; set; }
         public string FileBaoCao { get; set; }
         public string FileGiaoViec { get; set; }
         public long GiaoViecID { get; set; }
-        public DateTime HanXuLy { get; set; }
+        public DateTime? HanXuLy { get; set; }
         private bool _isHideButton;
         public bool IsHideButton { get => _isHideButton; set => SetProperty(ref _isHideButton, value); }
         private bool _isListFile;
         public bool IsListFile { get => _isListFile; set => SetProperty(ref _isListFile, value); }
         private bool _isListFileBaoCao;
         public bool IsListFileBaoCao { get => _isListFileBaoCao; set => SetProperty(ref _isListFileBaoCao, value); }
-        public bool IsShow { get; set; }
-        public bool IsShow_BC { get; set; }
+        private bool _isShow;
+        public bool IsShow { get => _isShow; set => SetProperty(ref _isShow, value); }
+        private bool _isShow_BC;
+        public bool IsShow_BC { get => _isShow_BC; set => SetProperty(ref _isShow_BC, value); }
         private bool _isXemThem;
         public bool IsXemThem { get => _isXemThem; set => SetProperty(ref _isXemThem, value); }
+        public DateTime? NgayBaoCao { get; set; }
         public DateTime NgayGiaoViec { get; set; }
         public int NguoiTheoDoiID { get; set; }
         public int NguoiThucHienID { get; set; }
+        public string NoiDungBaoCao { get; set; }
         public string NoiDungGiaoViec { get; set; }
+        public string NoiDungTraLai { get; set; }
         private string _noiDungRutGon;
         public string noiDungRutGon { get => _noiDungRutGon; set => SetProperty(ref _noiDungRutGon, value); }
+        public string TenNguoiGiaoViec { get; set; }
         public string TenNguoiTheoDoi { get; set; }
         public string TenNguoiThucHien { get; set; }
         private string _textXemThem;
         public string TextXemThem { get => _textXemThem; set => SetProperty(ref _textXemThem, value); }
+        public int TinhTrangID { get; set; }
         public string totalCount { get; set; }
         public string totalCount_XuLy { get; set; }
     }
@@ -84,6 +93,13 @@ namespace JalleVia.Models.Main
 
     public class ChartDataModel
     {
+        public ChartDataModel(string name, double value)
+        {
+            Name = name;
+            Value = value;
+        }
+        public string Name { get; set; }
+        public double Value { get; set; }
     }
 
     public class DanhBaObject : ObservableProperty
@@ -123,6 +139,17 @@ namespace JalleVia.Models.Main
 
     public class DanhSachDonThuItem
     {
+        public string maHoSo { get; set; }
+        public string soBienNhan { get; set; }
+        public string soBienNhanSapXep { get; set; }
+        public string tenLoaiDon { get; set; }
+        public string phongTiepNhan { get; set; }
+        public string nguoiXuLy { get; set; }
+        public string ngayNhan { get; set; }
+        public string ngayHenTra { get; set; }
+        public string ngayHoanThanh { get; set; }
+        public string tenTrangThai { get; set; }
+        public string trichYeu { get; set; }
     }
 
     public class DanhSachHoSo
@@ -194,6 +221,12 @@ namespace JalleVia.Models.Main
         public string ThanhPhanThamDuRutGon { get => _thanhPhanThamDuRutGon; set => SetProperty(ref _thanhPhanThamDuRutGon, value); }
     }
 
+    public class LichCT
+    {
+        public int total { get; set; }
+        public List<LichCongTac_Service> listSchedule { get; set; }
+    }
+
     public class ListFile
     {
         public string name { get; set; }
@@ -210,7 +243,8 @@ namespace JalleVia.Models.Main
         private bool _isSelected;
         public bool IsSelected { get => _isSelected; set => SetProperty(ref _isSelected, value); }
         public string Loai { get; set; }
-        public int UserID { get; set; }
+        public string TenDonVi { get; set; }
+        public int? UserID { get; set; }
     }
 
     public class LstphanAnhVPByDonVi
@@ -234,11 +268,14 @@ namespace JalleVia.Models.Main
         public string quaHanCode { get; set; }
     }
 
-    public class NhacViecXLCaNhanModel
+    public class NhacViecXLCaNhanModel : ObservableProperty
     {
-        public int cd { get; set; }
-        public string hsmc { get; set; }
-        public string kntc { get; set; }
+        private int _cd;
+        public int cd { get => _cd; set => SetProperty(ref _cd, value); }
+        private string _hsmc;
+        public string hsmc { get => _hsmc; set => SetProperty(ref _hsmc, value); }
+        private string _kntc;
+        public string kntc { get => _kntc; set => SetProperty(ref _kntc, value); }
     }
 
     public class NhacViec_KNTC_Tong
@@ -360,6 +397,12 @@ namespace JalleVia.Models.Main
         public int QuaHan { get; set; }
     }
 
+    public class ThongTinNhacViecbyCodeModel
+    {
+        public int tongSo { get; set; }
+        public List<DanhSachDonThuItem> danhSachDonThu { get; set; }
+    }
+
     public class ThongKeNhacViec
     {
         [PrimaryKey]
@@ -445,5 +488,17 @@ namespace JalleVia.Models.Main
 
     public class listDocument
     {
+        public string docNum { get; set; }
+        public string subject { get; set; }
+        public string docType { get; set; }
+        public string pubOrgName { get; set; }
+        public string docDate { get; set; }
+        public List<attachFileEntryDTOS> attachFileEntryDTOS { get; set; }
+    }
+
+    // The envelope of the document search: the list sits under listDocument.
+    public class TraCuuVanBan
+    {
+        public List<listDocument> listDocument { get; set; }
     }
 }
