@@ -225,6 +225,7 @@ namespace JalleVia.ViewModels.ThongKe
                 IsBusy = true;
                 NavigationParameters parameters = new NavigationParameters();
                 parameters.Add(LoaiThongKeParam, LoaiThongKeHoSoDaXuLy.ThongKeTheoPhongBan);
+                parameters.Add(LoaiTKKey, LoaiTK);
                 parameters.Add(CapCodeParam, _cap);
                 // Dates are forwarded only as a pair. If just one is set, the next page gets
                 // neither and queries without a date range.

@@ -77,6 +77,7 @@ namespace JalleVia.ViewModels.Dashboard.HoSoDaXuLy
                 if (list?.Count > 0)
                 {
                     TKHoSo = new ObservableCollection<ThongKeHoSo_List>(list);
+                    IsHaveData = true;
                 }
 
                 IsLoading = false;

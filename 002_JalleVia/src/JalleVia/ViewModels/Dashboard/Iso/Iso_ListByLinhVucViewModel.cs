@@ -28,7 +28,7 @@ namespace JalleVia.ViewModels.Dashboard.Iso
         /// toast calls here do not go through an injected instance.
         /// </summary>
         JalleVia.Commons.ICommon _common = new JalleVia.Commons.Common();
-        public Iso_ListByLinhVucViewModel(INavigationService navigationService, JalleVia.Models.SQLite.ThongKe.Iso_ThuTucSQL _DonViSQL) : base(navigationService)
+        public Iso_ListByLinhVucViewModel(INavigationService navigationService, IIso_ThuTucSQL _DonViSQL) : base(navigationService)
         {
             IsLoadingInit = true;
             IsHaveData = false;
