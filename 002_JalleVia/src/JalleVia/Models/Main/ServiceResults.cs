@@ -440,11 +440,13 @@ namespace JalleVia.Models.Main
         public int ConhanBB { get; set; }
         public long LoaiViPhamID { get; set; }
         public int QuaHanBB { get; set; }
+        public string TenLoaiViPham { get; set; }
     }
 
     public class ThongKeVPTT_DonVi
     {
         public int ConHan { get; set; }
+        public string FullName { get; set; }
         public int QuaHan { get; set; }
         public string UserName { get; set; }
     }
@@ -456,6 +458,7 @@ namespace JalleVia.Models.Main
         public long LoaiViPhamId { get; set; }
         public long QuaHanBb { get; set; }
         public long QuaHanQd { get; set; }
+        public string TenLoaiViPham { get; set; }
     }
 
     public class ThongKeVPTT_TongHop
@@ -471,6 +474,7 @@ namespace JalleVia.Models.Main
         public long LoaiViPhamID { get; set; }
         public long QuaHanBB { get; set; }
         public long QuaHanQD { get; set; }
+        public string TenLoaiViPham { get; set; }
     }
 
     public class VP_DM_LinhVuc

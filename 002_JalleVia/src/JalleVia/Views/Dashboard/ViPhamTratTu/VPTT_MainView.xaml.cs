@@ -1,6 +1,7 @@
 using JalleVia.Converters;
 using JalleVia.Extensions;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.ViPhamTratTu
@@ -90,6 +91,9 @@ namespace JalleVia.Views.Dashboard.ViPhamTratTu
             donViContent.SetBinding(VisualElement.IsVisibleProperty, "IsHaveData_DonVi");
 
             listDonVi = new StackLayout { StyleId = "listDonVi", BackgroundColor = Color.White };
+            INameScope names = new NameScope();
+            NameScope.SetNameScope(this, names);
+            names.RegisterName("listDonVi", listDonVi);
             listDonVi.SetBinding(BindableLayout.ItemsSourceProperty, "ThongKeVPTT_DonVi");
             BindableLayout.SetItemTemplate(listDonVi, new DataTemplate(new DonViTemplate { root = this }.LoadDataTemplate));
             donViContent.Children.Add(listDonVi);
