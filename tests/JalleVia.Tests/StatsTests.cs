@@ -140,7 +140,7 @@ namespace JalleVia.Tests
             using (var phone = Home())
             {
                 phone.Do("menu");
-                phone.Do("tap Thống kê hồ sơ đã xử lý 3 tuần");
+                if (phone.Do("tap Thống kê hồ sơ đã xử lý 3 tuần").Contains("menu: open")) phone.Do("menu");
                 var chart = phone.WaitFor("[BieuDoThongKeHoSoDXLByLinhVucView]");
                 Assert.Contains("Đất đai | 2 | 50.00", chart);
                 phone.Do("tap Đất đai");
