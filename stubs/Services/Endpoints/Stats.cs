@@ -107,11 +107,11 @@ namespace Services.Endpoints
             });
             r.Post(Api + "ListThongKe", x => ReportPage(x, Store.Filter(Reports(x), x, "LoaiPAID")));
 
-            r.Get(Api + "ThongKeHoSoTheoLoaiVP/{maPhuong}", x => Counts(OpenOnes(x, "dossiercomplaints").Where(c => x["maPhuong"] == "QH" || Store.Same(c["MaPhuong"], x["maPhuong"])),
+            r.Get(Api + "ThongKeHoSoTheoLoaiVP/{maPhuong}", x => Counts(DossierComplaints(x).Where(c => x["maPhuong"] == "QH" || Store.Same(c["MaPhuong"], x["maPhuong"])),
                 c => c["LoaiViPhamID"], (g, row) => { row["LoaiViPhamID"] = g.Key; row["TenLoaiViPham"] = g.First()["TenLoaiViPham"]; }, "ConhanBB", "QuaHanBB"));
             r.Post(Api + "ListThongKeHoSo", x =>
             {
-                var rows = Store.Filter(OpenOnes(x, "dossiercomplaints"), x, "LoaiViPhamID", "DonViID").Where(c => Is(c, x["TrangThai"]));
+                var rows = Store.Filter(DossierComplaints(x), x, "LoaiViPhamID", "DonViID").Where(c => Is(c, x["TrangThai"]));
                 return Store.Page(Store.Search(rows, x["KeySearch"], "NoiDungPhanAnh", "TenLinhVuc", "ViTri"), x).Select(c => DossierComplaint(x, c)).ToList();
             });
             r.Post(Api + "PhanAnhHoSo_Detail", x => x.Store.Find("dossiercomplaints", "PhanAnhHoSoID", x["ViPhamID"]) is JObject c
@@ -402,6 +402,9 @@ namespace Services.Endpoints
                 return row;
             }).ToList();
         }
+
+        /// <summary>The open complaints about late dossiers, but those sent to spam (state 6).</summary>
+        static IEnumerable<JObject> DossierComplaints(Request x) => OpenOnes(x, "dossiercomplaints").Where(c => !Store.Same(c["TinhTrangID"], 6));
 
         static JObject DossierComplaint(Request x, JObject c)
         {
