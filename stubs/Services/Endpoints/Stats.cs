@@ -390,17 +390,7 @@ namespace Services.Endpoints
             var unit = x.Store.Find("units", "DonViID", x["DonViID"]);
             if (unit != null && !Store.Same(unit["Cap"], "Huyen")) reports = reports.Where(v => Store.Same(v["DonViID"], unit["DonViID"]));
             reports = Store.Search(reports, x.First("keySearch", "KeySearch"), "NoiDung", "DiaChi", "TenLoaiViPham");
-            return Store.Page(reports.OrderByDescending(v => Store.Date(v["NgayPhanAnh"])), x).Select(v =>
-            {
-                var row = (JObject)v.DeepClone();
-                row.Remove("NguoiQuanTam");
-                row.Remove("PhanAnh");
-                row["ViTri"] = v["DiaChi"];
-                row["NoiDungPhanAnh"] = v["NoiDung"];
-                row["ThoiGianPhanAnh"] = v["NgayPhanAnh"];
-                row["TenTinhTrang"] = x.Store.Find("violationstates", "TinhTrangID", Store.Text(v["TinhTrangID"]))?["TenTinhTrang"];
-                return row;
-            }).ToList();
+            return Store.Page(reports.OrderByDescending(v => Store.Date(v["NgayPhanAnh"])), x).Select(v => Violations.Row(x, v)).ToList();
         }
 
         /// <summary>The open complaints about late dossiers, but those sent to spam (state 6).</summary>

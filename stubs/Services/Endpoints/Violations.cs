@@ -119,7 +119,7 @@ namespace Services.Endpoints
             Store.Page(reports.OrderByDescending(v => Store.Date(v["NgayPhanAnh"])), x).Select(v => Row(x, v)).ToList();
 
         /// <summary>A report as the app reads it (ListTraCuuViPham, ViPhamDetail): its fields, place, state name and follow mark.</summary>
-        static JObject Row(Request x, JObject v)
+        internal static JObject Row(Request x, JObject v)
         {
             var row = (JObject)v.DeepClone();
             row.Remove("PhanAnh");
