@@ -17,7 +17,8 @@ namespace NugetNavigation
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        public object this[string key] => values[key];
+        /// <summary>The value under the key; null when there is none (the app reads absent keys as null).</summary>
+        public object this[string key] => values.TryGetValue(key, out var value) ? value : null;
 
         public bool ContainsKey(string key) => values.ContainsKey(key);
 

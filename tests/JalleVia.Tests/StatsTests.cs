@@ -169,12 +169,15 @@ namespace JalleVia.Tests
             }
         }
 
-        // J13: the hotline's reports waiting for a record in time, and one report.
+        // J13: the urgent reports (the "Tin nóng" button, no filter), then the hotline's reports waiting for
+        // a record in time, and one report.
         [Fact]
         public void HotlineReportsOpenAReport()
         {
             using (var phone = Home())
             {
+                Assert.Contains("40 Dương Quảng Hàm", Tile(phone, "Tin nóng", "TinNong_ListView"));
+                phone.Do("back");
                 Assert.Contains("Đường dây nóng", Tile(phone, "Đường dây nóng", "DDNong_MainView"));
                 var list = TapAfter(phone, "Quyết định", 0, "TinNong_ListView");
                 Assert.Contains("40 Dương Quảng Hàm", list);
