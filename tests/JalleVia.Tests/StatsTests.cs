@@ -206,22 +206,22 @@ namespace JalleVia.Tests
             }
         }
 
-        // J15: complaints about late dossiers by kind, the in-time ones, one complaint; following toggles.
+        // J15: complaints about late dossiers by kind, the overdue ones, one complaint; following toggles.
         [Fact]
         public void LateDossierComplaintsOpenAndFollowOne()
         {
             using (var phone = Home())
             {
                 Tile(phone, "Phản ánh hồ sơ trễ hạn", "PhanAnhHS_MainView");
-                var list = TapAfter(phone, "Hồ sơ trễ hẹn", 0, "PhanAnhHS_ListView");
-                Assert.Contains("Hồ sơ HS-0008 cấp phép sửa chữa nhà đã quá hẹn trả", list);
-                Assert.DoesNotContain("Chứng thực bản sao", list);
-                Assert.Contains("Lĩnh vực: Xây dựng", TapAfter(phone, "Lĩnh vực: Xây dựng", 1, "PhanAnhHS_DetailView"));
-                var followed = Follows(store.Find("dossiercomplaints", "PhanAnhHoSoID", 1), 101);
+                var list = TapAfter(phone, "Yêu cầu bổ sung nhiều lần", 1, "PhanAnhHS_ListView");
+                Assert.Contains("Hồ sơ đăng ký biến động bị yêu cầu bổ sung giấy tờ lần thứ ba", list);
+                Assert.DoesNotContain("HS-0008", list);
+                Assert.Contains("Lĩnh vực: Đất đai", TapAfter(phone, "Lĩnh vực: Đất đai", 1, "PhanAnhHS_DetailView"));
+                var followed = Follows(store.Find("dossiercomplaints", "PhanAnhHoSoID", 102), 101);
                 phone.Do("tap Quan tâm");
-                Assert.NotEqual(followed, Follows(store.Find("dossiercomplaints", "PhanAnhHoSoID", 1), 101));
+                Assert.NotEqual(followed, Follows(store.Find("dossiercomplaints", "PhanAnhHoSoID", 102), 101));
                 phone.Do("tap Quan tâm");
-                Assert.Equal(followed, Follows(store.Find("dossiercomplaints", "PhanAnhHoSoID", 1), 101));
+                Assert.Equal(followed, Follows(store.Find("dossiercomplaints", "PhanAnhHoSoID", 102), 101));
                 Assert.Equal(0, phone.Crashes);
             }
         }

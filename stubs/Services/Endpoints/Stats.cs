@@ -114,9 +114,11 @@ namespace Services.Endpoints
                 var rows = Store.Filter(DossierComplaints(x), x, "LoaiViPhamID", "DonViID").Where(c => Is(c, x["TrangThai"]));
                 return Store.Page(Store.Search(rows, x["KeySearch"], "NoiDungPhanAnh", "TenLinhVuc", "ViTri"), x).Select(c => DossierComplaint(x, c)).ToList();
             });
-            r.Post(Api + "PhanAnhHoSo_Detail", x => x.Store.Find("dossiercomplaints", "PhanAnhHoSoID", x["ViPhamID"]) is JObject c
+            // A complaint's detail and following, unless the late-dossier complaint calls (Endpoints/Dossiers.cs,
+            // registered before these) answer them.
+            if (!r.Patterns.Contains("POST " + Api + "PhanAnhHoSo_Detail")) r.Post(Api + "PhanAnhHoSo_Detail", x => x.Store.Find("dossiercomplaints", "PhanAnhHoSoID", x["ViPhamID"]) is JObject c
                 ? new JObject { ["hoso"] = DossierComplaint(x, c), ["Phananh"] = new JArray(), ["Vipham"] = null } : null);
-            r.Post(Api + "PhanAnhHoSoQuanTam", x =>
+            if (!r.Patterns.Contains("POST " + Api + "PhanAnhHoSoQuanTam")) r.Post(Api + "PhanAnhHoSoQuanTam", x =>
             {
                 var c = x.Store.Find("dossiercomplaints", "PhanAnhHoSoID", x["ViPhamID"]);
                 if (c == null) return null;
