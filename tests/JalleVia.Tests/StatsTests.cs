@@ -40,6 +40,15 @@ namespace JalleVia.Tests
             return phone.WaitFor("[" + page + "]");
         }
 
+        /// <summary>Taps the last tappable (#N) of the first line with the text (a list row's detail button) and waits for the page.</summary>
+        static string TapRowEnd(PhoneApp phone, string text, string page)
+        {
+            var line = phone.Screen.Split('\n').FirstOrDefault(l => l.Contains(text));
+            Assert.True(line != null, text + " is not on the screen:\n" + phone.Screen);
+            phone.Do("tap " + Regex.Matches(line, @"#\d+").Last().Value);
+            return phone.WaitFor("[" + page + "]");
+        }
+
         /// <summary>Taps the #N the pattern's group finds on the screen (a tile whose text stands twice) and waits for the page.</summary>
         static string TapMatch(PhoneApp phone, string pattern, string page)
         {
@@ -67,7 +76,7 @@ namespace JalleVia.Tests
                 var list = TapAfter(phone, "Phòng Quản lý đô thị", 0, "ChiDao_ListView");
                 Assert.Contains("Hạn xử lý: " + Day(10), list);
                 Assert.DoesNotContain("98/KH-UBND", list);
-                var detail = TapAfter(phone, "(Còn hạn )", 1, "ChiDao_DetailView");
+                var detail = TapRowEnd(phone, "(Còn hạn )", "ChiDao_DetailView");
                 Assert.Contains("Trích yếu: Kết luận về lập lại trật tự lòng đường, vỉa hè", detail);
                 Assert.Contains("125-TB-UBND.pdf", detail);
                 Assert.Contains("Lê Thị Cúc (Phòng Quản lý đô thị)", detail);
@@ -86,7 +95,7 @@ namespace JalleVia.Tests
                 var list = TapAfter(phone, "Giấy phép sửa chữa", 1, "Iso_ListView");
                 Assert.Contains("HS-0008", list);
                 Assert.Contains("Cao Thị Yến, 2 Lê Lợi, Phường 3", list);
-                var detail = TapAfter(phone, "HS-0008", 1, "Iso_DetailView");
+                var detail = TapRowEnd(phone, "HS-0008", "Iso_DetailView");
                 Assert.Contains("Lĩnh vực: Xây dựng", detail);
                 Assert.Contains("Phạm Minh Đức (Quá hạn )", detail);
                 Assert.Contains("Tên công việc: Xử lý hồ sơ", phone.Do("tap Quá trình"));
@@ -107,7 +116,7 @@ namespace JalleVia.Tests
                 var list = TapAfter(phone, "Chứng thực", 1, "ThongKeIso_ListView");
                 Assert.Contains("HS-0006", list);
                 Assert.DoesNotContain("HS-0005", list);
-                Assert.Contains("Hồ Thị Ngọc", TapAfter(phone, "HS-0006", 1, "Iso_DetailView"));
+                Assert.Contains("Hồ Thị Ngọc", TapRowEnd(phone, "HS-0006", "Iso_DetailView"));
                 Assert.Equal(0, phone.Crashes);
             }
         }
@@ -181,7 +190,7 @@ namespace JalleVia.Tests
                 Assert.Contains("Đường dây nóng", Tile(phone, "Đường dây nóng", "DDNong_MainView"));
                 var list = TapAfter(phone, "Quyết định", 0, "TinNong_ListView");
                 Assert.Contains("40 Dương Quảng Hàm", list);
-                var detail = TapAfter(phone, "40 Dương Quảng Hàm", 1, "VPTT_DetailView");
+                var detail = TapRowEnd(phone, "40 Dương Quảng Hàm", "VPTT_DetailView");
                 Assert.Contains("Nội dung phản ánh: Công trình xây dựng gây lún nhà bên cạnh", detail);
                 Assert.Equal(0, phone.Crashes);
             }
@@ -198,7 +207,7 @@ namespace JalleVia.Tests
                 var list = TapAfter(phone, "UBND Phường 1", 0, "VPTT_ListView");
                 Assert.Contains("25 Phan Văn Trị", list);
                 Assert.DoesNotContain("60 Quang Trung", list);
-                Assert.Contains("Quán cà phê bày bàn ghế ra vỉa hè", TapAfter(phone, "25 Phan Văn Trị", 1, "VPTT_DetailView"));
+                Assert.Contains("Quán cà phê bày bàn ghế ra vỉa hè", TapRowEnd(phone, "25 Phan Văn Trị", "VPTT_DetailView"));
                 var followed = Follows(store.Find("violations", "ViPhamID", 1), 101);
                 phone.Do("tap Quan tâm");
                 Assert.NotEqual(followed, Follows(store.Find("violations", "ViPhamID", 1), 101));
@@ -216,7 +225,7 @@ namespace JalleVia.Tests
                 var list = TapAfter(phone, "Yêu cầu bổ sung nhiều lần", 1, "PhanAnhHS_ListView");
                 Assert.Contains("Hồ sơ đăng ký biến động bị yêu cầu bổ sung giấy tờ lần thứ ba", list);
                 Assert.DoesNotContain("HS-0008", list);
-                Assert.Contains("Lĩnh vực: Đất đai", TapAfter(phone, "Lĩnh vực: Đất đai", 1, "PhanAnhHS_DetailView"));
+                Assert.Contains("Lĩnh vực: Đất đai", TapRowEnd(phone, "Lĩnh vực: Đất đai", "PhanAnhHS_DetailView"));
                 var followed = Follows(store.Find("dossiercomplaints", "PhanAnhHoSoID", 102), 101);
                 phone.Do("tap Quan tâm");
                 Assert.NotEqual(followed, Follows(store.Find("dossiercomplaints", "PhanAnhHoSoID", 102), 101));
@@ -235,7 +244,7 @@ namespace JalleVia.Tests
                 Tile(phone, "Hồ sơ đất đai", "DatDaiMainView");
                 var list = TapAfter(phone, "Cấp đổi giấy chứng nhận", 1, "DatDaiListView");
                 Assert.Contains("Ông bà Đặng Thị Hạnh", list);
-                var detail = TapAfter(phone, "Đang xử lý - quá hạn", 1, "DatDaiDetailView");
+                var detail = TapRowEnd(phone, "Đang xử lý - quá hạn", "DatDaiDetailView");
                 Assert.Contains(Day(-2), detail);
                 Assert.Contains("Trần Văn Bình | access_time " + Day(-19) + " | Xử lý hồ sơ", phone.Do("tap Quá trình"));
                 Assert.Equal(0, phone.Crashes);
@@ -252,7 +261,7 @@ namespace JalleVia.Tests
                 var list = TapAfter(phone, "Thanh tra quận", 1, "KhieuNaiToCao_ListView");
                 Assert.Contains("TC-0002", list);
                 Assert.DoesNotContain("KN-0003", list);
-                var detail = TapAfter(phone, "Chưa giải quyết - trễ hạn", 1, "KhieuNaiToCao_DetailView");
+                var detail = TapRowEnd(phone, "Chưa giải quyết - trễ hạn", "KhieuNaiToCao_DetailView");
                 Assert.Contains("Nội dung: Tố cáo cán bộ phường nhận tiền", detail);
                 Assert.Contains("Nội dung: Giải quyết đơn - Thanh tra quận", phone.Do("tap Quá trình"));
                 Assert.Equal(0, phone.Crashes);
