@@ -114,20 +114,6 @@ namespace Services.Endpoints
                 var rows = Store.Filter(DossierComplaints(x), x, "LoaiViPhamID", "DonViID").Where(c => Is(c, x["TrangThai"]));
                 return Store.Page(Store.Search(rows, x["KeySearch"], "NoiDungPhanAnh", "TenLinhVuc", "ViTri"), x).Select(c => DossierComplaint(x, c)).ToList();
             });
-            // A complaint's detail and following, unless the late-dossier complaint calls (Endpoints/Dossiers.cs,
-            // registered before these) answer them.
-            if (!r.Patterns.Contains("POST " + Api + "PhanAnhHoSo_Detail")) r.Post(Api + "PhanAnhHoSo_Detail", x => x.Store.Find("dossiercomplaints", "PhanAnhHoSoID", x["ViPhamID"]) is JObject c
-                ? new JObject { ["hoso"] = DossierComplaint(x, c), ["Phananh"] = new JArray(), ["Vipham"] = null } : null);
-            if (!r.Patterns.Contains("POST " + Api + "PhanAnhHoSoQuanTam")) r.Post(Api + "PhanAnhHoSoQuanTam", x =>
-            {
-                var c = x.Store.Find("dossiercomplaints", "PhanAnhHoSoID", x["ViPhamID"]);
-                if (c == null) return null;
-                var followers = c["NguoiQuanTam"] as JArray ?? (JArray)(c["NguoiQuanTam"] = new JArray());
-                var mine = followers.FirstOrDefault(u => Store.Same(u, x["UserID"]));
-                if (mine != null) mine.Remove(); else followers.Add(x["UserID"]);
-                return new[] { new JObject { ["IsQuanTam"] = mine == null } };
-            });
-
             r.Post(Api + "GetDSNhiemVu", x => Counts(InUnit(x, OpenOnes(x, "missions")), m => m["DonViID"], (g, row) =>
             {
                 row["DonViID"] = g.Key; row["TenDonVi"] = UnitName(x, g.Key);
