@@ -1,7 +1,7 @@
 // Stand-in for the district web services' database: collections of JSON records held in memory,
 // seeded from data/*.json (one file per collection, an array of records), changed by the write
-// calls, and the kept uploads. Seed dates may be written relative to the day the stand-in starts:
-// "@today", "@today-3", "@today+2 08:30".
+// calls, and the kept uploads (seeded from data/files/). Seed dates may be written relative to the day
+// the stand-in starts: "@today", "@today-3", "@today+2 08:30".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,6 +36,11 @@ namespace Services
                     _collections[Path.GetFileNameWithoutExtension(file)] = records;
                 }
             }
+            // Files the seed records point at, data/files/<path under SourceWeb/>, kept as if uploaded.
+            var files = Path.Combine(dataDirectory, "files");
+            if (Directory.Exists(files))
+                foreach (var file in Directory.GetFiles(files, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+                    PutFile(Path.GetRelativePath(files, file), File.ReadAllBytes(file), new JObject { ["FileName"] = Path.GetFileName(file) });
         }
 
         static void ResolveDates(JContainer token)

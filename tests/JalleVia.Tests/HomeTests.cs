@@ -90,7 +90,7 @@ namespace JalleVia.Tests
             {
                 LogIn(phone, "lanhdao", "482913");
                 var screen = phone.WaitFor("Giao ban công tác trật tự đô thị");
-                Assert.Contains("08:00 " + DateTime.Today.ToString("dd/MM/yyyy") + " | Giao ban công tác trật tự đô thị", screen);
+                Assert.Contains("08:00 " + DateTime.Today.ToString("yyyy-MM-dd") + " | Giao ban công tác trật tự đô thị", screen);
                 Assert.Contains("picker (Thời gian): Tuần trước", screen);
                 var complaints = store.Where("complaints", "nguoiXuLy", "lanhdao").Count(x => Store.Date(x["ngayXuLy"]) == null);
                 screen = phone.Do("tap Đồng bộ");

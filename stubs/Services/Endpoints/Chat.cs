@@ -31,7 +31,7 @@ namespace Services.Endpoints
             r.Get(Api + "DanhSachUserMaster/{userid}", Directory);
             r.Get(Api + "GetListDonVi_V2", Units);
             r.Get(Api + "getchucvu", x => x.Store.All("users").Where(u => u["ChucVuID"] != null).GroupBy(u => Store.Text(u["ChucVuID"]))
-                .Select(g => new JObject { ["id"] = g.First()["ChucVuID"], ["maChucVu"] = g.Key, ["tenChucVu"] = g.First()["TenChucVu"] }).ToList());
+                .Select(g => new JObject { ["id"] = g.First()["ChucVuID"], ["maChucVu"] = g.Key, ["tenChucVu"] = g.First()["TenChucVu"], ["intThanhVien"] = g.Count() }).ToList());
             r.Post(Api + "Chat_GetListGroup", x => GroupsOf(x.Store, x["userID"]).Where(g => Store.Same(g["groupCode"], "2")).Select(g => Group(g, x["userID"])).ToList());
             r.Post(Api + "Chat_GetInfoGroup", GroupInfo);
             r.Post(Api + "Chat_GetAllInfoGroup", GroupInfo);

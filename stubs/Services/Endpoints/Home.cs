@@ -268,18 +268,18 @@ namespace Services.Endpoints
                 return totals;
             }).ToList();
 
-        /// <summary>The user's meetings between tuNgay and denNgay; ngayhop as dd/MM/yyyy.</summary>
+        /// <summary>The user's meetings between tuNgay and denNgay (no user: everyone's, the committee's schedule); ngayhop as yyyy-MM-dd, as the schedule tab parses it.</summary>
         static object Schedule(Request r)
         {
             var from = r.Date("tuNgay") ?? DateTime.MinValue;
             var to = (r.Date("denNgay") ?? DateTime.MaxValue.Date.AddDays(-1)).Date.AddDays(1);
-            var rows = r.Store.Where("schedules", "nguoiDung", r["nguoiDungId"])
+            var rows = (string.IsNullOrEmpty(r["nguoiDungId"]) ? r.Store.All("schedules") : r.Store.Where("schedules", "nguoiDung", r["nguoiDungId"]))
                 .Where(x => Store.Date(x["ngayhop"]) is DateTime d && d >= from && d < to)
                 .OrderBy(x => Store.Date(x["ngayhop"])).ThenBy(x => Store.Text(x["giohop"])).ToList();
             var page = Store.Page(rows, r).Select(x =>
             {
                 var item = (JObject)x.DeepClone();
-                item["ngayhop"] = Store.Date(x["ngayhop"])?.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+                item["ngayhop"] = Store.Date(x["ngayhop"])?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 return item;
             }).ToList();
             return new JObject { ["total"] = rows.Count, ["listSchedule"] = JArray.FromObject(page) };

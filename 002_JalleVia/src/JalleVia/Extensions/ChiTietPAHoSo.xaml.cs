@@ -238,8 +238,8 @@ namespace JalleVia.Extensions
             string url = ItemVPTTSource?.URL1;
             if (XemMediaTapped != null && !string.IsNullOrEmpty(url))
             {
-                // TypeChoose is the zero-based slot index: 0, 1 or 2 for URL1 to URL3.
-                var data = new { TypeChoose = 0, Media = url };
+                // Vitri is the zero-based slot index: 0, 1 or 2 for URL1 to URL3.
+                var data = new { Vitri = 0, Url = url };
                 XemMediaTapped.Execute(data);
             }
         }
@@ -249,7 +249,7 @@ namespace JalleVia.Extensions
             string url = ItemVPTTSource?.URL2;
             if (XemMediaTapped != null && !string.IsNullOrEmpty(url))
             {
-                var data = new { TypeChoose = 1, Media = url };
+                var data = new { Vitri = 1, Url = url };
                 XemMediaTapped.Execute(data);
             }
         }
@@ -259,7 +259,7 @@ namespace JalleVia.Extensions
             string url = ItemVPTTSource?.URL3;
             if (XemMediaTapped != null && !string.IsNullOrEmpty(url))
             {
-                var data = new { TypeChoose = 2, Media = url };
+                var data = new { Vitri = 2, Url = url };
                 XemMediaTapped.Execute(data);
             }
         }      

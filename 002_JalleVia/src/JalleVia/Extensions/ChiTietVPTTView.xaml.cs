@@ -364,10 +364,10 @@ namespace JalleVia.Extensions
             var data = ItemVPTTSource?.URL1;
             if (XemMediaTapped != null && !string.IsNullOrEmpty(data))
             {
-                // Key is the slot index 0 to 2, and Value is the unconverted URL. The payload's
-                // type is anonymous, so a receiver cannot cast to it and must read Key and Value
+                // Vitri is the slot index 0 to 2, and Url is the unconverted URL. The payload's
+                // type is anonymous, so a receiver cannot cast to it and must read Vitri and Url
                 // by name.
-                object param = new { Key = 0, Value = data };
+                object param = new { Vitri = 0, Url = data };
                 XemMediaTapped?.Execute(param);
             }
         }
@@ -376,7 +376,7 @@ namespace JalleVia.Extensions
             var data = ItemVPTTSource?.URL2;
             if (XemMediaTapped != null && !string.IsNullOrEmpty(data))
             {
-                object param = new { Key = 1, Value = data };
+                object param = new { Vitri = 1, Url = data };
                 XemMediaTapped?.Execute(param);
             }
         }
@@ -385,7 +385,7 @@ namespace JalleVia.Extensions
             var data = ItemVPTTSource?.URL3;
             if (XemMediaTapped != null && !string.IsNullOrEmpty(data))
             {
-                object param = new { Key = 2, Value = data };
+                object param = new { Vitri = 2, Url = data };
                 XemMediaTapped?.Execute(param);
             }
         }

@@ -120,7 +120,8 @@ namespace JalleVia.Models.Main
         public bool IsSelected { get => _isSelected; set => SetProperty(ref _isSelected, value); }
         private bool _isVisible;
         public bool isVisible { get => _isVisible; set => SetProperty(ref _isVisible, value); }
-        public string NameSort { get; set; }
+        /// <summary>The directory lists group contacts under the first letter of their name.</summary>
+        public string NameSort => string.IsNullOrEmpty(FullName) ? "" : FullName.Substring(0, 1).ToUpper();
         public long PhongBanId { get; set; }
         public string Sdt { get; set; }
         public string SoDienThoai { get; set; }
@@ -209,11 +210,13 @@ namespace JalleVia.Models.Main
 
     public class LichCongTac_Service : ObservableProperty
     {
+        public string diadiem { get; set; }
         public string giohop { get; set; }
         public string ngayhop { get; set; }
         private string _ngayhopStr;
         public string ngayhopStr { get => _ngayhopStr; set => SetProperty(ref _ngayhopStr, value); }
         public string noidung { get; set; }
+        public string nguoichutri { get; set; }
         private string _textXemThem;
         public string TextXemThem { get => _textXemThem; set => SetProperty(ref _textXemThem, value); }
         public string thanhphanthamdu { get; set; }

@@ -59,13 +59,12 @@ namespace JalleVia.ViewModels.DanhBa
         }
 
         /// <summary>
-        /// Filtering happens only on a new navigation. It runs when the user returns from the
-        /// unit/position filter page, reading the selections it left in App.listSearches (unit ids)
-        /// and App.listSearches_CV (position ids).
+        /// Filtering runs when the user returns from the unit/position filter page, reading the
+        /// selections it left in App.listSearches (unit ids) and App.listSearches_CV (position ids).
         /// </summary>
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)
         {
-            if (navigationType == NavigationType.New && _datanotgroup != null)
+            if (navigationType == NavigationType.Back && _datanotgroup != null)
             {
                 DanhbaGrouped = new ObservableCollection<Grouping<string, DanhBaObject>>();
 

@@ -1,0 +1,231 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Services;
+using Xunit;
+
+namespace JalleVia.Tests
+{
+    // [directory] J37-J39 and J78: the staff directory, search and weekly schedule tabs, and a record's attachments, from the start.
+    [Collection("app")]
+    public class DirectoryTests
+    {
+        readonly Store store;
+
+        public DirectoryTests(ServicesFixture services) { store = services.Server.Store; }
+
+        /// <summary>Starts the app and logs in with the user's activation code; the dashboard is on top.</summary>
+        static PhoneApp LogIn(string user = "lanhdao", string code = "482913")
+        {
+            var phone = PhoneApp.Start();
+            phone.Do("type Tên đăng nhập = " + user);
+            phone.Do("tap Đăng nhập");
+            phone.Do("type Mã xác thực = " + code);
+            phone.Do("tap Gửi");
+            Assert.Contains("[Dashboard_MainView]", phone.WaitFor("[Dashboard_MainView]"));
+            return phone;
+        }
+
+        /// <summary>Opens the directory's unit/position filter, ticks the items (a tab's name switches tabs) and applies it.</summary>
+        static string Filter(PhoneApp phone, params string[] taps)
+        {
+            phone.Do("tap icon-e6a2");
+            foreach (var tap in taps) phone.Do("tap " + tap);
+            return phone.Do("tap Đồng ý");
+        }
+
+        // J37: the directory narrowed to a unit, then to a position in it; a contact's call and mail.
+        [Fact]
+        public void DirectoryFiltersByUnitAndPositionAndReachesAContact()
+        {
+            using (var phone = LogIn())
+            {
+                phone.Do("tap DanhBaView");
+                var screen = phone.WaitFor("Võ Thị Hoa");
+                Assert.Contains("-- L --", screen);
+                screen = Filter(phone, "Phòng Quản lý đô thị");
+                Assert.Contains("Lê Thị Cúc", screen);
+                Assert.Contains("Phạm Minh Đức", screen);
+                Assert.DoesNotContain("Trần Văn Bình", screen);
+                screen = Filter(phone, "Chức vụ", "Chuyên viên");
+                Assert.DoesNotContain("Lê Thị Cúc", screen);
+                Assert.Contains("Phạm Minh Đức | local_phone | 0903000103", screen);
+                phone.Do("tap Phạm Minh Đức");
+                Assert.Contains("open: tel:0903000103", phone.Do("tap ic_phone_primary.png"));
+                Assert.Contains("open: sms:0903000103", phone.Do("tap ic_sms_primary.png"));
+                Assert.Contains("open: mailto:duc.pm@district.example", phone.Do("tap ic_mail_primary.png"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J37's search: accents and case are ignored, no match shows the empty notice, an empty search brings all back.
+        [Fact]
+        public void DirectorySearchIgnoresAccentsAndCase()
+        {
+            using (var phone = LogIn())
+            {
+                phone.Do("tap DanhBaView");
+                phone.WaitFor("Võ Thị Hoa");
+                phone.Do("type inputTimKiem = DUC");
+                var screen = phone.Do("tap icon-f375");
+                Assert.Contains("Phạm Minh Đức", screen);
+                Assert.DoesNotContain("Lê Thị Cúc", screen);
+                phone.Do("type inputTimKiem = Nguyễn");
+                Assert.Contains("Không tìm thấy kết quả", phone.Do("tap icon-f375"));
+                phone.Do("tap icon-f2c0");
+                screen = phone.Do("tap icon-f375");
+                Assert.DoesNotContain("Không tìm thấy kết quả", screen);
+                Assert.Equal(4, new[] { "Lê Thị Cúc", "Phạm Minh Đức", "Trần Văn Bình", "Võ Thị Hoa" }.Count(screen.Contains));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J37's filter: positions run over the whole directory when the chosen units hold nobody; a unit alone that
+        // holds nobody empties the list; no choice left shows everyone.
+        [Fact]
+        public void DirectoryFilterFallsBackToTheWholeDirectoryForPositions()
+        {
+            using (var phone = LogIn())
+            {
+                phone.Do("tap DanhBaView");
+                phone.WaitFor("Võ Thị Hoa");
+                var screen = Filter(phone, "UBND Phường 3", "Chức vụ", "Chuyên viên");
+                Assert.Contains("Phạm Minh Đức", screen);
+                Assert.Contains("Võ Thị Hoa", screen);
+                Assert.DoesNotContain("Lê Thị Cúc", screen);
+                Assert.Contains("Không tìm thấy kết quả", Filter(phone, "Chức vụ", "Chuyên viên"));
+                screen = Filter(phone, "UBND Phường 3");
+                Assert.Contains("Trần Văn Bình", screen);
+                Assert.Contains("Lê Thị Cúc", screen);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J38: an empty search is refused; documents and dossiers are found by a word; a document's attachment opens.
+        [Fact]
+        public void SearchFindsDocumentsAndDossiersByAWord()
+        {
+            using (var phone = LogIn())
+            {
+                phone.Do("tap TimKiemView");
+                Assert.Contains("toast: Vui lòng nhập nội dung tìm kiếm.", phone.Do("tap icon-f375"));
+                phone.Do("type inputTimKiem = trật tự");
+                var screen = phone.Do("tap icon-f375");
+                Assert.Contains("512/QLĐT | Công văn đôn đốc xử lý vi phạm trật tự đô thị | Loại văn bản: Công văn", screen);
+                Assert.Contains("125/QĐ-UBND", screen);
+                Assert.DoesNotContain("88/TB-UBND", screen);
+                var size = store.GetFile("Upload/VanBan/CV-512-QLDT.pdf").Length;
+                Assert.Contains("document: TK_VB_CV-512-QLDT.pdf (" + size + " bytes)", phone.Do("tap CV-512-QLDT.pdf"));
+                phone.Do("tap Hồ sơ");
+                phone.Do("type inputTimKiem = xay dung");
+                screen = phone.Do("tap icon-f375");
+                Assert.Contains("HS-0007 | Giấy phép xây dựng | Bùi Văn Sơn, 40 Dương Quảng Hàm, Phường 1", screen);
+                Assert.Contains("HS-0001", screen);
+                Assert.DoesNotContain("HS-0003", screen);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J38's lists: 20 results a page, the next page on scrolling; no result shows the empty notice; an attachment
+        // the services cannot give back is reported.
+        [Fact]
+        public void SearchPagesItsResultsAndReportsAFailedDownload()
+        {
+            var added = Enumerable.Range(1, 23).Select(i => store.Insert("documents", new JObject
+            {
+                ["docId"] = 900 + i, ["docNum"] = i + "/TB-PL", ["subject"] = "Thông báo phân luồng giao thông số " + i, ["docType"] = "Thông báo",
+                ["pubOrgName"] = "UBND Quận", ["docDate"] = DateTime.Today.AddDays(-i).ToString(Store.DateFormat),
+                ["attachFileEntryDTOS"] = new JArray(new JObject { ["fileentryid"] = 9900 + i, ["title"] = "TB-PL-" + i + ".pdf", ["path"] = "Upload/VanBan/none.pdf" }),
+            })).ToList();
+            try
+            {
+                using (var phone = LogIn())
+                {
+                    phone.Do("tap TimKiemView");
+                    phone.Do("type inputTimKiem = phân luồng");
+                    var screen = phone.Do("tap icon-f375");
+                    Assert.Contains("20/TB-PL", screen);
+                    Assert.DoesNotContain("21/TB-PL", screen);
+                    Assert.Contains("23/TB-PL", phone.Do("scroll"));
+                    Assert.Contains("toast: Tải không thành công", phone.Do("tap TB-PL-1.pdf"));
+                    phone.Do("type inputTimKiem = không có văn bản này");
+                    Assert.Contains("Không tìm thấy kết quả", phone.Do("tap icon-f375"));
+                    Assert.Equal(0, phone.Crashes);
+                }
+            }
+            finally
+            {
+                store.Remove("documents", d => added.Contains(d));
+            }
+        }
+
+        // J39: the user's week by day (later days left out), then the committee's.
+        [Fact]
+        public void ScheduleShowsTheWeekByDay()
+        {
+            using (var phone = LogIn())
+            {
+                var screen = phone.Do("tap Lịch công tác");
+                Assert.Contains("-- " + DateTime.Today.ToString("dd/MM/yyyy") + " --", screen);
+                Assert.Contains("08:00 | Giao ban công tác trật tự đô thị | person Trần Văn Bình | location_on Phòng họp số 1", screen);
+                Assert.Contains("-- " + DateTime.Today.AddDays(1).ToString("dd/MM/yyyy") + " --", screen);
+                Assert.DoesNotContain("Sơ kết công tác quý", screen);
+                Assert.DoesNotContain("Họp rà soát hồ sơ cấp phép xây dựng", screen);
+                Assert.Contains("10:00 | Họp rà soát hồ sơ cấp phép xây dựng", phone.Do("tap Ủy ban"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J39's tab: a week with nothing shows the empty notice; the tab reloads each time it is shown again.
+        [Fact]
+        public void ScheduleReloadsEachTimeItIsShown()
+        {
+            using (var phone = LogIn("chuyenvien", "615208"))
+            {
+                Assert.Contains("Không tìm thấy kết quả", phone.Do("tap Lịch công tác"));
+                var entry = store.Insert("schedules", new JObject
+                {
+                    ["nguoiDung"] = "chuyenvien", ["ngayhop"] = DateTime.Today.AddDays(2).ToString(Store.DateFormat), ["giohop"] = "15:00",
+                    ["noidung"] = "Kiểm tra hồ sơ tồn đọng", ["diadiem"] = "Phòng Quản lý đô thị",
+                }, "lichId");
+                try
+                {
+                    phone.Do("tap Trang chủ");
+                    var screen = phone.Do("tap Lịch công tác");
+                    Assert.Contains("15:00 | Kiểm tra hồ sơ tồn đọng", screen);
+                    Assert.DoesNotContain("Không tìm thấy kết quả", screen);
+                    Assert.Equal(0, phone.Crashes);
+                }
+                finally
+                {
+                    store.Remove("schedules", s => s == entry);
+                }
+            }
+        }
+
+        // J78: a record's photo and video open in the media viewer (saved, shared), its record file opens in the document viewer.
+        [Fact]
+        public void AttachmentsOfARecordOpenInTheViewers()
+        {
+            using (var phone = LogIn())
+            {
+                phone.Do("menu");
+                phone.Do("tap Xử lý phản ánh");
+                phone.Do("tap Danh sách vi phạm quan tâm");
+                Assert.Contains("[ChiTietViPhamView]", phone.Do("tap vipham4.jpg"));
+                Assert.Contains("== 1/2  [Modal_ViewMediaView]", phone.Do("tap vipham4.jpg"));
+                Assert.Contains("share: 1/2: https://vptt.district.example/app.portal/SourceWeb/Upload/Images/vipham4.jpg", phone.Do("tap ic_share_white.png"));
+                Assert.Contains("toast: Đã lưu tập tin", phone.Do("tap ic_download_white.png"));
+                phone.Do("back");
+                Assert.Contains("== 2/2  [Modal_ViewMediaView]", phone.Do("tap VideoClip.png"));
+                Assert.Contains("SourceWeb/Upload/Videos/vipham4.mp4", phone.Do("tap ic_share_white.png"));
+                phone.Do("back");
+                var screen = phone.Do("tap Số biên bản");
+                Assert.Contains("bb4.pdf", screen);
+                var size = store.GetFile("Upload/Files/bb4.pdf").Length;
+                Assert.Matches(@"document: Media_\d+\.pdf \(" + size + " bytes\\)", phone.Do("tap Mở tệp"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+    }
+}
