@@ -203,28 +203,43 @@ namespace JalleVia.Tests
             }
         }
 
-        // J78: a record's photo and video open in the media viewer (saved, shared), its record file opens in the document viewer.
+        // J78: a followed report's photo and video open in the media viewer (saved, shared), its record file in the
+        // document viewer.
         [Fact]
         public void AttachmentsOfARecordOpenInTheViewers()
         {
-            using (var phone = LogIn())
+            var report = store.Insert("violations", JObject.FromObject(new
             {
-                phone.Do("menu");
-                phone.Do("tap Xử lý phản ánh");
-                phone.Do("tap Danh sách vi phạm quan tâm");
-                Assert.Contains("[ChiTietViPhamView]", phone.Do("tap vipham4.jpg"));
-                Assert.Contains("== 1/2  [Modal_ViewMediaView]", phone.Do("tap vipham4.jpg"));
-                Assert.Contains("share: 1/2: https://vptt.district.example/app.portal/SourceWeb/Upload/Images/vipham4.jpg", phone.Do("tap ic_share_white.png"));
-                Assert.Contains("toast: Đã lưu tập tin", phone.Do("tap ic_download_white.png"));
-                phone.Do("back");
-                Assert.Contains("== 2/2  [Modal_ViewMediaView]", phone.Do("tap VideoClip.png"));
-                Assert.Contains("SourceWeb/Upload/Videos/vipham4.mp4", phone.Do("tap ic_share_white.png"));
-                phone.Do("back");
-                var screen = phone.Do("tap Số biên bản");
-                Assert.Contains("bb4.pdf", screen);
-                var size = store.GetFile("Upload/Files/bb4.pdf").Length;
-                Assert.Matches(@"document: Media_\d+\.pdf \(" + size + " bytes\\)", phone.Do("tap Mở tệp"));
-                Assert.Equal(0, phone.Crashes);
+                ViPhamID = 0, Nhom = "HTDT", LoaiPAID = 2, TenLoaiViPham = "Hư hỏng hạ tầng", NoiDung = "Vỉa hè bị sụt lún", DiaChi = "77 Phan Huy Ích",
+                MaPhuong = "26882", DonViID = 4, NgayPhanAnh = DateTime.Today.AddDays(-1).ToString(Store.DateFormat), HanXuLy = DateTime.Today.AddDays(2).ToString(Store.DateFormat),
+                LoaiViPhamID = 4, DuongID = 22, TinhTrangID = 2, URL1 = "Upload/Images/hientruong.jpg", URL2 = "Upload/Videos/hientruong.mp4", NguoiQuanTam = new[] { 101 },
+                SoBB = "5/BB-P03", NgayLapBB = DateTime.Today.ToString(Store.DateFormat), NoiDungXuLy = "Lập biên bản yêu cầu sửa vỉa hè", TenChuViPham = "Ban quản lý dự án",
+                FileBB = "Upload/Files/bienban.pdf@Upload/Images/bb4.jpg@",
+            }), "ViPhamID");
+            try
+            {
+                using (var phone = LogIn())
+                {
+                    phone.Do("menu");
+                    phone.Do("tap Xử lý phản ánh");
+                    phone.Do("tap Danh sách vi phạm quan tâm");
+                    Assert.Contains("[ChiTietViPhamView]", phone.Do("tap hientruong.jpg"));
+                    Assert.Contains("== 1/2  [Modal_ViewMediaView]", phone.Do("tap hientruong.jpg"));
+                    Assert.Contains("share: 1/2: https://vptt.district.example/app.portal/SourceWeb/Upload/Images/hientruong.jpg", phone.Do("tap ic_share_white.png"));
+                    Assert.Contains("toast: Đã lưu tập tin", phone.Do("tap ic_download_white.png"));
+                    phone.Do("back");
+                    Assert.Contains("== 2/2  [Modal_ViewMediaView]", phone.Do("tap VideoClip.png"));
+                    Assert.Contains("SourceWeb/Upload/Videos/hientruong.mp4", phone.Do("tap ic_share_white.png"));
+                    phone.Do("back");
+                    Assert.Contains("bienban.pdf", phone.Do("tap Số biên bản"));
+                    var size = store.GetFile("Upload/Files/bienban.pdf").Length;
+                    Assert.Matches(@"document: Media_\d+\.pdf \(" + size + " bytes\\)", phone.Do("tap Mở tệp"));
+                    Assert.Equal(0, phone.Crashes);
+                }
+            }
+            finally
+            {
+                store.Remove("violations", v => v == report);
             }
         }
     }
