@@ -265,7 +265,8 @@ namespace Phone
                 case "refresh": return Refresh(rest);
                 case "scroll": return Scroll(rest);
                 case "notify": return Notify(rest);
-                default: return "unknown command: " + verb + " (tap, type, pick, enter, back, menu, refresh, scroll, notify, screen, quit)";
+                case "hold": return Hold(rest);
+                default: return "unknown command: " + verb + " (tap, hold, type, pick, enter, back, menu, refresh, scroll, notify, screen, quit)";
             }
         }
 
@@ -292,6 +293,25 @@ namespace Phone
             if (target == null) return "nothing to tap: " + what;
             target.Tap();
             return null;
+        }
+
+        // A long press on the view whose texts contain TEXT: a tap effect's long-press command (its attached
+        // Command), as the effect's Android side runs it.
+        string Hold(string what)
+        {
+            var rows = Views().OfType<ListView>().Where(Visible).SelectMany(l => ((ITemplatedItemsView<Cell>)l).TemplatedItems.OfType<ViewCell>())
+                .Where(c => c.View != null).SelectMany(c => new Element[] { c.View }.Concat(c.View.Descendants()).OfType<View>());
+            foreach (var view in Views().Where(Visible).Concat(rows.Where(v => v.IsVisible)))
+                foreach (var effect in view.Effects)
+                {
+                    var command = effect.GetType().GetField("CommandProperty")?.GetValue(null) is BindableProperty property ? view.GetValue(property) as System.Windows.Input.ICommand : null;
+                    var texts = new Element[] { view }.Concat(view.Descendants()).OfType<Label>().Select(l => l.Text ?? l.FormattedText?.ToString());
+                    if (command == null || !texts.Any(t => t != null && t.IndexOf(what, StringComparison.OrdinalIgnoreCase) >= 0)) continue;
+                    var parameter = effect.GetType().GetField("CommandParameterProperty")?.GetValue(null) is BindableProperty p ? view.GetValue(p) : null;
+                    if (command.CanExecute(parameter)) command.Execute(parameter);
+                    return null;
+                }
+            return "nothing to hold: " + what;
         }
 
         // The views of the page on top, hidden ones too, in visual order.

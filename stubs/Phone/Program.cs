@@ -10,10 +10,14 @@ namespace Phone
     {
         public static int Main(string[] args) => Run(NewApp, Console.In, Console.Out);
 
-        /// <summary>MainActivity's part: the caches' database path in the app's folder, then LoadApplication(new App()).</summary>
+        /// <summary>
+        /// MainActivity's part: the caches' database path in the app's folder, the platform's media
+        /// picker in the app's container (the chat view models take it), then LoadApplication(new App()).
+        /// </summary>
         public static Application NewApp()
         {
             JalleVia.App.sqlitepath = Phone.Device.Storage.PathOf("jallevia.db3");
+            JalleVia.ServiceLocator.Instance.Register<JalleVia.Interfaces.IMultiMediaPickerService, MediaPicker>();
             return new JalleVia.App();
         }
 

@@ -98,7 +98,9 @@ namespace Phone
             if (element is View view && !(element is Label || element is Button || element is ImageButton))
             {
                 var tap = TapOf(view);
-                if (tap != null && !IsImage(view)) { Row("", tap, Children(view)); return; }
+                // A tappable container that holds a list (a chat page's message area) is drawn as a
+                // container, so that the list's rows are drawn.
+                if (tap != null && !IsImage(view) && !view.Descendants().Any(d => d is ListView || d is ItemsView)) { Row("", tap, Children(view)); return; }
                 if (IsTemplatedList(view)) { TemplatedRows(view); return; }
             }
             var token = Token(element);
@@ -245,8 +247,17 @@ namespace Phone
             if (controller.FooterElement != null) Walk(controller.FooterElement);
         }
 
+        // Rows already drawn: a list tells its page of a row's appearance once, as a list on a phone
+        // does when the row scrolls into view.
+        static readonly ConditionalWeakTable<Cell, object> appeared = new ConditionalWeakTable<Cell, object>();
+
         void CellRow(Cell cell, Action tap, object selected)
         {
+            if (!appeared.TryGetValue(cell, out _) && cell.Parent is ListView list)
+            {
+                appeared.Add(cell, null);
+                ((IListViewController)list).SendCellAppearing(cell);
+            }
             var actions = cell.ContextActions.Select(item => Number(item.Text, () => ((IMenuItemController)item).Activate()) + " ⋮" + item.Text).ToList();
             if (selected != null && Equals(selected, cell.BindingContext)) actions.Add("(selected)");
             if (cell is ViewCell viewCell)

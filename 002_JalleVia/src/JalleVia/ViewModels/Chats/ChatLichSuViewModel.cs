@@ -14,9 +14,9 @@ namespace JalleVia.ViewModels.Chats
     /// newest first, each with its unread count, and the tab badge with the number of conversations
     /// that have unread messages. The list is read again when the history is downloaded
     /// ("reloadData_History"), when a message arrives while it shows ("sendMessage_History") and on
-    /// return from a chat; the badge when the unread messages change ("countReadMessage").
+    /// return from a chat or to the tab; the badge when the unread messages change ("countReadMessage").
     /// </summary>
-    public class ChatLichSuViewModel : ViewModelBase
+    public class ChatLichSuViewModel : ViewModelBase, IActiveAware
     {
         Realm _realm = Realm.GetInstance(App._appSetting.UserName + ".db");
         long IDCrrrent = App._appSetting.UserID;
@@ -41,6 +41,22 @@ namespace JalleVia.ViewModels.Chats
             GetDataLocal();
             GetCountUnRead();
             return base.OnNavigationAsync(parameters, navigationType);
+        }
+
+        public event EventHandler IsActiveChanged;
+
+        bool _isActive;
+        public bool IsActive { get => _isActive; set => SetProperty(ref _isActive, value, () => RaiseIsActiveChanged()); }
+
+        /// <summary>The tab shown again: the conversations and the badge are read again.</summary>
+        protected virtual void RaiseIsActiveChanged()
+        {
+            IsActiveChanged?.Invoke(this, EventArgs.Empty);
+            if (IsActive)
+            {
+                GetDataLocal();
+                GetCountUnRead();
+            }
         }
 
         public Command<string> TimKiemCommand => new Command<string>((text) =>
