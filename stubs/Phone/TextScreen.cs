@@ -65,6 +65,8 @@ namespace Phone
             foreach (var tabbed in chain.OfType<TabbedPage>())
                 Line("tabs: " + string.Join(" | ", tabbed.Children.Select(tab => (Name: !string.IsNullOrEmpty(tab.Title) ? tab.Title : (tab.IconImageSource as FileImageSource)?.File ?? "[" + tab.GetType().Name + "]", Tab: tab))
                     .Select(t => Number(t.Name, () => tabbed.CurrentPage = t.Tab) + " " + t.Name + (t.Tab == tabbed.CurrentPage ? " (current)" : ""))));
+            // The navigation bar's own view (a page's NavigationPage.TitleView), as the bar shows it.
+            if (NavigationPage.GetTitleView(top) is View titleView) Walk(titleView);
             var tools = chain.SelectMany(p => p.ToolbarItems).Select(item => (Item: item, Name: !string.IsNullOrEmpty(item.Text) ? item.Text : (item.IconImageSource as FileImageSource)?.File ?? "icon")).ToList();
             if (tools.Count > 0)
                 Line("toolbar: " + string.Join(" | ", tools.Select(tool => tool.Item.IsEnabled

@@ -574,6 +574,7 @@ namespace JalleVia.ViewModels.Chats
             try
             {
                 IsLoadingInit = true;
+                CurrencyList = new ObservableCollection<ListMessageDetail>();
                 var data = _common.GetDataLocal_Detail(_pageIndex, 40, Item.groupId, this._realm);
                 if (data?.Count > 0)
                 {

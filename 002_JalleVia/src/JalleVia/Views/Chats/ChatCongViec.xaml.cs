@@ -68,6 +68,9 @@ namespace JalleVia.Views.Chats
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // As ChatingPrivatedView does: the view model scrolls this page's list.
+            if (BindingContext is ViewModels.Chats.ChatCongViecViewModel viewModel)
+                viewModel.GoBottom = new Command<ListMessageDetail>(ScrollBottomLV);
             // Subscribes on every appearance and unsubscribes on disappearing, so each key has one
             // handler while the page is shown and none while it is hidden.
             SubcribeMessages();
@@ -102,6 +105,10 @@ namespace JalleVia.Views.Chats
         void LvViewChat_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
             var item = (ListMessageDetail)e.Item;
+            // As ChatingPrivatedView does: a row's tap and long press go to the view model.
+            var model = BindingContext as ViewModels.Chats.ChatCongViecViewModel;
+            item.TestCommand = new Command(() => model?.ItemTappedCommand.Execute(item));
+            item.LongCommand = new Command(() => model?.ShowSelectMore.Execute(item));
             if (LvViewChat?.ItemsSource != null)
             {
                 var listItem = LvViewChat.ItemsSource.Cast<ListMessageDetail>().ToList();

@@ -58,6 +58,9 @@ namespace JalleVia.Views.Chats
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // As ChatingPrivatedView does: the view model scrolls this page's list.
+            if (BindingContext is ViewModels.Chats.ChatNhomCaNhanViewModel viewModel)
+                viewModel.GoBottom = new Command<ListMessageDetail>(ScrollBottomLV);
 
             // Subscribing on every appearance is paired with the unsubscribes in OnDisappearing,
             // so handlers are not registered twice.
@@ -92,6 +95,10 @@ namespace JalleVia.Views.Chats
         private void LvViewChat_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
             ListMessageDetail currentItem = (ListMessageDetail)e.Item;
+            // As ChatingPrivatedView does: a row's tap and long press go to the view model.
+            var model = BindingContext as ViewModels.Chats.ChatNhomCaNhanViewModel;
+            currentItem.TestCommand = new Command(() => model?.ItemTappedCommand.Execute(currentItem));
+            currentItem.LongCommand = new Command(() => model?.ShowSelectMore.Execute(currentItem));
             if (LvViewChat?.ItemsSource != null)
             {
                 var listMessage = ((IEnumerable<ListMessageDetail>)LvViewChat.ItemsSource).ToList();

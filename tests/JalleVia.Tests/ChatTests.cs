@@ -1,0 +1,225 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Services;
+using Xunit;
+
+namespace JalleVia.Tests
+{
+    // [chat] J29-J36: the conversation list, private, personal, unit and work-group chats, group
+    // editing and sharing, from the start. Each test works in conversations the others leave alone.
+    [Collection("app")]
+    public class ChatTests
+    {
+        readonly Store store;
+
+        public ChatTests(ServicesFixture services) { store = services.Server.Store; }
+
+        /// <summary>Logs in with the user's activation code and opens the chat tab.</summary>
+        static PhoneApp OpenChatTab(string user, string code)
+        {
+            var phone = PhoneApp.Start();
+            phone.Do("type Tên đăng nhập = " + user);
+            phone.Do("tap Đăng nhập");
+            phone.Do("type Mã xác thực = " + code);
+            phone.Do("tap Gửi");
+            phone.WaitFor("[Dashboard_MainView]");
+            Assert.Contains("[ChatLichSu]", phone.Do("tap Chat"));
+            return phone;
+        }
+
+        static void Send(PhoneApp phone, string text)
+        {
+            phone.Do("type TextMessage = " + text);
+            Assert.Contains(text, phone.Do("tap icon-e163"));
+        }
+
+        JObject Group(string code, params long[] members) => store.All("chatgroups").Single(g => (string)g["groupCode"] == code
+            && g["members"].Select(m => (long)m).OrderBy(m => m).SequenceEqual(members.OrderBy(m => m)));
+
+        JObject Message(object groupId, string text) =>
+            store.All("messages").Single(m => (string)m["groupId"] == groupId.ToString() && (string)m["Message"] == text);
+
+        // J29: the conversations with their unread counts; a search without accents; opening one reads it.
+        [Fact]
+        public void ConversationListShowsUnreadCountsAndOpeningReads()
+        {
+            using (var phone = OpenChatTab("chuyenvien", "615208"))
+            {
+                var screen = phone.WaitFor("Phòng Quản lý đô thị(Lê Thị Cúc)");
+                Assert.Contains("Phòng Quản lý đô thị(Lê Thị Cúc) | " + store.Find("messages", "MessageID", 3)["CreateDate"] + " | Chiều nay 14 giờ họp rà soát hồ sơ cấp phép. | 1", screen);
+                Assert.Contains("Tổ kiểm tra trật tự đô thị", screen);
+                phone.Do("type inputTimKiem = kiem tra");
+                screen = phone.Do("tap icon-f375");
+                Assert.Contains("Tổ kiểm tra trật tự đô thị", screen);
+                Assert.DoesNotContain("Phòng Quản lý đô thị(Lê Thị Cúc)", screen);
+                phone.Do("type inputTimKiem = ");
+                phone.Do("tap icon-f375");
+                Assert.Contains("[ChatNhomCaNhan]", phone.Do("tap Phòng Quản lý đô thị"));
+                Assert.Contains(103L, store.Find("messages", "MessageID", 3)["readBy"].Select(r => (long)r));
+                Assert.DoesNotContain("hồ sơ cấp phép. | 1", phone.Do("back"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J30: a new private chat from the staff list: a text, a photo and a file, then the text deleted.
+        [Fact]
+        public void PrivateChatSendsTextPhotoFileAndDeletes()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "bao-cao-via-he.txt");
+            File.WriteAllText(file, "14 điểm lấn chiếm");
+            using (var phone = OpenChatTab("lanhdao", "482913"))
+            {
+                phone.Do("tap ic_moremenu");
+                Assert.Contains("Võ Thị Hoa", phone.Do("tap Trò chuyện mới"));
+                Assert.Contains("[ChatingPrivatedView]", phone.Do("tap Võ Thị Hoa"));
+                Send(phone, "Hoa gửi ảnh hiện trường nhé");
+                phone.Do("tap icon-e61a");
+                phone.Do("tap Chụp hình");
+                phone.Do("tap icon-e61a");
+                phone.Do("tap Tập tin");
+                Assert.Contains("bao-cao-via-he.txt", phone.Do(file));
+                phone.Do("hold Hoa gửi ảnh");
+                Assert.Contains("alert: Cảnh báo", phone.Do("tap Xóa"));
+                Assert.Contains("Tin nhắn này đã bị xóa", phone.Do("Đồng ý"));
+                var messages = store.Where("messages", "groupId", (string)Group("6", 101, 104)["groupId"]);
+                Assert.Equal(new[] { "0", "1", "4" }, messages.Select(m => (string)m["MessageType"]));
+                Assert.True((bool)messages[0]["IsDelete"]);
+                Assert.StartsWith("/Upload/Images/ChatImg_", (string)messages[1]["Message"]);
+                Assert.Equal("14 điểm lấn chiếm", System.Text.Encoding.UTF8.GetString(store.GetFile((string)messages[2]["Message"])));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J31: a message in a personal group reaches the group and is pushed to the members' devices.
+        [Fact]
+        public void PersonalGroupChatSendsToTheGroup()
+        {
+            using (var phone = OpenChatTab("lanhdao", "482913"))
+            {
+                Assert.Contains("[ChatNhomCaNhan]", phone.Do("tap Tổ kiểm tra trật tự đô thị"));
+                phone.WaitFor("Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị.");
+                Send(phone, "Tôi đi cùng tổ");
+                var message = Message(3, "Tôi đi cùng tổ");
+                Assert.Equal(101L, (long)message["senderID"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // A reply in a group: the message's long press, then the answer, sent as "name☹quoted text☹answer" and shown quoted.
+        [Fact]
+        public void ReplyInAGroupQuotesTheMessage()
+        {
+            using (var phone = OpenChatTab("truongphong", "730154"))
+            {
+                phone.Do("tap Tổ kiểm tra trật tự đô thị");
+                phone.WaitFor("Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị.");
+                phone.Do("hold Sáng mai tổ");
+                Assert.Contains("#6 close", phone.Do("tap Trả lời"));
+                phone.Do("type TextMessage = Mấy giờ xuất phát?");
+                Assert.Contains("Phạm Minh Đức | Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị. | #8 Mấy giờ xuất phát?", phone.Do("tap icon-e163"));
+                Message(3, "Phạm Minh Đức☹Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị.☹Mấy giờ xuất phát?");
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J32: a group of persons is made with its name and members; a group without a name is refused.
+        [Fact]
+        public void CreateGroupWithMembers()
+        {
+            using (var phone = OpenChatTab("truongphong", "730154"))
+            {
+                phone.Do("tap ic_moremenu");
+                Assert.Contains("[ChatTaoNhomView]", phone.Do("tap Tạo nhóm"));
+                phone.Do("tap Phạm Minh Đức");
+                Assert.Contains("alert: Thông báo — Vui lòng nhập tên nhóm.", phone.Do("tap Lưu"));
+                phone.Do("Đồng ý");
+                phone.Do("type Nhập tên nhóm = Tổ công tác cấp phép");
+                phone.Do("tap Võ Thị Hoa");
+                Assert.Contains("[ChatNhomCaNhan]", phone.Do("tap Lưu"));
+                var group = store.Find("chatgroups", "groupName", "Tổ công tác cấp phép");
+                Assert.Equal(new long[] { 102, 103, 104 }, group["members"].Select(m => (long)m).OrderBy(m => m));
+                Assert.Equal(102L, (long)group["CreatedUserID"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J33: the groups list; a unit opens the user's group with that unit's staff.
+        [Fact]
+        public void BrowseGroupsOpensUnitGroup()
+        {
+            using (var phone = OpenChatTab("chuyenvien", "615208"))
+            {
+                phone.Do("tap ic_moremenu");
+                phone.Do("tap Danh sách nhóm");
+                Assert.Contains("UBND Phường 3 | 0 thành viên", phone.Do("tap Đơn vị"));
+                Assert.Contains("[ChatNhomCaNhan]", phone.Do("tap UBND Quận"));
+                Send(phone, "Phòng xin ý kiến Quận");
+                var group = store.All("chatgroups").Single(g => (long?)g["ID"] == 1 && (long)g["CreatedUserID"] == 103);
+                Assert.Equal("UBND Quận(Phạm Minh Đức)", (string)group["groupName"]);
+                Assert.Equal(new long[] { 101, 103 }, group["members"].Select(m => (long)m).OrderBy(m => m));
+                Assert.Equal(103L, (long)Message(group["groupId"], "Phòng xin ý kiến Quận")["senderID"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J34: the creator of a group adds a member from the group's menu (the staff list is the
+        // directory the phone keeps, so the directory tab is opened first).
+        [Fact]
+        public void EditGroupMembers()
+        {
+            using (var phone = OpenChatTab("truongphong", "730154"))
+            {
+                phone.Do("tap DanhBaView");
+                phone.WaitFor("Võ Thị Hoa");
+                phone.Do("tap Chat");
+                phone.Do("tap Phòng Quản lý đô thị");
+                phone.Do("tap ic_moremenu");
+                Assert.Contains("[ChatSuaNhomView]", phone.Do("tap Chỉnh sửa nhóm"));
+                phone.Do("tap Trần Văn Bình");
+                Assert.Contains("toast: Đã cập nhật danh sách thành viên!", phone.Do("tap Lưu"));
+                Assert.Equal(new long[] { 101, 102, 103 }, store.Find("chatgroups", "groupId", 2)["members"].Select(m => (long)m).OrderBy(m => m));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J35: a task's chat button opens the work group of the task with the task's details and members.
+        [Fact]
+        public void WorkGroupChatOfATask()
+        {
+            using (var phone = OpenChatTab("lanhdao", "482913"))
+            {
+                phone.Do("menu");
+                phone.Do("tap Công việc đã giao");
+                phone.WaitFor("Kiểm tra công trình xây dựng không phép");
+                Assert.Contains("Trao đổi giao việc", phone.Do("tap #5"));
+                var screen = phone.Do("tap thành viên");
+                Assert.Contains("Kiểm tra công trình xây dựng không phép tại Phường 1", screen);
+                Assert.Contains("Danh sách thành viên (1)", screen);
+                Send(phone, "Cúc cập nhật tiến độ nhé");
+                var group = store.All("chatgroups").Single(g => (string)g["groupCode"] == "17" && (long?)g["ID"] == 1);
+                Message(group["groupId"], "Cúc cập nhật tiến độ nhé");
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // J36: a message's options: copy, share and forward to a group.
+        [Fact]
+        public void CopyShareAndForwardAMessage()
+        {
+            using (var phone = OpenChatTab("lanhdao", "482913"))
+            {
+                phone.Do("tap Lê Thị Cúc");
+                phone.Do("hold sáng mai em gửi");
+                Assert.Contains("clipboard: Dạ, sáng mai em gửi anh ạ.", phone.Do("tap Sao chép"));
+                phone.Do("hold sáng mai em gửi");
+                Assert.Contains("share: Chia sẻ tin nhắn: Dạ, sáng mai em gửi anh ạ.", phone.Do("tap Chia sẻ"));
+                phone.Do("hold sáng mai em gửi");
+                Assert.Contains("[ChatSharedImageView]", phone.Do("tap Chuyển tiếp"));
+                Assert.Contains("toast: Đã chuyển đến Tổ kiểm tra trật tự đô thị", phone.Do("tap Tổ kiểm tra trật tự đô thị"));
+                Assert.Equal(101L, (long)Message(3, "Dạ, sáng mai em gửi anh ạ.")["senderID"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+    }
+}
