@@ -97,6 +97,7 @@ namespace JalleVia.Tests
         {
             using (var phone = OpenChatTab("lanhdao", "482913"))
             {
+                phone.WaitFor("Tổ kiểm tra trật tự đô thị");
                 Assert.Contains("[ChatNhomCaNhan]", phone.Do("tap Tổ kiểm tra trật tự đô thị"));
                 phone.WaitFor("Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị.");
                 Send(phone, "Tôi đi cùng tổ");
@@ -112,6 +113,7 @@ namespace JalleVia.Tests
         {
             using (var phone = OpenChatTab("truongphong", "730154"))
             {
+                phone.WaitFor("Tổ kiểm tra trật tự đô thị");
                 phone.Do("tap Tổ kiểm tra trật tự đô thị");
                 phone.WaitFor("Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị.");
                 phone.Do("hold Sáng mai tổ");
@@ -173,6 +175,7 @@ namespace JalleVia.Tests
                 phone.Do("tap DanhBaView");
                 phone.WaitFor("Võ Thị Hoa");
                 phone.Do("tap Chat");
+                phone.WaitFor("Phòng Quản lý đô thị");
                 phone.Do("tap Phòng Quản lý đô thị");
                 phone.Do("tap ic_moremenu");
                 Assert.Contains("[ChatSuaNhomView]", phone.Do("tap Chỉnh sửa nhóm"));
@@ -183,7 +186,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J35: a task's chat button opens the work group of the task with the task's details and members.
+        // J35: a task's chat button opens the work group of the task with the task's details.
         [Fact]
         public void WorkGroupChatOfATask()
         {
@@ -192,10 +195,12 @@ namespace JalleVia.Tests
                 phone.Do("menu");
                 phone.Do("tap Công việc đã giao");
                 phone.WaitFor("Kiểm tra công trình xây dựng không phép");
-                Assert.Contains("Trao đổi giao việc", phone.Do("tap #5"));
-                var screen = phone.Do("tap thành viên");
-                Assert.Contains("Kiểm tra công trình xây dựng không phép tại Phường 1", screen);
-                Assert.Contains("Danh sách thành viên (1)", screen);
+                phone.Do("type inputTimKiem = không phép");
+                phone.Do("tap icon-f375");
+                Assert.Contains("Trao đổi giao việc", phone.Do("tap Trao đổi"));
+                phone.WaitFor("thành viên");
+                phone.Do("tap thành viên");
+                Assert.Contains("Lê Thị Cúc", phone.WaitFor("Kiểm tra công trình xây dựng không phép tại Phường 1"));
                 Send(phone, "Cúc cập nhật tiến độ nhé");
                 var group = store.All("chatgroups").Single(g => (string)g["groupCode"] == "17" && (long?)g["ID"] == 1);
                 Message(group["groupId"], "Cúc cập nhật tiến độ nhé");
@@ -209,7 +214,9 @@ namespace JalleVia.Tests
         {
             using (var phone = OpenChatTab("lanhdao", "482913"))
             {
+                phone.WaitFor("Lê Thị Cúc");
                 phone.Do("tap Lê Thị Cúc");
+                phone.WaitFor("sáng mai em gửi");
                 phone.Do("hold sáng mai em gửi");
                 Assert.Contains("clipboard: Dạ, sáng mai em gửi anh ạ.", phone.Do("tap Sao chép"));
                 phone.Do("hold sáng mai em gửi");
