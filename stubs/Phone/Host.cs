@@ -266,7 +266,8 @@ namespace Phone
                 case "scroll": return Scroll(rest);
                 case "notify": return Notify(rest);
                 case "hold": return Hold(rest);
-                default: return "unknown command: " + verb + " (tap, hold, type, pick, enter, back, menu, refresh, scroll, notify, screen, quit)";
+                case "push": return Push(rest);
+                default: return "unknown command: " + verb + " (tap, hold, type, pick, enter, back, menu, refresh, scroll, notify, push, screen, quit)";
             }
         }
 
@@ -460,6 +461,22 @@ namespace Phone
                 }
             }
             return "nothing to scroll";
+        }
+
+        // A push received while the app runs: MainActivity's receiver hands its data to the app's
+        // OnReceiverMessage (a static event handler of the app's class).
+        string Push(string rest)
+        {
+            var receiver = app?.GetType().GetField("OnReceiverMessage", BindingFlags.Public | BindingFlags.Static)?.GetValue(null) as EventHandler;
+            if (receiver == null) return "push: the app takes no pushes";
+            var data = new Dictionary<string, string>();
+            foreach (var pair in Words(rest))
+            {
+                var at = pair.IndexOf('=');
+                if (at > 0) data[pair.Substring(0, at)] = pair.Substring(at + 1);
+            }
+            receiver(data, EventArgs.Empty);
+            return null;
         }
 
         // A tapped push notification: the push plug-in's stand-in raises OnNotificationOpened with the data.

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Services;
 using Xunit;
@@ -121,6 +123,34 @@ namespace JalleVia.Tests
                 phone.Do("type TextMessage = Mấy giờ xuất phát?");
                 Assert.Contains("Phạm Minh Đức | Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị. | #8 Mấy giờ xuất phát?", phone.Do("tap icon-e163"));
                 Message(3, "Phạm Minh Đức☹Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị.☹Mấy giờ xuất phát?");
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
+        // A message another member writes reaches the open group chat: the server pushes it to the
+        // members' devices and the push shows it on the screen.
+        [Fact]
+        public void MessageFromAnotherMemberShowsInTheOpenChat()
+        {
+            using (var phone = OpenChatTab("lanhdao", "482913"))
+            {
+                phone.WaitFor("Tổ kiểm tra trật tự đô thị");
+                phone.Do("tap Tổ kiểm tra trật tự đô thị");
+                phone.WaitFor("Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị.");
+                var data = new JObject
+                {
+                    ["text"] = "Tổ tập trung lúc 7 giờ", ["userID"] = "103", ["fullName"] = "Phạm Minh Đức", ["avatar"] = "",
+                    ["groupId"] = "3", ["groupCode"] = "2", ["groupName"] = "Tổ kiểm tra trật tự đô thị", ["imgFlag"] = "0", ["flagGroup"] = "0",
+                };
+                using (var client = new HttpClient())
+                    client.PostAsync("https://vptt.district.example/app.portal/ServiceAPI_new/api/Chat_InsertMessageInGroup", new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        ["userID"] = "103", ["groupId"] = "3", ["message"] = "Tổ tập trung lúc 7 giờ", ["imgFlag"] = "0",
+                        ["classFirebase"] = new JObject { ["data"] = data }.ToString(),
+                    })).Result.EnsureSuccessStatusCode();
+                var push = store.All("push").Last(p => p["UserIDs"].Any(u => (long)u == 101));
+                var screen = phone.Do("push " + string.Join(" ", ((JObject)push["data"]).Properties().Select(p => p.Name + "=\"" + p.Value + "\"")));
+                Assert.Contains("Tổ tập trung lúc 7 giờ | Phạm Minh Đức", screen);
                 Assert.Equal(0, phone.Crashes);
             }
         }
