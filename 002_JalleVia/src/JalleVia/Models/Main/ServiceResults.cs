@@ -10,7 +10,10 @@ namespace JalleVia.Models.Main
     // members their callers read and write (the service stand-in answers in these shapes).
     public class App_Get_DGHL_Result : ObservableProperty
     {
+        public string FullName { get; set; }
         public long ID { get; set; }
+        public bool IsCanBo { get; set; }
+        public bool? IsHaiLong { get; set; }
         private bool _isLoading;
         public bool IsLoading { get => _isLoading; set => SetProperty(ref _isLoading, value); }
         private bool _isShow;
@@ -18,6 +21,8 @@ namespace JalleVia.Models.Main
         public string LstIDCanBo { get; set; }
         private ObservableCollection<KetQuaDanhGia> _lstKQDanhGia;
         public ObservableCollection<KetQuaDanhGia> LstKQDanhGia { get => _lstKQDanhGia; set => SetProperty(ref _lstKQDanhGia, value); }
+        public DateTime? NgayDanhGia { get; set; }
+        public string SoBienNhan { get; set; }
         private string _urlImage;
         public string UrlImage { get => _urlImage; set => SetProperty(ref _urlImage, value); }
     }
@@ -206,6 +211,8 @@ namespace JalleVia.Models.Main
 
     public class KetQuaDanhGia
     {
+        public string TenCauHoi { get; set; }
+        public string TenCauTraLoi { get; set; }
     }
 
     public class LichCongTac_Service : ObservableProperty
@@ -415,6 +422,7 @@ namespace JalleVia.Models.Main
 
     public class ThongKePhanAnhHoSo_List : ObservableProperty
     {
+        public bool IsXuLyLai { get; set; }
         public long LinhVucID { get; set; }
         public string NguoiChuyen { get; set; }
         public string NoiDungChuyen { get; set; }
@@ -441,11 +449,13 @@ namespace JalleVia.Models.Main
         public int ConhanBB { get; set; }
         public long LoaiViPhamID { get; set; }
         public int QuaHanBB { get; set; }
+        public string TenLoaiViPham { get; set; }
     }
 
     public class ThongKeVPTT_DonVi
     {
         public int ConHan { get; set; }
+        public string FullName { get; set; }
         public int QuaHan { get; set; }
         public string UserName { get; set; }
     }
@@ -457,6 +467,7 @@ namespace JalleVia.Models.Main
         public long LoaiViPhamId { get; set; }
         public long QuaHanBb { get; set; }
         public long QuaHanQd { get; set; }
+        public string TenLoaiViPham { get; set; }
     }
 
     public class ThongKeVPTT_TongHop
@@ -472,6 +483,7 @@ namespace JalleVia.Models.Main
         public long LoaiViPhamID { get; set; }
         public long QuaHanBB { get; set; }
         public long QuaHanQD { get; set; }
+        public string TenLoaiViPham { get; set; }
     }
 
     public class VP_DM_LinhVuc
