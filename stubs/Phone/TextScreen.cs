@@ -65,6 +65,8 @@ namespace Phone
             foreach (var tabbed in chain.OfType<TabbedPage>())
                 Line("tabs: " + string.Join(" | ", tabbed.Children.Select(tab => (Name: !string.IsNullOrEmpty(tab.Title) ? tab.Title : (tab.IconImageSource as FileImageSource)?.File ?? "[" + tab.GetType().Name + "]", Tab: tab))
                     .Select(t => Number(t.Name, () => tabbed.CurrentPage = t.Tab) + " " + t.Name + (t.Tab == tabbed.CurrentPage ? " (current)" : ""))));
+            // The navigation bar's own view (a page's NavigationPage.TitleView), as the bar shows it.
+            if (NavigationPage.GetTitleView(top) is View titleView) Walk(titleView);
             var tools = chain.SelectMany(p => p.ToolbarItems).Select(item => (Item: item, Name: !string.IsNullOrEmpty(item.Text) ? item.Text : (item.IconImageSource as FileImageSource)?.File ?? "icon")).ToList();
             if (tools.Count > 0)
                 Line("toolbar: " + string.Join(" | ", tools.Select(tool => tool.Item.IsEnabled
@@ -98,7 +100,9 @@ namespace Phone
             if (element is View view && !(element is Label || element is Button || element is ImageButton))
             {
                 var tap = TapOf(view);
-                if (tap != null && !IsImage(view)) { Row("", tap, Children(view)); return; }
+                // A tappable container that holds a list (a chat page's message area) is drawn as a
+                // container, so that the list's rows are drawn.
+                if (tap != null && !IsImage(view) && !view.Descendants().Any(d => d is ListView || d is ItemsView)) { Row("", tap, Children(view)); return; }
                 if (IsTemplatedList(view)) { TemplatedRows(view); return; }
             }
             var token = Token(element);
@@ -245,8 +249,17 @@ namespace Phone
             if (controller.FooterElement != null) Walk(controller.FooterElement);
         }
 
+        // Rows already drawn: a list tells its page of a row's appearance once, as a list on a phone
+        // does when the row scrolls into view.
+        static readonly ConditionalWeakTable<Cell, object> appeared = new ConditionalWeakTable<Cell, object>();
+
         void CellRow(Cell cell, Action tap, object selected)
         {
+            if (!appeared.TryGetValue(cell, out _) && cell.Parent is ListView list)
+            {
+                appeared.Add(cell, null);
+                ((IListViewController)list).SendCellAppearing(cell);
+            }
             var actions = cell.ContextActions.Select(item => Number(item.Text, () => ((IMenuItemController)item).Activate()) + " ⋮" + item.Text).ToList();
             if (selected != null && Equals(selected, cell.BindingContext)) actions.Add("(selected)");
             if (cell is ViewCell viewCell)
