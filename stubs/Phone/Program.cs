@@ -1,6 +1,7 @@
 // Phone stand-in: the entry point, as the phone's launcher starting MainActivity. Reads touches, one a line,
 // from standard input and prints each command and the screen after it (see README "Start").
 using System;
+using System.Globalization;
 using System.IO;
 using Xamarin.Forms;
 
@@ -11,11 +12,13 @@ namespace Phone
         public static int Main(string[] args) => Run(NewApp, Console.In, Console.Out);
 
         /// <summary>
-        /// MainActivity's part: the caches' database path in the app's folder, the platform's media
+        /// MainActivity's part: the phone's culture, the caches' database path in the app's folder, the platform's media
         /// picker in the app's container (the chat view models take it), then LoadApplication(new App()).
         /// </summary>
         public static Application NewApp()
         {
+            // The phone's language and region: a district office's phone is set to Vietnamese.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("vi-VN");
             JalleVia.App.sqlitepath = Phone.Device.Storage.PathOf("jallevia.db3");
             JalleVia.ServiceLocator.Instance.Register<JalleVia.Interfaces.IMultiMediaPickerService, MediaPicker>();
             return new JalleVia.App();

@@ -473,7 +473,7 @@ namespace JalleVia
                         #region Chat
                         // Each open chat page gets the message on its own channel; only when none
                         // of them is open is the unread badge refreshed and a snackbar shown.
-                        if (_currentPageName.Trim() == "ChatingPrivated")
+                        if (_currentPageName.Trim() == "ChatingPrivatedView")
                             MessagingCenter.Send<objdata>(item, "sendMessage");
                         else if (_currentPageName.Trim() == "ChatNhomCaNhan")
                         {
