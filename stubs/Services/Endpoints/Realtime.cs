@@ -2,7 +2,8 @@
 // as the Microsoft.AspNet.SignalR.Client 2.x package speaks it, without WebSockets (server-sent
 // events or long polling): negotiate, connect, reconnect, start, send, poll, ping, abort. A hub
 // call ({H, M, A, I}) that one client sends is relayed, with the same hub, method and arguments, to
-// every other connected client of that hub, and kept in "realtime".
+// every other connected client of that hub, and kept in "realtime"; the chat hub's RealTimeToServer
+// reaches the others as ReLoadData.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -178,6 +179,10 @@ namespace Services.Endpoints
             catch (JsonException) { return Response.Text("Invalid hub call", 400); }
             var hub = Store.Text(call["H"]);
             var message = new JObject { ["H"] = hub, ["M"] = call["M"], ["A"] = call["A"] ?? new JArray() };
+            // The chat hub's own method: a screen's RealTimeToServer(DataRealtime) reaches the others
+            // as ReLoadData(kind, group, user), which the app's SignalRClient listens for.
+            if (string.Equals(Store.Text(call["M"]), "RealTimeToServer", StringComparison.OrdinalIgnoreCase) && message["A"].FirstOrDefault() is JObject data)
+                message = new JObject { ["H"] = hub, ["M"] = "ReLoadData", ["A"] = new JArray(data["loai"], data["groupId"], data["userId"]) };
             var targets = _connections.Values.Where(o => o != c && o.Alive && (hub == null || o.Hubs.Contains(hub))).ToList();
             foreach (var o in targets)
             {
