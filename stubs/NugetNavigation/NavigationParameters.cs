@@ -17,7 +17,7 @@ namespace NugetNavigation
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        // A key that wasn't handed on reads as null: callers read optional keys as `parameters[key] as string` or test them for null.
+        /// <summary>The value under the key; null when there is none (the app reads absent keys as null).</summary>
         public object this[string key] => values.TryGetValue(key, out var value) ? value : null;
 
         public bool ContainsKey(string key) => values.ContainsKey(key);

@@ -125,7 +125,8 @@ namespace JalleVia.Models.Main
         public bool IsSelected { get => _isSelected; set => SetProperty(ref _isSelected, value); }
         private bool _isVisible;
         public bool isVisible { get => _isVisible; set => SetProperty(ref _isVisible, value); }
-        public string NameSort { get; set; }
+        /// <summary>The directory lists group contacts under the first letter of their name.</summary>
+        public string NameSort => string.IsNullOrEmpty(FullName) ? "" : FullName.Substring(0, 1).ToUpper();
         public long PhongBanId { get; set; }
         public string Sdt { get; set; }
         public string SoDienThoai { get; set; }
@@ -217,11 +218,13 @@ namespace JalleVia.Models.Main
 
     public class LichCongTac_Service : ObservableProperty
     {
+        public string diadiem { get; set; }
         public string giohop { get; set; }
         public string ngayhop { get; set; }
         private string _ngayhopStr;
         public string ngayhopStr { get => _ngayhopStr; set => SetProperty(ref _ngayhopStr, value); }
         public string noidung { get; set; }
+        public string nguoichutri { get; set; }
         private string _textXemThem;
         public string TextXemThem { get => _textXemThem; set => SetProperty(ref _textXemThem, value); }
         public string thanhphanthamdu { get; set; }
@@ -449,11 +452,13 @@ namespace JalleVia.Models.Main
         public int ConhanBB { get; set; }
         public long LoaiViPhamID { get; set; }
         public int QuaHanBB { get; set; }
+        public string TenLoaiViPham { get; set; }
     }
 
     public class ThongKeVPTT_DonVi
     {
         public int ConHan { get; set; }
+        public string FullName { get; set; }
         public int QuaHan { get; set; }
         public string UserName { get; set; }
     }
@@ -465,6 +470,7 @@ namespace JalleVia.Models.Main
         public long LoaiViPhamId { get; set; }
         public long QuaHanBb { get; set; }
         public long QuaHanQd { get; set; }
+        public string TenLoaiViPham { get; set; }
     }
 
     public class ThongKeVPTT_TongHop
@@ -480,6 +486,7 @@ namespace JalleVia.Models.Main
         public long LoaiViPhamID { get; set; }
         public long QuaHanBB { get; set; }
         public long QuaHanQD { get; set; }
+        public string TenLoaiViPham { get; set; }
     }
 
     public class VP_DM_LinhVuc
