@@ -61,20 +61,27 @@ namespace JalleVia.Tests
                 Assert.Contains("[Giám sát theo đơn vị]", screen);
                 Assert.Contains("UBND Phường 3", screen);
             }
-            if (store.Find("users", "UserName", "canbophuong3") == null)
-                store.Insert("users", new JObject
-                {
-                    ["UserID"] = 191, ["User_PortalID"] = 2191, ["UserName"] = "canbophuong3", ["FullName"] = "Lý Văn Ba", ["Phone"] = "0903000191",
-                    ["Code"] = "640213", ["ISFIRST"] = false, ["DonViID"] = 4, ["PhongBanID"] = 41, ["ChucVuID"] = 3, ["RoleName"] = "",
-                    ["RoleNameXayDung"] = "PX", ["TenChucVu"] = "Cán bộ xây dựng", ["UrlImage"] = "",
-                });
-            using (var phone = PhoneApp.Start())
+            // A ward officer of Phường 3 for this test only (the units' member counts stay the seed's).
+            store.Insert("users", new JObject
             {
-                var screen = Dashboard(phone, "canbophuong3", "640213");
-                Assert.Contains("Nhắc việc", screen);
-                Assert.DoesNotContain("Công trình chưa kiểm tra", screen);
-                Assert.Contains("[Đã cấp phép: 2]", screen);
-                Assert.DoesNotContain("UBND Phường 1", screen);
+                ["UserID"] = 191, ["User_PortalID"] = 2191, ["UserName"] = "canbophuong3", ["FullName"] = "Lý Văn Ba", ["Phone"] = "0903000191",
+                ["Code"] = "640213", ["ISFIRST"] = false, ["DonViID"] = 4, ["PhongBanID"] = 41, ["ChucVuID"] = 3, ["RoleName"] = "",
+                ["RoleNameXayDung"] = "PX", ["TenChucVu"] = "Cán bộ xây dựng", ["UrlImage"] = "",
+            });
+            try
+            {
+                using (var phone = PhoneApp.Start())
+                {
+                    var screen = Dashboard(phone, "canbophuong3", "640213");
+                    Assert.Contains("Nhắc việc", screen);
+                    Assert.DoesNotContain("Công trình chưa kiểm tra", screen);
+                    Assert.Contains("[Đã cấp phép: 2]", screen);
+                    Assert.DoesNotContain("UBND Phường 1", screen);
+                }
+            }
+            finally
+            {
+                store.Remove("users", u => (string)u["UserName"] == "canbophuong3");
             }
         }
 
