@@ -54,6 +54,9 @@ namespace JalleVia.Tests
                 Assert.Contains("open: tel:0903000103", phone.Do("tap ic_phone_primary.png"));
                 Assert.Contains("open: sms:0903000103", phone.Do("tap ic_sms_primary.png"));
                 Assert.Contains("open: mailto:duc.pm@district.example", phone.Do("tap ic_mail_primary.png"));
+                screen = phone.Do("tap ic_TraoDoi_primary.png");
+                Assert.Contains("[ChatingPrivatedView]", screen);
+                Assert.Contains("Phạm Minh Đức", screen);
                 Assert.Equal(0, phone.Crashes);
             }
         }
