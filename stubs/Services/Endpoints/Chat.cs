@@ -98,7 +98,8 @@ namespace Services.Endpoints
         {
             var userId = r["userID"];
             var messages = r.Store.All("messages");
-            return GroupsOf(r.Store, userId).Select(g =>
+            // A conversation is listed from its first message on: the list shows each one's last message and its time.
+            return GroupsOf(r.Store, userId).Where(g => messages.Any(m => Store.Same(m["groupId"], Text(g["groupId"])))).Select(g =>
             {
                 var own = messages.Where(m => Store.Same(m["groupId"], Text(g["groupId"]))).OrderBy(m => Store.Date(m["CreateDate"])).ToList();
                 var last = own.LastOrDefault();
