@@ -250,7 +250,10 @@ namespace Services.Endpoints
 
         /// <summary>Users signed in and not signed out.</summary>
         static IEnumerable<JObject> Online(Store store) =>
-            store.All("users").Where(u => store.Find("logins", "UserID", Text(u["UserID"])) != null);
+            store.All("users").Where(u => Latest(store, "logins", u) is DateTime t && !(Latest(store, "logouts", u) > t));
+
+        static DateTime? Latest(Store store, string collection, JObject user) =>
+            store.Where(collection, "UserID", Text(user["UserID"])).Select(x => Store.Date(x["Time"])).Max();
 
         /// <summary>A member as the chat screens list them (ListUser, DanhBaObject); idFlag is the group's creator.</summary>
         static JObject ListUser(Store store, JObject user, long creator) => new JObject

@@ -441,6 +441,8 @@ namespace Services.Endpoints
             rows = Store.Filter(rows, r, "MaLoaiViPham", "MaPhuong", "MaQuan");
             var phuong = r.Long("PhuongXaID") ?? 0;
             if (phuong > 0) rows = rows.Where(p => Store.Same(p["MaPhuong"], phuong));
+            var quan = r.Long("QuanHuyenID") ?? 0;
+            if (quan > 0) rows = rows.Where(p => Store.Same(r.Store.Find("qlxd_wards", "MaPhuongXa", Store.Text(p["MaPhuong"]))?["QuanHuyenID"], quan));
             DateTime? from = Site.Posted(r, "TuNgay"), to = Site.Posted(r, "DenNgay");
             if (from != null) rows = rows.Where(p => Store.Date(p["ThoiGianPhanAnh"]) >= from.Value.Date);
             if (to != null) rows = rows.Where(p => Store.Date(p["ThoiGianPhanAnh"]) < to.Value.Date.AddDays(1));

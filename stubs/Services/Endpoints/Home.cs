@@ -65,7 +65,7 @@ namespace Services.Endpoints
         {
             var now = DateTime.Now;
             var tasks = r.Store.All("tasks");
-            var mine = tasks.Where(t => Store.Same(t["NguoiThucHienID"], r["userID"])).ToList();
+            var mine = tasks.Where(t => Tasks.DoneBy(t, r["userID"], r["donviID"])).ToList();
             var given = tasks.Where(t => Store.Same(t["NguoiGiaoID"], r["userID"])).ToList();
             int Count(List<JObject> list, string state) => list.Count(t => Store.State(t, "HanXuLy", "NgayHoanThanh", now) == state);
             var dueSoon = mine.Count(t => Store.State(t, "HanXuLy", "NgayHoanThanh", now) == "open" && Store.Date(t["HanXuLy"]) < now.Date.AddDays(3));

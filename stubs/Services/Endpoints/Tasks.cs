@@ -53,7 +53,7 @@ namespace Services.Endpoints
             }
         }
 
-        static bool DoneBy(JObject task, string userID, string donviID) =>
+        internal static bool DoneBy(JObject task, string userID, string donviID) =>
             Store.Same(task["NguoiThucHienID"], userID)
             || ((Store.Number(task["NguoiThucHienID"]) ?? 0) == 0 && !string.IsNullOrEmpty(donviID) && Store.Same(task["DonViThucHienID"], donviID));
 

@@ -40,7 +40,8 @@ namespace Services.Endpoints
             r.Post(Api + "TinhHanXuLy", Deadlines);
             r.Post(Api + "ViPhamDetail", x => Find(x) is JObject v ? new[] { Row(x, v) } : new JObject[0]);
             r.Post(Api + "ViPhamQuanTam", Follow);
-            r.Post(Api + "ViPhamQuanTamTraCuu", x => List(x, Filter(x, Reports(x.Store).Where(v => Has(v["NguoiQuanTam"], x["UserID"])), null, null)));
+            r.Post(Api + "ViPhamQuanTamTraCuu", x => List(x, Filter(x, Reports(x.Store).Where(v => Has(v["NguoiQuanTam"], x["UserID"])), null, null)
+                .Where(v => string.IsNullOrEmpty(x["LoaiVP"]) || In(v["LoaiViPhamID"], x["LoaiVP"]))));
             r.Post(Api + "TinRac", x => Dossiers.IsDossier(x) ? Dossiers.SendToSpam(x) : SendToSpam(x));
             r.Get(Api + "XoaViPham/{id}", x => x.Store.Remove("violations", v => Same(v["ViPhamID"], x["id"])));
             r.Post(Api + "getSoBienBan", NewRecordNumber);
