@@ -26,15 +26,6 @@ namespace FFImageLoading.Forms
         public ImageSource ErrorPlaceholder { get => (ImageSource)GetValue(ErrorPlaceholderProperty); set => SetValue(ErrorPlaceholderProperty, value); }
         public List<ITransformation> Transformations { get => (List<ITransformation>)GetValue(TransformationsProperty); set => SetValue(TransformationsProperty, value); }
     }
-
-    /// <summary>Turns a file name or an absolute URL into an ImageSource.</summary>
-    public class ImageSourceConverter : TypeConverter
-    {
-        public override object ConvertFromInvariantString(string value)
-        {
-            return new Xamarin.Forms.ImageSourceConverter().ConvertFromInvariantString(value);
-        }
-    }
 }
 
 namespace FFImageLoading.Cache

@@ -24,12 +24,6 @@ namespace MediaManager
         public event EventHandler<StateChangedEventArgs> StateChanged;
         public event EventHandler<MediaItemEventArgs> MediaItemFinished;
 
-        public Task Play(string uri)
-        {
-            Source = uri;
-            return Play();
-        }
-
         /// <summary>Plays <see cref="Source"/> from its start; with none, nothing plays.</summary>
         public Task Play()
         {
@@ -37,7 +31,7 @@ namespace MediaManager
                 return Task.CompletedTask;
             Screen.Notice("media", Source);
             SetState(MediaPlayerState.Playing);
-            MediaItemFinished?.Invoke(this, new MediaItemEventArgs(Source));
+            MediaItemFinished?.Invoke(this, new MediaItemEventArgs());
             SetState(MediaPlayerState.Stopped);
             return Task.CompletedTask;
         }
@@ -71,9 +65,5 @@ namespace MediaManager.Playback
 
 namespace MediaManager.Media
 {
-    public class MediaItemEventArgs : EventArgs
-    {
-        public MediaItemEventArgs(string mediaUri) => MediaUri = mediaUri;
-        public string MediaUri { get; }
-    }
+    public class MediaItemEventArgs : EventArgs { }
 }

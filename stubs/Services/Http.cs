@@ -80,7 +80,7 @@ namespace Services
             }
         }
 
-        /// <summary>The user the bearer token was issued to, or null.</summary>
+        /// <summary>The user the bearer token was issued to, or null (also once the token has expired).</summary>
         public JObject User
         {
             get
@@ -88,7 +88,7 @@ namespace Services
                 var token = Bearer;
                 if (string.IsNullOrEmpty(token) || Store == null) return null;
                 var t = Store.Find("tokens", "access_token", token);
-                return t == null ? null : Store.Find("users", "UserID", (string)t["client_id"]);
+                return t == null || !(Store.Date(t["expires"]) > DateTime.Now) ? null : Store.Find("users", "UserID", (string)t["client_id"]);
             }
         }
 

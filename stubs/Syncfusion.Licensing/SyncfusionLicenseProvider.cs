@@ -1,11 +1,9 @@
-// Stand-in for Syncfusion.Licensing: a licence check. It keeps the key it is given; no key is made here and
-// nothing validates one, so the app stays unlicensed and the controls run as they do unlicensed.
+// Stand-in for Syncfusion.Licensing: a licence check. The key it is given is neither kept nor checked; no key
+// is made here and nothing validates one, so the app stays unlicensed and the controls run as they do unlicensed.
 namespace Syncfusion.Licensing
 {
     public static class SyncfusionLicenseProvider
     {
-        internal static string RegisteredKey { get; private set; }
-
-        public static void RegisterLicense(string licenseKey) => RegisteredKey = licenseKey;
+        public static void RegisterLicense(string licenseKey) { }
     }
 }

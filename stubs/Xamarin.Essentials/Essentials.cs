@@ -99,27 +99,4 @@ namespace Xamarin.Essentials
         /// <summary>The version of the program that runs the app (the phone stand-in), as an installed app reports its own.</summary>
         public static string CurrentVersion => (Assembly.GetEntryAssembly() ?? typeof(VersionTracking).Assembly).GetName().Version.ToString();
     }
-
-    public static class MainThread
-    {
-        public static void BeginInvokeOnMainThread(Action action) => Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
-    }
-
-    public readonly struct DisplayInfo
-    {
-        public DisplayInfo(double width, double height)
-        {
-            Width = width;
-            Height = height;
-        }
-
-        public double Width { get; }
-        public double Height { get; }
-    }
-
-    public static class DeviceDisplay
-    {
-        /// <summary>The phone stand-in's screen in pixels (a 1080 x 1920 phone held upright).</summary>
-        public static DisplayInfo MainDisplayInfo => new DisplayInfo(1080, 1920);
-    }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Xamarin.Forms.Maps: a Map view that holds its pins and the region it was moved
-// to, and pins that raise MarkerClicked when the phone stand-in taps them. No map is drawn.
+// Stand-in for Xamarin.Forms.Maps: a Map view that holds its pins, and pins that raise
+// MarkerClicked when the phone stand-in taps them. No map is drawn, so moving it changes nothing.
 using System;
 using System.Collections.ObjectModel;
 
@@ -19,16 +19,7 @@ namespace Xamarin.Forms.Maps
 
     public class MapSpan
     {
-        public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
-        {
-            Center = center;
-            LatitudeDegrees = latitudeDegrees;
-            LongitudeDegrees = longitudeDegrees;
-        }
-
-        public Position Center { get; }
-        public double LatitudeDegrees { get; }
-        public double LongitudeDegrees { get; }
+        public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees) { }
     }
 
     public enum PinType { Place }
@@ -60,11 +51,6 @@ namespace Xamarin.Forms.Maps
     {
         public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
 
-        public MapSpan VisibleRegion { get; private set; }
-
-        public void MoveToRegion(MapSpan mapSpan)
-        {
-            VisibleRegion = mapSpan;
-        }
+        public void MoveToRegion(MapSpan mapSpan) { }
     }
 }

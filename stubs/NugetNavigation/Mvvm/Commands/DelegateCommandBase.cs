@@ -12,7 +12,5 @@ namespace NugetNavigation.Mvvm.Commands
         public abstract bool CanExecute(object parameter);
 
         public abstract void Execute(object parameter);
-
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 }
