@@ -1,4 +1,3 @@
-using System.Linq;
 using Newtonsoft.Json.Linq;
 using Services;
 using Xunit;
@@ -34,13 +33,12 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                var logins = store.Where("logins", "UserID", 101).Count;
                 phone.Do("type Tên đăng nhập = lanhdao");
                 Assert.Contains("[Login_CodeKichHoatView]", phone.Do("tap Đăng nhập"));
                 phone.Do("type Mã xác thực = 482913");
                 phone.Do("tap Gửi");
                 Assert.Contains("tabs: #1 Trang chủ (current)", phone.WaitFor("[Dashboard_MainView]"));
-                Assert.Equal(logins + 1, store.Where("logins", "UserID", 101).Count);
+                Assert.Single(store.Where("logins", "UserID", 101));
                 Assert.Contains(store.All("tokens"), t => (string)t["client_id"] == "101");
                 Assert.Equal(0, phone.Crashes);
             }
@@ -57,26 +55,19 @@ namespace JalleVia.Tests
                 Code = "918273", ISFIRST = true, DonViID = 3, PhongBanID = 31, ChucVuID = 3, TenChucVu = "Cán bộ", RoleName = "", RoleBlock = "",
                 RoleNameXayDung = "PX", UrlImage = "", Address = ""
             }));
-            try
+            using (var phone = PhoneApp.Start())
             {
-                using (var phone = PhoneApp.Start())
-                {
-                    phone.Do("type Tên đăng nhập = moivao");
-                    Assert.Contains("[Login_EmailPhoneView]", phone.Do("tap Đăng nhập"));
-                    phone.Do("type Email = moi.dv@district.example");
-                    phone.Do("type Số điện thoại = 0903000190");
-                    Assert.Contains("[Login_CodeKichHoatView]", phone.Do("tap Gửi"));
-                    Assert.Contains(store.Where("sms", "Phone", "0903000190"), s => ((string)s["Text"]).EndsWith("918273"));
-                    phone.Do("type Mã xác thực = 918273");
-                    phone.Do("tap Gửi");
-                    phone.WaitFor("[Dashboard_MainView]");
-                    Assert.False((bool)store.Find("users", "UserName", "moivao")["ISFIRST"]);
-                    Assert.Equal(0, phone.Crashes);
-                }
-            }
-            finally
-            {
-                store.Remove("users", u => (string)u["UserName"] == "moivao");
+                phone.Do("type Tên đăng nhập = moivao");
+                Assert.Contains("[Login_EmailPhoneView]", phone.Do("tap Đăng nhập"));
+                phone.Do("type Email = moi.dv@district.example");
+                phone.Do("type Số điện thoại = 0903000190");
+                Assert.Contains("[Login_CodeKichHoatView]", phone.Do("tap Gửi"));
+                Assert.Contains(store.Where("sms", "Phone", "0903000190"), s => ((string)s["Text"]).EndsWith("918273"));
+                phone.Do("type Mã xác thực = 918273");
+                phone.Do("tap Gửi");
+                phone.WaitFor("[Dashboard_MainView]");
+                Assert.False((bool)store.Find("users", "UserName", "moivao")["ISFIRST"]);
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
