@@ -1,3 +1,8 @@
+// ShareXayDung.Models holds these classes too: the files that import both namespaces use its copies.
+global using ListToken = ShareXayDung.Models.ListToken;
+global using ResultInsertMessage = ShareXayDung.Models.ResultInsertMessage;
+global using resultDanhSachNhom = ShareXayDung.Models.resultDanhSachNhom;
+global using resultGroupInfo = ShareXayDung.Models.resultGroupInfo;
 using FileManager.Plugin.Abstractions;
 using System;
 using System.Runtime.Serialization;
@@ -206,6 +211,69 @@ namespace JalleVia.Models.Chats
         public bool isExists { get; set; } = true;
 
     }
+    public class ListToken
+    {
+        [DataMember]
+        public long groupId { get; set; }
+        [DataMember]
+        public string ListUserName { get; set; }
+        [DataMember]
+        public string Token { get; set; }
+    }
+    public class ResultInsertMessage
+    {
+        [DataMember]
+        public long MessageID { get; set; }
+        [DataMember]
+        public long senderId { get; set; }
+        [DataMember]
+        public string receiverId { get; set; }
+        [DataMember]
+        public string message { get; set; }
+    }
+    public class resultDanhSachNhom
+    {
+        [DataMember]
+        public long groupId { get; set; }
+        [DataMember]
+        public string groupName { get; set; }
+        [DataMember]
+        public string groupCode { get; set; }
+        public bool isCreate { get; set; }
+        [DataMember]
+        public long ID { get; set; }
+        [DataMember]
+        public string counter { get; set; }
+        [DataMember]
+        public long CreatedUserID { get; set; }
+    }
+    public class resultCountOnLine
+    {
+        [DataMember]
+        public int Total { get; set; }
+        [DataMember]
+        public string UserOnLine { get; set; }
+    }
+    public class resultGroupInfo
+    {
+        [DataMember]
+        public long ThongBao { get; set; }
+        [DataMember]
+        public bool IsDelete { get; set; }
+        [DataMember]
+        public int Exixts { get; set; }
+        [DataMember]
+        public int SoLuong { get; set; }
+        [DataMember]
+        public string ListUserID { get; set; }
+    }
+    public class resultListToken
+    {
+        [DataMember]
+        public string Token { get; set; }
+        [DataMember]
+        public long UserID { get; set; }
+    }
     /// <summary>
     /// Only IsSelected notifies, so toggling selection refreshes the list while the other fields
     /// stay as loaded.
@@ -241,5 +309,12 @@ namespace JalleVia.Models.Chats
         public int intThanhVien { get; set; }
         private bool _isSelected;
         public bool IsSelected { get => _isSelected; set => SetProperty(ref _isSelected, value); }
+    }
+    public class MappingOption
+    {
+        public string messageID { get; set; }
+        public string message { get; set; }
+        public string sendID { get; set; }
+        public string Name { get; set; }
     }
 }
