@@ -489,11 +489,12 @@ namespace JalleVia.ViewModels.Chats
                 IsBusy = false;
             });
 
-        /// <summary>Opens a file attached to the record in the media viewer; an Alfresco file opens the same way.</summary>
+        /// <summary>Opens a file attached to the record in the media viewer.</summary>
         private Task OnNavigationFileViewer(string url) => NavigationService.NavigateToAsync<Modal_ViewMediaViewModel>(
             new NavigationParameters { { "ImgURL", new List<string> { url } }, { "Pos", 0 } });
 
-        private Task OnNavigationFileViewerAlfresco(string url) => OnNavigationFileViewer(url);
+        /// <summary>An Alfresco file of a construction record opens as the construction pages open it.</summary>
+        private Task OnNavigationFileViewerAlfresco(string url) => new QLXayDungModule.MainViewModelBase(NavigationService).OnNavigationFileViewerAlfresco(url);
 
         public Command ClickCloseModalCopy => new Command(() =>
         {
@@ -1564,7 +1565,7 @@ namespace JalleVia.ViewModels.Chats
                 IsGroup = true
             });
             GoBottom?.Execute(CurrencyList.LastOrDefault());
-            string filename_result = await App._connectAPI.UploadFile(path, "ChatImg_", false);
+            string filename_result = await App._connectAPI.UploadFile(path, "ChatImg_");
             if (!string.IsNullOrEmpty(filename_result))
             {
                 // The server returns a path starting with '~'; it is removed so the web prefix can
