@@ -43,9 +43,6 @@ namespace JalleVia.HttpConnect
         public string Url_HaiLong = "https://danhgiahailong.city.example";
         public string UserName_HaiLong = "demo_unit";
         public string UserName_DatDai = "vpdk.demo_unit";
-        /// <summary>Whether the main tabs offer the schedule and the search (Views/Menu/MainTabbedPageView).</summary>
-        public bool IsLichCongTac = true;
-        public bool IsTimKiem = true;
         private string Url_VanBan = "https://portal.district.example/vi-dashboard-api-1.0";
         private string tuNgay = DateTime.Now.Year + "-01-01";
         private string denNgay = DateTime.Now.ToString("yyyy-MM-dd");

@@ -9,9 +9,8 @@ using Xamarin.Forms.Xaml;
 namespace JalleVia.Views.Menu
 {
     /// <summary>
-    /// The main tabs (MainTabbedPageViewModel): home, directory and chat history, then the schedule
-    /// and the search where ConnectServices offers them. The tabs' view models come from the
-    /// navigation service.
+    /// The main tabs (MainTabbedPageViewModel): home, directory, chat history, the schedule and the
+    /// search. The tabs' view models come from the navigation service.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainTabbedPageView : TabbedPage
@@ -23,8 +22,8 @@ namespace JalleVia.Views.Menu
             Children.Add(new Dashboard_MainView());
             Children.Add(new DanhBaView());
             Children.Add(new ChatLichSu());
-            if (App._connectAPI.IsLichCongTac) Children.Add(new LichCongTac());
-            if (App._connectAPI.IsTimKiem) Children.Add(new TimKiemView());
+            Children.Add(new LichCongTac());
+            Children.Add(new TimKiemView());
             MessagingCenter.Subscribe<string>(this, "SetHome", (sender) => CurrentPage = Children[0]);
             Title = CurrentPage?.Title;
             CurrentPageChanged += (sender, e) => Title = CurrentPage?.Title;
