@@ -64,7 +64,7 @@ namespace JalleVia.ViewModels.DanhBa
         /// </summary>
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)
         {
-            if (navigationType == NavigationType.Back && _datanotgroup != null)
+            if (navigationType == NavigationType.Back)
             {
                 DanhbaGrouped = new ObservableCollection<Grouping<string, DanhBaObject>>();
 
