@@ -5,6 +5,7 @@ using Xamarin.Forms.Xaml;
 
 namespace QLXayDungModule.CommonsView
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ItemGiayPhepXD : ContentView
     {
         /// <summary>
@@ -104,5 +105,16 @@ BindableProperty.Create("DienTich", typeof(string), typeof(ItemGiayPhepXD), prop
 
         public static BindableProperty XemFileBanVeCommandProperty =
 BindableProperty.Create("XemFileBanVeCommand", typeof(Command), typeof(ItemGiayPhepXD), defaultBindingMode: BindingMode.TwoWay);
+
+
+        /// <summary>
+        /// Card for one building permit; its values are supplied through the bindable properties.
+        /// </summary>
+        public ItemGiayPhepXD()
+        {
+            // Builds the visual tree declared in XAML; elements named there are null until this
+            // call returns.
+            InitializeComponent();
+        }
     }
 }
