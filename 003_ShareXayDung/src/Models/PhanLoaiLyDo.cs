@@ -7,7 +7,7 @@ namespace ShareXayDung.Models
     {
         ThamDinhCongTrinh = 0,
         XacNhanKhoiCong = 1,
-        THAMDINH = ThamDinhCongTrinh,
-        LanhDaoDuyet = 2
+        LanhDaoDuyet = 2,
+        THAMDINH = 3
     }
 }

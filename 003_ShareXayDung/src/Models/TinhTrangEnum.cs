@@ -9,7 +9,7 @@ namespace ShareXayDung.Models
         Huy = 1,
         ThamDinh = 2,
         Duyet = 3,
-        BO_SUNG = BoSung,
-        TLD = 4
+        TLD = 4,
+        BO_SUNG = 5
     }
 }
