@@ -1,34 +1,19 @@
-using QLXayDungModule.Models;
+using JalleVia.ViewModels.Modal;
 using Xamarin.Forms;
 
 namespace QLXayDungModule.Medias.DataTemplates
 {
     /// <summary>
-    /// Picks the slide for one file of the media viewer by its kind: an image, a video, any other
-    /// file, or the empty slide when there is no file.
+    /// The module's slide picker (ContentPages/PopupPages/Media) with the empty slide for an entry
+    /// that holds no file.
     /// </summary>
-    public class MediaViewTemplate : DataTemplateSelector
+    public class MediaViewTemplate : QLXayDungModule.ContentPages.PopupPages.Media.DataTemplates.MediaViewTemplate
     {
-        public DataTemplate ImageViewTemplate { get; set; }
-        public DataTemplate VideoViewTemplate { get; set; }
-        public DataTemplate FileViewTemplate { get; set; }
         public DataTemplate EmptyViewTemplate { get; set; }
 
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
-            if (!(item is MediaModel file) || string.IsNullOrEmpty(file.ImageURL))
-            {
-                return EmptyViewTemplate;
-            }
-            switch (file.LoaiFile)
-            {
-                case LoaiTapTin.Image:
-                    return ImageViewTemplate;
-                case LoaiTapTin.Video:
-                    return VideoViewTemplate;
-                default:
-                    return FileViewTemplate;
-            }
+            return string.IsNullOrEmpty((item as ArrayImage)?.ImageURL) ? EmptyViewTemplate : base.OnSelectTemplate(item, container);
         }
     }
 }
