@@ -1,33 +1,7 @@
-using System;
-using System.Globalization;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-
 namespace JalleVia.Converters
 {
     /// <summary>
-    /// True when the row's field holds data: a string that is not empty or blank, or any other non-
-    /// null value.
+    /// CheckNullConverter under the name the hot-news list and the older search screen use.
     /// </summary>
-    public class CheckRowDataConverter : IValueConverter, IMarkupExtension
-    {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            if (value is string text)
-            {
-                return !string.IsNullOrWhiteSpace(text);
-            }
-            return value != null;
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            throw new NotSupportedException();
-        }
-
-        public object ProvideValue(IServiceProvider serviceProvider)
-        {
-            return this;
-        }
-    }
+    public class CheckRowDataConverter : CheckNullConverter { }
 }
