@@ -262,7 +262,7 @@ namespace JalleVia.Extensions
         /// A null or unlisted status falls through to red. Each key must exist in the application
         /// resources as a Color, or the lookup or the cast throws.
         /// </summary>
-        private static Color TinhTrangColor(long? tinhTrangID)
+        internal static Color TinhTrangColor(long? tinhTrangID)
         {
             if (tinhTrangID == 1 || 
                 tinhTrangID == 6 ||
