@@ -202,6 +202,14 @@ namespace QLXayDungModule.ConfigSettings
             common.ToastScroll(message, time, viTri, styleToast, "#00C853");
         }
 
+        /// <summary>
+        /// A toast for the usual two seconds at the usual place (3), as most callers give it.
+        /// </summary>
+        public void Toast(string message, StyleMessageToast style = StyleMessageToast.DEFAULT)
+        {
+            Toast(message, 2000, 3, style);
+        }
+
 
         public async Task<string> ActionSheet(string title, string cancelText, string detrustion, string[] buttons)
         {

@@ -12,6 +12,7 @@ namespace QLXayDungModule.ConfigSettings
         void HideLoading();
         void Alert(string title, string message, string cancelText);
         void Toast(string message, int time, int viTri, StyleMessageToast style);
+        void Toast(string message, StyleMessageToast style = StyleMessageToast.DEFAULT);
         /// <summary>
         /// Returns the text of the chosen button.
         /// </summary>

@@ -81,7 +81,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                 // nothing is sent.
                 if (!NgayKhoiCong.HasValue && !NgayHoanThanh.HasValue)
                 {
-                    configUserDialog.Toast("Chưa chọn ngày", 2000, 3, StyleMessageToast.WARNING);
+                    configUserDialog.Toast("Chưa chọn ngày", StyleMessageToast.WARNING);
                     return;
                 }
                 try
@@ -138,14 +138,14 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
             // A null result from the service counts as a failed save.
             if (result != null && result == true)
             {
-                configUserDialog.Toast("Lưu thành công", 2000, 3, StyleMessageToast.SUCCESS);
+                configUserDialog.Toast("Lưu thành công", StyleMessageToast.SUCCESS);
                 INavigationParameters parameters = new NavigationParameters();
                 // The previous page reads this key to reload its list with the new dates.
                 parameters.Add("Refresh_Page", true);
                 await NavigationService.NavigateBackAsync(parameters);
             }
             else
-                configUserDialog.Toast("Lưu không thành công", 2000, 3, StyleMessageToast.FAIL);
+                configUserDialog.Toast("Lưu không thành công", StyleMessageToast.FAIL);
         }
         #endregion Command
     }

@@ -128,7 +128,7 @@ namespace QLXayDungModule.ContentPages.Medias
                             }
                             else
                             {
-                                configUserDialog.Toast("Tải không thành công", 2000, 3, StyleMessageToast.FAIL);
+                                configUserDialog.Toast("Tải không thành công");
                                 return;
                             }
                         }

@@ -324,7 +324,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
                         }
                         else
                         {
-                            configUserDialog.Toast("Gửi không thành công.", 2000, 1, ConfigSettings.StyleMessageToast.WARNING);
+                            configUserDialog.Toast("Gửi không thành công.", ConfigSettings.StyleMessageToast.WARNING);
                         }
                     }
 
