@@ -1,11 +1,7 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using QLXayDungModule.ViewModels;
 using QLXayDungModule.Utils;
-using Xamarin.Essentials;
-using ShareUIXayDung.Utils;
-using ShareUIXayDung.Services;
 namespace QLXayDungModule.CommonsView{
     public partial class ItemGiayPhepXD : ContentView
     {
