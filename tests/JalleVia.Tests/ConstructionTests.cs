@@ -161,7 +161,7 @@ namespace JalleVia.Tests
             {
                 Open(phone, 2);
                 var screen = Handle(phone, "201 Phan Văn Trị", 0);
-                Assert.Contains("[LapBienBan]", screen);
+                Assert.Contains("[LapBienBanView]", screen);
                 phone.Do("type Số biên bản = 41");
                 phone.Do("type Kí hiệu = BB-XD");
                 phone.Do("type Nội dung biên bản = Xây vượt tầng");

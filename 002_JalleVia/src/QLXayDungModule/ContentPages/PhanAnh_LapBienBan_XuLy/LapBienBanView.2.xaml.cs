@@ -1,5 +1,5 @@
+using JalleVia;
 using QLXayDungModule.Controls;
-using QLXayDungModule.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -8,7 +8,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LapBienBanView : ContentPage
     {
-        DataTemplate LoadDataTemplate()
+        DataTemplate LoadThuaDatTemplate()
         {
             // The factory runs once per row, so every row gets its own controls bound to that
             // row's parcel.

@@ -5,6 +5,13 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
 
     public partial class LapBienBanView : ContentPage
     {
+        public LapBienBanView()
+        {
+            InitializeComponent();
+            BindableLayout.SetItemTemplate(thuadatview, LoadThuaDatTemplate());
+            BindableLayout.SetItemTemplate(listmedia, LoadDataTemplate());
+        }
+
         private DataTemplate LoadDataTemplate()
         {
             return new DataTemplate(() =>
