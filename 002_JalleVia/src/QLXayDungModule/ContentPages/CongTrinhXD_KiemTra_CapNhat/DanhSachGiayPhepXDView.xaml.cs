@@ -14,6 +14,12 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
         public DanhSachGiayPhepXDView()
         {
             InitializeComponent();
+            kiemtrakhongphep.ItemTemplate = new DataTemplate(new nr { parentValues = new object[] { this } }.LoadDataTemplate);
+        }
+
+        private sealed partial class nr
+        {
+            internal object[] parentValues;
         }
 
         void ShowSearch_Clicked(object sender, System.EventArgs e)

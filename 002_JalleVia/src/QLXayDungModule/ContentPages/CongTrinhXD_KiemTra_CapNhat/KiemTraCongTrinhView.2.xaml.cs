@@ -1,8 +1,3 @@
-using Autofac;
-using Newtonsoft.Json;
-using QLXayDungModule.CommonsView;
-using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
