@@ -1,17 +1,9 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using QLXayDungModule.ViewModels;
 using QLXayDungModule.Utils;
-using ShareXayDung.Services;
-using NugetNavigation;
-using QLXayDungModule;
-using QLXayDungModule.Models;
-using ShareXayDung;
 using QLXayDungModule.CommonsView;
 
 namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DanhSachTraCuuView : ContentPage
     {
         /// <summary>

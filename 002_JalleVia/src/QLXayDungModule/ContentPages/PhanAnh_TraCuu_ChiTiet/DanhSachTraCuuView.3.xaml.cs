@@ -1,17 +1,10 @@
 using QLXayDungModule.Controls;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DanhSachTraCuuView : ContentPage
 	{
-        public DanhSachTraCuuView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Each chip shows TenTinhTrang and, while IsSelected is true, turns green with a white
         /// border and white text.

@@ -13,6 +13,8 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
         public DanhSachTraCuuView()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(tinhTrangs, CreateTinhTrangItemTemplate());
+            phananhs.ItemTemplate = CreatePhanAnhItemTemplate();
         }
 
         /// <summary>The report whose handling buttons are shown.</summary>
