@@ -10,6 +10,9 @@ namespace JalleVia.Views.Dashboard
         public Dashboard_MainView()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(listIso, new DataTemplate(LoadIsoItemTemplate));
+            BindableLayout.SetItemTemplate(listChiTieu, new DataTemplate(LoadDataTemplate));
+            BindableLayout.SetItemTemplate(csel_nhacviec, CreateReminderItemTemplate());
 
 
 

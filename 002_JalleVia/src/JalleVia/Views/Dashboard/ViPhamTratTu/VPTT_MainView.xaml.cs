@@ -1,5 +1,6 @@
 using JalleVia.Converters;
 using JalleVia.Extensions;
+using JalleVia.Helper;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
@@ -15,6 +16,17 @@ namespace JalleVia.Views.Dashboard.ViPhamTratTu
         public VPTT_MainView()
         {
             InitializeComponent();
+            // Runs after the layout is built, so when chart permission is "N" the page is already
+            // complete but is popped back to the navigation root. The pop is not awaited.
+            SystemPermissionAllowed();
+        }
+        private void SystemPermissionAllowed()
+        {
+            // The indexer throws if the dictionary has no MobileChartAllowed entry.
+            if (Functions.Additional_Functions[AdditionalFunDefined.MobileChartAllowed.ToString()] == "N")
+            {
+                Navigation.PopToRootAsync();
+            }
         }
 
         private void InitializeComponent()
