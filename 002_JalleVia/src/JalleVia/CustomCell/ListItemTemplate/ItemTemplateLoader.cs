@@ -10,7 +10,8 @@ namespace JalleVia.CustomCell.ListItemTemplate
     /// and buttons that run the commands of the list's BindingContext with the row's task. kind
     /// picks the buttons besides chat and detail: "TT" a leader's tasks given (options, and approve
     /// or return while a report waits), "CV" tasks to do (report), "TP" both, the first while
-    /// IsHideButton (tab "Tôi giao") and delegate and report otherwise.
+    /// IsHideButton (tab "Tôi giao") and delegate and report otherwise. attachmentTemplate is the
+    /// page's own attachment row.
     /// </summary>
     public class ItemTemplateLoader
     {
@@ -21,6 +22,7 @@ namespace JalleVia.CustomCell.ListItemTemplate
         /// <summary>The list and the elements around it; the first ListView gives the commands.</summary>
         public object[] parentValues;
         public string kind;
+        public DataTemplate attachmentTemplate;
 
         public object LoadDataTemplate()
         {
@@ -39,8 +41,8 @@ namespace JalleVia.CustomCell.ListItemTemplate
             Line(row, "Nội dung báo cáo: ", "NoiDungBaoCao");
             Line(row, "Nội dung trả lại: ", "NoiDungTraLai")
                 .SetBinding(VisualElement.IsVisibleProperty, new Binding("TinhTrangID", converter: new CheckTTTraLaiGiaoViecConverter()));
-            Files(row, list, "Tệp giao việc", "IsListFile", "ShowCommand", "attachFileEntrys", "IsShow");
-            Files(row, list, "Tệp báo cáo", "IsListFileBaoCao", "ShowCommand_BC", "attachFileBaoCao", "IsShow_BC");
+            Files(row, list, "Tệp giao việc", "IsListFile", "ShowCommand", "attachFileEntrys", "IsShow", attachmentTemplate);
+            Files(row, list, "Tệp báo cáo", "IsListFileBaoCao", "ShowCommand_BC", "attachFileBaoCao", "IsShow_BC", attachmentTemplate);
             var trangThai = new Label { HorizontalOptions = LayoutOptions.End, FontAttributes = FontAttributes.Bold };
             trangThai.SetBinding(Label.TextProperty, "DuyetBaoCao");
             trangThai.SetBinding(Label.TextColorProperty, new Binding("TinhTrangID", converter: new TrangThaiGVConverter()));
@@ -79,8 +81,8 @@ namespace JalleVia.CustomCell.ListItemTemplate
             return label;
         }
 
-        /// <summary>A title that opens or closes the task's files (items, shown while open); a tap on a file opens it.</summary>
-        static void Files(StackLayout row, ListView list, string title, string hasFiles, string toggle, string items, string open)
+        /// <summary>A title that opens or closes the task's files (items, shown while open, each drawn by template).</summary>
+        static void Files(StackLayout row, ListView list, string title, string hasFiles, string toggle, string items, string open, DataTemplate template)
         {
             var header = new Label { Text = title, TextColor = Color.Blue };
             header.SetBinding(VisualElement.IsVisibleProperty, hasFiles);
@@ -88,13 +90,7 @@ namespace JalleVia.CustomCell.ListItemTemplate
             var files = new StackLayout { Margin = new Thickness(10, 0, 0, 0) };
             files.SetBinding(VisualElement.IsVisibleProperty, open);
             files.SetBinding(BindableLayout.ItemsSourceProperty, items);
-            BindableLayout.SetItemTemplate(files, new DataTemplate(() =>
-            {
-                var name = new Label();
-                name.SetBinding(Label.TextProperty, "name");
-                name.GestureRecognizers.Add(Tap(list, "TapTinDinhKiem"));
-                return name;
-            }));
+            BindableLayout.SetItemTemplate(files, template);
             row.Children.Add(header);
             row.Children.Add(files);
         }

@@ -12,7 +12,7 @@ namespace JalleVia.Views.Dashboard.GiaoViec
     {
         private ListView listGiaoViec;
 
-        private object LoadDataTemplate() => new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec } }.LoadDataTemplate();
+        private object LoadDataTemplate() => new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec }, attachmentTemplate = CreateTinDinhKemTemplate() }.LoadDataTemplate();
 
         /// <summary>
         /// Rows 1 and 2 swap visibility on IsHaveData, so exactly one shows.

@@ -63,6 +63,7 @@ namespace JalleVia.Views.Dashboard.GiaoViec
             };
             var itemTemplate = new DataTemplate(itemTemplateLoader.LoadDataTemplate);
             itemTemplateLoader.parentValues = new object[] { itemTemplate, listGiaoViec, grid, layout, this };
+            itemTemplateLoader.attachmentTemplate = CreateAttachmentItemTemplate();
             listGiaoViec.ItemTemplate = itemTemplate;
             grid.Children.Add(listGiaoViec);
 

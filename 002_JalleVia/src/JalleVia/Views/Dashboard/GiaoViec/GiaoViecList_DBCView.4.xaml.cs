@@ -1,23 +1,17 @@
 using JalleVia.Controls;
 using JalleVia.CustomCell;
 using JalleVia.CustomCell.Partial;
-using JalleVia.DependencyServicesInterFace;
 using JalleVia.Models;
 using JalleVia.ViewModels;
 using MediaManager;
-using MediaManager.Library;
 using MediaManager.Playback;
 using Plugin.Media.Abstractions;
 using Rg.Plugins.Popup.Services;
-using ShareXayDung.Controls.Combobox.Partial;
-using ShareXayDung.Controls.Combobox;
-using ShareXayDung.Controls.Badge;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViecList_DBCView : ContentPage
     {
         private DataTemplate CreateAttachmentItemTemplate()

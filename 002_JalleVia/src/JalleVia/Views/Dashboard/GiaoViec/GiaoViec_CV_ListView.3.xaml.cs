@@ -1,4 +1,3 @@
-using JalleVia.Controllers;
 using JalleVia.InfiniteScrolling;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -9,13 +8,6 @@ namespace JalleVia.Views.Dashboard.GiaoViec
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViec_CV_ListView : ContentPage
     {
-        public GiaoViec_CV_ListView()
-        {
-            InitializeComponent();
-            
-            
-        }
-
         /// <summary>
         /// Each attachment row is built in code so the tap can target the list's command.
         /// </summary>

@@ -9,7 +9,7 @@ namespace JalleVia.Views.Dashboard.GiaoViec
         public GiaoViec_CV_ListView()
         {
             InitializeComponent();
-            listGiaoViec.ItemTemplate = new DataTemplate(new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec }, kind = "CV" }.LoadDataTemplate);
+            listGiaoViec.ItemTemplate = new DataTemplate(new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec }, kind = "CV", attachmentTemplate = CreateAttachmentTemplate() }.LoadDataTemplate);
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace JalleVia.Views.Dashboard.GiaoViec
         private CustomEditor TextNoiDung;
 
         /// <summary>The task row, with the buttons of the current tab (tasks given or tasks to do).</summary>
-        private object LoadGiaoViecTemplate() => new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec }, kind = "TP" }.LoadDataTemplate();
+        private object LoadGiaoViecTemplate() => new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec }, kind = "TP", attachmentTemplate = CreateTapTinDinhKemTemplate() }.LoadDataTemplate();
 
         private void InitializeComponent()
         {

@@ -3,14 +3,8 @@ using Xamarin.Forms.Xaml;
 
 namespace JalleVia.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViec_TP_ListView : ContentPage
     {
-		public GiaoViec_TP_ListView ()
-		{
-			InitializeComponent ();
-		}
-
 		// Row template for an attached file: icon plus tappable file name.
 		private DataTemplate CreateTapTinDinhKemTemplate ()
 		{

@@ -14,7 +14,7 @@ namespace JalleVia.Views.Dashboard.GiaoViec
         private CustomEditor TextNoiDung;
 
         /// <summary>The task row, with the buttons of a leader's list.</summary>
-        private object LoadItemTemplate() => new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec }, kind = "TT" }.LoadDataTemplate();
+        private object LoadItemTemplate() => new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec }, kind = "TT", attachmentTemplate = CreateTinDinhKemTemplate() }.LoadDataTemplate();
 
         /// <summary>
         /// Layering follows insertion order: grid, copy overlay, action overlay, backdrop, then

@@ -57,7 +57,7 @@ namespace JalleVia.Views.Dashboard.GiaoViec
             Grid.SetRow(listGiaoViec, 2);
             listGiaoViec.SetBinding(VisualElement.IsVisibleProperty, "IsHaveData");
             listGiaoViec.Behaviors.Add(new InfiniteScrollBehavior());
-            listGiaoViec.ItemTemplate = new DataTemplate(new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec } }.LoadDataTemplate);
+            listGiaoViec.ItemTemplate = new DataTemplate(new ItemTemplateLoader { root = this, parentValues = new object[] { listGiaoViec }, attachmentTemplate = CreateAttachmentTemplate() }.LoadDataTemplate);
             mainGrid.Children.Add(listGiaoViec);
 
             var activityView = new ActivityView { Margin = new Thickness(0d) };
