@@ -27,17 +27,8 @@ namespace JalleVia.Views.Dashboard.GiaoViec
             mdl_taptin.IsVisible = !mdl_taptin.IsVisible;
         }
 
-        /// <summary>A row of the task's files (GiaoViecItem.attachFileEntrys): its name; a tap opens it.</summary>
-        object LoadFileGiaoViecTemplate()
-        {
-            var name = new Label();
-            name.SetBinding(Label.TextProperty, "name");
-            var tap = new TapGestureRecognizer();
-            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TapTinDinhKiem", source: lstFileGV));
-            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
-            name.GestureRecognizers.Add(tap);
-            return name;
-        }
+        /// <summary>A row of the task's files (GiaoViecItem.attachFileEntrys).</summary>
+        object LoadFileGiaoViecTemplate() => CreateAttachmentTemplate().CreateContent();
 
         /// <summary>A row of the files being attached to the report (ListFileUpLoad).</summary>
         object LoadFileUpLoadTemplate() => LoadDataTemplate().CreateContent();
