@@ -58,7 +58,7 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                 IsBusy = true;
                 if (obj != null)
                 {
-                    _common.OpenFileDocument(obj.tenTepTin, obj.url, "", "VB_CD", false);
+                    _common.OpenFileDocument(obj.tenTepTin, obj.url, "", "VB_CD");
                 }
                 IsBusy = false;
             });
@@ -103,7 +103,7 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                 // TextCopy may still be null if the modal was never opened through
                 // ClickOpenModalCopy.
                 CrossClipboard.Current.SetText(TextCopy);
-                _common.Toast("Đã sao chép", 3000, 3);
+                _common.Toast("Đã sao chép", 3000);
             });
         }
         public Command ShareApp

@@ -145,7 +145,7 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                 IsBusy = true;
                 if (obj != null)
                 {
-                    _common.OpenFileDocument(obj.tenTepTin, obj.url, "", "VB_CD", false);
+                    _common.OpenFileDocument(obj.tenTepTin, obj.url, "", "VB_CD");
                 }
                 IsBusy = false;
             });
@@ -186,7 +186,7 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
             {
                 IsModalCopy = false;
                 CrossClipboard.Current.SetText(TextCopy);
-                _common.Toast("Đã sao chép", 3000, 3);
+                _common.Toast("Đã sao chép", 3000);
             });
         }
         public Command ShareApp

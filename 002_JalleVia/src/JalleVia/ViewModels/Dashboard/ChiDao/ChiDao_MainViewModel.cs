@@ -235,7 +235,7 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                 if (check == 1)
                 {
                     _common.HideLoading();
-                    _common.Toast("Đã đồng bộ dữ liệu.", 3000, 3);
+                    _common.Toast("Đã đồng bộ dữ liệu.", 3000);
                 }
             }
             catch (Exception)

@@ -355,7 +355,7 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
                 {
                     this.IsModalCopy = false;
                     Plugin.Clipboard.CrossClipboard.Current.SetText(this.TextCopy);
-                    _common.Toast("Đã sao chép", 2000, 3);
+                    _common.Toast("Đã sao chép", 2000);
                 });
             }
         }

@@ -99,7 +99,7 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
                     // file name.
                     if (!string.IsNullOrEmpty(obj.path))
                     {
-                        App._common.OpenFileDocument(obj.name, obj.path, "", "NhiemVu", false);
+                        App._common.OpenFileDocument(obj.name, obj.path, "", "NhiemVu");
                     }
                     IsBusy = false;
                 });

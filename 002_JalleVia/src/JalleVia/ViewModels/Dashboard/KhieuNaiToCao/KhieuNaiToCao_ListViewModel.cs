@@ -243,7 +243,7 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
                     IsBusy = true;
                     if (!string.IsNullOrEmpty(obj.path))
                     {
-                        App._common.OpenFileDocument(obj.name, obj.path, "", "NhiemVu", false);
+                        App._common.OpenFileDocument(obj.name, obj.path, "", "NhiemVu");
                     }
                     IsBusy = false;
                 });

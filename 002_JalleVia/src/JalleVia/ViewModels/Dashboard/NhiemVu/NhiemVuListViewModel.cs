@@ -117,7 +117,7 @@ namespace JalleVia.ViewModels.Dashboard.NhiemVu
                         {
                             fileName = obj.FileUrl.Substring(lastSlashIndex + 1);
                         }
-                        _common.OpenFileDocument(fileName, obj.FileUrl, "", "NhiemVu", false);
+                        _common.OpenFileDocument(fileName, obj.FileUrl, "", "NhiemVu");
                     }
                     IsBusy = false;
                 });

@@ -252,7 +252,7 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
                 if (check == 1)
                 {
                     _common.HideLoading();
-                    _common.Toast("Đã đồng bộ dữ liệu.", 3000, 3);
+                    _common.Toast("Đã đồng bộ dữ liệu.");
                 }
             }
             catch (Exception ex)

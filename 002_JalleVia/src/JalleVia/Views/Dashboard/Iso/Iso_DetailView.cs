@@ -2,8 +2,7 @@ using Xamarin.Forms;
 
 namespace JalleVia.Views.Dashboard.Iso
 {
-    public partial
- class Iso_DetailView : ContentPage
+    public partial class Iso_DetailView : ContentPage
     {
 	private
 	global::Xamarin.Forms.StackLayout chiTiet;
