@@ -214,7 +214,7 @@ namespace Services.Endpoints
                     ["tenDonVi"] = string.IsNullOrEmpty(cap) ? null : first["tenDonVi"],
                     ["conHan"] = g.Count() - overdue,
                     ["quaHan"] = overdue,
-                    ["tong"] = g.Count(),
+                    ["tongSo"] = g.Count(),
                 };
             }).ToList();
         }

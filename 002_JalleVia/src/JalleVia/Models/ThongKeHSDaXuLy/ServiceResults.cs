@@ -79,5 +79,6 @@ namespace JalleVia.Models.ThongKeHSDaXuLy
         public string tenDonVi { get; set; }
         public string tenLinhVuc { get; set; }
         public string tenLoaiHoSo { get; set; }
+        public long tongSo { get; set; }
     }
 }
