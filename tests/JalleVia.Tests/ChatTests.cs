@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Services;
 using Xunit;
@@ -9,7 +10,7 @@ using Xunit;
 namespace JalleVia.Tests
 {
     // [chat] J29-J36: the conversation list, private, personal, unit and work-group chats, group
-    // editing and sharing, from the start. Each test works in conversations the others leave alone.
+    // editing and sharing, from the start, each on the services stand-in fresh from its seed.
     [Collection("app")]
     public class ChatTests
     {
@@ -130,7 +131,7 @@ namespace JalleVia.Tests
         // A message another member writes reaches the open group chat: the server pushes it to the
         // members' devices and the push shows it on the screen.
         [Fact]
-        public void MessageFromAnotherMemberShowsInTheOpenChat()
+        public async Task MessageFromAnotherMemberShowsInTheOpenChat()
         {
             using (var phone = OpenChatTab("lanhdao", "482913"))
             {
@@ -143,11 +144,11 @@ namespace JalleVia.Tests
                     ["groupId"] = "3", ["groupCode"] = "2", ["groupName"] = "Tổ kiểm tra trật tự đô thị", ["imgFlag"] = "0", ["flagGroup"] = "0",
                 };
                 using (var client = new HttpClient())
-                    client.PostAsync("https://vptt.district.example/app.portal/ServiceAPI_new/api/Chat_InsertMessageInGroup", new FormUrlEncodedContent(new Dictionary<string, string>
+                    (await client.PostAsync("https://vptt.district.example/app.portal/ServiceAPI_new/api/Chat_InsertMessageInGroup", new FormUrlEncodedContent(new Dictionary<string, string>
                     {
                         ["userID"] = "103", ["groupId"] = "3", ["message"] = "Tổ tập trung lúc 7 giờ", ["imgFlag"] = "0",
                         ["classFirebase"] = new JObject { ["data"] = data }.ToString(),
-                    })).Result.EnsureSuccessStatusCode();
+                    }))).EnsureSuccessStatusCode();
                 var push = store.All("push").Last(p => p["UserIDs"].Any(u => (long)u == 101));
                 var screen = phone.Do("push " + string.Join(" ", ((JObject)push["data"]).Properties().Select(p => p.Name + "=\"" + p.Value + "\"")));
                 Assert.Contains("Tổ tập trung lúc 7 giờ | Phạm Minh Đức", screen);

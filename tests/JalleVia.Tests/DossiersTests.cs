@@ -218,6 +218,7 @@ namespace JalleVia.Tests
                 var screen = phone.Do("notify key=DVDV title=\"Đơn vị đo vẽ\" text=\"Có đơn vị đăng ký\"");
                 Assert.Contains("[DanhSachDVTKView]", screen);
                 screen = phone.WaitFor("Sài Gòn");
+                Assert.Contains("Sài Gòn", screen);
                 Assert.DoesNotContain("[Duyệt]", screen);
                 Assert.DoesNotContain("[Xóa]", screen);
             }

@@ -149,6 +149,7 @@ namespace JalleVia.Tests
                 phone.Do("tap Theo thời gian");
                 phone.Do("pick dateKetThuc = " + DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"));
                 Assert.Contains("Ngày/giờ kết thúc không được nhỏ hơn ngày/giờ bắt đầu", phone.Do("tap Thêm"));
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
@@ -179,6 +180,7 @@ namespace JalleVia.Tests
                 var screen = phone.Do("menu");
                 Assert.Contains("Danh sách nhắc việc", screen);
                 Assert.DoesNotContain("Công việc đã giao", screen);
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
@@ -200,6 +202,7 @@ namespace JalleVia.Tests
                 Assert.Contains("[LoginWithRemember]", screen);
                 Assert.Contains("Trần Văn Bình | lanhdao", screen);
                 Assert.DoesNotContain("chuyenvien", screen);
+                Assert.Equal(0, phone.Crashes);
             }
         }
     }

@@ -1,6 +1,6 @@
 // [tasks] Task assignment (J21-J28) as each role's user does it from the start: log in, open the
 // screen from the home page or the side menu, act, then read the screen and what the services
-// stand-in (shared by the "app" collection) stored. Seed (stubs/Services/data/tasks.json): lanhdao
+// stand-in (fresh from its seed for each test) stored. Seed (stubs/Services/data/tasks.json): lanhdao
 // gave tasks 1-2 and 5, truongphong tasks 3-4; 2 and 4 wait for approval, 5 is done.
 using System;
 using System.IO;
@@ -76,6 +76,7 @@ namespace JalleVia.Tests
                 var pushed = phone.Do("notify key=GV title=\"Giao việc\" text=\"Công việc mới\"");
                 Assert.Contains("[GiaoViec_TT_ListView]", pushed);
                 Assert.Contains("Kiểm tra công trình xây dựng không phép tại Phường 1", pushed);
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
@@ -99,6 +100,7 @@ namespace JalleVia.Tests
                 var file = ((string)task["FileGiaoViec"]).TrimEnd('@');
                 Assert.EndsWith(".jpg", file);
                 Assert.NotNull(store.GetFile(file));
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
@@ -116,6 +118,7 @@ namespace JalleVia.Tests
                 Choose(phone, "Phạm Minh Đức");
                 Assert.Contains("alert: Vui lòng nhập nội dung giao việc", phone.Do("tap Thêm Mới"));
                 Assert.Equal(before, store.All("tasks").Count);
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
@@ -138,6 +141,7 @@ namespace JalleVia.Tests
                 phone.Do("tap Xóa");
                 Assert.DoesNotContain("J23", phone.Do("Đồng ý"));
                 Assert.Null(store.Find("tasks", "GiaoViecID", id));
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
@@ -161,6 +165,7 @@ namespace JalleVia.Tests
                 Assert.Equal(1, (int)child["GiaoViec_ParentID"]);
                 Assert.Equal(2103, (int)child["NguoiThucHienID"]);
                 Assert.Equal(2102, (int)child["NguoiGiaoID"]);
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
@@ -185,6 +190,7 @@ namespace JalleVia.Tests
                 var task = Task("Rà soát hồ sơ đăng ký sửa chữa nhà ở");
                 Assert.Equal(2, (int)task["TinhTrangID"]);
                 Assert.NotNull(store.GetFile(((string)task["FileBaoCao"]).TrimEnd('@')));
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
@@ -211,6 +217,7 @@ namespace JalleVia.Tests
                 var returned = store.Find("tasks", "GiaoViecID", (long)second["GiaoViecID"]);
                 Assert.Equal(4, (int)returned["TinhTrangID"]);
                 Assert.Equal("Thiếu số liệu phường 3", (string)returned["NoiDungTraLai"]);
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
@@ -234,6 +241,7 @@ namespace JalleVia.Tests
                 var pushed = phone.Do("notify key=TD_GV title=\"Giao việc\" text=\"Công việc theo dõi\"");
                 Assert.Contains("[GiaoViecTheoDoiListView]", pushed);
                 Assert.Contains("Cập nhật số liệu chỉ tiêu năm", pushed);
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
@@ -253,6 +261,7 @@ namespace JalleVia.Tests
                 Assert.Contains("[GiaoViecListView]", overdue);
                 Assert.Contains("Báo cáo tình hình lấn chiếm vỉa hè trong quý", overdue);
                 Assert.DoesNotContain("Kiểm tra công trình xây dựng không phép", overdue);
+                Assert.Equal(0, phone.Crashes);
             }
         }
     }

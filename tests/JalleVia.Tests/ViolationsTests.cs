@@ -8,7 +8,7 @@ using Xunit;
 namespace JalleVia.Tests
 {
     // [violations] J40-J55, J74: urban-order violation reports from the side menu's "Xử lý phản ánh",
-    // from the start. Each test works on reports of its own (data/violations.json).
+    // from the start, each on the services stand-in fresh from its seed (data/violations.json).
     [Collection("app")]
     public class ViolationsTests
     {
