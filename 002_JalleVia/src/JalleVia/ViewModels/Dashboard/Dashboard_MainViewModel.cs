@@ -213,6 +213,8 @@ namespace JalleVia.ViewModels.Dashboard
                 new ChartDataModel("Trễ hạn", 100)
             };
 
+            nhacViecXLCaNhan = new NhacViecXLCaNhanModel();
+
             // This fills the dashboard straight away from the cache with no server sync. The sync
             // happens later in OnNavigationAsync through checkLogin.
             GetDataLocal(false);
@@ -220,7 +222,6 @@ namespace JalleVia.ViewModels.Dashboard
             Quy = GetQuarter(DateTime.Now);
 
             InitHub();
-            nhacViecXLCaNhan = new NhacViecXLCaNhanModel();
         }
         private void InitHub()
         {
