@@ -22,11 +22,7 @@ namespace JalleVia.Tests
         static PhoneApp OpenChatTab(string user, string code)
         {
             var phone = PhoneApp.Start();
-            phone.Do("type Tên đăng nhập = " + user);
-            phone.Do("tap Đăng nhập");
-            phone.Do("type Mã xác thực = " + code);
-            phone.Do("tap Gửi");
-            phone.WaitFor("[Dashboard_MainView]");
+            phone.LogIn(user, code);
             Assert.Contains("[ChatLichSu]", phone.Do("tap Chat"));
             return phone;
         }

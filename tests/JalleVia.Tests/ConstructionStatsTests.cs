@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Services;
 using Xunit;
+using static JalleVia.Tests.PhoneApp;
 using static JalleVia.Tests.RepairsTests;
 
 namespace JalleVia.Tests
@@ -21,11 +22,7 @@ namespace JalleVia.Tests
         /// <summary>Logs in as the user and opens the dashboard.</summary>
         static string Dashboard(PhoneApp phone, string user = "lanhdao", string code = "482913")
         {
-            phone.Do("type Tên đăng nhập = " + user);
-            phone.Do("tap Đăng nhập");
-            phone.Do("type Mã xác thực = " + code);
-            phone.Do("tap Gửi");
-            phone.WaitFor("[Dashboard_MainView]");
+            phone.LogIn(user, code);
             phone.Do("menu");
             Assert.Contains("[DashboardMainView]", phone.Do("tap Thống kê xây dựng"));
             return phone.WaitFor("Đã cấp phép:");
@@ -68,20 +65,13 @@ namespace JalleVia.Tests
                 ["Code"] = "640213", ["ISFIRST"] = false, ["DonViID"] = 4, ["PhongBanID"] = 41, ["ChucVuID"] = 3, ["RoleName"] = "",
                 ["RoleNameXayDung"] = "PX", ["TenChucVu"] = "Cán bộ xây dựng", ["UrlImage"] = "",
             });
-            try
+            using (var phone = PhoneApp.Start())
             {
-                using (var phone = PhoneApp.Start())
-                {
-                    var screen = Dashboard(phone, "canbophuong3", "640213");
-                    Assert.Contains("Nhắc việc", screen);
-                    Assert.DoesNotContain("Công trình chưa kiểm tra", screen);
-                    Assert.Contains("[Đã cấp phép: 2]", screen);
-                    Assert.DoesNotContain("UBND Phường 1", screen);
-                }
-            }
-            finally
-            {
-                store.Remove("users", u => (string)u["UserName"] == "canbophuong3");
+                var screen = Dashboard(phone, "canbophuong3", "640213");
+                Assert.Contains("Nhắc việc", screen);
+                Assert.DoesNotContain("Công trình chưa kiểm tra", screen);
+                Assert.Contains("[Đã cấp phép: 2]", screen);
+                Assert.DoesNotContain("UBND Phường 1", screen);
             }
         }
 

@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Services;
 using Xunit;
+using static JalleVia.Tests.PhoneApp;
 using static JalleVia.Tests.RepairsTests;
 
 namespace JalleVia.Tests
@@ -39,12 +40,6 @@ namespace JalleVia.Tests
             return phone.Do("tap #" + entry);
         }
 
-        static void Photo(PhoneApp phone, string button)
-        {
-            Assert.Contains("action sheet: Chọn chức năng", phone.Do("tap " + button));
-            Assert.Contains("camera: ", phone.Do("Chụp hình"));
-        }
-
         /// <summary>Opens a report's handling choices and picks one: 0 record, 1 reply, 2 on the spot, 3 transfer, 4 spam.</summary>
         static string Handle(PhoneApp phone, string row, int choice)
         {
@@ -68,7 +63,7 @@ namespace JalleVia.Tests
                 phone.Do("type Số biên bản = 31");
                 phone.Do("type Kí hiệu = BB-KT");
                 phone.Do("type Nội dung kiểm tra = Đang xây tầng 3, đúng giấy phép");
-                Photo(phone, "Đính kèm ảnh chụp");
+                phone.Photo("Đính kèm ảnh chụp");
                 screen = phone.Do("tap Cập nhật");
                 Assert.Contains("toast: Lưu thành công", screen);
                 var kept = store.Where("qlxd_inspections", "GiayPhepXayDungID", 1003);
@@ -102,7 +97,7 @@ namespace JalleVia.Tests
                 Assert.Contains("toast: Chưa nhập kí hiệu", phone.Do("tap Cập nhật"));
                 phone.Do("type Kí hiệu = BB-KT");
                 Assert.Contains("toast: Vui lòng đính kèm thêm tập tin", phone.Do("tap Cập nhật"));
-                Photo(phone, "Đính kèm ảnh chụp");
+                phone.Photo("Đính kèm ảnh chụp");
                 Assert.Contains("toast: Lưu thành công", phone.Do("tap Cập nhật"));
                 var kept = store.All("qlxd_inspections").Single(i => (string)i["ChuDauTu"] == "Hồ Văn Tâm");
                 Assert.Equal("XDKP", (string)kept["MaLoaiViPham"]);
@@ -167,7 +162,7 @@ namespace JalleVia.Tests
                 phone.Do("type Nội dung biên bản = Xây vượt tầng");
                 Assert.Contains("toast: Chưa nhập thành phần kiểm tra", phone.Do("tap Cập nhật"));
                 phone.Do("type Thành phần kiểm tra = Trần Văn Bình");
-                Photo(phone, "Đính kèm ảnh chụp");
+                phone.Photo("Đính kèm ảnh chụp");
                 screen = phone.Do("tap Cập nhật");
                 Assert.Contains("toast: Lưu thành công", screen);
                 Assert.Equal(2, (int)report["TinhTrangID"]);
@@ -232,7 +227,7 @@ namespace JalleVia.Tests
                 phone.Do("type Số = 61");
                 phone.Do("type Kí hiệu = QĐ-XPHC");
                 phone.Do("type Nội dung = Phạt 30 triệu đồng");
-                Photo(phone, "Đính kèm ảnh chụp");
+                phone.Photo("Đính kèm ảnh chụp");
                 Assert.Contains("Số QĐ: 61/QĐ-XPHC", phone.Do("tap Thêm quyết định"));
                 Assert.Contains("toast: Lưu thành công", phone.Do("tap Cập nhật"));
                 Assert.Equal(3, (int)report["TinhTrangID"]);
@@ -264,7 +259,7 @@ namespace JalleVia.Tests
                 Assert.Contains("toast: Chưa nhập nội dung", phone.Do("tap Cập nhật"));
                 phone.Do("type Nội dung = Đã tháo dỡ xong");
                 Assert.Contains("toast: Vui lòng đính kèm thêm tập tin", phone.Do("tap Cập nhật"));
-                Photo(phone, "Đính kèm ảnh chụp");
+                phone.Photo("Đính kèm ảnh chụp");
                 Assert.Contains("toast: Lưu thành công", phone.Do("tap Cập nhật"));
                 Assert.Equal(4, (int)report["TinhTrangID"]);
                 Assert.NotNull(Store.Date(decision["NgayThiHanhQD"]));

@@ -18,11 +18,7 @@ namespace JalleVia.Tests
         static PhoneApp LogIn(string user = "lanhdao", string code = "482913")
         {
             var phone = PhoneApp.Start();
-            phone.Do("type Tên đăng nhập = " + user);
-            phone.Do("tap Đăng nhập");
-            phone.Do("type Mã xác thực = " + code);
-            phone.Do("tap Gửi");
-            Assert.Contains("[Dashboard_MainView]", phone.WaitFor("[Dashboard_MainView]"));
+            Assert.Contains("[Dashboard_MainView]", phone.LogIn(user, code));
             return phone;
         }
 
@@ -134,31 +130,24 @@ namespace JalleVia.Tests
         [Fact]
         public void SearchPagesItsResultsAndReportsAFailedDownload()
         {
-            var added = Enumerable.Range(1, 23).Select(i => store.Insert("documents", new JObject
+            Enumerable.Range(1, 23).Select(i => store.Insert("documents", new JObject
             {
                 ["docId"] = 900 + i, ["docNum"] = i + "/TB-PL", ["subject"] = "Thông báo phân luồng giao thông số " + i, ["docType"] = "Thông báo",
                 ["pubOrgName"] = "UBND Quận", ["docDate"] = DateTime.Today.AddDays(-i).ToString(Store.DateFormat),
                 ["attachFileEntryDTOS"] = new JArray(new JObject { ["fileentryid"] = 9900 + i, ["title"] = "TB-PL-" + i + ".pdf", ["path"] = "Upload/VanBan/none.pdf" }),
             })).ToList();
-            try
+            using (var phone = LogIn())
             {
-                using (var phone = LogIn())
-                {
-                    phone.Do("tap TimKiemView");
-                    phone.Do("type inputTimKiem = phân luồng");
-                    var screen = phone.Do("tap icon-f375");
-                    Assert.Contains("20/TB-PL", screen);
-                    Assert.DoesNotContain("21/TB-PL", screen);
-                    Assert.Contains("23/TB-PL", phone.Do("scroll"));
-                    Assert.Contains("toast: Tải không thành công", phone.Do("tap TB-PL-1.pdf"));
-                    phone.Do("type inputTimKiem = không có văn bản này");
-                    Assert.Contains("Không tìm thấy kết quả", phone.Do("tap icon-f375"));
-                    Assert.Equal(0, phone.Crashes);
-                }
-            }
-            finally
-            {
-                store.Remove("documents", d => added.Contains(d));
+                phone.Do("tap TimKiemView");
+                phone.Do("type inputTimKiem = phân luồng");
+                var screen = phone.Do("tap icon-f375");
+                Assert.Contains("20/TB-PL", screen);
+                Assert.DoesNotContain("21/TB-PL", screen);
+                Assert.Contains("23/TB-PL", phone.Do("scroll"));
+                Assert.Contains("toast: Tải không thành công", phone.Do("tap TB-PL-1.pdf"));
+                phone.Do("type inputTimKiem = không có văn bản này");
+                Assert.Contains("Không tìm thấy kết quả", phone.Do("tap icon-f375"));
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
@@ -186,23 +175,16 @@ namespace JalleVia.Tests
             using (var phone = LogIn("chuyenvien", "615208"))
             {
                 Assert.Contains("Không tìm thấy kết quả", phone.Do("tap Lịch công tác"));
-                var entry = store.Insert("schedules", new JObject
+                store.Insert("schedules", new JObject
                 {
                     ["nguoiDung"] = "chuyenvien", ["ngayhop"] = DateTime.Today.AddDays(2).ToString(Store.DateFormat), ["giohop"] = "15:00",
                     ["noidung"] = "Kiểm tra hồ sơ tồn đọng", ["diadiem"] = "Phòng Quản lý đô thị",
                 }, "lichId");
-                try
-                {
-                    phone.Do("tap Trang chủ");
-                    var screen = phone.Do("tap Lịch công tác");
-                    Assert.Contains("15:00 | Kiểm tra hồ sơ tồn đọng", screen);
-                    Assert.DoesNotContain("Không tìm thấy kết quả", screen);
-                    Assert.Equal(0, phone.Crashes);
-                }
-                finally
-                {
-                    store.Remove("schedules", s => s == entry);
-                }
+                phone.Do("tap Trang chủ");
+                var screen = phone.Do("tap Lịch công tác");
+                Assert.Contains("15:00 | Kiểm tra hồ sơ tồn đọng", screen);
+                Assert.DoesNotContain("Không tìm thấy kết quả", screen);
+                Assert.Equal(0, phone.Crashes);
             }
         }
 
@@ -211,7 +193,7 @@ namespace JalleVia.Tests
         [Fact]
         public void AttachmentsOfARecordOpenInTheViewers()
         {
-            var report = store.Insert("violations", JObject.FromObject(new
+            store.Insert("violations", JObject.FromObject(new
             {
                 ViPhamID = 0, Nhom = "HTDT", LoaiPAID = 2, TenLoaiViPham = "Hư hỏng hạ tầng", NoiDung = "Vỉa hè bị sụt lún", DiaChi = "77 Phan Huy Ích",
                 MaPhuong = "26882", DonViID = 4, NgayPhanAnh = DateTime.Today.AddDays(-1).ToString(Store.DateFormat), HanXuLy = DateTime.Today.AddDays(2).ToString(Store.DateFormat),
@@ -219,30 +201,23 @@ namespace JalleVia.Tests
                 SoBB = "5/BB-P03", NgayLapBB = DateTime.Today.ToString(Store.DateFormat), NoiDungXuLy = "Lập biên bản yêu cầu sửa vỉa hè", TenChuViPham = "Ban quản lý dự án",
                 FileBB = "Upload/Files/bienban.pdf@Upload/Images/bb4.jpg@",
             }), "ViPhamID");
-            try
+            using (var phone = LogIn())
             {
-                using (var phone = LogIn())
-                {
-                    phone.Do("menu");
-                    phone.Do("tap Xử lý phản ánh");
-                    phone.Do("tap Danh sách vi phạm quan tâm");
-                    Assert.Contains("[ChiTietViPhamView]", phone.Do("tap hientruong.jpg"));
-                    Assert.Contains("== 1/2  [Modal_ViewMediaView]", phone.Do("tap hientruong.jpg"));
-                    Assert.Contains("share: 1/2: https://vptt.district.example/app.portal/SourceWeb/Upload/Images/hientruong.jpg", phone.Do("tap ic_share_white.png"));
-                    Assert.Contains("toast: Đã lưu tập tin", phone.Do("tap ic_download_white.png"));
-                    phone.Do("back");
-                    Assert.Contains("== 2/2  [Modal_ViewMediaView]", phone.Do("tap VideoClip.png"));
-                    Assert.Contains("SourceWeb/Upload/Videos/hientruong.mp4", phone.Do("tap ic_share_white.png"));
-                    phone.Do("back");
-                    Assert.Contains("bienban.pdf", phone.Do("tap Số biên bản"));
-                    var size = store.GetFile("Upload/Files/bienban.pdf").Length;
-                    Assert.Matches(@"document: Media_\d+\.pdf \(" + size + " bytes\\)", phone.Do("tap Mở tệp"));
-                    Assert.Equal(0, phone.Crashes);
-                }
-            }
-            finally
-            {
-                store.Remove("violations", v => v == report);
+                phone.Do("menu");
+                phone.Do("tap Xử lý phản ánh");
+                phone.Do("tap Danh sách vi phạm quan tâm");
+                Assert.Contains("[ChiTietViPhamView]", phone.Do("tap hientruong.jpg"));
+                Assert.Contains("== 1/2  [Modal_ViewMediaView]", phone.Do("tap hientruong.jpg"));
+                Assert.Contains("share: 1/2: https://vptt.district.example/app.portal/SourceWeb/Upload/Images/hientruong.jpg", phone.Do("tap ic_share_white.png"));
+                Assert.Contains("toast: Đã lưu tập tin", phone.Do("tap ic_download_white.png"));
+                phone.Do("back");
+                Assert.Contains("== 2/2  [Modal_ViewMediaView]", phone.Do("tap VideoClip.png"));
+                Assert.Contains("SourceWeb/Upload/Videos/hientruong.mp4", phone.Do("tap ic_share_white.png"));
+                phone.Do("back");
+                Assert.Contains("bienban.pdf", phone.Do("tap Số biên bản"));
+                var size = store.GetFile("Upload/Files/bienban.pdf").Length;
+                Assert.Matches(@"document: Media_\d+\.pdf \(" + size + " bytes\\)", phone.Do("tap Mở tệp"));
+                Assert.Equal(0, phone.Crashes);
             }
         }
     }

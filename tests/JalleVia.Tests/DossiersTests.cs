@@ -3,6 +3,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Services;
 using Xunit;
+using static JalleVia.Tests.PhoneApp;
 
 namespace JalleVia.Tests
 {
@@ -14,15 +15,6 @@ namespace JalleVia.Tests
 
         public DossiersTests(ServicesFixture services) { store = services.Server.Store; }
 
-        static void LogIn(PhoneApp phone, string user, string code)
-        {
-            phone.Do("type Tên đăng nhập = " + user);
-            phone.Do("tap Đăng nhập");
-            phone.Do("type Mã xác thực = " + code);
-            phone.Do("tap Gửi");
-            phone.WaitFor("[Dashboard_MainView]");
-        }
-
         /// <summary>Opens a side-menu entry, then one of its section's items.</summary>
         static string Open(PhoneApp phone, string entry, string item = null)
         {
@@ -32,12 +24,6 @@ namespace JalleVia.Tests
         }
 
         /// <summary>The "#N" of a button in the list row that shows the text: icon-f2bd handles, icon-f378 opens the detail.</summary>
-        static string In(string screen, string row, string button)
-        {
-            var line = screen.Split('\n').First(l => l.Contains(row));
-            return Regex.Match(line, @"(#\d+) \[?" + Regex.Escape(button)).Groups[1].Value;
-        }
-
         JObject Complaint(int id) => store.Find("dossiercomplaints", "PhanAnhHoSoID", id);
 
         JObject LastPush() => store.All("push").LastOrDefault();
@@ -48,7 +34,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
                 phone.Do("tap " + In(phone.WaitFor("HS-0008"), "HS-0008", "icon-f2bd"));
                 Assert.Contains("[XuLyPAHSView]", phone.Do("tap Xử lý"));
@@ -73,7 +59,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 var screen = phone.Do("notify key=PAHS ID=103 title=\"Phản ánh hồ sơ\" text=\"Có phản ánh\"");
                 Assert.Contains("[ChiTietPAHSView]", screen);
                 Assert.Contains("Chứng thực bản sao hẹn một ngày", phone.WaitFor("Chứng thực bản sao"));
@@ -97,7 +83,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 var screen = Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Tra cứu");
                 Assert.Single(Regex.Matches(screen, "Đăng ký khai sinh"));
                 screen = phone.Do("pick tungay = " + System.DateTime.Today.AddDays(-4).ToString("dd/MM/yyyy"));
@@ -133,7 +119,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Tin rác, tin lặp");
                 phone.Do("tap " + In(phone.WaitFor("quá hẹn trả"), "Hồ sơ cấp phép sửa chữa nhà quá hẹn trả", "icon-f2bd"));
                 Assert.Contains("Chưa nhập lý do", phone.Do("tap Gửi"));
@@ -153,7 +139,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "truongphong", "730154");
+                phone.LogIn("truongphong", "730154");
                 Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
                 phone.Do("tap " + In(phone.WaitFor("20 ngày"), "20 ngày", "icon-f2bd"));
                 phone.Do("tap Tin rác");
@@ -172,7 +158,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
                 phone.WaitFor("HS-0008");
                 var screen = phone.Do("tap #3");
@@ -188,7 +174,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "dodac", "528317");
+                phone.LogIn("dodac", "528317");
                 var screen = Open(phone, "Danh sách đơn vị đo vẽ");
                 Assert.Contains("[DanhSachDVTKView]", screen);
                 phone.Do("tap " + In(phone.WaitFor("Phương Nam"), "Phương Nam", "Duyệt"));
@@ -212,7 +198,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 Assert.DoesNotContain("Danh sách đơn vị đo vẽ", phone.Do("menu"));
                 phone.Do("menu");
                 var screen = phone.Do("notify key=DVDV title=\"Đơn vị đo vẽ\" text=\"Có đơn vị đăng ký\"");
@@ -230,7 +216,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 Open(phone, "Xem đánh giá hài lòng");
                 var screen = phone.WaitFor("HS-0001");
                 Assert.Contains("Tên cán bộ: Lê Thị Cúc | Ngày/giờ:", screen);
@@ -249,7 +235,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 Open(phone, "Danh sách góp ý");
                 var screen = phone.WaitFor("Lê Thị Mai");
                 Assert.Contains("Liên hệ: Lê Thị Mai - 0987654321", screen);
@@ -274,7 +260,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 Open(phone, "Danh sách góp ý");
                 phone.Do("tap " + In(phone.WaitFor("Nguyễn Văn An"), "Nguyễn Văn An", "reply"));
                 Assert.Contains("Vui lòng nhập nội dung", phone.Do("tap Lưu"));

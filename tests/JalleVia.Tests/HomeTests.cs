@@ -14,22 +14,13 @@ namespace JalleVia.Tests
         public HomeTests(ServicesFixture services) { store = services.Server.Store; }
 
         /// <summary>Logs in from the Login page with the user's activation code; the dashboard is on top.</summary>
-        static void LogIn(PhoneApp phone, string user, string code)
-        {
-            phone.Do("type Tên đăng nhập = " + user);
-            phone.Do("tap Đăng nhập");
-            phone.Do("type Mã xác thực = " + code);
-            phone.Do("tap Gửi");
-            Assert.Contains("[Dashboard_MainView]", phone.WaitFor("[Dashboard_MainView]"));
-        }
-
         // J2: after a log-out that keeps the account, the saved account logs in again with its code.
         [Fact]
         public void SavedAccountLogsInAgain()
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 phone.Do("menu");
                 phone.Do("tap Đăng xuất");
                 var screen = phone.Do("Có");
@@ -49,7 +40,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "truongphong", "730154");
+                phone.LogIn("truongphong", "730154");
                 phone.Do("menu");
                 var screen = phone.Do("tap Lê Thị Cúc");
                 Assert.Contains("[ThongTinCaNhanView]", screen);
@@ -72,7 +63,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "chuyenvien", "615208");
+                phone.LogIn("chuyenvien", "615208");
                 var before = store.Where("logouts", "UserID", 103).Count;
                 phone.Do("menu");
                 Assert.Contains("alert: Nhớ tài khoản cho lần đăng nhập sau?", phone.Do("tap Đăng xuất"));
@@ -88,7 +79,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 var screen = phone.WaitFor("Giao ban công tác trật tự đô thị");
                 Assert.Contains("08:00 " + DateTime.Today.ToString("yyyy-MM-dd") + " | Giao ban công tác trật tự đô thị", screen);
                 Assert.Contains("picker (Thời gian): Tuần trước", screen);
@@ -106,7 +97,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 Assert.Contains("[GiaoViec_TT_ListView]", phone.Do("notify key=GV text=\"Công việc mới\" title=\"Giao việc\""));
                 phone.Do("back");
                 Assert.Contains("[ChiTietViPhamView]", phone.Do("notify key=PADT ID=1 text=\"Phản ánh mới\" title=\"Phản ánh\""));
@@ -120,7 +111,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 Assert.Contains("[Modal_ThemNhacViecView]", phone.Do("tap +"));
                 phone.Do("type Tiêu đề = Họp giao ban");
                 phone.Do("type Nội dung = Chuẩn bị báo cáo");
@@ -143,7 +134,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 phone.Do("tap +");
                 phone.Do("type Tiêu đề = Họp");
                 phone.Do("tap Theo thời gian");
@@ -159,7 +150,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 var open = store.Where("complaints", "nguoiXuLy", "lanhdao").Where(x => Store.Date(x["ngayXuLy"]) == null).ToList();
                 phone.Do("tap Đồng bộ");
                 phone.Do("tap Khiếu nại tố cáo | " + open.Count);
@@ -176,7 +167,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "chuyenvien", "615208");
+                phone.LogIn("chuyenvien", "615208");
                 var screen = phone.Do("menu");
                 Assert.Contains("Danh sách nhắc việc", screen);
                 Assert.DoesNotContain("Công việc đã giao", screen);
@@ -190,12 +181,12 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                LogIn(phone, "lanhdao", "482913");
+                phone.LogIn("lanhdao", "482913");
                 phone.Do("menu");
                 phone.Do("tap Đăng xuất");
                 phone.Do("Có");
                 phone.Do("tap Dùng tài khoản khác");
-                LogIn(phone, "chuyenvien", "615208");
+                phone.LogIn("chuyenvien", "615208");
                 phone.Do("menu");
                 phone.Do("tap Đăng xuất");
                 var screen = phone.Do("Không");

@@ -5,8 +5,11 @@
 // the process's, so tests run one at a time.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
+using System.Text.RegularExpressions;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -62,6 +65,27 @@ namespace JalleVia.Tests
         /// <summary>Runs one input line (tap, type, pick, enter, back, menu, refresh, scroll, notify, or a
         /// dialog's answer) and returns the screen once the app settles.</summary>
         public string Do(string command) => (string)Call("Do", command);
+
+        /// <summary>Logs in with the seed user's activation code and returns the home page once it shows.</summary>
+        public string LogIn(string user, string code)
+        {
+            Do("type Tên đăng nhập = " + user);
+            Do("tap Đăng nhập");
+            Do("type Mã xác thực = " + code);
+            Do("tap Gửi");
+            return WaitFor("[Dashboard_MainView]");
+        }
+
+        /// <summary>Takes a photo with the camera button numbered on the screen.</summary>
+        public void Photo(string button)
+        {
+            Assert.Contains("action sheet: Chọn chức năng", Do("tap " + button));
+            Assert.Contains("camera: ", Do("Chụp hình"));
+        }
+
+        /// <summary>The number of what the first line with the row's text shows ("[Thẩm định]", "image", ...).</summary>
+        public static string In(string screen, string row, string what) =>
+            Regex.Match(screen.Split('\n').First(l => l.Contains(row)), @"(#\d+) \[?" + Regex.Escape(what)).Groups[1].Value;
 
         /// <summary>Redraws until the screen contains the text (or the time runs out) and returns it.</summary>
         public string WaitFor(string text, int seconds = 10) => (string)Call("WaitFor", text, TimeSpan.FromSeconds(seconds));

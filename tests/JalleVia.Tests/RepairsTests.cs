@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Services;
 using Xunit;
+using static JalleVia.Tests.PhoneApp;
 
 namespace JalleVia.Tests
 {
@@ -21,11 +22,7 @@ namespace JalleVia.Tests
         /// <summary>Logs in as the district leader and opens the entry of the repairs menu with that title.</summary>
         internal static string Open(PhoneApp phone, string menu, string entry)
         {
-            phone.Do("type Tên đăng nhập = lanhdao");
-            phone.Do("tap Đăng nhập");
-            phone.Do("type Mã xác thực = 482913");
-            phone.Do("tap Gửi");
-            phone.WaitFor("[Dashboard_MainView]");
+            phone.LogIn("lanhdao", "482913");
             phone.Do("menu");
             var screen = phone.Do("tap " + menu);
             return entry == null ? screen : phone.Do("tap " + Entry(screen, entry));
@@ -35,10 +32,6 @@ namespace JalleVia.Tests
         internal static string Entry(string screen, string title) => Regex.Match(screen, @"(#\d+)[^|\n]*\| " + Regex.Escape(title) + " [|]").Groups[1].Value;
 
         static string Open(PhoneApp phone, string entry) => Open(phone, "Xử lý đăng ký sửa chữa", entry);
-
-        /// <summary>The number of what the row with the text shows ("[Thẩm định]", "Duyệt", ...).</summary>
-        internal static string In(string screen, string row, string what) =>
-            Regex.Match(screen.Split('\n').First(l => l.Contains(row)), @"(#\d+) " + Regex.Escape(what)).Groups[1].Value;
 
         // J60: the appraiser rates every item and accepts; the registration goes to the leader's approval list.
         [Fact]

@@ -22,10 +22,7 @@ namespace JalleVia.Tests
         static PhoneApp Home()
         {
             var phone = PhoneApp.Start();
-            phone.Do("type Tên đăng nhập = lanhdao");
-            phone.Do("tap Đăng nhập");
-            phone.Do("type Mã xác thực = 482913");
-            phone.Do("tap Gửi");
+            phone.LogIn("lanhdao", "482913");
             phone.WaitFor("Nhắc việc hôm nay");
             return phone;
         }

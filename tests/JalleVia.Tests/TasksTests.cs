@@ -21,10 +21,7 @@ namespace JalleVia.Tests
         static PhoneApp LogIn(string user, string code)
         {
             var phone = PhoneApp.Start();
-            phone.Do("type Tên đăng nhập = " + user);
-            phone.Do("tap Đăng nhập");
-            phone.Do("type Mã xác thực = " + code);
-            phone.Do("tap Gửi");
+            phone.LogIn(user, code);
             Assert.Contains("[Dashboard_MainView]", phone.WaitFor("Giao việc"));
             return phone;
         }

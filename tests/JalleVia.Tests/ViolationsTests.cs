@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Services;
 using Xunit;
+using static JalleVia.Tests.PhoneApp;
 
 namespace JalleVia.Tests
 {
@@ -21,25 +22,10 @@ namespace JalleVia.Tests
         /// <summary>Logs in as the district leader and opens the entry of the violation menu (its row number).</summary>
         static string Open(PhoneApp phone, int entry)
         {
-            phone.Do("type Tên đăng nhập = lanhdao");
-            phone.Do("tap Đăng nhập");
-            phone.Do("type Mã xác thực = 482913");
-            phone.Do("tap Gửi");
-            phone.WaitFor("[Dashboard_MainView]");
+            phone.LogIn("lanhdao", "482913");
             phone.Do("menu");
             Assert.Contains("[ViPhamHomeView]", phone.Do("tap Xử lý phản ánh"));
             return phone.Do("tap #" + entry);
-        }
-
-        /// <summary>The number of what the row with the text shows ("image", "[icon-f2bd]" the handling button).</summary>
-        static string In(string screen, string row, string what) =>
-            Regex.Match(screen.Split('\n').First(l => l.Contains(row)), @"(#\d+) " + Regex.Escape(what)).Groups[1].Value;
-
-        /// <summary>Takes a photo with the camera button numbered on the screen.</summary>
-        static void Photo(PhoneApp phone, string button)
-        {
-            Assert.Contains("action sheet: Chọn chức năng", phone.Do("tap " + button));
-            Assert.Contains("camera: ", phone.Do("Chụp hình"));
         }
 
         // J40: a report with a photo, a video and the device's ward and street goes to the sent list and to the to-handle list.
@@ -51,7 +37,7 @@ namespace JalleVia.Tests
                 var screen = Open(phone, 1);
                 Assert.Contains("picker PhuongPicker (Chọn Phường): Phường 1", screen);
                 Assert.Contains("picker DuongPicker (Chọn Đường): Phan Văn Trị", screen);
-                Photo(phone, "#1");
+                phone.Photo("#1");
                 phone.Do("tap #2");
                 Assert.Contains("camera: ", phone.Do("Quay phim"));
                 phone.Do("type Số nhà hoặc mô tả địa điểm (bắt buộc) = 12 Phan Văn Trị");
@@ -141,7 +127,7 @@ namespace JalleVia.Tests
                 screen = phone.Do("tap Lấy số tự động");
                 var number = (string)store.All("recordnumbers").Last()["SoBienBan"];
                 Assert.Contains(number, screen);
-                Photo(phone, "#3");
+                phone.Photo("#3");
                 phone.Do("type Nội dung xử lý = Lập biên bản lấn chiếm vỉa hè");
                 phone.Do("type Nhập tên chủ vi phạm = Quán cà phê Sao Mai");
                 Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi Tin"));
@@ -166,7 +152,7 @@ namespace JalleVia.Tests
                 var screen = Open(phone, 3);
                 phone.Do("tap " + In(screen, "5 Lê Đức Thọ", "[icon-f2bd]"));
                 Assert.Contains("[XuLyTaiChoView]", phone.Do("tap Xử lý tại chỗ"));
-                Photo(phone, "#2");
+                phone.Photo("#2");
                 phone.Do("type Nội dung báo cáo = Đã nhắc nhở dọn hàng");
                 Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi"));
                 Assert.DoesNotContain("5 Lê Đức Thọ", phone.Do("Đóng"));
@@ -252,7 +238,7 @@ namespace JalleVia.Tests
                 Assert.Contains("alert: Thông báo — Chưa chụp hình biên bản", phone.Do("tap Gửi Tin"));
                 phone.Do("Đóng");
                 phone.Do("pick Chọn loại quyết định = Quyết định buộc khắc phục hậu quả");
-                Photo(phone, "#4");
+                phone.Photo("#4");
                 phone.Do("type Nội dung báo cáo = Buộc thay nắp cống trong 3 ngày");
                 Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi Tin"));
                 Assert.DoesNotContain("3 Nguyễn Oanh", phone.Do("Đóng"));
@@ -276,7 +262,7 @@ namespace JalleVia.Tests
                 Assert.Contains("[BaoCaoSauXuLyView]", screen);
                 Assert.Single(Regex.Matches(screen, "18 Lê Đức Thọ"));
                 Assert.Contains("[NoiDungBaoCaoView]", phone.Do("tap " + In(screen, "18 Lê Đức Thọ", "[icon-f2bd]")));
-                Photo(phone, "#2");
+                phone.Photo("#2");
                 phone.Do("type Nhập nội dung báo cáo = Vỉa hè đã thông thoáng");
                 Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi"));
                 Assert.DoesNotContain("18 Lê Đức Thọ", phone.Do("Đóng"));
@@ -394,11 +380,7 @@ namespace JalleVia.Tests
         {
             using (var phone = PhoneApp.Start())
             {
-                phone.Do("type Tên đăng nhập = lanhdao");
-                phone.Do("tap Đăng nhập");
-                phone.Do("type Mã xác thực = 482913");
-                phone.Do("tap Gửi");
-                phone.WaitFor("[Dashboard_MainView]");
+                phone.LogIn("lanhdao", "482913");
                 var screen = phone.Do("menu");
                 screen = phone.Do("tap " + Regex.Match(screen, @"(#\d+) insert_chart \| Thống kê\n").Groups[1].Value);
                 Assert.Contains("[ThongKeMainView]", screen);
