@@ -414,7 +414,7 @@ namespace JalleVia.Extensions
         /// A null or empty value hides the row; any other text shows it, in the value span when
         /// the row has one, else as the row's (or button's) own text.
         /// </summary>
-        private static void ShowText(View row, Span span, string value)
+        internal static void ShowText(View row, Span span, string value)
         {
             row.IsVisible = !string.IsNullOrEmpty(value);
             if (span != null)

@@ -8,6 +8,7 @@ using System.IO;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using static JalleVia.Extensions.contruct_template;
 
 namespace QLXayDungModule.CommonsView
 {
@@ -654,23 +655,6 @@ namespace QLXayDungModule.CommonsView
         private static void TinhTrangPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             ShowText(((Template_CongTrinh)bindable).lbl_tinhtrang, null, (string)newValue);
-        }
-
-        /// <summary>
-        /// A null or empty value hides the row; any other text shows it, in the value span when
-        /// the row has one, else as the row's own text.
-        /// </summary>
-        private static void ShowText(View row, Span span, string value)
-        {
-            row.IsVisible = !string.IsNullOrEmpty(value);
-            if (span != null)
-            {
-                span.Text = value;
-            }
-            else if (row is Label label)
-            {
-                label.Text = value;
-            }
         }
 
         /// <summary>
