@@ -113,7 +113,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J43: a record with its number and photo; the report moves to the decision list.
+        // J43: a record with its number and photo (after a cancelled number, still asked for); the report moves to the decision list.
         [Fact]
         public void RecordIsDrawnUpAndTheReportWaitsForADecision()
         {
@@ -124,11 +124,17 @@ namespace JalleVia.Tests
                 Assert.Contains("[LapBienBanView]", phone.Do("tap Lập biên bản"));
                 Assert.Contains("alert: Thông báo — Chưa lấy số biên bản", phone.Do("tap Gửi Tin"));
                 phone.Do("Đóng");
+                phone.Do("tap Lấy số tự động");
+                phone.Do("tap Hủy biên bản");
+                phone.Do("type Lý do hủy = Lấy nhầm số");
+                phone.Do("tap Đồng ý");
                 screen = phone.Do("tap Lấy số tự động");
                 var number = (string)store.All("recordnumbers").Last()["SoBienBan"];
                 Assert.Contains(number, screen);
-                phone.Photo("#3");
                 phone.Do("type Nội dung xử lý = Lập biên bản lấn chiếm vỉa hè");
+                Assert.Contains("alert: Thông báo — Chưa chụp hình biên bản", phone.Do("tap Gửi Tin"));
+                phone.Do("Đóng");
+                phone.Photo("#3");
                 phone.Do("type Nhập tên chủ vi phạm = Quán cà phê Sao Mai");
                 Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi Tin"));
                 Assert.DoesNotContain("25 Phan Văn Trị", phone.Do("Đóng"));

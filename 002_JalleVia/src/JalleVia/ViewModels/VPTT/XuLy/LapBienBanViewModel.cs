@@ -133,7 +133,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                         LyDoHuy = null;
                         ChitietVP.NgayLapBB = null;
                         ChitietVP.FileBB = null;
-                        DanhSachMedia = null;
+                        DanhSachMedia = new ObservableCollection<CameraModel>();
                         MessagingCenter.Send("", "HuyBB");
                         MessagingCenter.Send("", "NullMedia");
                     }
