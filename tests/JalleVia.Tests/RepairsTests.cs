@@ -9,7 +9,7 @@ using static JalleVia.Tests.PhoneApp;
 namespace JalleVia.Tests
 {
     // [repairs] J60-J63: repair registrations from the side menu's "Xử lý đăng ký sửa chữa", from the
-    // start. Each test works on a registration of its own (data/qlxd_repairs.json).
+    // start, each on the services stand-in fresh from its seed (data/qlxd_repairs.json).
     [Collection("app")]
     public class RepairsTests
     {
@@ -61,23 +61,24 @@ namespace JalleVia.Tests
             }
         }
 
-        // J60: a rejection needs its reason; the registration is returned for more (BS) and leaves the list.
+        // J60: only a registration from the web can be rejected, with its reason; it is returned for more (BS) and leaves the list.
         [Fact]
         public void RejectionNeedsItsReason()
         {
             using (var phone = PhoneApp.Start())
             {
                 var screen = Open(phone, "Thẩm định đăng ký sửa chữa");
-                screen = phone.Do("tap " + In(screen, "Trần Thị Bích", "[Từ chối]"));
+                Assert.Equal("", In(screen, "Trần Thị Bích", "[Từ chối]"));
+                screen = phone.Do("tap " + In(screen, "Nguyễn Văn An", "[Từ chối]"));
                 Assert.Contains("[PopupUnAcceptView]", screen);
                 Assert.Contains("toast: Vui lòng nhập nội dung bổ sung.", phone.Do("tap Xác Nhận"));
-                Assert.Equal("CTD", (string)Registration(502)["MaTinhTrang"]);
+                Assert.Equal("CTD", (string)Registration(501)["MaTinhTrang"]);
                 phone.Do("type Nhập nội dung bổ sung. = Thiếu giấy tờ pháp lý");
                 screen = phone.Do("tap Xác Nhận");
                 Assert.Contains("[DanhSachThamDinhView]", screen);
-                Assert.DoesNotContain("Trần Thị Bích", screen);
-                Assert.Equal("BS", (string)Registration(502)["MaTinhTrang"]);
-                Assert.Equal("Thiếu giấy tờ pháp lý", (string)Registration(502)["YKienDeXuat"]);
+                Assert.DoesNotContain("Nguyễn Văn An", screen);
+                Assert.Equal("BS", (string)Registration(501)["MaTinhTrang"]);
+                Assert.Equal("Thiếu giấy tờ pháp lý", (string)Registration(501)["YKienDeXuat"]);
                 Assert.Equal(0, phone.Crashes);
             }
         }

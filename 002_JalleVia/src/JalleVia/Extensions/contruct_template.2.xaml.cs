@@ -37,7 +37,7 @@ namespace JalleVia.Extensions
         /// TwoWay by default, so a change made inside the view flows back to the bound source
         /// without the page asking for it.
         /// </summary>
-        public static readonly BindableProperty BtnUnAcceptIsvisibleProperty = BindableProperty.Create(nameof(BtnUnAcceptIsvisible), typeof(bool), typeof(contruct_template), false, BindingMode.TwoWay, propertyChanged: BtnUnAcceptIsvisiblePropertyChanged);
+        public static readonly BindableProperty BtnUnAcceptIsvisibleProperty = BindableProperty.Create(nameof(BtnUnAcceptIsvisible), typeof(bool), typeof(contruct_template), true, BindingMode.TwoWay, propertyChanged: BtnUnAcceptIsvisiblePropertyChanged);
         public static readonly BindableProperty DiaChiProperty = BindableProperty.Create(nameof(DiaChi), typeof(string), typeof(contruct_template), "", propertyChanged: DiaChiPropertyChanged);
         public static readonly BindableProperty NgayKiemTraGanProperty = BindableProperty.Create(nameof(NgayKiemTraGan), typeof(DateTime?), typeof(contruct_template), propertyChanged: NgayKiemTraGanPropertyChanged);
         public static readonly BindableProperty SoLanKTProperty = BindableProperty.Create(nameof(SoLanKT), typeof(string), typeof(contruct_template), propertyChanged: SoLanKTPropertyChanged);
