@@ -48,7 +48,7 @@ namespace JalleVia.Tests
             return phone.Do("tap " + images[choice].Groups[1].Value);
         }
 
-        // J64: a site is inspected against its permit with a photo; the inspection is kept and counted on its row.
+        // J64: a site is inspected against its permit (its last inspection shown) with a photo; the inspection is kept and counted on its row.
         [Fact]
         public void SiteIsInspectedAgainstItsPermit()
         {
@@ -60,6 +60,7 @@ namespace JalleVia.Tests
                 screen = phone.Do("tap " + In(phone.WaitFor("98/GPXD"), "98/GPXD", "[Xử lý]"));
                 Assert.Contains("[KiemTraCongTrinhView]", screen);
                 Assert.Contains("Chủ đầu tư: Ngô Thị Hạnh", screen);
+                Assert.Contains(" - Phạm Minh Đức)", screen);
                 phone.Do("type Số biên bản = 31");
                 phone.Do("type Kí hiệu = BB-KT");
                 phone.Do("type Nội dung kiểm tra = Đang xây tầng 3, đúng giấy phép");
@@ -147,7 +148,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J67: a new report gets its record drawn up with a photo, and is then in the decision list.
+        // J67: a new report gets its record drawn up (its type shown as chosen) with a photo, and is then in the decision list.
         [Fact]
         public void ReportGetsItsRecord()
         {
@@ -157,6 +158,7 @@ namespace JalleVia.Tests
                 Open(phone, 2);
                 var screen = Handle(phone, "201 Phan Văn Trị", 0);
                 Assert.Contains("[LapBienBanView]", screen);
+                Assert.Contains("[Không vi phạm]\nSai phép\n", screen);
                 phone.Do("type Số biên bản = 41");
                 phone.Do("type Kí hiệu = BB-XD");
                 phone.Do("type Nội dung biên bản = Xây vượt tầng");
