@@ -1,7 +1,11 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using QLXayDungModule.ViewModels;
 using QLXayDungModule.Utils;
+using Xamarin.Essentials;
+using ShareUIXayDung.Utils;
+using ShareUIXayDung.Services;
 namespace QLXayDungModule.CommonsView{
     public partial class ItemGiayPhepXD : ContentView
     {

@@ -1,5 +1,11 @@
+using Akavache;
+using QLXayDungModule.Models;
+using QLXayDungModule.Services;
 using QLXayDungModule.Utils;
+using ShareXayDung.Helpers;
+using ShareXayDung.Models;
 using System;
+using System.Reactive.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

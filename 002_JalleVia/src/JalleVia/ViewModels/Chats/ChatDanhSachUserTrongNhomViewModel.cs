@@ -119,7 +119,7 @@ namespace JalleVia.ViewModels.Chats
                 }
                 else
                 {
-                    data = await _connectAPI.GetListUserByGroupId_ListUser(IDCrrrent, donviID, LichSuModel.groupId);
+                    data = (await _connectAPI.GetListUserByGroupId_ListUser(IDCrrrent, donviID, LichSuModel.groupId))?.Select(x => new ListUser { Id = x.Id, idFlag = x.idFlag, FullName = x.FullName, Avatar = x.Avatar, TenChucVu = x.TenChucVu, TenPhongBan = x.TenPhongBan }).ToList();
                     if (data != null && data.Count > 0)
                     {
                         foreach (var item in data)
