@@ -14,16 +14,19 @@ namespace JalleVia.Tests
         public HomeTests(ServicesFixture services) { store = services.Server.Store; }
 
         /// <summary>Logs in from the Login page with the user's activation code; the dashboard is on top.</summary>
-        // J2: after a log-out that keeps the account, the saved account logs in again with its code.
+        // J2: after a log-out that keeps the account (the Login page then links to it), the saved account logs in again with its code.
         [Fact]
         public void SavedAccountLogsInAgain()
         {
             using (var phone = PhoneApp.Start())
             {
+                Assert.DoesNotContain("Danh sách tài khoản đã nhớ", phone.Screen);
                 phone.LogIn("lanhdao", "482913");
                 phone.Do("menu");
                 phone.Do("tap Đăng xuất");
-                var screen = phone.Do("Có");
+                phone.Do("Có");
+                phone.Do("tap Dùng tài khoản khác");
+                var screen = phone.Do("tap Danh sách tài khoản đã nhớ");
                 Assert.Contains("[LoginWithRemember]", screen);
                 Assert.Contains("Trần Văn Bình | lanhdao", screen);
                 Assert.Contains("[Login_CodeKichHoatView]", phone.Do("tap Trần Văn Bình"));
