@@ -94,7 +94,8 @@ namespace JalleVia.Tests
             }
         }
 
-        // J6: a tapped notification opens its screen: GV the leader's task list, PADT the violation.
+        // J6: a tapped notification opens its screen: GV the leader's task list, PADT the violation, a private
+        // chat (groupCode 6) the chat with its sender, where her next message then shows.
         [Fact]
         public void NotificationOpensItsScreen()
         {
@@ -104,6 +105,9 @@ namespace JalleVia.Tests
                 Assert.Contains("[GiaoViec_TT_ListView]", phone.Do("notify key=GV text=\"Công việc mới\" title=\"Giao việc\""));
                 phone.Do("back");
                 Assert.Contains("[ChiTietViPhamView]", phone.Do("notify key=PADT ID=1 text=\"Phản ánh mới\" title=\"Phản ánh\""));
+                const string chat = "userID=102 fullName=\"Lê Thị Cúc\" avatar= groupId=1 groupCode=6 groupName= flagGroup=0";
+                Assert.Contains("[ChatingPrivatedView]", phone.Do("notify key= text=Dạ " + chat));
+                Assert.Contains("Em gửi báo cáo rồi | Lê Thị Cúc", phone.Do("push " + chat + " imgFlag=0 messageId=99 text=\"Em gửi báo cáo rồi\""));
                 Assert.Equal(0, phone.Crashes);
             }
         }

@@ -607,6 +607,7 @@ namespace JalleVia
                             item.groupName = p["groupName"];
                             item.fullName = p["fullName"];
                             item.groupId = p["groupId"];
+                            item.userID = p["userID"];
                             goPageChat(item);
                         }
                     }
@@ -624,6 +625,7 @@ namespace JalleVia
                         item.groupName = p["groupName"];
                         item.fullName = p["fullName"];
                         item.groupId = p["groupId"];
+                        item.userID = p["userID"];
                         goPageChat(item);
                     }
                 }
