@@ -120,6 +120,8 @@ namespace JalleVia.Tests
             {
                 phone.LogIn("lanhdao", "482913");
                 Assert.Contains("[Modal_ThemNhacViecView]", phone.Do("tap +"));
+                Assert.Contains("Chưa nhập tiêu đề nhắc việc", phone.Do("tap Thêm"));
+                phone.Do("đóng");
                 phone.Do("type Tiêu đề = Họp giao ban");
                 phone.Do("type Nội dung = Chuẩn bị báo cáo");
                 Assert.Contains("Họp giao ban", phone.Do("tap Thêm"));

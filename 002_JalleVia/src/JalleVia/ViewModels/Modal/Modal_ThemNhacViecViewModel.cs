@@ -197,24 +197,22 @@ namespace JalleVia.ViewModels.Modal
                     _event.End = NgayBatDau + GioKetThuc;
                 else
                     _event.End = NgayKetThuc + GioKetThuc;
-                // The mode suffix is appended to the bound title itself, so every attempt that
-                // reaches this line adds it again, even one that later fails.
-                TieuDeNV += " " + _loaiLich;
                 _event.Description = NoiDungNV;
-                _event.Name = TieuDeNV;
                 _reminders.TimeBefore = ThoiGianThongBao;
                 _reminders.Method = CalendarReminderMethod.Alert;
                 _calendar.Name = "Dashboard_BCNew_" + App._appSetting.UserID;
 
-                // This check runs after the suffix is appended, so it only fires when both the
-                // title and _loaiLich are empty.
-                if (string.IsNullOrEmpty(_event.Name))
+                if (string.IsNullOrEmpty(TieuDeNV))
                 {
                     _common.HideLoading();
                     _common.Alert("Thông báo", "Chưa nhập tiêu đề nhắc việc", "đóng");
                 }
                 else
                 {
+                    // The mode suffix is appended to the bound title itself, so every attempt that
+                    // reaches this line adds it again, even one that later fails.
+                    TieuDeNV += " " + _loaiLich;
+                    _event.Name = TieuDeNV;
                     var allCalendars = await CrossCalendars.Current.GetCalendarsAsync();
                     var checkca = allCalendars.Where(ca => ca.Name == _calendar.Name).FirstOrDefault();
 
