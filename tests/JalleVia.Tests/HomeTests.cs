@@ -153,19 +153,22 @@ namespace JalleVia.Tests
             }
         }
 
-        // J8: after a resync the user's pending complaints open as a list of the services' records.
+        // J8: after a resync the user's pending complaints open as a list of the services' records; the directives by unit name their unit.
         [Fact]
         public void PendingWorkOpensItsList()
         {
             using (var phone = PhoneApp.Start())
             {
-                phone.LogIn("lanhdao", "482913");
-                var open = store.Where("complaints", "nguoiXuLy", "lanhdao").Where(x => Store.Date(x["ngayXuLy"]) == null).ToList();
+                phone.LogIn("truongphong", "730154");
+                var open = store.Where("complaints", "nguoiXuLy", "truongphong").Where(x => Store.Date(x["ngayXuLy"]) == null).ToList();
                 phone.Do("tap Đồng bộ");
                 phone.Do("tap Khiếu nại tố cáo | " + open.Count);
                 var screen = phone.WaitFor((string)open[0]["trichYeu"]);
                 Assert.Contains("[DanhSachNhacViecXLView]", screen);
                 Assert.Contains("Trích yếu: " + open[0]["trichYeu"], screen);
+                phone.Do("back");
+                phone.Do("tap Chỉ đạo");
+                Assert.Contains("Phòng Quản lý đô thị | #", phone.WaitFor("[NhacViecCD_MainView]"));
                 Assert.Equal(0, phone.Crashes);
             }
         }

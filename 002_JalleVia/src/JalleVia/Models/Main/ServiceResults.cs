@@ -277,6 +277,7 @@ namespace JalleVia.Models.Main
         public long donViId { get; set; }
         public int quaHan { get; set; }
         public string quaHanCode { get; set; }
+        public string tenDonVi { get; set; }
     }
 
     public class NhacViecXLCaNhanModel : ObservableProperty
