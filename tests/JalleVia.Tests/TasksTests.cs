@@ -53,12 +53,14 @@ namespace JalleVia.Tests
             ["NoiDungBaoCao"] = status == 2 ? "Đã xong" : null,
         }, "GiaoViecID");
 
-        // J21: the leader's overdue tasks, one waiting for approval; its detail and steps; the task push (GV).
+        // J21: the leader's tasks due soon (none) and overdue, one waiting for approval; its detail and steps; the task push (GV).
         [Fact]
         public void LeaderSeesOverdueTasksAndATasksDetailWithItsProgress()
         {
             using (var phone = LogIn("lanhdao", "482913"))
             {
+                Assert.Contains("Không tìm thấy kết quả!", phone.Do("tap Sắp đến hạn"));
+                phone.Do("back");
                 var list = phone.Do("tap Quá hạn");
                 Assert.Contains("[GiaoViec_TT_ListView]", list);
                 Assert.Contains("Báo cáo tình hình lấn chiếm vỉa hè trong quý", list);
