@@ -248,7 +248,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J17: complaints by department, the overdue ones, one complaint and its steps.
+        // J17: complaints by department, the overdue ones searched, one complaint and its steps.
         [Fact]
         public void ComplaintsOpenAnOverdueComplaint()
         {
@@ -258,6 +258,10 @@ namespace JalleVia.Tests
                 var list = TapAfter(phone, "Thanh tra quận", 1, "KhieuNaiToCao_ListView");
                 Assert.Contains("TC-0002", list);
                 Assert.DoesNotContain("KN-0003", list);
+                phone.Do("type inputTimKiem = bồi thường");
+                Assert.Contains("Không tìm thấy kết quả!", phone.Do("tap icon-f375"));
+                phone.Do("type inputTimKiem = nhận tiền");
+                phone.Do("tap icon-f375");
                 var detail = TapRowEnd(phone, "Chưa giải quyết - trễ hạn", "KhieuNaiToCao_DetailView");
                 Assert.Contains("Nội dung: Tố cáo cán bộ phường nhận tiền", detail);
                 Assert.Contains("Nội dung: Giải quyết đơn - Thanh tra quận", phone.Do("tap Quá trình"));

@@ -918,6 +918,7 @@ namespace JalleVia.HttpConnect
                     { "pageSize", pageSize },
                     { "orgId", orgId  },
                     { "key", key },
+                    { "keySearch", keySearch },
                 };
 
                 var url = Url_VanBan + "/kntc/danhsachhoso_KNTC";
