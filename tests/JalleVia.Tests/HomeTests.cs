@@ -14,16 +14,19 @@ namespace JalleVia.Tests
         public HomeTests(ServicesFixture services) { store = services.Server.Store; }
 
         /// <summary>Logs in from the Login page with the user's activation code; the dashboard is on top.</summary>
-        // J2: after a log-out that keeps the account, the saved account logs in again with its code.
+        // J2: after a log-out that keeps the account (the Login page then links to it), the saved account logs in again with its code.
         [Fact]
         public void SavedAccountLogsInAgain()
         {
             using (var phone = PhoneApp.Start())
             {
+                Assert.DoesNotContain("Danh sách tài khoản đã nhớ", phone.Screen);
                 phone.LogIn("lanhdao", "482913");
                 phone.Do("menu");
                 phone.Do("tap Đăng xuất");
-                var screen = phone.Do("Có");
+                phone.Do("Có");
+                phone.Do("tap Dùng tài khoản khác");
+                var screen = phone.Do("tap Danh sách tài khoản đã nhớ");
                 Assert.Contains("[LoginWithRemember]", screen);
                 Assert.Contains("Trần Văn Bình | lanhdao", screen);
                 Assert.Contains("[Login_CodeKichHoatView]", phone.Do("tap Trần Văn Bình"));
@@ -91,7 +94,8 @@ namespace JalleVia.Tests
             }
         }
 
-        // J6: a tapped notification opens its screen: GV the leader's task list, PADT the violation.
+        // J6: a tapped notification opens its screen: GV the leader's task list, PADT the violation, a private
+        // chat (groupCode 6) the chat with its sender, where her next message then shows.
         [Fact]
         public void NotificationOpensItsScreen()
         {
@@ -101,6 +105,9 @@ namespace JalleVia.Tests
                 Assert.Contains("[GiaoViec_TT_ListView]", phone.Do("notify key=GV text=\"Công việc mới\" title=\"Giao việc\""));
                 phone.Do("back");
                 Assert.Contains("[ChiTietViPhamView]", phone.Do("notify key=PADT ID=1 text=\"Phản ánh mới\" title=\"Phản ánh\""));
+                const string chat = "userID=102 fullName=\"Lê Thị Cúc\" avatar= groupId=1 groupCode=6 groupName= flagGroup=0";
+                Assert.Contains("[ChatingPrivatedView]", phone.Do("notify key= text=Dạ " + chat));
+                Assert.Contains("Em gửi báo cáo rồi | Lê Thị Cúc", phone.Do("push " + chat + " imgFlag=0 messageId=99 text=\"Em gửi báo cáo rồi\""));
                 Assert.Equal(0, phone.Crashes);
             }
         }
@@ -113,6 +120,8 @@ namespace JalleVia.Tests
             {
                 phone.LogIn("lanhdao", "482913");
                 Assert.Contains("[Modal_ThemNhacViecView]", phone.Do("tap +"));
+                Assert.Contains("Chưa nhập tiêu đề nhắc việc", phone.Do("tap Thêm"));
+                phone.Do("đóng");
                 phone.Do("type Tiêu đề = Họp giao ban");
                 phone.Do("type Nội dung = Chuẩn bị báo cáo");
                 Assert.Contains("Họp giao ban", phone.Do("tap Thêm"));
@@ -144,19 +153,22 @@ namespace JalleVia.Tests
             }
         }
 
-        // J8: after a resync the user's pending complaints open as a list of the services' records.
+        // J8: after a resync the user's pending complaints open as a list of the services' records; the directives by unit name their unit.
         [Fact]
         public void PendingWorkOpensItsList()
         {
             using (var phone = PhoneApp.Start())
             {
-                phone.LogIn("lanhdao", "482913");
-                var open = store.Where("complaints", "nguoiXuLy", "lanhdao").Where(x => Store.Date(x["ngayXuLy"]) == null).ToList();
+                phone.LogIn("truongphong", "730154");
+                var open = store.Where("complaints", "nguoiXuLy", "truongphong").Where(x => Store.Date(x["ngayXuLy"]) == null).ToList();
                 phone.Do("tap Đồng bộ");
                 phone.Do("tap Khiếu nại tố cáo | " + open.Count);
                 var screen = phone.WaitFor((string)open[0]["trichYeu"]);
                 Assert.Contains("[DanhSachNhacViecXLView]", screen);
                 Assert.Contains("Trích yếu: " + open[0]["trichYeu"], screen);
+                phone.Do("back");
+                phone.Do("tap Chỉ đạo");
+                Assert.Contains("Phòng Quản lý đô thị | #", phone.WaitFor("[NhacViecCD_MainView]"));
                 Assert.Equal(0, phone.Crashes);
             }
         }
