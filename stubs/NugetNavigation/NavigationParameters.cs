@@ -30,12 +30,14 @@ namespace NugetNavigation
     /// <summary>
     /// How a view model is reached. The app's view models test for arrival under many names (New,
     /// Forward, Initialize, Create, Push, ...) and for a return under others (Back, Backward, Return,
-    /// BackTo, PopPopup, ...), so each name is one of the two values.
+    /// BackTo, PopPopup, ...), so each name is one of those two values; Destroy, a page being
+    /// destroyed, is neither.
     /// </summary>
     public enum NavigationType
     {
         New,
         Back,
+        Destroy,
         Add = New,
         Animated = New,
         Appearing = New,
@@ -54,7 +56,6 @@ namespace NugetNavigation
         BackNavigation = Back,
         BackTo = Back,
         Backward = Back,
-        Destroy = Back,
         PopPopup = Back,
         PreviousInTab = Back,
         Return = Back,

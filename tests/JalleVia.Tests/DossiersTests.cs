@@ -77,7 +77,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J58: the lookup by dates (each complaint once) and state; a complaint's feedback after handling is followed, answered, and leaves the awaiting list.
+        // J58: the lookup by dates (each complaint once) and state; a complaint's feedback after handling is followed, answered, and leaves the awaiting list (on the return too).
         [Fact]
         public void FeedbackAfterHandlingIsAnsweredAndFollowed()
         {
@@ -106,7 +106,7 @@ namespace JalleVia.Tests
                 Assert.Contains("toast: Đã gửi phản ánh", phone.Do("tap Gửi tin"));
                 var last = (JObject)Complaint(104)["PhanAnh"].Last;
                 Assert.Equal("lanhdao", (string)last["NguoiPhanHoi"]);
-                phone.Do("back");
+                Assert.Contains("Không tìm thấy kết quả!", phone.Do("back"));
                 phone.Do("back");
                 Assert.DoesNotContain("Bị yêu cầu nộp lại bản vẽ", phone.Do("tap Tin phản ánh sau xử lý"));
                 Assert.Equal(0, phone.Crashes);
