@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Autofac;
 using NugetNavigation.Mvvm;
+using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 
 namespace NugetNavigation
@@ -219,7 +220,7 @@ namespace NugetNavigation
 
         /// <summary>
         /// A page popped other than by this service (the back button, a popup closing): its view
-        /// models are destroyed and those now visible are told of the return.
+        /// models are destroyed and those now visible are told of the return (not after a popup).
         /// </summary>
         static async void OnPopped(object sender, NavigationEventArgs e)
         {
@@ -233,10 +234,12 @@ namespace NugetNavigation
                 await Returned(e.Modal, TopPage(), null);
         }
 
+        /// <summary>A popup closing is no return to the page below it: only the popup's view model is destroyed.</summary>
         static async Task Returned(Page popped, Page shown, INavigationParameters parameters)
         {
             Destroy(popped);
-            await Arrive(Visible(shown), parameters, NavigationType.Back);
+            if (!(popped is PopupPage))
+                await Arrive(Visible(shown), parameters, NavigationType.Back);
         }
         #endregion
 

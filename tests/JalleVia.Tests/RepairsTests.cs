@@ -82,7 +82,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J61: an appointment in the past is refused; one ahead is kept with its date and time and shown on the row.
+        // J61: an appointment in the past is refused; one ahead is kept with its date and time and shown on the row (each row once).
         [Fact]
         public void SiteVisitIsBookedAhead()
         {
@@ -99,7 +99,9 @@ namespace JalleVia.Tests
                 screen = phone.Do("tap Gửi");
                 Assert.Contains("toast: Gửi lịch hẹn thành công", screen);
                 Assert.Equal(day.AddHours(9.5), Store.Date(Registration(501)["NgayHenKiemTra"]));
-                Assert.Contains("Trần Văn Bình (09:30 " + day.ToString("dd/MM/yyyy") + ") - Kiểm tra hiện trạng mái tôn", phone.WaitFor("Kiểm tra hiện trạng mái tôn"));
+                screen = phone.WaitFor("Kiểm tra hiện trạng mái tôn");
+                Assert.Contains("Trần Văn Bình (09:30 " + day.ToString("dd/MM/yyyy") + ") - Kiểm tra hiện trạng mái tôn", screen);
+                Assert.Single(Regex.Matches(screen, "Nguyễn Văn An"));
                 Assert.Equal(0, phone.Crashes);
             }
         }
