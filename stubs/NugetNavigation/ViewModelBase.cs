@@ -14,7 +14,7 @@ namespace NugetNavigation
 
         public INavigationService NavigationService { get; }
 
-        bool isBusy, isHaveData, isLoadingInit, isLoading, isPhanTrang, isOption_Coppy, isOption_Replay;
+        bool isBusy, isHaveData, isLoadingInit, isLoading, isPhanTrang, isOption_Coppy = true, isOption_Replay;
         string title;
 
         public bool IsBusy { get => isBusy; set => SetProperty(ref isBusy, value); }
@@ -23,7 +23,7 @@ namespace NugetNavigation
         public bool IsLoading { get => isLoading; set => SetProperty(ref isLoading, value); }
         public bool IsPhanTrang { get => isPhanTrang; set => SetProperty(ref isPhanTrang, value); }
         public string Title { get => title; set => SetProperty(ref title, value); }
-        /// <summary>Whether a message's options offer copy, and reply (the chat pages' option sheet).</summary>
+        /// <summary>Whether a row's or message's options offer copy (on unless a chat page turns it off), and reply.</summary>
         public bool IsOption_Coppy { get => isOption_Coppy; set => SetProperty(ref isOption_Coppy, value); }
         public bool IsOption_Replay { get => isOption_Replay; set => SetProperty(ref isOption_Replay, value); }
     }

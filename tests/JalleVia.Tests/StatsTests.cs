@@ -265,7 +265,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J18: tasks by unit, a ward's tasks in time.
+        // J18: tasks by unit, a ward's tasks in time; a task's name is copied from its long-press sheet.
         [Fact]
         public void TasksByUnitOpenAWardsTasks()
         {
@@ -275,6 +275,8 @@ namespace JalleVia.Tests
                 var list = TapAfter(phone, "UBND Phường 3", 0, "NhiemVuListView");
                 Assert.Contains("Rà soát công trình xây dựng không phép", list);
                 Assert.Contains("Thời gian báo cáo: " + Day(3), list);
+                phone.Do("hold Rà soát công trình xây dựng không phép");
+                Assert.Contains("clipboard: Rà soát công trình xây dựng không phép", phone.Do("tap Sao chép"));
                 Assert.Equal(0, phone.Crashes);
             }
         }
