@@ -215,7 +215,8 @@ namespace Phone
             return screen;
         }
 
-        // Sends Disappearing to pages that left the window and Appearing to those that came; true if any did.
+        // Sends Disappearing to pages that left the window and Appearing to those that came, and loads their web
+        // views' new addresses; true if any did.
         bool ShowPages()
         {
             var now = TextScreen.Shown(app);
@@ -228,7 +229,7 @@ namespace Phone
                 changed = true;
             }
             shown = now;
-            return changed;
+            return WebViews.Load(now) || changed;
         }
 
         // On the UI thread: does the command; returns a remark for the screen, or null.

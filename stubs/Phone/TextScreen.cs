@@ -165,7 +165,7 @@ namespace Phone
                 case ActivityIndicator busy:
                     return busy.IsRunning ? "(loading)" : "";
                 case WebView web:
-                    return "web: " + ((web.Source as UrlWebViewSource)?.Url ?? "(html)");
+                    return "web: " + ((web.Source as UrlWebViewSource)?.Url ?? "(html)") + (WebViews.TextOf(web) is string page ? "\n" + page : "");
                 case View view when IsImage(view):
                     {
                         var tap = TapOf(view);

@@ -295,7 +295,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J20: the satisfaction chart opens its web page for the land office's account.
+        // J20: the satisfaction chart opens its web page for the land office's account, with its ratings counted.
         [Fact]
         public void SatisfactionChartOpensItsWebPage()
         {
@@ -304,6 +304,7 @@ namespace JalleVia.Tests
                 var page = Tile(phone, "Hài lòng trả kết quả đất đai", "WebView_ThongKeView");
                 Assert.Contains("== Tỷ lệ đánh giá hài lòng trả kết quả", page);
                 Assert.Contains("web: https://danhgiahailong.city.example/Admin/ThongKeDashboard/TyLeHaiLongTKQ?UserName=vpdk.demo_unit", page);
+                Assert.Contains("vpdk.demo_unit | 1 | 1 | 0 | 100%", page);
                 Assert.Equal(0, phone.Crashes);
             }
         }

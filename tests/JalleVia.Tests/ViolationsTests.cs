@@ -310,7 +310,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J52: the handling statistics open as the services' web page.
+        // J52: the handling statistics open as the services' web page, counted from the reports.
         [Fact]
         public void HandlingStatisticsWebPage()
         {
@@ -319,6 +319,8 @@ namespace JalleVia.Tests
                 var screen = Open(phone, 8);
                 Assert.Contains("[ThongKeTinhHinhXuLyView]", screen);
                 Assert.Contains("web: https://vptt.district.example/app.portal/SourceWeb//ThongKe/ThongKeViPhamTongHop", screen);
+                Assert.Contains("Tổng cộng | 11 | 7 | 3 | 2 | 8 | 1 | 2", screen);
+                Assert.DoesNotContain("(loading)", screen);
             }
         }
 
@@ -388,6 +390,7 @@ namespace JalleVia.Tests
                 screen = phone.Do("tap " + Regex.Match(screen, @"(#\d+) keyboard_backspace \| Quyết định đã ban hành").Groups[1].Value);
                 Assert.Contains("[WebView_ThongKeView]", screen);
                 Assert.Contains("web: https://vptt.district.example/app.portal/SourceWeb/ThongKe/ThongKeQuyetDinh", screen);
+                Assert.Contains("Quyết định xử phạt vi phạm hành chính | 2", screen);
                 Assert.Equal(0, phone.Crashes);
             }
         }

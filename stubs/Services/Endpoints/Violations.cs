@@ -317,7 +317,7 @@ namespace Services.Endpoints
         }
 
         /// <summary>The reports counted by the statistics: received in the date range, in the ward when one is given, spam left out.</summary>
-        static List<JObject> Counted(Request x)
+        internal static List<JObject> Counted(Request x)
         {
             var from = x.Date("TuNgay");
             var to = x.Date("DenNgay")?.Date.AddDays(1);
@@ -326,7 +326,7 @@ namespace Services.Endpoints
         }
 
         /// <summary>Whether a report counts under a statistics heading.</summary>
-        static bool Counts(JObject v, string heading)
+        internal static bool Counts(JObject v, string heading)
         {
             bool has(string field) => !string.IsNullOrEmpty(Store.Text(v[field]));
             switch (heading)
@@ -342,7 +342,7 @@ namespace Services.Endpoints
             }
         }
 
-        static readonly string[] Headings = { "Nhan", "Ton", "BienBan", "BaoCao", "DangXL", "ChuaQD", "DaQD" };
+        internal static readonly string[] Headings = { "Nhan", "Ton", "BienBan", "BaoCao", "DangXL", "ChuaQD", "DaQD" };
 
         static JObject Totals(List<JObject> reports)
         {
