@@ -376,12 +376,16 @@ namespace Phone
             return null;
         }
 
+        // FIELD#N: the N-th picker of that name or kind (from 1, in screen order).
         string Pick(string rest)
         {
             var (name, value) = Split(rest);
+            var nth = 1;
+            var hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out var n) && n > 0) { nth = n; name = name.Substring(0, hash).Trim(); }
             var views = Views();
-            var view = views.Where(Visible).Concat(views).FirstOrDefault(v =>
-                v is Picker picker && Named(v, name, picker.Title) || (v is DatePicker || v is TimePicker) && Named(v, name, null));
+            var view = views.Where(Visible).Concat(views).Distinct().Where(v =>
+                v is Picker picker && Named(v, name, picker.Title) || (v is DatePicker || v is TimePicker) && Named(v, name, null)).Skip(nth - 1).FirstOrDefault();
             var controller = (IElementController)view;
             if (view != null && !view.IsEnabled) return "picker " + name + " is disabled";
             switch (view)

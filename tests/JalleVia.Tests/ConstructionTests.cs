@@ -107,7 +107,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J65: a permit's start date is kept as picked (day first) and the site leaves the not-yet-built list.
+        // J65: a permit's start and completion dates are kept as picked (day first) and the site leaves the not-yet-built list.
         [Fact]
         public void StartDateIsUpdated()
         {
@@ -118,9 +118,11 @@ namespace JalleVia.Tests
                 Assert.Contains("[CapNhatCongTrinhView]", screen);
                 Assert.Contains("toast: Chưa chọn ngày", phone.Do("tap Cập nhật"));
                 phone.Do("pick date = 05/12/2026");
+                phone.Do("pick date#2 = 10/12/2026");
                 screen = phone.Do("tap Cập nhật");
                 Assert.Contains("toast: Lưu thành công", screen);
                 Assert.Equal(new DateTime(2026, 12, 5), Store.Date(store.Find("qlxd_permits", "ID", 1002)["NgayKhoiCong"]));
+                Assert.Equal(new DateTime(2026, 12, 10), Store.Date(store.Find("qlxd_permits", "ID", 1002)["NgayHoanThanh"]));
                 Assert.DoesNotContain("131/GPXD", phone.WaitFor("[DanhSachGiayPhepXDView]"));
                 Assert.Equal(0, phone.Crashes);
             }
