@@ -269,7 +269,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J18: tasks by unit, a ward's tasks in time.
+        // J18: tasks by unit, a ward's tasks in time; a task's name is copied from its long-press sheet.
         [Fact]
         public void TasksByUnitOpenAWardsTasks()
         {
@@ -279,6 +279,8 @@ namespace JalleVia.Tests
                 var list = TapAfter(phone, "UBND Phường 3", 0, "NhiemVuListView");
                 Assert.Contains("Rà soát công trình xây dựng không phép", list);
                 Assert.Contains("Thời gian báo cáo: " + Day(3), list);
+                phone.Do("hold Rà soát công trình xây dựng không phép");
+                Assert.Contains("clipboard: Rà soát công trình xây dựng không phép", phone.Do("tap Sao chép"));
                 Assert.Equal(0, phone.Crashes);
             }
         }
@@ -297,7 +299,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J20: the satisfaction chart opens its web page for the land office's account.
+        // J20: the satisfaction chart opens its web page for the land office's account, with its ratings counted.
         [Fact]
         public void SatisfactionChartOpensItsWebPage()
         {
@@ -306,6 +308,7 @@ namespace JalleVia.Tests
                 var page = Tile(phone, "Hài lòng trả kết quả đất đai", "WebView_ThongKeView");
                 Assert.Contains("== Tỷ lệ đánh giá hài lòng trả kết quả", page);
                 Assert.Contains("web: https://danhgiahailong.city.example/Admin/ThongKeDashboard/TyLeHaiLongTKQ?UserName=vpdk.demo_unit", page);
+                Assert.Contains("vpdk.demo_unit | 1 | 1 | 0 | 100%", page);
                 Assert.Equal(0, phone.Crashes);
             }
         }
