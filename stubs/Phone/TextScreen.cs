@@ -92,6 +92,8 @@ namespace Phone
             return target;
         }
 
+        Action beside;
+
         void Walk(Element element)
         {
             if (element is VisualElement visual && !visual.IsVisible) return;
@@ -109,8 +111,12 @@ namespace Phone
                 // A tappable container that holds a list (a chat page's message area) is drawn as a
                 // container, so that the list's rows are drawn.
                 if (tap != null && !IsImage(view) && !view.Descendants().Any(d => d is ListView || d is ItemsView)) { Row("", tap, Children(view)); return; }
+                // An overlay (a content view) holding a list that takes a tap itself: a finger on its
+                // texts beside the list reaches that tap.
+                if (tap != null && view is ContentView) { beside = tap; foreach (var child in Children(view)) Walk(child); beside = null; return; }
                 if (IsTemplatedList(view)) { TemplatedRows(view); return; }
             }
+            if (beside != null && element is Label text && TapOf(text) == null) { Tappable(Readable(text.Text ?? text.FormattedText?.ToString()), beside); return; }
             var token = Token(element);
             if (token != null) { if (token.Length > 0) Line(token); return; }
             foreach (var child in Children(element)) Walk(child);

@@ -90,7 +90,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J31: a message in a personal group reaches the group and is pushed to the members' devices.
+        // J31: a member's message in a personal group reaches the group; the member list opens from the title and closes.
         [Fact]
         public void PersonalGroupChatSendsToTheGroup()
         {
@@ -98,8 +98,10 @@ namespace JalleVia.Tests
             {
                 phone.WaitFor("Tổ kiểm tra trật tự đô thị");
                 Assert.Contains("[ChatNhomCaNhan]", phone.Do("tap Tổ kiểm tra trật tự đô thị"));
-                phone.WaitFor("Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị.");
+                Assert.DoesNotContain("Bạn đã rời khỏi nhóm!", phone.WaitFor("Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị."));
                 Send(phone, "Tôi đi cùng tổ");
+                Assert.Contains("Danh sách thành viên (3)", phone.Do("tap thành viên"));
+                Assert.DoesNotContain("Danh sách thành viên", phone.Do("tap Danh sách thành viên"));
                 var message = Message(3, "Tôi đi cùng tổ");
                 Assert.Equal(101L, (long)message["senderID"]);
                 Assert.Equal(0, phone.Crashes);

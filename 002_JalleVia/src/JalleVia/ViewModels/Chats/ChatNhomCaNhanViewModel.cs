@@ -57,6 +57,24 @@ namespace JalleVia.ViewModels.Chats
             set => SetProperty(ref _isModalRight, value);
         }
 
+        // A member of the group can chat in it and leave it; the member viewer opens on the title.
+        private bool _isMoveGroup = true, _isChat = true, _isModalViewer;
+        public bool IsMoveGroup
+        {
+            get { return _isMoveGroup; }
+            set => SetProperty(ref _isMoveGroup, value);
+        }
+        public bool IsChat
+        {
+            get { return _isChat; }
+            set => SetProperty(ref _isChat, value);
+        }
+        public bool IsModalViewer
+        {
+            get { return _isModalViewer; }
+            set => SetProperty(ref _isModalViewer, value);
+        }
+
         public string TitleModal
         {
             get { return _titleModal; }
@@ -325,6 +343,7 @@ namespace JalleVia.ViewModels.Chats
         public Command ClosedModal => new Command(() =>
         {
             IsModalRight = false;
+            IsModalViewer = false;
         });
 
         public Command EventGoThanhVien => new Command(() =>
@@ -341,6 +360,7 @@ namespace JalleVia.ViewModels.Chats
                     if (Item.groupId == -1) SoLuong_NEW++;
                     TitleModal = "Danh sách thành viên";
                     IsModalRight = false;
+                    IsModalViewer = true;
                 }
                 IsBusy = false;
             }
@@ -1441,6 +1461,7 @@ namespace JalleVia.ViewModels.Chats
 
             TitleModal = "Thành viên đã xem";
             SLTitle = ListViewer.Count;
+            IsModalViewer = true;
             IsLoadingInit = false;
         }
         /// <summary>
