@@ -237,7 +237,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J36: a message's options: copy, share and forward to a group.
+        // J36: a message's options: copy, share and forward to a group and to a person, whose conversation then opens from the list.
         [Fact]
         public void CopyShareAndForwardAMessage()
         {
@@ -254,6 +254,10 @@ namespace JalleVia.Tests
                 Assert.Contains("[ChatSharedImageView]", phone.Do("tap Chuyển tiếp"));
                 Assert.Contains("toast: Đã chuyển đến Tổ kiểm tra trật tự đô thị", phone.Do("tap Tổ kiểm tra trật tự đô thị"));
                 Assert.Equal(101L, (long)Message(3, "Dạ, sáng mai em gửi anh ạ.")["senderID"]);
+                Assert.Contains("toast: Đã chuyển đến Lê Thị Cúc", phone.Do("tap Lê Thị Cúc"));
+                phone.Do("back");
+                phone.Do("back");
+                Assert.Contains("[ChatingPrivatedView]", phone.Do("tap Lê Thị Cúc"));
                 Assert.Equal(0, phone.Crashes);
             }
         }

@@ -77,10 +77,11 @@ namespace JalleVia.ViewModels.Chats
             var param = new NavigationParameters();
             if (item.groupCode == "6")
             {
-                // Of the members in receiverid ("12,40"), the other one is the one left without the
-                // current user's id, as ChatSharedImageViewModel reads it.
-                if (item.senderid == IDCrrrent)
-                    item.senderid = Convert.ToInt64(item.receiverid?.Replace(IDCrrrent + ",", "")?.Replace("," + IDCrrrent, ""));
+                // Of the members in receiverid ("12,40" or the other's "40"), the other one is the one
+                // left without the current user's id, as ChatSharedImageViewModel reads it; a row
+                // without it (receiverid empty) keeps its sender.
+                if (item.senderid == IDCrrrent && long.TryParse(item.receiverid?.Replace(IDCrrrent + ",", "")?.Replace("," + IDCrrrent, ""), out var other))
+                    item.senderid = other;
                 param.Add("infoUser", item);
                 await NavigationService.NavigateToAsync(typeof(ChatingPrivatedViewModel), param);
             }

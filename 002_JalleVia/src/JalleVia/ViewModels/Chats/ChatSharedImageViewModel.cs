@@ -355,7 +355,7 @@ namespace JalleVia.ViewModels.Chats
                             message = UrlImage,
                             imgFlag = Convert.ToInt32(imgFlag),
                             senderid = IDCrrrent,
-                            receiverid = "",
+                            receiverid = id.ToString(),
                             Avatar = avatar,
                             FullName = fullName,
                             groupId = groupId,

@@ -492,7 +492,7 @@ namespace JalleVia.ViewModels.Chats.Modal
                                 message = UrlImage,
                                 imgFlag = Convert.ToInt32(imgFlag),
                                 senderid = IDCrrrent,
-                                receiverid = "",
+                                receiverid = id.ToString(),
                                 Avatar = avatar,
                                 FullName = fullName,
                                 groupId = groupId,
