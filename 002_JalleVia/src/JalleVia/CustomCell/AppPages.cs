@@ -6,7 +6,7 @@ namespace JalleVia.CustomCell
     /// </summary>
     public enum AppPages
     {
-        ChatingPrivated,
+        ChatingPrivatedView,
         ChatNhomCaNhan,
         ChatCongViec
     }

@@ -58,7 +58,7 @@ namespace JalleVia.CustomCell
                 var currentPage = currentens.Substring(currentens.LastIndexOf(".") + 1);
                 // Each chat page has its own delete message key; on any other page nothing is
                 // sent.
-                if (currentPage == AppPages.ChatingPrivated.ToString()) MessagingCenter.Send<string>(MessageID, AppMessages.Ms_Delete.ToString());
+                if (currentPage == AppPages.ChatingPrivatedView.ToString()) MessagingCenter.Send<string>(MessageID, AppMessages.Ms_Delete.ToString());
                 else if (currentPage == AppPages.ChatNhomCaNhan.ToString()) MessagingCenter.Send<string>(MessageID, AppMessages.Ms_Delete_Room.ToString());
                 else if (currentPage == AppPages.ChatCongViec.ToString()) MessagingCenter.Send<string>(MessageID, AppMessages.Ms_Delete_CV.ToString());
             }

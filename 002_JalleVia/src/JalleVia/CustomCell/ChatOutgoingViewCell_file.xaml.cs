@@ -77,7 +77,7 @@ namespace JalleVia.CustomCell
                 // Keeps the text after the last dot of the page's type name, e.g.
                 // "A.B.ChatCongViec" gives "ChatCongViec". Pages not matched below send nothing.
                 string pageType = pageName.Substring(pageName.LastIndexOf(".") + 1);
-                if (pageType == "ChatingPrivated")
+                if (pageType == "ChatingPrivatedView")
                 {
                     MessagingCenter.Send(messageId, "Ms_Delete");
                 }

@@ -44,7 +44,7 @@ namespace JalleVia.CustomCell
                 // Keeps the text after the last '.', so "A.B.ChatCongViec" gives "ChatCongViec"; a
                 // name without '.' gives -1 + 1 = 0 and keeps the whole string.
                 var ss = contentPage.Substring(contentPage.LastIndexOf(".") + 1);
-                if (ss == "ChatingPrivated")
+                if (ss == "ChatingPrivatedView")
                 {
                     MessagingCenter.Send<string>(msg, "Ms_Delete");
                 }
