@@ -61,7 +61,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J30: a new private chat from the staff list: a text, a photo and a file, then the text deleted.
+        // J30: a new private chat from the staff list: a text, a photo and a file, then the text and the file deleted.
         [Fact]
         public void PrivateChatSendsTextPhotoFileAndDeletes()
         {
@@ -81,9 +81,12 @@ namespace JalleVia.Tests
                 phone.Do("hold Hoa gửi ảnh");
                 Assert.Contains("alert: Cảnh báo", phone.Do("tap Xóa"));
                 Assert.Contains("Tin nhắn này đã bị xóa", phone.Do("Đồng ý"));
+                phone.Do("hold bao-cao-via-he");
+                Assert.Contains("alert: Cảnh báo", phone.Do("tap Xóa"));
+                phone.Do("Đồng ý");
                 var messages = store.Where("messages", "groupId", (string)Group("6", 101, 104)["groupId"]);
                 Assert.Equal(new[] { "0", "1", "4" }, messages.Select(m => (string)m["MessageType"]));
-                Assert.True((bool)messages[0]["IsDelete"]);
+                Assert.True((bool)messages[0]["IsDelete"] && (bool)messages[2]["IsDelete"]);
                 Assert.StartsWith("/Upload/Images/ChatImg_", (string)messages[1]["Message"]);
                 Assert.Equal("14 điểm lấn chiếm", System.Text.Encoding.UTF8.GetString(store.GetFile((string)messages[2]["Message"])));
                 Assert.Equal(0, phone.Crashes);

@@ -448,7 +448,7 @@ namespace JalleVia.ViewModels.Chats
                                 if (App._common.CheckFileSize(fileData.DataArray) == true)
                                 {
                                     var now = DateTime.Now;
-                                    CurrencyList.Add(new ListMessageDetail { Message = fileData.FilePath, CreateDate = now, Avatar = urlAvatarCurrent, StrDate = now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture), IsIncoming = true, MessageType = "4", fileName = fileData.FileName });
+                                    CurrencyList.Add(new ListMessageDetail { Message = fileData.FilePath, CreateDate = now, Avatar = urlAvatarCurrent, StrDate = now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture), senderID = IDCrrrent, IsIncoming = true, MessageType = "4", fileName = fileData.FileName });
                                     GoBottom?.Execute(CurrencyList.LastOrDefault());
 
                                     var fileAttackment = await App._connectAPI.UploadFileByte(fileData.FileName, fileData.DataArray);
@@ -1224,6 +1224,7 @@ namespace JalleVia.ViewModels.Chats
                     Avatar = urlAvatarCurrent,
                     StrDate = DateTime.Now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture),
                     imageSource = Xamarin.Forms.DependencyService.Get<IThumbnailVideo>().GenerateThumbImage(path, 1),
+                    senderID = IDCrrrent,
                     IsIncoming = true,
                     MessageType = "2"
                 });
@@ -1273,6 +1274,7 @@ namespace JalleVia.ViewModels.Chats
                     CreateDate = DateTime.Now,
                     Avatar = urlAvatarCurrent,
                     StrDate = DateTime.Now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture),
+                    senderID = IDCrrrent,
                     IsIncoming = true,
                     MessageType = "1"
                 });
