@@ -61,7 +61,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J30: a new private chat from the staff list: a text, a photo and a file, then the text deleted.
+        // J30: a new private chat from the staff list: a text, a photo and a file, then the text and the file deleted.
         [Fact]
         public void PrivateChatSendsTextPhotoFileAndDeletes()
         {
@@ -81,16 +81,19 @@ namespace JalleVia.Tests
                 phone.Do("hold Hoa gửi ảnh");
                 Assert.Contains("alert: Cảnh báo", phone.Do("tap Xóa"));
                 Assert.Contains("Tin nhắn này đã bị xóa", phone.Do("Đồng ý"));
+                phone.Do("hold bao-cao-via-he");
+                Assert.Contains("alert: Cảnh báo", phone.Do("tap Xóa"));
+                phone.Do("Đồng ý");
                 var messages = store.Where("messages", "groupId", (string)Group("6", 101, 104)["groupId"]);
                 Assert.Equal(new[] { "0", "1", "4" }, messages.Select(m => (string)m["MessageType"]));
-                Assert.True((bool)messages[0]["IsDelete"]);
+                Assert.True((bool)messages[0]["IsDelete"] && (bool)messages[2]["IsDelete"]);
                 Assert.StartsWith("/Upload/Images/ChatImg_", (string)messages[1]["Message"]);
                 Assert.Equal("14 điểm lấn chiếm", System.Text.Encoding.UTF8.GetString(store.GetFile((string)messages[2]["Message"])));
                 Assert.Equal(0, phone.Crashes);
             }
         }
 
-        // J31: a message in a personal group reaches the group and is pushed to the members' devices.
+        // J31: a member's message in a personal group reaches the group; the member list opens from the title and closes.
         [Fact]
         public void PersonalGroupChatSendsToTheGroup()
         {
@@ -98,8 +101,10 @@ namespace JalleVia.Tests
             {
                 phone.WaitFor("Tổ kiểm tra trật tự đô thị");
                 Assert.Contains("[ChatNhomCaNhan]", phone.Do("tap Tổ kiểm tra trật tự đô thị"));
-                phone.WaitFor("Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị.");
+                Assert.DoesNotContain("Bạn đã rời khỏi nhóm!", phone.WaitFor("Sáng mai tổ đi kiểm tra tuyến Phan Văn Trị."));
                 Send(phone, "Tôi đi cùng tổ");
+                Assert.Contains("Danh sách thành viên (3)", phone.Do("tap thành viên"));
+                Assert.DoesNotContain("Danh sách thành viên", phone.Do("tap Danh sách thành viên"));
                 var message = Message(3, "Tôi đi cùng tổ");
                 Assert.Equal(101L, (long)message["senderID"]);
                 Assert.Equal(0, phone.Crashes);
@@ -235,7 +240,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J36: a message's options: copy, share and forward to a group.
+        // J36: a message's options: copy, share and forward to a group and to a person, whose conversation then opens from the list.
         [Fact]
         public void CopyShareAndForwardAMessage()
         {
@@ -252,6 +257,10 @@ namespace JalleVia.Tests
                 Assert.Contains("[ChatSharedImageView]", phone.Do("tap Chuyển tiếp"));
                 Assert.Contains("toast: Đã chuyển đến Tổ kiểm tra trật tự đô thị", phone.Do("tap Tổ kiểm tra trật tự đô thị"));
                 Assert.Equal(101L, (long)Message(3, "Dạ, sáng mai em gửi anh ạ.")["senderID"]);
+                Assert.Contains("toast: Đã chuyển đến Lê Thị Cúc", phone.Do("tap Lê Thị Cúc"));
+                phone.Do("back");
+                phone.Do("back");
+                Assert.Contains("[ChatingPrivatedView]", phone.Do("tap Lê Thị Cúc"));
                 Assert.Equal(0, phone.Crashes);
             }
         }
