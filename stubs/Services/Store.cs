@@ -1,7 +1,8 @@
 // Stand-in for the district web services' database: collections of JSON records held in memory,
 // seeded from data/*.json (one file per collection, an array of records), changed by the write
-// calls, and the kept uploads (seeded from data/files/). Seed dates may be written relative to the day
-// the stand-in starts: "@today", "@today-3", "@today+2 08:30".
+// calls, and the kept uploads (seeded from data/files/; a file the records name that is not there is
+// kept blank). Seed dates may be written relative to the day the stand-in starts: "@today", "@today-3",
+// "@today+2 08:30".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -41,7 +42,18 @@ namespace Services
             if (Directory.Exists(files))
                 foreach (var file in Directory.GetFiles(files, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
                     PutFile(Path.GetRelativePath(files, file), File.ReadAllBytes(file), new JObject { ["FileName"] = Path.GetFileName(file) });
+            // Files the records name (alone or joined by '@') that data/files does not hold are kept blank, of the kind their name says.
+            foreach (var path in _collections.Values.SelectMany(l => l).SelectMany(r => r.Descendants()).OfType<JValue>().Where(v => v.Type == JTokenType.String)
+                .SelectMany(v => ((string)v).Split('@')).Where(p => p.StartsWith("Upload/", StringComparison.OrdinalIgnoreCase) && Path.HasExtension(p)).ToList())
+                if (GetFile(path) == null) PutFile(path, Blank(path), new JObject { ["FileName"] = Path.GetFileName(path) });
         }
+
+        const string BlankJpeg = "/9j/2wBDAAEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQH/wAALCAABAAEBAREA/8QAFAABAAAAAAAAAAAAAAAAAAAACv/EABQQAQAAAAAAAAAAAAAAAAAAAAD/2gAIAQEAAD8Afw//2Q==";
+
+        /// <summary>A blank file: a one-page PDF without content, else a white 1x1 JPEG.</summary>
+        static byte[] Blank(string path) => string.Equals(Path.GetExtension(path), ".pdf", StringComparison.OrdinalIgnoreCase)
+            ? System.Text.Encoding.ASCII.GetBytes("%PDF-1.4\n1 0 obj<</Type/Catalog/Pages 2 0 R>>endobj\n2 0 obj<</Type/Pages/Kids[3 0 R]/Count 1>>endobj\n3 0 obj<</Type/Page/Parent 2 0 R/MediaBox[0 0 595 842]>>endobj\ntrailer<</Root 1 0 R>>\n%%EOF\n")
+            : Convert.FromBase64String(BlankJpeg);
 
         static void ResolveDates(JContainer token)
         {
