@@ -33,6 +33,9 @@ namespace Services.Endpoints
 
         static string Iso(DateTime? d) => d?.ToString(Store.DateFormat, CultureInfo.InvariantCulture);
 
+        /// <summary>A date as the app shows it (dd/MM/yyyy), for the strings it shows as they come.</summary>
+        static string Day(JToken t) => Store.Date(t)?.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+
         /// <summary>The modules of the home page: processed (dxl), open (ch) and overdue (qh) records of each.</summary>
         static object Modules(Request r)
         {
@@ -40,7 +43,8 @@ namespace Services.Endpoints
             var result = new JArray();
             foreach (var module in r.Store.All("modules"))
             {
-                IEnumerable<JObject> rows = r.Store.All((string)module["collection"]);
+                // Reports sent to spam (state 6) are left out, as the modules' own pages leave them out.
+                IEnumerable<JObject> rows = r.Store.All((string)module["collection"]).Where(x => !Store.Same(x["TinhTrangID"], 6));
                 if (module["where"] is JObject where)
                     foreach (var p in where.Properties()) rows = rows.Where(x => Store.Same(x[p.Name], Store.Text(p.Value)));
                 if (!string.IsNullOrEmpty(r["phuong"])) rows = rows.Where(x => Store.Same(x[(string)module["ward"] ?? "MaPhuong"], r["phuong"]));
@@ -60,21 +64,26 @@ namespace Services.Endpoints
             return result;
         }
 
-        /// <summary>Tasks the user carries out (open, overdue, due within two days) and tasks the user gave (_TT).</summary>
+        /// <summary>
+        /// The tasks the role's list opens on (open, overdue, due within two days): those the user gave
+        /// for a leader or head of department (GiaoViec_LD, _TP), else those the user carries out; and
+        /// the tasks the user gave (_TT).
+        /// </summary>
         static object TaskTotals(Request r)
         {
             var now = DateTime.Now;
             var tasks = r.Store.All("tasks");
-            var mine = tasks.Where(t => Tasks.DoneBy(t, r["userID"], r["donviID"])).ToList();
             var given = tasks.Where(t => Store.Same(t["NguoiGiaoID"], r["userID"])).ToList();
+            var listed = r["roleName"] == "GiaoViec_LD" || r["roleName"] == "GiaoViec_TP" ? given
+                : tasks.Where(t => Tasks.DoneBy(t, r["userID"], r["donviID"])).ToList();
             int Count(List<JObject> list, string state) => list.Count(t => Store.State(t, "HanXuLy", "NgayHoanThanh", now) == state);
-            var dueSoon = mine.Count(t => Store.State(t, "HanXuLy", "NgayHoanThanh", now) == "open" && Store.Date(t["HanXuLy"]) < now.Date.AddDays(3));
+            var dueSoon = listed.Count(t => Store.State(t, "HanXuLy", "NgayHoanThanh", now) == "open" && Store.Date(t["HanXuLy"]) < now.Date.AddDays(3));
             return new JObject
             {
-                ["ConHan"] = Count(mine, "open"),
-                ["QuaHan"] = Count(mine, "overdue"),
+                ["ConHan"] = Count(listed, "open"),
+                ["QuaHan"] = Count(listed, "overdue"),
                 ["SapDenHan"] = dueSoon.ToString(CultureInfo.InvariantCulture),
-                ["Tong"] = Count(mine, "open") + Count(mine, "overdue"),
+                ["Tong"] = Count(listed, "open") + Count(listed, "overdue"),
                 ["ConHan_TT"] = Count(given, "open"),
                 ["QuaHan_TT"] = Count(given, "overdue"),
                 ["Tong_TT"] = Count(given, "open") + Count(given, "overdue"),
@@ -219,7 +228,7 @@ namespace Services.Endpoints
             }).ToList();
         }
 
-        /// <summary>The user's open dossiers ("hsmc") or complaints ("kntc") as a reminder list, paged.</summary>
+        /// <summary>The user's open dossiers ("hsmc") or complaints ("kntc") as a reminder list, paged; dates as dd/MM/yyyy.</summary>
         static object MyWorkList(Request r)
         {
             var complaints = string.Equals(r["resourcecode"], "kntc", StringComparison.OrdinalIgnoreCase);
@@ -237,9 +246,9 @@ namespace Services.Endpoints
                 ["trichYeu"] = x["trichYeu"],
                 ["tenLoaiDon"] = x["tenLoaiDon"] ?? x["tenLoaiHoSo"],
                 ["tenNguoiGui"] = x["tenNguoiGui"],
-                ["ngayNhan"] = x["ngayNhan"],
-                ["ngayHenTra"] = x[complaints ? "hanXuLy" : "ngayHenTra"],
-                ["ngayHoanThanh"] = x[complaints ? "ngayXuLy" : "ngayHoanThanh"],
+                ["ngayNhan"] = Day(x["ngayNhan"]),
+                ["ngayHenTra"] = Day(x[complaints ? "hanXuLy" : "ngayHenTra"]),
+                ["ngayHoanThanh"] = Day(x[complaints ? "ngayXuLy" : "ngayHoanThanh"]),
                 ["nguoiXuLy"] = x["nguoiXuLy"],
                 ["phongTiepNhan"] = x["phongTiepNhan"] ?? x["tenPhongBan"],
                 ["tenTrangThai"] = Store.State(x, complaints ? "hanXuLy" : "ngayHenTra", complaints ? "ngayXuLy" : "ngayHoanThanh", now) == "overdue" ? "Quá hạn" : "Trong hạn",
