@@ -99,8 +99,9 @@ namespace Services.Endpoints
                 {
                     ["DonVi"] = JArray.FromObject(Counts(reports.Where(v => Open(v)), v => v["DonViID"], (g, row) =>
                     {
+                        // The row names the unit by one of its users, or by its code when it has none.
                         var user = x.Store.All("users").FirstOrDefault(u => Store.Same(u["DonViID"], g.Key));
-                        row["UserName"] = user?["UserName"]; row["FullName"] = UnitName(x, g.Key);
+                        row["UserName"] = user?["UserName"] ?? x.Store.Find("units", "DonViID", g.Key)?["MaDonVi"]; row["FullName"] = UnitName(x, g.Key);
                     }, "ConHan", "QuaHan")),
                     ["LoaiViPham"] = JArray.FromObject(ByViolationType(x, reports, "LoaiViPhamId", "ConHanBb", "QuaHanBb", "ConhanQd", "QuaHanQd")),
                 };
@@ -364,7 +365,8 @@ namespace Services.Endpoints
 
         /// <summary>
         /// One page of the open reports of a list: TinhTrangID BB or QD for a stage, User for those of
-        /// the named user's unit; TrangThai CH or QH; of the violation type; in the unit of a ward user.
+        /// the named user's unit (or the unit of that code); TrangThai CH or QH; of the violation type; in
+        /// the unit of a ward user.
         /// </summary>
         static object ReportPage(Request x, IEnumerable<JObject> reports)
         {
@@ -372,7 +374,7 @@ namespace Services.Endpoints
             reports = Store.Filter(reports, x, "LoaiViPhamID");
             if (x["TinhTrangID"] == "User")
             {
-                var user = Account.UserByName(x.Store, x["UserName"]);
+                var user = Account.UserByName(x.Store, x["UserName"]) ?? x.Store.Find("units", "MaDonVi", x["UserName"] ?? "");
                 reports = reports.Where(v => user != null && Store.Same(v["DonViID"], user["DonViID"]));
             }
             var unit = x.Store.Find("units", "DonViID", x["DonViID"]);
