@@ -2,7 +2,8 @@
 // yet inspected, the dashboard's totals and per-unit tables, supervision by unit, and the lists
 // behind each figure. Every figure is counted from the records Construction and Repairs keep
 // (qlxd_permits, qlxd_inspections, qlxd_reports, qlxd_decisions, qlxd_repairs) at the time of the
-// call, over the last year; a ward user (PX) sees its own ward, every other role the district.
+// call, over the last year; a ward user (PX) sees its own ward, every other role the district (so do
+// the construction report lists, Site.Reports).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,11 +38,15 @@ namespace Services.Endpoints
 
         static bool? Flag(string text) => bool.TryParse(text, out var v) ? v : (bool?)null;
 
-        /// <summary>The ward of a ward user (role PX), from the request's PhuongXaID or MaPhuongXa; null for the other roles.</summary>
-        static string Ward(Request r)
+        /// <summary>
+        /// The ward of a ward user (role PX), from the request's PhuongXaID or MaPhuongXa, else from the
+        /// unit of the user (the token's, else the UserID named) or of the unit code named (MaDonVi); null
+        /// for the other roles.
+        /// </summary>
+        internal static string Ward(Request r)
         {
-            var user = r.User;
-            var unit = user == null ? null : r.Store.Find("units", "DonViID", Store.Text(user["DonViID"]));
+            var user = r.User ?? r.Store.Find("users", "UserID", r["UserID"] ?? "");
+            var unit = user == null ? r.Store.Find("units", "MaDonVi", r["MaDonVi"] ?? "") : r.Store.Find("units", "DonViID", Store.Text(user["DonViID"]));
             if (user != null && !Store.Same(user["RoleNameXayDung"], "PX")) return null;
             var ward = r["MaPhuongXa"];
             if (string.IsNullOrEmpty(ward) && (r.Long("PhuongXaID") ?? 0) > 0) ward = r["PhuongXaID"];
