@@ -225,6 +225,8 @@ namespace Services.Endpoints
             s["NgayDuyet"] = Now;
             s["UserIDDuyet"] = Store.Number(x["UserIDDuyet"]);
             s["DonViIDDuyet"] = Store.Number(x["DonViIDDuyet"]);
+            // An approved unit counts its registrations, passes and reminders from none.
+            foreach (var count in new[] { "SoLuotDK", "SoLanDat", "SoNhacNho", "TongSoLan" }) s[count] = Store.Number(s[count]) ?? 0;
             return tokens;
         }
 
