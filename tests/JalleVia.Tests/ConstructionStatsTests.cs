@@ -72,6 +72,10 @@ namespace JalleVia.Tests
                 Assert.DoesNotContain("Công trình chưa kiểm tra", screen);
                 Assert.Contains("[Đã cấp phép: 2]", screen);
                 Assert.DoesNotContain("UBND Phường 1", screen);
+                store.Remove("tokens", t => true); // as on a start already signed in, with a token the services no longer keep
+                Assert.Matches(@"Quyết định chưa thi hành\n#\d+ \[0\]", phone.Do("tap Cập nhật"));
+                Assert.Contains("[XuLyViPhamMainView]", phone.Do("menu") + phone.Do("tap Xử lý xây dựng"));
+                Assert.DoesNotContain("Phường 1", phone.Do("tap Tra cứu") + phone.WaitFor("Lê Đức Thọ, Phường 3"));
             }
         }
 

@@ -187,7 +187,7 @@ namespace JalleVia.Tests
                 phone.Do("Đồng ý");
                 Assert.Contains("Xóa thành công", phone.WaitFor("Xóa thành công"));
                 Assert.Null(store.Find("surveyingunits", "DonViThietKeID", 2));
-                Assert.Contains("Phương Nam", phone.Do("Đóng") + phone.Do("tap Đã duyệt"));
+                Assert.Matches(@"Phương Nam .*\| Số lượt đăng ký: 0 \| Số lần đạt: 0 \| Số lần nhắc nhở: 0", phone.Do("Đóng") + phone.Do("tap Đã duyệt"));
                 Assert.Equal(0, phone.Crashes);
             }
         }

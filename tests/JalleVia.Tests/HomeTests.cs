@@ -157,6 +157,7 @@ namespace JalleVia.Tests
                 var screen = phone.WaitFor((string)open[0]["trichYeu"]);
                 Assert.Contains("[DanhSachNhacViecXLView]", screen);
                 Assert.Contains("Trích yếu: " + open[0]["trichYeu"], screen);
+                Assert.Contains("Ngày hẹn trả: " + Store.Date(open[0]["hanXuLy"])?.ToString("dd/MM/yyyy"), screen);
                 Assert.Equal(0, phone.Crashes);
             }
         }

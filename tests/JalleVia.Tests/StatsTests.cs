@@ -76,6 +76,7 @@ namespace JalleVia.Tests
                 var detail = TapRowEnd(phone, "(Còn hạn )", "ChiDao_DetailView");
                 Assert.Contains("Trích yếu: Kết luận về lập lại trật tự lòng đường, vỉa hè", detail);
                 Assert.Contains("125-TB-UBND.pdf", detail);
+                Assert.Matches(@"document: \S*125-TB-UBND\.pdf", phone.Do("tap 125-TB-UBND.pdf"));
                 Assert.Contains("Lê Thị Cúc (Phòng Quản lý đô thị)", detail);
                 Assert.Equal(0, phone.Crashes);
             }
@@ -201,6 +202,8 @@ namespace JalleVia.Tests
             {
                 var totals = Tile(phone, "Trật tự đô thị", "VPTT_MainView");
                 Assert.Contains("THỐNG KÊ THEO LOẠI VI PHẠM", totals);
+                Assert.Contains("80 Quang Trung", TapAfter(phone, "UBND Phường 3", 0, "VPTT_ListView")); // a unit no user belongs to
+                phone.Do("back");
                 var list = TapAfter(phone, "UBND Phường 1", 0, "VPTT_ListView");
                 Assert.Contains("25 Phan Văn Trị", list);
                 Assert.DoesNotContain("60 Quang Trung", list);
@@ -218,7 +221,8 @@ namespace JalleVia.Tests
         {
             using (var phone = Home())
             {
-                Tile(phone, "Phản ánh hồ sơ trễ hạn", "PhanAnhHS_MainView");
+                Assert.Contains("Phản ánh hồ sơ trễ hạn | Còn hạn: 3 | Quá hạn: 2", phone.Screen); // as its page counts: spam left out
+                Assert.Contains("Tổng cộng\n3\n2", Tile(phone, "Phản ánh hồ sơ trễ hạn", "PhanAnhHS_MainView"));
                 var list = TapAfter(phone, "Yêu cầu bổ sung nhiều lần", 1, "PhanAnhHS_ListView");
                 Assert.Contains("Hồ sơ đăng ký biến động bị yêu cầu bổ sung giấy tờ lần thứ ba", list);
                 Assert.DoesNotContain("HS-0008", list);

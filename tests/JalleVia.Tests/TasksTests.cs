@@ -59,6 +59,7 @@ namespace JalleVia.Tests
         {
             using (var phone = LogIn("lanhdao", "482913"))
             {
+                Assert.Contains("Tổng: 2", phone.WaitFor("Tổng: 2")); // tasks 1 and 2, open, that his list shows
                 var list = phone.Do("tap Quá hạn");
                 Assert.Contains("[GiaoViec_TT_ListView]", list);
                 Assert.Contains("Báo cáo tình hình lấn chiếm vỉa hè trong quý", list);

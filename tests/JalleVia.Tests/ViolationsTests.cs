@@ -189,6 +189,7 @@ namespace JalleVia.Tests
             using (var phone = PhoneApp.Start())
             {
                 var screen = Open(phone, 3);
+                store.Remove("pushtokens", t => (string)t["Token"] == "phone-stand-in-push-token"); // as on a start already signed in
                 phone.Do("tap " + In(screen, "70 Quang Trung", "[icon-f2bd]"));
                 Assert.Contains("[LapBienBanChuyenView]", phone.Do("tap Chuyển"));
                 phone.Do("pick Chọn Phường - Phòng = Phòng Quản lý đô thị");
@@ -347,6 +348,7 @@ namespace JalleVia.Tests
             using (var phone = PhoneApp.Start())
             {
                 var screen = Open(phone, 10);
+                store.Remove("pushtokens", t => (string)t["Token"] == "phone-stand-in-push-token"); // as on a start already signed in
                 Assert.Contains("[DanhSachView]", screen);
                 Assert.Contains("[ChiTietPhanAnhView]", phone.Do("tap " + In(screen, "30 Phan Văn Trị", "image")));
                 screen = phone.Do("tap TRẢ LỜI PHẢN ÁNH");
@@ -357,6 +359,7 @@ namespace JalleVia.Tests
                 Assert.Contains("Phường sẽ kiểm tra lại vào buổi tối", screen);
                 var answer = (JObject)Report(9)["PhanAnh"].Last;
                 Assert.Equal("lanhdao", (string)answer["NguoiPhanHoi"]);
+                Assert.Equal("PASXL", (string)store.All("push").Last()["data"]["key"]);
                 Assert.Equal(0, phone.Crashes);
             }
         }
