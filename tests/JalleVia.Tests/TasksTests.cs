@@ -59,6 +59,7 @@ namespace JalleVia.Tests
         {
             using (var phone = LogIn("lanhdao", "482913"))
             {
+                Assert.Contains("Tổng: 2", phone.WaitFor("Tổng: 2")); // tasks 1 and 2, open, that his list shows
                 Assert.Contains("Không tìm thấy kết quả!", phone.Do("tap Sắp đến hạn"));
                 phone.Do("back");
                 var list = phone.Do("tap Quá hạn");
