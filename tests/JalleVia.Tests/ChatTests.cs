@@ -93,10 +93,13 @@ namespace JalleVia.Tests
             }
         }
 
-        // J31: a member's message in a personal group reaches the group; the member list opens from the title and closes.
+        // J31: a member's message in a personal group reaches the group; the member list opens from the title and closes;
+        // a file the member just sent can be deleted.
         [Fact]
         public void PersonalGroupChatSendsToTheGroup()
         {
+            var file = Path.Combine(Path.GetTempPath(), "bao-cao-to.txt");
+            File.WriteAllText(file, "Tuyến Phan Văn Trị");
             using (var phone = OpenChatTab("lanhdao", "482913"))
             {
                 phone.WaitFor("Tổ kiểm tra trật tự đô thị");
@@ -107,6 +110,12 @@ namespace JalleVia.Tests
                 Assert.DoesNotContain("Danh sách thành viên", phone.Do("tap Danh sách thành viên"));
                 var message = Message(3, "Tôi đi cùng tổ");
                 Assert.Equal(101L, (long)message["senderID"]);
+                phone.Do("tap icon-e61a");
+                phone.Do("tap Tập tin");
+                Assert.Contains("bao-cao-to.txt", phone.Do(file));
+                phone.Do("hold bao-cao-to");
+                Assert.Contains("alert: Cảnh báo", phone.Do("tap Xóa"));
+                Assert.Contains("Tin nhắn này đã bị xóa", phone.Do("Đồng ý"));
                 Assert.Equal(0, phone.Crashes);
             }
         }

@@ -1207,6 +1207,7 @@ namespace JalleVia.ViewModels.Chats
                             CreateDate = timex,
                             Avatar = urlAvatarCurrent,
                             StrDate = timex.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture),
+                            senderID = IDCrrrent,
                             IsIncoming = true,
                             MessageType = "4",
                             fileName = fileData.FileName,
@@ -1260,6 +1261,7 @@ namespace JalleVia.ViewModels.Chats
                     Avatar = urlAvatarCurrent,
                     StrDate = DateTime.Now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture),
                     imageSource = Xamarin.Forms.DependencyService.Get<IThumbnailVideo>().GenerateThumbImage(path, 1),
+                    senderID = IDCrrrent,
                     IsIncoming = true,
                     MessageType = "2",
                     IsGroup = true
@@ -1306,6 +1308,7 @@ namespace JalleVia.ViewModels.Chats
                     CreateDate = DateTime.Now,
                     Avatar = urlAvatarCurrent,
                     StrDate = DateTime.Now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture),
+                    senderID = IDCrrrent,
                     IsIncoming = true,
                     MessageType = "1",
                     IsGroup = true
