@@ -108,13 +108,14 @@ namespace JalleVia.Tests
             }
         }
 
-        // J65: a permit's start and completion dates are kept as picked (day first) and the site leaves the not-yet-built list.
+        // J65: the update list holds the sites not yet finished; a permit's start and completion dates are kept as picked (day first) and the site leaves the list.
         [Fact]
         public void StartDateIsUpdated()
         {
             using (var phone = PhoneApp.Start())
             {
                 var screen = Open(phone, 5);
+                Assert.Contains("140/GPXD", phone.WaitFor("131/GPXD")); // a site under way, whose completion is still to come
                 screen = phone.Do("tap " + In(phone.WaitFor("131/GPXD"), "131/GPXD", "[Xử lý]"));
                 Assert.Contains("[CapNhatCongTrinhView]", screen);
                 Assert.Contains("toast: Chưa chọn ngày", phone.Do("tap Cập nhật"));

@@ -107,10 +107,14 @@ namespace Services.Endpoints
             };
         }
 
-        /// <summary>Permits of a stage (LoaiKiemTra: CXD not started, DXD under way, HT finished), as the inspection and update lists read them.</summary>
+        /// <summary>
+        /// Permits of a stage (LoaiKiemTra: CXD not started, DXD under way, HT finished), as the inspection
+        /// list reads them; the update list (IsUpdateCongTrinh) has every site not yet finished.
+        /// </summary>
         static IEnumerable<JObject> PermitsByStage(Request r)
         {
             var rows = Site.Permits(r);
+            if (string.Equals(r["IsUpdateCongTrinh"], "True", StringComparison.OrdinalIgnoreCase)) return rows.Where(p => Site.Stage(p) != "HT");
             var stage = r["LoaiKiemTra"];
             return string.IsNullOrEmpty(stage) ? rows : rows.Where(p => Site.Stage(p) == stage);
         }
