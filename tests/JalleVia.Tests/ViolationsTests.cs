@@ -239,6 +239,16 @@ namespace JalleVia.Tests
             {
                 var screen = Open(phone, 4);
                 Assert.Contains("[DanhSachQuyetDinhView]", screen);
+                phone.Do("tap " + In(screen, "3 Nguyễn Oanh", "image"));
+                phone.Do("tap Chuyển"); // from its detail too, it is sent for a decision and stays in the list
+                phone.Do("pick Chọn Phường - Phòng = Phòng Quản lý đô thị");
+                phone.Do("type Nội dung chuyển = Chuyển phòng ra quyết định");
+                phone.Do("tap Gửi");
+                Assert.Equal(9, (int)Report(4)["TinhTrangID"]);
+                phone.Do("Đóng");
+                phone.Do("menu");
+                phone.Do("tap Xử lý phản ánh");
+                screen = phone.Do("tap #4");
                 phone.Do("tap " + In(screen, "3 Nguyễn Oanh", "[icon-f2bd]"));
                 Assert.Contains("[LapQuyetDinhView]", phone.Do("tap Lập quyết định"));
                 phone.Do("type Số quyết định = 30/QĐ-XPHC");
