@@ -94,7 +94,7 @@ namespace JalleVia.Tests
         }
 
         // J31: a member's message in a personal group reaches the group; the member list opens from the title and closes;
-        // a file the member just sent can be deleted.
+        // a file the member just sent can be deleted; opened from a push, the group is still found by its name in the list.
         [Fact]
         public void PersonalGroupChatSendsToTheGroup()
         {
@@ -116,6 +116,11 @@ namespace JalleVia.Tests
                 phone.Do("hold bao-cao-to");
                 Assert.Contains("alert: Cảnh báo", phone.Do("tap Xóa"));
                 Assert.Contains("Tin nhắn này đã bị xóa", phone.Do("Đồng ý"));
+                phone.Do("notify text=Họp userID=103 fullName=\"Phạm Minh Đức\" avatar=\"\" groupId=3 groupCode=2 groupName=\"Tổ kiểm tra trật tự đô thị\" imgFlag=0 flagGroup=0");
+                Send(phone, "Tôi sẽ đến");
+                phone.Do("back");
+                phone.Do("type inputTimKiem = to kiem tra");
+                Assert.Contains("Tổ kiểm tra trật tự đô thị | ", phone.Do("tap icon-f375"));
                 Assert.Equal(0, phone.Crashes);
             }
         }
@@ -227,7 +232,8 @@ namespace JalleVia.Tests
             }
         }
 
-        // J35: a task's chat button opens the work group of the task with the task's details.
+        // J35: a task's chat button opens the work group of the task with the task's details; the conversation list then finds the
+        // group by its name, as it does a work group opened from a push.
         [Fact]
         public void WorkGroupChatOfATask()
         {
@@ -245,6 +251,17 @@ namespace JalleVia.Tests
                 Send(phone, "Cúc cập nhật tiến độ nhé");
                 var group = store.All("chatgroups").Single(g => (string)g["groupCode"] == "17" && (long?)g["ID"] == 1);
                 Message(group["groupId"], "Cúc cập nhật tiến độ nhé");
+                phone.Do("back");
+                phone.Do("menu");
+                phone.Do("tap Trang chủ");
+                phone.Do("tap Chat");
+                phone.Do("type inputTimKiem = khong phep");
+                Assert.Contains("Kiểm tra công trình xây dựng không phép tại Phường 1 | ", phone.Do("tap icon-f375"));
+                phone.Do("notify text=nhắc userID=104 fullName=\"Võ Thị Hoa\" avatar=\"\" groupId=4 groupCode=5 groupName=\"Lấn chiếm vỉa hè\" imgFlag=0 flagGroup=1");
+                Send(phone, "Cảm ơn Hoa");
+                phone.Do("back");
+                phone.Do("type inputTimKiem = lan chiem");
+                Assert.Contains("Lấn chiếm vỉa hè | ", phone.Do("tap icon-f375"));
                 Assert.Equal(0, phone.Crashes);
             }
         }

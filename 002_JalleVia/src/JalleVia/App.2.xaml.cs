@@ -208,6 +208,7 @@ namespace JalleVia
             {
                 data.groupCode = item.groupCode;
                 data.FullName = item.groupName;
+                data.groupName = item.groupName;
                 data.groupId = Convert.ToInt64(item.groupId);
                 // flagGroup is passed as FlagIDGroup alongside groupId so the group screen
                 // receives both identifiers.
@@ -228,6 +229,7 @@ namespace JalleVia
                 // the screen can tell them apart.
                 data.groupCode = item.groupCode;
                 data.FullName = item.groupName;
+                data.groupName = item.groupName;
                 data.groupId = Convert.ToInt64(item.groupId);
                 data.FlagIDGroup = Convert.ToInt64(item.flagGroup);
                 param.Add("infoGroup", data);

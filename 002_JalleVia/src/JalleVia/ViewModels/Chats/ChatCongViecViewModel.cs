@@ -1342,7 +1342,7 @@ namespace JalleVia.ViewModels.Chats
                             FlagIDGroup = Item.FlagIDGroup,
                             NotExist = 1,
                             messageid = result.MessageID,
-                            Metatitles = !string.IsNullOrEmpty(Item.FullName) ? App._common.RemoveUnicode(Item.FullName) : "",
+                            Metatitles = !string.IsNullOrEmpty(Item.groupName) ? App._common.RemoveUnicode(Item.groupName) : "",
                         };
 
                         var objMessageLocal = new Messageobj_v2
