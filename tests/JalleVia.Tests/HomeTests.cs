@@ -95,7 +95,7 @@ namespace JalleVia.Tests
         }
 
         // J6: a tapped notification opens its screen: GV the leader's task list, PADT the violation, a private
-        // chat (groupCode 6) the chat with its sender, where her next message then shows.
+        // chat (groupCode 6) the chat with its sender, her unread message with its time, then her next one.
         [Fact]
         public void NotificationOpensItsScreen()
         {
@@ -106,7 +106,9 @@ namespace JalleVia.Tests
                 phone.Do("back");
                 Assert.Contains("[ChiTietViPhamView]", phone.Do("notify key=PADT ID=1 text=\"Phản ánh mới\" title=\"Phản ánh\""));
                 const string chat = "userID=102 fullName=\"Lê Thị Cúc\" avatar= groupId=1 groupCode=6 groupName= flagGroup=0";
-                Assert.Contains("[ChatingPrivatedView]", phone.Do("notify key= text=Dạ " + chat));
+                var screen = phone.Do("notify key= text=Dạ " + chat);
+                Assert.Contains("[ChatingPrivatedView]", screen);
+                Assert.Contains("Dạ, sáng mai em gửi anh ạ. | Lê Thị Cúc | 16:12 " + DateTime.Today.AddDays(-1).ToString("dd/MM"), screen);
                 Assert.Contains("Em gửi báo cáo rồi | Lê Thị Cúc", phone.Do("push " + chat + " imgFlag=0 messageId=99 text=\"Em gửi báo cáo rồi\""));
                 Assert.Equal(0, phone.Crashes);
             }

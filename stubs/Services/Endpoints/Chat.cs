@@ -72,7 +72,7 @@ namespace Services.Endpoints
 
         static JObject Unit(Store store, JToken id) => store.Find("units", "DonViID", id);
 
-        /// <summary>A message as the app keeps it (Messageobj_v2), with its sender's name and picture and who else read it.</summary>
+        /// <summary>A message as the app keeps it (Messageobj_v2), with its sender's name and picture, its time as the chat shows it, and who else read it.</summary>
         public static JObject Message(Store store, JObject message)
         {
             var sender = User(store, Text(message["senderID"]));
@@ -87,6 +87,7 @@ namespace Services.Endpoints
                 ["Message"] = message["Message"],
                 ["MessageType"] = Text(message["MessageType"]) ?? "0",
                 ["CreateDate"] = message["CreateDate"],
+                ["StrDate"] = Store.Date(message["CreateDate"])?.ToString("HH:mm dd/MM", System.Globalization.CultureInfo.InvariantCulture),
                 ["IsDelete"] = message["IsDelete"] ?? false,
                 ["Viewer"] = string.Concat(viewers.Select(v => v + ",")),
                 ["ViewerNumber"] = viewers.Count,
