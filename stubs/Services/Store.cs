@@ -162,7 +162,7 @@ namespace Services
         public static DateTime? ParseDate(string text)
         {
             if (string.IsNullOrWhiteSpace(text)) return null;
-            string[] formats = { DateFormat, "yyyy-MM-dd", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd HH:mm", "dd/MM/yyyy", "dd/MM/yyyy HH:mm", "MM/dd/yyyy HH:mm", "yyyy-MM-ddTHH:mm:ss.FFFFFFF" };
+            string[] formats = { DateFormat, "yyyy-MM-dd", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd HH:mm", "dd/MM/yyyy", "dd/MM/yyyy HH:mm", "dd/MM/yyyy HH:mm:ss", "MM/dd/yyyy HH:mm", "yyyy-MM-ddTHH:mm:ss.FFFFFFF" };
             if (DateTime.TryParseExact(text.Trim(), formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d)) return d;
             return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d : (DateTime?)null;
         }

@@ -46,7 +46,7 @@ namespace JalleVia.Tests
             using (var phone = OpenChatTab("chuyenvien", "615208"))
             {
                 var screen = phone.WaitFor("Phòng Quản lý đô thị(Lê Thị Cúc)");
-                Assert.Contains("Phòng Quản lý đô thị(Lê Thị Cúc) | " + store.Find("messages", "MessageID", 3)["CreateDate"] + " | Chiều nay 14 giờ họp rà soát hồ sơ cấp phép. | 1", screen);
+                Assert.Contains("Phòng Quản lý đô thị(Lê Thị Cúc) | " + Store.Date(store.Find("messages", "MessageID", 3)["CreateDate"])?.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + " | Chiều nay 14 giờ họp rà soát hồ sơ cấp phép. | 1", screen);
                 Assert.Contains("Tổ kiểm tra trật tự đô thị", screen);
                 phone.Do("type inputTimKiem = kiem tra");
                 screen = phone.Do("tap icon-f375");

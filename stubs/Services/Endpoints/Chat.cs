@@ -94,7 +94,7 @@ namespace Services.Endpoints
             };
         }
 
-        /// <summary>The user's conversations, newest first, each with its last message and unread count (TinNhanGroup).</summary>
+        /// <summary>The user's conversations, newest first, each with its last message, its time as the phone writes it (dd/MM/yyyy HH:mm:ss) and unread count (TinNhanGroup).</summary>
         static List<JObject> Rows(Request r)
         {
             var userId = r["userID"];
@@ -118,7 +118,7 @@ namespace Services.Endpoints
                     ["imgFlag"] = int.TryParse(Text(last?["MessageType"]), out var type) ? type : 0,
                     ["senderid"] = last?["senderID"] ?? 0,
                     ["receiverid"] = "",
-                    ["createDate"] = last?["CreateDate"],
+                    ["createDate"] = Store.Date(last?["CreateDate"])?.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture),
                     ["unReadCount"] = own.Count(m => !ReadBy(m, userId)),
                 };
                 if (Store.Same(g["groupCode"], "6"))
