@@ -125,7 +125,7 @@ namespace JalleVia.Tests
         {
             using (var phone = Home())
             {
-                TapAfter(phone, "Hồ sơ đã xử lý", 0, "ThongKeHoSoDaXuLyTheoCapView");
+                Assert.Matches(@"Hồ sơ cấp Xã\s+#\d+ 0\s+0\.00", TapAfter(phone, "Hồ sơ đã xử lý", 0, "ThongKeHoSoDaXuLyTheoCapView"));
                 phone.Do("tap Hồ sơ cấp Huyện");
                 phone.WaitFor("Phòng Quản lý đô thị");
                 phone.Do("tap Phòng Quản lý đô thị");

@@ -52,7 +52,7 @@ namespace Services.Endpoints
             r.Post(Iso + "get_danhsachhoso_loaiTK_theocap", x => DossierPage(x,
                 x["LoaiTK"] == "GQDH" || x["LoaiTK"] == "GQQH" ? Finished(x) : Received(x), x["LoaiTK"]));
 
-            r.Post(Iso + "get_thongkedunghan_theocap", x => Finished(x).GroupBy(d => 0).Select(g => OnTime(g, new JObject { ["cap"] = x["cap"] })).ToList());
+            r.Post(Iso + "get_thongkedunghan_theocap", x => new[] { OnTime(Finished(x), new JObject { ["cap"] = x["cap"] }) });
             r.Post(Iso + "get_thongkedunghan_theocaptiepnhan", x => Finished(x).GroupBy(d => Key(d["phongTiepNhanId"]))
                 .Select(g => OnTime(g, new JObject { ["donViId"] = g.Key, ["tenDonVi"] = g.First()["phongTiepNhan"] })).ToList());
             r.Post(Iso + "get_thongkedunghan_linhvuc_theocap", x => Finished(x).GroupBy(d => Key(d["linhVucId"]))
