@@ -213,6 +213,20 @@ namespace JalleVia.Tests
                 Assert.NotEqual(followed, Follows(store.Find("violations", "ViPhamID", 1), 101));
                 Assert.Equal(0, phone.Crashes);
             }
+            // A ward officer of Phường 1 (for this test only) counts the ward's reports, as the lists the counts open.
+            store.Insert("users", new JObject
+            {
+                ["UserID"] = 192, ["User_PortalID"] = 2192, ["UserName"] = "canbophuong1", ["FullName"] = "Đỗ Văn Tư", ["Phone"] = "0903000192", ["Code"] = "571038",
+                ["ISFIRST"] = false, ["DonViID"] = 3, ["PhongBanID"] = 31, ["ChucVuID"] = 3, ["RoleName"] = "", ["RoleNameXayDung"] = "PX", ["TenChucVu"] = "Cán bộ", ["UrlImage"] = "",
+            });
+            using (var phone = PhoneApp.Start())
+            {
+                phone.LogIn("canbophuong1", "571038");
+                phone.WaitFor("Nhắc việc hôm nay");
+                var totals = Tile(phone, "Trật tự đô thị", "VPTT_MainView");
+                Assert.DoesNotContain("UBND Phường 3", totals);
+                Assert.Equal(0, phone.Crashes);
+            }
         }
 
         // J15: complaints about late dossiers by kind, the overdue ones, one complaint; following toggles.
