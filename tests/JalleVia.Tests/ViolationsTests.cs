@@ -19,10 +19,10 @@ namespace JalleVia.Tests
 
         JObject Report(int id) => store.Find("violations", "ViPhamID", id);
 
-        /// <summary>Logs in as the district leader and opens the entry of the violation menu (its row number).</summary>
-        static string Open(PhoneApp phone, int entry)
+        /// <summary>Logs in as the district leader (or the user given) and opens the entry of the violation menu (its row number).</summary>
+        static string Open(PhoneApp phone, int entry, string user = "lanhdao", string code = "482913")
         {
-            phone.LogIn("lanhdao", "482913");
+            phone.LogIn(user, code);
             phone.Do("menu");
             Assert.Contains("[ViPhamHomeView]", phone.Do("tap Xử lý phản ánh"));
             return phone.Do("tap #" + entry);
@@ -345,6 +345,9 @@ namespace JalleVia.Tests
         [Fact]
         public void SpamReportIsSentBackForRework()
         {
+            store.Find("users", "UserName", "canbophuong").Merge(new JObject { ["ISFIRST"] = false, ["Phone"] = "0903000104" }); // past the first log-in
+            using (var ward = PhoneApp.Start()) // Phường 1's officer does not see Phường 3's spam
+                Assert.DoesNotContain("62 Quang Trung", Open(ward, 9, "canbophuong", "359746"));
             using (var phone = PhoneApp.Start())
             {
                 var screen = Open(phone, 9);

@@ -87,12 +87,12 @@ namespace Services.Endpoints
         static JObject UserOf(Request x) =>
             x.User ?? Account.UserByName(x.Store, x["UserName"]) ?? x.Store.Find("users", "UserID", x["UserID"]);
 
-        /// <summary>The reports a user handles: all of them for a district unit, else those of the user's unit.</summary>
-        static IEnumerable<JObject> InScope(Request x)
+        /// <summary>The reports (or the spam) a user handles: all of them for a district unit, else those of the user's unit.</summary>
+        static IEnumerable<JObject> InScope(Request x, bool spam = false)
         {
             var user = UserOf(x);
             var unit = user == null ? null : x.Store.Find("units", "DonViID", Store.Text(user["DonViID"]));
-            var all = Reports(x.Store).Where(v => !Is(v, Spam));
+            var all = Reports(x.Store).Where(v => Is(v, Spam) == spam);
             return unit == null || Same(unit["Cap"], "Huyen") ? all : all.Where(v => Same(v["DonViID"], unit["DonViID"]));
         }
 
@@ -371,7 +371,7 @@ namespace Services.Endpoints
         /// <summary>The spam reports; each can be sent back for rework.</summary>
         static object SpamList(Request x)
         {
-            var rows = List(x, Filter(x, Reports(x.Store).Where(v => Is(v, Spam)), null, null));
+            var rows = List(x, Filter(x, InScope(x, true), null, null));
             foreach (var row in rows) row["IsXuLyLai"] = true;
             return rows;
         }
