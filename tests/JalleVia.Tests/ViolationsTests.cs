@@ -147,6 +147,13 @@ namespace JalleVia.Tests
                 Assert.Contains("25 Phan Văn Trị", phone.Do("tap #4"));
                 Assert.Equal(0, phone.Crashes);
             }
+            store.Find("users", "UserName", "canbophuong").Merge(new JObject { ["ISFIRST"] = false, ["Phone"] = "0903000104" });
+            using (var ward = PhoneApp.Start()) // Phường 1's next number follows 1/BB-P01 and 2/BB-P01 on its reports
+            {
+                ward.Do("tap " + In(Open(ward, 3, "canbophuong", "359746"), "5 Lê Đức Thọ", "[icon-f2bd]"));
+                ward.Do("tap Lập biên bản");
+                Assert.Contains("3/BB-P01", ward.Do("tap Lấy số tự động"));
+            }
         }
 
         // J44: handled on the spot with a photo: the report is handled and leaves the list.

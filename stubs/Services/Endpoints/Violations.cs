@@ -228,12 +228,15 @@ namespace Services.Endpoints
         static object SendToSpam(Request x) =>
             Step(x, Spam, new JObject { ["NoiDungTinRac"] = x["NoiDung"], ["NguoiChuyen"] = x["FullName"], ["ThoiGianChuyen"] = Now }) == null ? null : "1";
 
-        /// <summary>The next record number of the unit ("n/BB-code"), kept as given out.</summary>
+        /// <summary>The next record number of the unit ("n/BB-code") after those given out and those on its reports, kept as given out.</summary>
         static object NewRecordNumber(Request x)
         {
             var unit = x.Store.Find("units", "DonViID", x["DonViID"]);
-            var n = x.Store.Where("recordnumbers", "DonViID", x["DonViID"]).Count(b => Same(b["LoaiSoID"], x["LoaiSoID"])) + 1;
-            var number = n + "/BB-" + (Store.Text(unit?["MaDonVi"]) ?? x["DonViID"]);
+            var code = "/BB-" + (Store.Text(unit?["MaDonVi"]) ?? x["DonViID"]);
+            var n = x.Store.Where("recordnumbers", "DonViID", x["DonViID"]).Where(b => Same(b["LoaiSoID"], x["LoaiSoID"])).Select(b => b["SoBienBan"])
+                .Concat(Reports(x.Store).Select(v => v["SoBB"])).Select(Store.Text).Where(s => s != null && s.EndsWith(code))
+                .Select(s => int.TryParse(s.Split('/')[0], out var k) ? k : 0).DefaultIfEmpty(0).Max() + 1;
+            var number = n + code;
             x.Store.Insert("recordnumbers", new JObject { ["DonViID"] = Store.Number(x["DonViID"]), ["LoaiSoID"] = x["LoaiSoID"], ["SoBienBan"] = number, ["TrangThai"] = "cap", ["Ngay"] = Now });
             return new[] { number };
         }
