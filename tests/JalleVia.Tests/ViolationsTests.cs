@@ -19,10 +19,10 @@ namespace JalleVia.Tests
 
         JObject Report(int id) => store.Find("violations", "ViPhamID", id);
 
-        /// <summary>Logs in as the district leader and opens the entry of the violation menu (its row number).</summary>
-        static string Open(PhoneApp phone, int entry)
+        /// <summary>Logs in as the district leader (or the user given) and opens the entry of the violation menu (its row number).</summary>
+        static string Open(PhoneApp phone, int entry, string user = "lanhdao", string code = "482913")
         {
-            phone.LogIn("lanhdao", "482913");
+            phone.LogIn(user, code);
             phone.Do("menu");
             Assert.Contains("[ViPhamHomeView]", phone.Do("tap Xử lý phản ánh"));
             return phone.Do("tap #" + entry);
@@ -146,6 +146,13 @@ namespace JalleVia.Tests
                 phone.Do("back");
                 Assert.Contains("25 Phan Văn Trị", phone.Do("tap #4"));
                 Assert.Equal(0, phone.Crashes);
+            }
+            store.Find("users", "UserName", "canbophuong").Merge(new JObject { ["ISFIRST"] = false, ["Phone"] = "0903000104" });
+            using (var ward = PhoneApp.Start()) // Phường 1's next number follows 1/BB-P01 and 2/BB-P01 on its reports
+            {
+                ward.Do("tap " + In(Open(ward, 3, "canbophuong", "359746"), "5 Lê Đức Thọ", "[icon-f2bd]"));
+                ward.Do("tap Lập biên bản");
+                Assert.Contains("3/BB-P01", ward.Do("tap Lấy số tự động"));
             }
         }
 
@@ -345,6 +352,9 @@ namespace JalleVia.Tests
         [Fact]
         public void SpamReportIsSentBackForRework()
         {
+            store.Find("users", "UserName", "canbophuong").Merge(new JObject { ["ISFIRST"] = false, ["Phone"] = "0903000104" }); // past the first log-in
+            using (var ward = PhoneApp.Start()) // Phường 1's officer does not see Phường 3's spam
+                Assert.DoesNotContain("62 Quang Trung", Open(ward, 9, "canbophuong", "359746"));
             using (var phone = PhoneApp.Start())
             {
                 var screen = Open(phone, 9);

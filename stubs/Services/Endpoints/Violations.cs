@@ -87,12 +87,12 @@ namespace Services.Endpoints
         static JObject UserOf(Request x) =>
             x.User ?? Account.UserByName(x.Store, x["UserName"]) ?? x.Store.Find("users", "UserID", x["UserID"]);
 
-        /// <summary>The reports a user handles: all of them for a district unit, else those of the user's unit.</summary>
-        static IEnumerable<JObject> InScope(Request x)
+        /// <summary>The reports (or the spam) a user handles: all of them for a district unit, else those of the user's unit.</summary>
+        static IEnumerable<JObject> InScope(Request x, bool spam = false)
         {
             var user = UserOf(x);
             var unit = user == null ? null : x.Store.Find("units", "DonViID", Store.Text(user["DonViID"]));
-            var all = Reports(x.Store).Where(v => !Is(v, Spam));
+            var all = Reports(x.Store).Where(v => Is(v, Spam) == spam);
             return unit == null || Same(unit["Cap"], "Huyen") ? all : all.Where(v => Same(v["DonViID"], unit["DonViID"]));
         }
 
@@ -228,12 +228,15 @@ namespace Services.Endpoints
         static object SendToSpam(Request x) =>
             Step(x, Spam, new JObject { ["NoiDungTinRac"] = x["NoiDung"], ["NguoiChuyen"] = x["FullName"], ["ThoiGianChuyen"] = Now }) == null ? null : "1";
 
-        /// <summary>The next record number of the unit ("n/BB-code"), kept as given out.</summary>
+        /// <summary>The next record number of the unit ("n/BB-code") after those given out and those on its reports, kept as given out.</summary>
         static object NewRecordNumber(Request x)
         {
             var unit = x.Store.Find("units", "DonViID", x["DonViID"]);
-            var n = x.Store.Where("recordnumbers", "DonViID", x["DonViID"]).Count(b => Same(b["LoaiSoID"], x["LoaiSoID"])) + 1;
-            var number = n + "/BB-" + (Store.Text(unit?["MaDonVi"]) ?? x["DonViID"]);
+            var code = "/BB-" + (Store.Text(unit?["MaDonVi"]) ?? x["DonViID"]);
+            var n = x.Store.Where("recordnumbers", "DonViID", x["DonViID"]).Where(b => Same(b["LoaiSoID"], x["LoaiSoID"])).Select(b => b["SoBienBan"])
+                .Concat(Reports(x.Store).Select(v => v["SoBB"])).Select(Store.Text).Where(s => s != null && s.EndsWith(code))
+                .Select(s => int.TryParse(s.Split('/')[0], out var k) ? k : 0).DefaultIfEmpty(0).Max() + 1;
+            var number = n + code;
             x.Store.Insert("recordnumbers", new JObject { ["DonViID"] = Store.Number(x["DonViID"]), ["LoaiSoID"] = x["LoaiSoID"], ["SoBienBan"] = number, ["TrangThai"] = "cap", ["Ngay"] = Now });
             return new[] { number };
         }
@@ -371,7 +374,7 @@ namespace Services.Endpoints
         /// <summary>The spam reports; each can be sent back for rework.</summary>
         static object SpamList(Request x)
         {
-            var rows = List(x, Filter(x, Reports(x.Store).Where(v => Is(v, Spam)), null, null));
+            var rows = List(x, Filter(x, InScope(x, true), null, null));
             foreach (var row in rows) row["IsXuLyLai"] = true;
             return rows;
         }
