@@ -40,6 +40,21 @@ namespace JalleVia.Tests
             return phone.Do("tap #" + entry);
         }
 
+        /// <summary>Logs out and opens the construction menu's entry as the ward officer of Phường 1 (canbophuong, past the first log-in).</summary>
+        string AsWardOfficer(PhoneApp phone, int entry)
+        {
+            var user = store.Find("users", "UserName", "canbophuong");
+            user["ISFIRST"] = false; // as after its first log-in, which gave its phone
+            user["Phone"] = "0903000104";
+            phone.Do("menu");
+            phone.Do("tap Đăng xuất");
+            phone.Do("Không");
+            phone.LogIn("canbophuong", "359746");
+            phone.Do("menu");
+            phone.Do("tap Xử lý xây dựng");
+            return phone.Do("tap #" + entry);
+        }
+
         /// <summary>Opens a report's handling choices and picks one: 0 record, 1 reply, 2 on the spot, 3 transfer, 4 spam.</summary>
         static string Handle(PhoneApp phone, string row, int choice)
         {
@@ -71,6 +86,10 @@ namespace JalleVia.Tests
                 Assert.Equal(before + 1, kept.Count);
                 Assert.Contains(kept, i => (string)i["NoiDungXuLyBB"] == "Đang xây tầng 3, đúng giấy phép" && ((string)i["FileBB"] ?? "").Contains(".jpg"));
                 Assert.Contains("Số lượt kiểm tra: " + (before + 1), phone.WaitFor("Số lượt kiểm tra: " + (before + 1)));
+                AsWardOfficer(phone, 1); // a ward officer's permits are its ward's
+                phone.Do("tap Đang xây dựng");
+                Assert.DoesNotContain("98/GPXD", phone.WaitFor("125/GPXD") + phone.Do("scroll"));
+                Assert.Contains("140/GPXD", phone.Screen);
                 Assert.Equal(0, phone.Crashes);
             }
         }

@@ -331,12 +331,14 @@ namespace Services.Endpoints
             return result;
         }
 
-        /// <summary>The permits in the request's ward or district when it names one (an id above 0), holding its keyword; newest first.</summary>
+        /// <summary>The permits in the request's ward or district when it names one (an id above 0; a ward user's own ward), holding its keyword; newest first.</summary>
         public static IEnumerable<JObject> Permits(Request r)
         {
             IEnumerable<JObject> rows = r.Store.All("qlxd_permits");
             var phuong = r.Long("PhuongXaID") ?? 0;
             var quan = r.Long("QuanHuyenID") ?? 0;
+            var ward = ConstructionStats.Ward(r);
+            if (ward != null) rows = rows.Where(p => Store.Same(p["MaPhuong"], ward));
             if (phuong > 0) rows = rows.Where(p => Store.Same(p["PhuongID"], phuong));
             if (quan > 0) rows = rows.Where(p => Store.Same(p["QuanID"], quan));
             rows = Store.Search(rows, r["KeySearch"], "SoGiayPhep", "ChuDauTu", "DiaChi");
