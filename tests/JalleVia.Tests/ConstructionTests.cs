@@ -230,6 +230,8 @@ namespace JalleVia.Tests
                 Assert.Equal(new[] { 6, 5, 7, 9 }, reports.Select(r => (int)r["TinhTrangID"]));
                 Assert.Equal("Đã nhắc chủ công trình", (string)reports[0]["NoiDungPhanHoi"]);
                 Assert.Equal("Tin trùng", (string)reports[3]["NoiDungXLTinRac"]);
+                AsWardOfficer(phone, 2); // the unit it was transferred to handles it
+                Assert.Contains("Chuyển phường xử lý | Đã chuyển biên bản", phone.WaitFor("213 Phan Văn Trị"));
                 Assert.Equal(0, phone.Crashes);
             }
         }

@@ -437,7 +437,7 @@ namespace Services.Endpoints
 
         /// <summary>
         /// The reports the request asks for: in its states (TinhTrangID "1,7,10", or the given
-        /// one), kind, ward or district (a ward user's own ward), and period, holding its keyword; newest first.
+        /// one), kind, ward or district (a ward user's own ward, or transferred to its unit), and period, holding its keyword; newest first.
         /// </summary>
         public static List<JObject> Reports(Request r, string tinhTrang = null)
         {
@@ -445,8 +445,7 @@ namespace Services.Endpoints
             var states = (tinhTrang ?? r["TinhTrangID"] ?? "").Split(',').Where(s => s.Length > 0).ToList();
             if (states.Count > 0) rows = rows.Where(p => states.Any(s => Store.Same(p["TinhTrangID"], s)));
             rows = Store.Filter(rows, r, "MaLoaiViPham", "MaPhuong", "MaQuan");
-            var ward = ConstructionStats.Ward(r);
-            if (ward != null) rows = rows.Where(p => Store.Same(p["MaPhuong"], ward));
+            rows = rows.Where(p => ConstructionStats.ForWard(r, p)).ToList();
             var phuong = r.Long("PhuongXaID") ?? 0;
             if (phuong > 0) rows = rows.Where(p => Store.Same(p["MaPhuong"], phuong));
             var quan = r.Long("QuanHuyenID") ?? 0;

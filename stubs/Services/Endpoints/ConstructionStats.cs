@@ -56,6 +56,14 @@ namespace Services.Endpoints
 
         static bool InWard(Request r, JToken maPhuong) { var ward = Ward(r); return ward == null || Store.Same(maPhuong, ward); }
 
+        /// <summary>A report in the ward user's ward or transferred (DonViXuLyID) to the unit of that ward; any for the other roles.</summary>
+        internal static bool ForWard(Request r, JObject report)
+        {
+            var ward = Ward(r);
+            return ward == null || Store.Same(report["MaPhuong"], ward)
+                || report["DonViXuLyID"] != null && Store.Same(report["DonViXuLyID"], Site.UnitOfWard(r.Store, ward)?["DonViID"]);
+        }
+
         /// <summary>The period of the figures: the request's dates, else the last year up to today.</summary>
         static (DateTime from, DateTime to) Period(Request r) =>
             (Site.Posted(r, "TuNgay")?.Date ?? DateTime.Today.AddYears(-1), (Site.Posted(r, "DenNgay") ?? DateTime.Today).Date.AddDays(1));
@@ -78,7 +86,7 @@ namespace Services.Endpoints
         static List<JObject> ReminderReports(Request r, bool decisions)
         {
             var states = decisions ? new[] { "3" } : new[] { "1", "7", "10" };
-            return r.Store.All("qlxd_reports").Where(p => states.Any(s => Store.Same(p["TinhTrangID"], s)) && InWard(r, p["MaPhuong"]))
+            return r.Store.All("qlxd_reports").Where(p => states.Any(s => Store.Same(p["TinhTrangID"], s)) && ForWard(r, p))
                 .OrderByDescending(p => Store.Date(p["ThoiGianPhanAnh"])).Select(p => Site.Report(r.Store, p)).ToList();
         }
 
