@@ -295,13 +295,18 @@ namespace JalleVia.Tests
             }
         }
 
-        // J70: the lookup finds reports by address and opens one's detail; the spam list holds the spam.
+        // J70: the lookup's filter is cleared; it finds reports by address and opens one's detail; the spam list holds the spam.
         [Fact]
         public void LookUpAndSpamList()
         {
             using (var phone = PhoneApp.Start())
             {
                 Open(phone, 6);
+                phone.Do("tap Lọc");
+                phone.Do("tap Mới phản ánh");
+                phone.Do("tap Sai phép");
+                Assert.DoesNotContain("77 Phan Văn Trị", phone.Do("tap Lọc dữ liệu"));
+                Assert.Contains("77 Phan Văn Trị", phone.Do("tap Xóa lọc")); // the status and kind chosen are cleared too
                 phone.Do("type timKiem = Quang Trung");
                 var screen = phone.Do("enter timKiem");
                 Assert.Contains("9 Quang Trung, Phường 1", screen);

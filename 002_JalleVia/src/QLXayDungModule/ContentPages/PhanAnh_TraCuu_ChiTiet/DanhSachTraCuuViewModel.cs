@@ -440,13 +440,14 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
                     {
                         tinhTrang.IsSelected = false;
                     }
+                    ParamService.TinhTrangID = null;
                 }
                 var now = DateTime.Now;
                 TuNgay = now.AddDays(-90);
                 DenNgay = now;
                 SelectedQuanHuyen = null;
                 SelectedPhuongXa = null;
-                MaLoaiVP = null;
+                ParamService.MaLoaiViPham = MaLoaiVP = null;
                 InitData();
                 IsBusy = false;
             });
