@@ -42,6 +42,7 @@ namespace JalleVia.Tests
                 var screen = Open(phone, "Thẩm định đăng ký sửa chữa");
                 screen = phone.Do("tap " + In(screen, "Lê Hoàng Cường", "[Thẩm định]"));
                 Assert.Contains("[ThamDinhView]", screen);
+                Assert.DoesNotContain("[]", screen); // the card's reject button has no title here: hidden
                 Assert.Contains("Chống thấm sân thượng", screen);
                 Assert.Contains("toast: Vui lòng đánh giá tất cả các hạng mục.", phone.Do("tap Đồng ý"));
                 Assert.Equal("CTD", (string)Registration(503)["MaTinhTrang"]);

@@ -246,7 +246,7 @@ namespace JalleVia.Extensions
         private static void BtnUnAcceptIsvisiblePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var view = (contruct_template)bindable;
-            view.btn_second.IsVisible = (bool)newValue;
+            view.btn_second.IsVisible = (bool)newValue && !string.IsNullOrEmpty(view.btn_second.Text);
         }
 
         private static void DiaChiPropertyChanged(BindableObject bindable, object oldValue, object newValue)
