@@ -381,9 +381,20 @@ namespace Phone
         {
             IReadOnlyList<Element> children = ((IElementController)element).LogicalChildren;
             if (element is Grid)
-                children = children.Select((c, i) => (c, i)).OrderBy(x => Grid.GetRow(x.c)).ThenBy(x => Grid.GetColumn(x.c)).ThenBy(x => x.i).Select(x => x.c).ToList();
+                children = children.Where((c, i) => !children.Skip(i + 1).Any(s => Covers(s, c)))
+                    .Select((c, i) => (c, i)).OrderBy(x => Grid.GetRow(x.c)).ThenBy(x => Grid.GetColumn(x.c)).ThenBy(x => x.i).Select(x => x.c).ToList();
             return children;
         }
+
+        /// <summary>A later child of a grid, shown and filling the same cells with an opaque background
+        /// (its own or its scroll or content view's), is drawn over the earlier one, which is not seen.</summary>
+        static bool Covers(Element later, Element child) => later is View s && s.IsVisible && child is View c
+            && Grid.GetRow(s) <= Grid.GetRow(c) && Grid.GetRow(s) + Grid.GetRowSpan(s) >= Grid.GetRow(c) + Grid.GetRowSpan(c)
+            && Grid.GetColumn(s) <= Grid.GetColumn(c) && Grid.GetColumn(s) + Grid.GetColumnSpan(s) >= Grid.GetColumn(c) + Grid.GetColumnSpan(c)
+            && s.HorizontalOptions.Alignment == LayoutAlignment.Fill && s.VerticalOptions.Alignment == LayoutAlignment.Fill && Opaque(s);
+
+        static bool Opaque(View view) => view != null && (view.BackgroundColor.A >= 1
+            || view is ScrollView scroll && Opaque(scroll.Content) || view is ContentView content && Opaque(content.Content));
 
         static bool IsImage(View view) => view is Image || view.GetType().GetProperty("Source")?.PropertyType == typeof(ImageSource);
 

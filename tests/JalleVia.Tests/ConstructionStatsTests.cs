@@ -48,6 +48,7 @@ namespace JalleVia.Tests
                 Assert.Contains("[Giám sát theo đơn vị]", screen);
                 Assert.Contains("[Đã cấp phép: 5]", screen);
                 Assert.Contains("UBND Phường 3", screen);
+                Assert.DoesNotContain("Không tìm thấy kết quả!", screen); // under the units' tables
                 Assert.Equal(0, phone.Crashes);
             }
             using (var phone = PhoneApp.Start())
