@@ -247,7 +247,9 @@ namespace JalleVia.Tests
                 Assert.Contains("Trao đổi giao việc", phone.Do("tap Trao đổi"));
                 phone.WaitFor("thành viên");
                 phone.Do("tap thành viên");
-                Assert.Contains("Lê Thị Cúc", phone.WaitFor("Kiểm tra công trình xây dựng không phép tại Phường 1"));
+                var screen = phone.WaitFor("Kiểm tra công trình xây dựng không phép tại Phường 1");
+                Assert.Contains("Lê Thị Cúc", screen);
+                Assert.Contains(Store.Date(store.Find("tasks", "GiaoViecID", 1)["HanXuLy"])?.ToString("HH:mm dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture), screen);
                 Send(phone, "Cúc cập nhật tiến độ nhé");
                 var group = store.All("chatgroups").Single(g => (string)g["groupCode"] == "17" && (long?)g["ID"] == 1);
                 Message(group["groupId"], "Cúc cập nhật tiến độ nhé");
