@@ -268,7 +268,8 @@ namespace JalleVia.Tests
             }
         }
 
-        // J36: a message's options: copy, share and forward to a group and to a person, whose conversation then opens from the list.
+        // J36: a message's options: copy, share and forward to a group and to a person, whose conversation then opens from the list
+        // (opened first, its unread message of yesterday is read).
         [Fact]
         public void CopyShareAndForwardAMessage()
         {
@@ -277,6 +278,9 @@ namespace JalleVia.Tests
                 phone.WaitFor("Lê Thị Cúc");
                 phone.Do("tap Lê Thị Cúc");
                 phone.WaitFor("sáng mai em gửi");
+                Assert.DoesNotContain("sáng mai em gửi anh ạ. | 1", phone.Do("back"));
+                Assert.Contains(101L, store.Find("messages", "MessageID", 2)["readBy"].Select(r => (long)r));
+                phone.Do("tap Lê Thị Cúc");
                 phone.Do("hold sáng mai em gửi");
                 Assert.Contains("clipboard: Dạ, sáng mai em gửi anh ạ.", phone.Do("tap Sao chép"));
                 phone.Do("hold sáng mai em gửi");

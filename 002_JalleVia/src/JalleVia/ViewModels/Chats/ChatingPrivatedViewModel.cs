@@ -801,6 +801,7 @@ namespace JalleVia.ViewModels.Chats
                                 if (_pageIndex == 0)
                                 {
                                     GoBottom?.Execute(CurrencyList.LastOrDefault());
+                                    UpdateMessageUnRead(Item.groupId);
                                 }
                                 else
                                 {
@@ -1055,7 +1056,7 @@ namespace JalleVia.ViewModels.Chats
                 IsLoadingInit = false;
 
                 // Runs after loading so UpdateMessageUnRead sees the last message's sender. With
-                // an empty list it does nothing.
+                // an empty list it does nothing (messages loaded from the server are read in LoadMoreMessage).
                 UpdateMessageUnRead(Item.groupId);
             }
             catch (Exception ex)
