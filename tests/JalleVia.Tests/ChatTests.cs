@@ -247,7 +247,9 @@ namespace JalleVia.Tests
                 Assert.Contains("Trao đổi giao việc", phone.Do("tap Trao đổi"));
                 phone.WaitFor("thành viên");
                 phone.Do("tap thành viên");
-                Assert.Contains("Lê Thị Cúc", phone.WaitFor("Kiểm tra công trình xây dựng không phép tại Phường 1"));
+                var screen = phone.WaitFor("Kiểm tra công trình xây dựng không phép tại Phường 1");
+                Assert.Contains("Lê Thị Cúc", screen);
+                Assert.Contains(Store.Date(store.Find("tasks", "GiaoViecID", 1)["HanXuLy"])?.ToString("HH:mm dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture), screen);
                 Send(phone, "Cúc cập nhật tiến độ nhé");
                 var group = store.All("chatgroups").Single(g => (string)g["groupCode"] == "17" && (long?)g["ID"] == 1);
                 Message(group["groupId"], "Cúc cập nhật tiến độ nhé");
@@ -266,7 +268,8 @@ namespace JalleVia.Tests
             }
         }
 
-        // J36: a message's options: copy, share and forward to a group and to a person, whose conversation then opens from the list.
+        // J36: a message's options: copy, share and forward to a group and to a person, whose conversation then opens from the list
+        // (opened first, its unread message of yesterday is read).
         [Fact]
         public void CopyShareAndForwardAMessage()
         {
@@ -275,6 +278,9 @@ namespace JalleVia.Tests
                 phone.WaitFor("Lê Thị Cúc");
                 phone.Do("tap Lê Thị Cúc");
                 phone.WaitFor("sáng mai em gửi");
+                Assert.DoesNotContain("sáng mai em gửi anh ạ. | 1", phone.Do("back"));
+                Assert.Contains(101L, store.Find("messages", "MessageID", 2)["readBy"].Select(r => (long)r));
+                phone.Do("tap Lê Thị Cúc");
                 phone.Do("hold sáng mai em gửi");
                 Assert.Contains("clipboard: Dạ, sáng mai em gửi anh ạ.", phone.Do("tap Sao chép"));
                 phone.Do("hold sáng mai em gửi");
