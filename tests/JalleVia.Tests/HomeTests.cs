@@ -37,7 +37,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J3: the profile from the menu's header; a changed address and a new photo are stored.
+        // J3: the profile from the menu's header; a changed address and a new photo are stored, and the saved account keeps its name.
         [Fact]
         public void ProfileChangesAreStored()
         {
@@ -56,6 +56,10 @@ namespace JalleVia.Tests
                 var user = store.Find("users", "UserName", "truongphong");
                 Assert.Equal("7 Lê Lợi", (string)user["Address"]);
                 Assert.StartsWith("/Upload/Images/UserImg_", (string)user["UrlImage"]);
+                phone.Do("Chấp nhận");
+                phone.Do("menu");
+                phone.Do("tap Đăng xuất");
+                Assert.Contains("Lê Thị Cúc | truongphong", phone.Do("Có")); // the saved account keeps its name
                 Assert.Equal(0, phone.Crashes);
             }
         }

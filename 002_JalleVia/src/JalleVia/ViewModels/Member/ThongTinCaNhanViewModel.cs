@@ -103,6 +103,7 @@ namespace JalleVia.ViewModels.Member
                                 JalleVia.Models.SQLite.Login.LoginObject tt = new Models.SQLite.Login.LoginObject()
                                 {
                                     UseName = App._appSetting.UserName,
+                                    FullName = App._appSetting.FullName,
                                     AvataBase64 = App._appSetting.Base64Avatar
                                 };
                                 await _ilogin.UpdateItemAsync(tt);
