@@ -266,7 +266,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J36: a message's options: copy, share and forward to a group and to a person, whose conversation then opens from the list.
+        // J36: a message's options: copy, share and forward to a group (its push naming it) and to a person, whose conversation then opens from the list.
         [Fact]
         public void CopyShareAndForwardAMessage()
         {
@@ -283,6 +283,7 @@ namespace JalleVia.Tests
                 Assert.Contains("[ChatSharedImageView]", phone.Do("tap Chuyển tiếp"));
                 Assert.Contains("toast: Đã chuyển đến Tổ kiểm tra trật tự đô thị", phone.Do("tap Tổ kiểm tra trật tự đô thị"));
                 Assert.Equal(101L, (long)Message(3, "Dạ, sáng mai em gửi anh ạ.")["senderID"]);
+                Assert.Equal("Tổ kiểm tra trật tự đô thị", (string)store.All("push").Last()["data"]["groupName"]); // the members' push names the group
                 Assert.Contains("toast: Đã chuyển đến Lê Thị Cúc", phone.Do("tap Lê Thị Cúc"));
                 phone.Do("back");
                 phone.Do("back");

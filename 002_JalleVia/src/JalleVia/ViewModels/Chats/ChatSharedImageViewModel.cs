@@ -124,7 +124,7 @@ namespace JalleVia.ViewModels.Chats
                             item_firebase.data.avatar = urlAvatarCurrent;
                             item_firebase.data.groupId = item.groupId.ToString();
                             item_firebase.data.groupCode = "2";
-                            item_firebase.data.groupName = "";
+                            item_firebase.data.groupName = item.groupName;
                             item_firebase.data.logout = "No";
                             item_firebase.data.flagGroup = "0";
                             // set message end
