@@ -245,14 +245,16 @@ namespace JalleVia.Tests
             }
         }
 
-        // J28: the statistics by giver, then by the one doing the tasks, then their overdue tasks.
+        // J28: the statistics by giver (their totals those of the home tile), then by the one doing the tasks, then their overdue tasks.
         [Fact]
         public void LeaderFollowsTheStatisticsDownToTheOverdueTasks()
         {
             using (var phone = LogIn("lanhdao", "482913"))
             {
+                var tile = Regex.Match(phone.WaitFor("Phân công giao việc"), @"Phân công giao việc \| Còn hạn: (\d+) \| Quá hạn: (\d+)");
                 var byGiver = phone.Do("tap Phân công giao việc");
                 Assert.Contains("THỐNG KÊ THEO NGƯỜI GIAO VIỆC", byGiver);
+                Assert.Contains("Tổng cộng\n" + tile.Groups[1].Value + "\n" + tile.Groups[2].Value + "\n", byGiver);
                 var row = byGiver.Split('\n').First(l => l.Contains("Trần Văn Bình"));
                 var byDoer = phone.Do("tap #" + Regex.Matches(row, @"#(\d+)").Cast<Match>().Last().Groups[1].Value);
                 Assert.Contains("TK CÁN BỘ/ĐƠN VỊ THỰC HIỆN", byDoer);

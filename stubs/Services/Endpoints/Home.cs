@@ -67,7 +67,7 @@ namespace Services.Endpoints
         /// <summary>
         /// The tasks the role's list opens on (open, overdue, due within two days): those the user gave
         /// for a leader or head of department (GiaoViec_LD, _TP), else those the user carries out; and
-        /// the tasks the user gave (_TT).
+        /// the district's tasks by giver (_TT), as the assignment statistics page that writes its totals to that tile counts them.
         /// </summary>
         static object TaskTotals(Request r)
         {
@@ -84,9 +84,9 @@ namespace Services.Endpoints
                 ["QuaHan"] = Count(listed, "overdue"),
                 ["SapDenHan"] = dueSoon.ToString(CultureInfo.InvariantCulture),
                 ["Tong"] = Count(listed, "open") + Count(listed, "overdue"),
-                ["ConHan_TT"] = Count(given, "open"),
-                ["QuaHan_TT"] = Count(given, "overdue"),
-                ["Tong_TT"] = Count(given, "open") + Count(given, "overdue"),
+                ["ConHan_TT"] = Count(tasks, "open"),
+                ["QuaHan_TT"] = Count(tasks, "overdue"),
+                ["Tong_TT"] = Count(tasks, "open") + Count(tasks, "overdue"),
             };
         }
 
