@@ -253,12 +253,14 @@ namespace JalleVia.Tests
                 phone.Do("type Số = 61");
                 phone.Do("type Kí hiệu = QĐ-XPHC");
                 phone.Do("type Nội dung = Phạt 30 triệu đồng");
+                phone.Do("pick date = " + DateTime.Today.AddDays(-2).ToString("dd/MM/yyyy"));
                 phone.Photo("Đính kèm ảnh chụp");
                 Assert.Contains("Số QĐ: 61/QĐ-XPHC", phone.Do("tap Thêm quyết định"));
                 Assert.Contains("toast: Lưu thành công", phone.Do("tap Cập nhật"));
                 Assert.Equal(3, (int)report["TinhTrangID"]);
                 var decision = store.Where("qlxd_decisions", "PhanAnhID", (long)report["ID"]).Single();
                 Assert.Equal("61", (string)decision["SoQD"]);
+                Assert.Equal(DateTime.Today.AddDays(-2), Store.Date(decision["NgayLapQD"])); // the day picked
                 phone.Do("back");
                 Assert.Contains("Quyết định số 61", phone.Do("tap #4") + phone.WaitFor("221 Phan Văn Trị"));
                 Assert.Equal(0, phone.Crashes);

@@ -230,7 +230,7 @@ namespace Services.Endpoints
                     ["SoQD"] = Store.Text(d["SoQuyetDinh"]),
                     ["SufixSoQD"] = d["SufixSoQuyetDinh"],
                     ["NoiDungXuLyQD"] = d["NoiDungXuLy"],
-                    ["NgayLapQD"] = (Store.Date(d["NgayXuLy"]) ?? DateTime.Now).ToString(Store.DateFormat),
+                    ["NgayLapQD"] = ((DateTime?)d["NgayXuLy"] ?? DateTime.Now).ToString(Store.DateFormat),
                     ["FileQD"] = d["TepDinhKemQuyetDinh"],
                     ["NguoiLapQD"] = r["TenCanBoXuLy"],
                 }, "QuyetDinhID");
