@@ -123,15 +123,20 @@ namespace JalleVia.Tests
             }
         }
 
-        // J72: the inspected violations by kind: without a permit (by address, to its inspections) and against one.
+        // J72: the inspected violations by kind: without a permit (by address, to its inspections) and against one;
+        // each figure counts the sites its list holds.
         [Fact]
         public void ViolationsByKind()
         {
+            foreach (var (permit, soNha, kind) in new[] { (0, "77", "XDKP"), (1003, "12", "XDSP") }) // a second violation found at a site
+                store.Insert("qlxd_inspections", new JObject { ["ViPhamID"] = 0, ["GiayPhepXayDungID"] = permit, ["MaLoaiViPham"] = kind, ["SoNha"] = soNha,
+                    ["DuongID"] = permit == 0 ? 4 : 3, ["MaPhuong"] = "26882", ["NgayKiemTra"] = DateTime.Now.ToString(Store.DateFormat), ["IsViPham"] = true }, "ThongTinKiemTraID");
             using (var phone = PhoneApp.Start())
             {
                 var dashboard = Dashboard(phone);
                 var screen = phone.Do("tap " + Button(dashboard, "Xây dựng không phép").Tap);
                 Assert.Contains("[DanhSachViPhamKhongPhepView]", screen);
+                Assert.Equal(Button(dashboard, "Xây dựng không phép").Figure, Regex.Matches(phone.WaitFor("77 Phan Văn Trị"), "Số lượt kiểm tra").Count);
                 screen = phone.Do("tap " + In(phone.WaitFor("77 Phan Văn Trị"), "77 Phan Văn Trị", "Số lượt kiểm tra"));
                 Assert.Contains("[LichSuKiemTraView]", screen);
                 Assert.Contains("Vi phạm", phone.WaitFor("Lần kiểm tra thứ 1"));
@@ -139,7 +144,7 @@ namespace JalleVia.Tests
                 phone.Do("back");
                 screen = phone.Do("tap " + Button(phone.Screen, "Xây dựng sai phép").Tap);
                 Assert.Contains("[DanhSachViPhamSaiPhepView]", screen);
-                Assert.Contains("98/GPXD", phone.WaitFor("98/GPXD"));
+                Assert.Equal(Button(dashboard, "Xây dựng sai phép").Figure, Regex.Matches(phone.WaitFor("98/GPXD"), "Số lượt kiểm tra").Count);
                 Assert.Equal(0, phone.Crashes);
             }
         }

@@ -231,9 +231,11 @@ namespace Services.Endpoints
             var repairs = r.Store.All("qlxd_repairs").Where(x => wards.Contains(Store.Text(x["PhuongXaID"])) && Within(x["NgayTao"], period)).ToList();
             var decisions = r.Store.All("qlxd_decisions").Where(d => Within(d["NgayLapQD"], period)
                 && inScope(r.Store.Find("qlxd_reports", "ID", Store.Text(d["PhanAnhID"]))?["MaPhuong"])).ToList();
-            int khongPhep = findings.Count(i => Store.Same(i["MaLoaiViPham"], "XDKP")), saiPhep = findings.Count(i => Store.Same(i["MaLoaiViPham"], "XDSP"));
             int thucHien = decisions.Count(d => Store.Date(d["NgayThiHanhQD"]) != null);
             int kiemTraViPham = inspected.Count(list => list.Any(i => (bool?)i["IsViPham"] == true));
+            // Sites, as the lists behind these figures hold them: the addresses without a permit, the permits.
+            int khongPhep = findings.Where(i => Store.Same(i["MaLoaiViPham"], "XDKP") && (Store.Number(i["GiayPhepXayDungID"]) ?? 0) == 0)
+                .Select(i => Store.Text(i["SoNha"]) + "|" + Store.Text(i["DuongID"]) + "|" + Store.Text(i["MaPhuong"])).Distinct().Count(), saiPhep = kiemTraViPham;
             return new JObject
             {
                 ["CapPhepInt"] = permits.Count(p => Within(p["NgayCap"], period)),
