@@ -28,7 +28,7 @@ namespace JalleVia.Tests
 
         JObject LastPush() => store.All("push").LastOrDefault();
 
-        // J56: a waiting complaint is handled on the spot with a photo: it is handled, with its report.
+        // J56: a waiting complaint is handled on the spot with a photo: it is handled, with its report, whose photo opens from the list.
         [Fact]
         public void ComplaintIsHandledWithPhotos()
         {
@@ -44,6 +44,8 @@ namespace JalleVia.Tests
                 phone.Do("Chụp hình");
                 Assert.Contains("Đã gửi thông tin thành công", phone.Do("tap Gửi"));
                 Assert.Contains("[DanhSachXuLyPAHSView]", phone.Do("Đóng"));
+                var row = phone.Do("tap Đã xử lý"); // the handled row's report opens its photo
+                Assert.Contains("[Modal_ViewMediaView]", phone.Do("tap " + In(row, "HS-0008", "Trần Văn Bình")));
                 var c = Complaint(101);
                 Assert.Equal(15, (int)c["TinhTrangID"]);
                 Assert.Equal("Đã trả kết quả", (string)c["NoiDungBaoCaoSauXL"]);
