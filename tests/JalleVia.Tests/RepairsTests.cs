@@ -33,7 +33,7 @@ namespace JalleVia.Tests
 
         static string Open(PhoneApp phone, string entry) => Open(phone, "Xử lý đăng ký sửa chữa", entry);
 
-        // J60: the appraiser rates every item and accepts; the registration goes to the leader's approval list.
+        // J60: the appraiser rates every item, attaches a photo (it opens) and accepts; the registration goes to the leader's approval list.
         [Fact]
         public void AcceptedAppraisalGoesForApproval()
         {
@@ -48,6 +48,10 @@ namespace JalleVia.Tests
                 Assert.Equal("CTD", (string)Registration(503)["MaTinhTrang"]);
                 Assert.Contains("radio Đạt: on", phone.Do("tap Đạt"));
                 phone.Do("type Nhập nội dung thẩm định = Đủ điều kiện sửa chữa");
+                phone.Do("tap Đính kèm ảnh chụp");
+                phone.Do("Chụp hình");
+                Assert.Contains("[ImageAlfrescoPopup]", phone.Do("tap PhanAnhVPXD_")); // the photo taken opens
+                phone.Do("tap Đóng");
                 screen = phone.Do("tap Đồng ý");
                 Assert.Contains("[PopupAcceptView]", screen);
                 Assert.Contains("Đã đồng ý", screen);
