@@ -222,7 +222,7 @@ namespace JalleVia.Tests
             using (var phone = PhoneApp.Start())
             {
                 phone.LogIn("canbophuong1", "571038");
-                phone.WaitFor("Nhắc việc hôm nay");
+                Assert.Contains("Trật tự đô thị | Còn hạn: 2 | Quá hạn: 0", phone.WaitFor("Nhắc việc hôm nay")); // the two its handling list holds
                 var totals = Tile(phone, "Trật tự đô thị", "VPTT_MainView");
                 Assert.DoesNotContain("UBND Phường 3", totals);
                 Assert.Equal(0, phone.Crashes);
