@@ -33,6 +33,22 @@ namespace JalleVia.Tests
             Assert.Contains(text, phone.Do("tap icon-e163"));
         }
 
+        /// <summary>Sends the file at path through the attachment panel's file picker.</summary>
+        static void SendFile(PhoneApp phone, string path)
+        {
+            phone.Do("tap icon-e61a");
+            phone.Do("tap Tập tin");
+            Assert.Contains(Path.GetFileName(path), phone.Do(path));
+        }
+
+        /// <summary>Deletes the message showing text through its long press and the confirmation; the screen after it.</summary>
+        static string Delete(PhoneApp phone, string text)
+        {
+            phone.Do("hold " + text);
+            Assert.Contains("alert: Cảnh báo", phone.Do("tap Xóa"));
+            return phone.Do("Đồng ý");
+        }
+
         JObject Group(string code, params long[] members) => store.All("chatgroups").Single(g => (string)g["groupCode"] == code
             && g["members"].Select(m => (long)m).OrderBy(m => m).SequenceEqual(members.OrderBy(m => m)));
 
@@ -75,15 +91,9 @@ namespace JalleVia.Tests
                 Send(phone, "Hoa gửi ảnh hiện trường nhé");
                 phone.Do("tap icon-e61a");
                 phone.Do("tap Chụp hình");
-                phone.Do("tap icon-e61a");
-                phone.Do("tap Tập tin");
-                Assert.Contains("bao-cao-via-he.txt", phone.Do(file));
-                phone.Do("hold Hoa gửi ảnh");
-                Assert.Contains("alert: Cảnh báo", phone.Do("tap Xóa"));
-                Assert.Contains("Tin nhắn này đã bị xóa", phone.Do("Đồng ý"));
-                phone.Do("hold bao-cao-via-he");
-                Assert.Contains("alert: Cảnh báo", phone.Do("tap Xóa"));
-                phone.Do("Đồng ý");
+                SendFile(phone, file);
+                Assert.Contains("Tin nhắn này đã bị xóa", Delete(phone, "Hoa gửi ảnh"));
+                Delete(phone, "bao-cao-via-he");
                 var messages = store.Where("messages", "groupId", (string)Group("6", 101, 104)["groupId"]);
                 Assert.Equal(new[] { "0", "1", "4" }, messages.Select(m => (string)m["MessageType"]));
                 Assert.True((bool)messages[0]["IsDelete"] && (bool)messages[2]["IsDelete"]);
@@ -110,12 +120,8 @@ namespace JalleVia.Tests
                 Assert.DoesNotContain("Danh sách thành viên", phone.Do("tap Danh sách thành viên"));
                 var message = Message(3, "Tôi đi cùng tổ");
                 Assert.Equal(101L, (long)message["senderID"]);
-                phone.Do("tap icon-e61a");
-                phone.Do("tap Tập tin");
-                Assert.Contains("bao-cao-to.txt", phone.Do(file));
-                phone.Do("hold bao-cao-to");
-                Assert.Contains("alert: Cảnh báo", phone.Do("tap Xóa"));
-                Assert.Contains("Tin nhắn này đã bị xóa", phone.Do("Đồng ý"));
+                SendFile(phone, file);
+                Assert.Contains("Tin nhắn này đã bị xóa", Delete(phone, "bao-cao-to"));
                 phone.Do("notify text=Họp userID=103 fullName=\"Phạm Minh Đức\" avatar=\"\" groupId=3 groupCode=2 groupName=\"Tổ kiểm tra trật tự đô thị\" imgFlag=0 flagGroup=0");
                 Send(phone, "Tôi sẽ đến");
                 phone.Do("back");

@@ -213,15 +213,11 @@ namespace JalleVia.Tests
                 Assert.NotEqual(followed, Follows(store.Find("violations", "ViPhamID", 1), 101));
                 Assert.Equal(0, phone.Crashes);
             }
-            // A ward officer of Phường 1 (for this test only) counts the ward's reports, as the lists the counts open.
-            store.Insert("users", new JObject
-            {
-                ["UserID"] = 192, ["User_PortalID"] = 2192, ["UserName"] = "canbophuong1", ["FullName"] = "Đỗ Văn Tư", ["Phone"] = "0903000192", ["Code"] = "571038",
-                ["ISFIRST"] = false, ["DonViID"] = 3, ["PhongBanID"] = 31, ["ChucVuID"] = 3, ["RoleName"] = "", ["RoleNameXayDung"] = "PX", ["TenChucVu"] = "Cán bộ", ["UrlImage"] = "",
-            });
+            // Phường 1's ward officer (past the first log-in) counts the ward's reports, as the lists the counts open.
+            store.Find("users", "UserName", "canbophuong").Merge(new JObject { ["ISFIRST"] = false, ["Phone"] = "0903000104" });
             using (var phone = PhoneApp.Start())
             {
-                phone.LogIn("canbophuong1", "571038");
+                phone.LogIn("canbophuong", "359746");
                 Assert.Contains("Trật tự đô thị | Còn hạn: 2 | Quá hạn: 0", phone.WaitFor("Nhắc việc hôm nay")); // the two its handling list holds
                 var totals = Tile(phone, "Trật tự đô thị", "VPTT_MainView");
                 Assert.DoesNotContain("UBND Phường 3", totals);

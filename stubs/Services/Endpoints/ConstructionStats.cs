@@ -57,12 +57,8 @@ namespace Services.Endpoints
         static bool InWard(Request r, JToken maPhuong) { var ward = Ward(r); return ward == null || Store.Same(maPhuong, ward); }
 
         /// <summary>A report in the ward user's ward or transferred (DonViXuLyID) to the unit of that ward; any for the other roles.</summary>
-        internal static bool ForWard(Request r, JObject report)
-        {
-            var ward = Ward(r);
-            return ward == null || Store.Same(report["MaPhuong"], ward)
-                || report["DonViXuLyID"] != null && Store.Same(report["DonViXuLyID"], Site.UnitOfWard(r.Store, ward)?["DonViID"]);
-        }
+        internal static bool ForWard(Request r, JObject report) => InWard(r, report["MaPhuong"])
+            || report["DonViXuLyID"] != null && Store.Same(report["DonViXuLyID"], Site.UnitOfWard(r.Store, Ward(r))?["DonViID"]);
 
         /// <summary>The period of the figures: the request's dates, else the last year up to today.</summary>
         static (DateTime from, DateTime to) Period(Request r) =>

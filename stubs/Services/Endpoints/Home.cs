@@ -41,8 +41,6 @@ namespace Services.Endpoints
         {
             var now = DateTime.Now;
             var result = new JArray();
-            // A ward user's report figures count the reports of the user's unit (userID posted), as the handling lists do.
-            var unit = r.Store.Find("units", "DonViID", r.Store.Find("users", "UserID", r["userID"])?["DonViID"]);
             foreach (var module in r.Store.All("modules"))
             {
                 // Reports sent to spam (state 6) are left out, as the modules' own pages leave them out.
@@ -50,8 +48,8 @@ namespace Services.Endpoints
                 if (module["where"] is JObject where)
                     foreach (var p in where.Properties()) rows = rows.Where(x => Store.Same(x[p.Name], Store.Text(p.Value)));
                 if (!string.IsNullOrEmpty(r["phuong"])) rows = rows.Where(x => Store.Same(x[(string)module["ward"] ?? "MaPhuong"], r["phuong"]));
-                if ((string)module["collection"] == "violations" && unit != null && !Store.Same(unit["Cap"], "Huyen"))
-                    rows = rows.Where(x => Store.Same(x["DonViID"], unit["DonViID"]));
+                // A ward user's report figures count the reports of the user's unit, as the handling lists do.
+                if ((string)module["collection"] == "violations") rows = Violations.OfUsersUnit(r, rows);
                 if (module["user"] != null) rows = rows.Where(x => Store.Same(x[(string)module["user"]], r["UserName"]));
                 var states = rows.Select(x => Store.State(x, (string)module["deadline"] ?? "HanXuLy", (string)module["done"] ?? "NgayXuLy", now)).ToList();
                 int done = states.Count(s => s == "done"), open = states.Count(s => s == "open"), overdue = states.Count(s => s == "overdue");

@@ -95,9 +95,7 @@ namespace Services.Endpoints
             r.Post(Api + "ThongKeVPTT_TongHop_V2", x =>
             {
                 // A ward user's totals count the reports of the user's unit, as the lists they open (ReportPage).
-                var unit = x.Store.Find("units", "DonViID", x.Store.Find("users", "UserID", x["UserID"])?["DonViID"]);
-                var reports = Reports(x).Where(v => string.IsNullOrEmpty(x["phuong"]) || Store.Same(v["MaPhuong"], x["phuong"]))
-                    .Where(v => unit == null || Store.Same(unit["Cap"], "Huyen") || Store.Same(v["DonViID"], unit["DonViID"])).ToList();
+                var reports = Violations.OfUsersUnit(x, Reports(x).Where(v => string.IsNullOrEmpty(x["phuong"]) || Store.Same(v["MaPhuong"], x["phuong"]))).ToList();
                 return new JObject
                 {
                     ["DonVi"] = JArray.FromObject(Counts(reports.Where(v => Open(v)), v => v["DonViID"], (g, row) =>

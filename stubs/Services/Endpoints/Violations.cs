@@ -87,13 +87,15 @@ namespace Services.Endpoints
         static JObject UserOf(Request x) =>
             x.User ?? Account.UserByName(x.Store, x["UserName"]) ?? x.Store.Find("users", "UserID", x["UserID"]);
 
-        /// <summary>The reports (or the spam) a user handles: all of them for a district unit, else those of the user's unit.</summary>
-        static IEnumerable<JObject> InScope(Request x, bool spam = false)
+        /// <summary>The reports (or the spam) a user handles.</summary>
+        static IEnumerable<JObject> InScope(Request x, bool spam = false) => OfUsersUnit(x, Reports(x.Store).Where(v => Is(v, Spam) == spam));
+
+        /// <summary>Of the reports given, those a user handles: all of them for a district unit, else those of the user's unit.</summary>
+        internal static IEnumerable<JObject> OfUsersUnit(Request x, IEnumerable<JObject> reports)
         {
             var user = UserOf(x);
             var unit = user == null ? null : x.Store.Find("units", "DonViID", Store.Text(user["DonViID"]));
-            var all = Reports(x.Store).Where(v => Is(v, Spam) == spam);
-            return unit == null || Same(unit["Cap"], "Huyen") ? all : all.Where(v => Same(v["DonViID"], unit["DonViID"]));
+            return unit == null || Same(unit["Cap"], "Huyen") ? reports : reports.Where(v => Same(v["DonViID"], unit["DonViID"]));
         }
 
         /// <summary>
