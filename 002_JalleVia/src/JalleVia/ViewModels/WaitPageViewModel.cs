@@ -232,10 +232,12 @@ namespace JalleVia.ViewModels
 
        
         /// <summary>
-        /// Async void; an exception here is not caught by AfterLogin.
+        /// Async void, not awaited by AfterLogin, so an exception is logged here.
         /// </summary>
         private async void InsertTokenAsync(long userID, long donViID)
         {
+            try
+            {
             var t = await DependencyService.Get<IGetToken>().GetToken(_connectAPI.senderID);
             if (!string.IsNullOrEmpty(t))
             {
@@ -244,6 +246,11 @@ namespace JalleVia.ViewModels
                 _appSetting.Token = t;
             }
             await _connectAPI.InsertToken(userID, donViID, t);
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
         }
 
         async Task GetAllMessage()
