@@ -39,9 +39,9 @@ namespace JalleVia.ViewModels.XuLyCongAn{
 			{
 				// Broadcasts the report ID so other pages can refresh their copy.
 				MessagingCenter.Send(ChitietVP.ViPhamID.ToString(), "_itemViPham");
-				// FirstOrDefault on an empty list returns null, and reading IsQuanTam on it
-				// throws.
-				IsQuanTam = quantam.FirstOrDefault().IsQuanTam;
+				// FirstOrDefault on an empty list returns null, and then the current value is
+				// kept.
+				IsQuanTam = quantam.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
 			}
 			IsBusy = false;
 		});
@@ -199,11 +199,19 @@ namespace JalleVia.ViewModels.XuLyCongAn{
 					if (isTinRac)
 					{
 						_common.ShowLoading("Đang xử lý");
-						// On a false result, the loading overlay is never hidden and the page
-						// stays open.
-						if (await _connectAPI.SendTinRac(ViPhamID: ChitietVP.ViPhamID.ToString(), DonViID: _appSetting.DonViID.ToString(), UserID: _appSetting.UserName, FullName: _appSetting.FullName, ChucNang: "PACA"))
+						// On a false result, the page stays open.
+						bool daGui = false;
+						try
 						{
-							_common.HideLoading();
+							daGui = await _connectAPI.SendTinRac(ViPhamID: ChitietVP.ViPhamID.ToString(), DonViID: _appSetting.DonViID.ToString(), UserID: _appSetting.UserName, FullName: _appSetting.FullName, ChucNang: "PACA");
+						}
+						catch (Exception ex)
+						{
+							Crashes.TrackError(ex);
+						}
+						_common.HideLoading();
+						if (daGui)
+						{
 							// Goes back without animation once the report is marked as spam.
 							await NavigationService.GoBackAsync(null, false);
 						}
