@@ -49,10 +49,9 @@ namespace JalleVia.ViewModels.XuLyCongAn
             GetPhuong();
             if (parameters.ContainsKey("ViPhamID"))
             {
-                // ChuyenVP is read without a ContainsKey check, so a caller that passes ViPhamID
-                // must also pass ChuyenVP, or ToString throws.
+                // ChuyenVP is optional; when a caller passes only ViPhamID it stays null.
                 _viphamid = parameters["ViPhamID"].ToString();
-                _chuyenvp = parameters["ChuyenVP"].ToString();
+                _chuyenvp = parameters["ChuyenVP"]?.ToString();
                 if (parameters.ContainsKey("IsChiTiet"))
                 {
                     _isChiTiet = (bool)parameters["IsChiTiet"];
