@@ -377,6 +377,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
             if(PhuongItem != null) 
             {
                 PhuongDaChon(PhuongItem.PhuongID);
+                DuongItem = null;
                 GetDsTraCuuViPham();
             }
         }
@@ -423,7 +424,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                 // Each call builds a new collection, so a filter change drops every loaded page
                 // and starts again from page 1; the OnLoadMore closure keeps its own _pageIndex
                 // and filter values captured at this moment.
-                DSXuLy = new InfiniteScrollCollection<ListTraCuuViPham>
+                var dsXuLy = DSXuLy = new InfiniteScrollCollection<ListTraCuuViPham>
                 {
                     OnLoadMore = async () =>
                     {
@@ -479,6 +480,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                 // The first page is loaded with the same filters the OnLoadMore closure captured,
                 // so later pages stay consistent with it.
                 var ds = await _connectAPI.DanhSachXuLy(_loaipa,_loaivp, Hxl, _appSetting.UserName, maphuong, maduong, TinhTrang, _pageIndex.ToString() );
+                if (!ReferenceEquals(dsXuLy, DSXuLy)) return;
                 if (ds?.Count > 0)
                 {
                     foreach (var item in ds)
