@@ -157,6 +157,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
             }
         }
         private InfiniteScrollCollection<ListTraCuuViPham> _dsDaGui;
+        private int _loadVersion;
         public InfiniteScrollCollection<ListTraCuuViPham> DSDaGui
         {
             get { return _dsDaGui; }
@@ -183,6 +184,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                 // even if the selection changes.
                 var maphuong = PhuongItem?.PhuongID.ToString();
                 var maduong = DuongItem?.DuongID.ToString();
+                var version = ++_loadVersion;
                 DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
                 {
                     OnLoadMore = async () =>
@@ -215,6 +217,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                     }
                 };
                 var result = await _connectAPI.DanhSachTinRac(_loaipa, TuNgay?.ToString("yyyy-MM-dd"), DenNgay?.ToString("yyyy-MM-dd"), maphuong, maduong, _loaivp, _appSetting.UserName, _pageIndex.ToString());
+                if (version != _loadVersion) { return; }
                 if (result?.Count > 0)
                 {
                     foreach (var item in result)
@@ -445,6 +448,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
             // unchanged.
             if (result?.Count > 0)
             {
+                DuongItem = null;
                 DmDuongs = result;
                 GetDsTraCuuViPham();
             }
