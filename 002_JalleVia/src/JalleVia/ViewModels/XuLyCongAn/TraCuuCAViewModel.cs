@@ -264,7 +264,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                 }
                 // A new collection is built on every reload so rows from the previous filter never
                 // mix with the new results; the first page is added below, not through OnLoadMore.
-                DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
+                var dsMoi = DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
                 {
                     OnLoadMore = OnLoadMorePA,
                     OnCanLoadMore = () =>
@@ -283,6 +283,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                     maphuong,
                     maduong,
                     _pageIndex.ToString());
+                if (dsMoi != DSDaGui) return;
 
                 if (result?.Count > 0)
                 {
@@ -594,6 +595,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
             {
                 // The list reloads only when the ward has at least one street; a ward with none
                 // leaves the previous results and street list in place.
+                DuongItem = null;
                 GetDsTraCuuViPham();
                 DmDuongs = result;
             }
