@@ -238,22 +238,23 @@ namespace JalleVia.ViewModels.XuLyCongAn
                         {
                             if (DanhSachMedia[j].PicID == stthinh)
                             {
-                                DanhSachMedia[j].IsUpload = true;
+                                var media = DanhSachMedia[j];
+                                media.IsUpload = true;
                                 string strURl = await _common.UploadImage_Plus(fileData[i].Path, null, true, fileData[i].DataArray);
                                 if (!string.IsNullOrEmpty(strURl))
                                 {
-                                    DanhSachMedia[j].UrlIMG = strURl.Substring(1, strURl.Length - 1);
-                                    DanhSachMedia[j].IMGShow = _connectAPI.Url_Web + DanhSachMedia[j].UrlIMG;
-                                    DanhSachMedia[j].IsUpload = false;
+                                    media.UrlIMG = strURl.Substring(1, strURl.Length - 1);
+                                    media.IMGShow = _connectAPI.Url_Web + media.UrlIMG;
+                                    media.IsUpload = false;
                                 }
                                 else
                                 {
-                                    // After this removal the loop index j points past the removed
-                                    // item. This is safe only because the matching PicID is unique
-                                    // and no second match exists.
-                                    DanhSachMedia.Remove(DanhSachMedia[j]);
+                                    // The item is removed by reference, and the loop ends right
+                                    // after this match, so shifted indexes are not used.
+                                    DanhSachMedia.Remove(media);
                                     _common.Toast("tải ảnh lên không thành công", 2000, 3);
                                 }
+                                break;
                             }
                         }
                     }
@@ -315,9 +316,8 @@ namespace JalleVia.ViewModels.XuLyCongAn
                         _common.ShowLoading("Đang xử lý");
                         string strDSHinhAnh = null;
 
-                        // Only null is rejected here, so an empty string that has been typed and
-                        // then cleared is still sent.
-                        if (NoiDungBC == null)
+                        // Null and empty content are both rejected here.
+                        if (string.IsNullOrEmpty(NoiDungBC))
                         {
                             await Application.Current.MainPage.DisplayAlert("Thông Báo", "Chưa nhập nội dung", "Đóng");
                         }
