@@ -62,6 +62,10 @@ namespace JalleVia.Tests
             using (var phone = PhoneApp.Start())
             {
                 phone.LogIn("lanhdao", "482913");
+                // a push for a complaint no longer on the server: its detail stays empty, and handling it does nothing
+                phone.Do("notify key=PAHS ID=999 title=\"Phản ánh hồ sơ\" text=\"Có phản ánh\"");
+                Assert.Contains("[ChiTietPAHSView]", phone.Do("tap Xử lý"));
+                Assert.Equal(0, phone.Crashes);
                 var screen = phone.Do("notify key=PAHS ID=103 title=\"Phản ánh hồ sơ\" text=\"Có phản ánh\"");
                 Assert.Contains("[ChiTietPAHSView]", screen);
                 Assert.Contains("Chứng thực bản sao hẹn một ngày", phone.WaitFor("Chứng thực bản sao"));

@@ -186,13 +186,17 @@ namespace JalleVia.ViewModels.XuLyHoSo
             {
                 return new Command<string>(async (item) =>
                 {
+                    if (ChitietVP == null)
+                    {
+                        return;
+                    }
                     // The string "1" opens the handling page and every other value opens the
                     // forward page; both pages get the same two keys.
                     if (item == "1")
                     {
                         NavigationParameters keyValues = new NavigationParameters();
                         // ChitietVP is filled in by GetChiTietVP without being awaited, so a tap
-                        // before it loads reads a null detail here.
+                        // before it loads returns early above.
                         keyValues.Add("PhanAnhHoSoID", ChitietVP.phanAnhHoSoID);
                         keyValues.Add("TinhTrangID", ChitietVP.TinhTrangID);
                         await NavigationService.NavigateToAsyncWithPage(typeof(XuLyPAHSViewModel), keyValues, NavigationType.Animated);
