@@ -148,8 +148,17 @@ namespace JalleVia.Tests
                 phone.LogIn("truongphong", "730154");
                 Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
                 phone.Do("tap " + In(phone.WaitFor("20 ngày"), "20 ngày", "icon-f2bd"));
+                // while the server has not got it (taken away for the moment), it is refused: the loading closes and the row stays
+                var complaint = Complaint(107);
+                store.Remove("dossiercomplaints", c => c == complaint);
                 phone.Do("tap Tin rác");
                 var screen = phone.Do("Có");
+                Assert.DoesNotContain("loading:", screen);
+                Assert.Contains("toast: Không thể chuyển vào tin rác", screen);
+                store.Insert("dossiercomplaints", complaint);
+                phone.Do("tap " + In(screen, "20 ngày", "icon-f2bd"));
+                phone.Do("tap Tin rác");
+                screen = phone.Do("Có");
                 Assert.Contains("toast: Đã chuyển vào tin rác", screen);
                 Assert.DoesNotContain("20 ngày", screen);
                 phone.Do("back");

@@ -111,15 +111,16 @@ namespace JalleVia.ViewModels.XuLyHoSo
                         {
                             App._common.ShowLoading("Đang xử lý");
 
-                            // The loading indicator is hidden only when the call returns true; a
-                            // false result leaves it shown and the row stays in the list.
+                            // A false result keeps the row in the list.
                             var _result = await App._connectAPI.SendTinRac(_pahsId.ToString(), App._appSetting.DonViID.ToString(), App._appSetting.UserName, App._appSetting.FullName, "", true);
+                            App._common.HideLoading();
                             if (_result)
                             {
-                                App._common.HideLoading();
                                 DSXuLy?.Remove(DSXuLy.Where(x => x.PhanAnhHoSoID == _pahsId).FirstOrDefault());
                                 App._common.Toast("Đã chuyển vào tin rác", 3000);
                             }
+                            else
+                                App._common.Toast("Không thể chuyển vào tin rác", 3000);
                         }
                     }
 
@@ -279,6 +280,8 @@ namespace JalleVia.ViewModels.XuLyHoSo
                 // IsLoadingInit over it.
                 DSXuLy = _collection;
                 var _dulieu = await App._connectAPI.DanhSachXuLyPAHS(ItemLoaiViPham?.LoaiViPhamID.ToString(), _tinhtrang, App._appSetting.UserName, _hxl, _pageIndex.ToString());
+                if (DSXuLy != _collection)
+                    return;
                 if (_dulieu != null)
                 {
                     foreach (var item in _dulieu)
@@ -290,7 +293,7 @@ namespace JalleVia.ViewModels.XuLyHoSo
                         if (item.URL3 != null)
                             item.URL3 = App._connectAPI.Url_Web + item.URL3;
                     }
-                    DSXuLy.AddRange(_dulieu);
+                    _collection.AddRange(_dulieu);
                 }
 
                 IsPhanTrang = _dulieu?.Count >= 10;
@@ -300,6 +303,7 @@ namespace JalleVia.ViewModels.XuLyHoSo
             }
             catch (Exception exx)
             {
+                IsLoadingInit = false;
                 Console.WriteLine(exx);
             }
         }
@@ -397,14 +401,14 @@ namespace JalleVia.ViewModels.XuLyHoSo
                     var _common = new Common();
                     try
                     {
-                        _common.ShowLoading("Đang vào nhóm...");
-                        // If IsBusy is set, the loading indicator already shown is never hidden.
-                        // IsBusy is not reset in the catch, so after an exception the chat cannot
+                        // The loading indicator is shown only once IsBusy is taken.
+                        // IsBusy is reset in the catch, so after an exception the chat can
                         // be opened again.
                         if (IsBusy)
                             return;
 
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
                         // "12" is passed as CheckGroupCongViec's second argument; the chat group
                         // is tied to the complaint through PhanAnhHoSoID, which is also stored in
                         // FlagIDGroup.
@@ -431,6 +435,7 @@ namespace JalleVia.ViewModels.XuLyHoSo
                     catch (Exception)
                     {
                         _common.HideLoading();
+                        IsBusy = false;
                     }
                 });
             }
