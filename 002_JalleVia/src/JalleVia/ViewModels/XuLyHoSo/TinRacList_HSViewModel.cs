@@ -140,11 +140,16 @@ namespace JalleVia.ViewModels.XuLyHoSo
                     },
                     OnCanLoadMore = () => IsPhanTrang
                 };
+                var dsHienTai = DSXuLy;
                 var items2 = await App._connectAPI.DanhSachTinRacPAHS(ItemLoaiViPham?.LoaiViPhamID.ToString()
                             , TuNgay.Value.ToString("yyyy-MM-dd")
                             , DenNgay.Value.ToString("yyyy-MM-dd")
                             , App._appSetting.UserName
                             , _pageIndex.ToString());
+                if (dsHienTai != DSXuLy)
+                {
+                    return;
+                }
                 if (items2 != null)
                 {
                     foreach (var item in items2)
@@ -172,7 +177,8 @@ namespace JalleVia.ViewModels.XuLyHoSo
             }
             catch (Exception e)
             {
-
+                IsLoadingInit = false;
+                IsHaveData = false;
                 Console.WriteLine(e);
             }
         }
@@ -274,12 +280,12 @@ namespace JalleVia.ViewModels.XuLyHoSo
                 {
                     try
                     {
-                        App._common.ShowLoading("Đang vào nhóm...");
                         if (IsBusy)
                         {
                             return;
                         }
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         // The server returns the record's work group, keyed on its location,
                         // record id, user and unit. A null result means there is no group to open,
                         // and the screen stays put.
@@ -307,9 +313,11 @@ namespace JalleVia.ViewModels.XuLyHoSo
                         }
                         IsBusy = false;
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
                         App._common.HideLoading();
+                        IsBusy = false;
+                        Console.WriteLine(e);
                     }
                 });
             }
