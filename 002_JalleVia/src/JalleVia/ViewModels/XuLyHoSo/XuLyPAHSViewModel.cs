@@ -110,6 +110,15 @@ namespace JalleVia.ViewModels.XuLyHoSo
                                 item.UrlIMG = path.Substring(1, path.Length - 1);
                                 item.IsUpload = false;
                             }
+                            else
+                            {
+                                DanhSachMedia.Remove(item);
+                                if (DanhSachMedia.Count() == 0)
+                                {
+                                    MessagingCenter.Send<string>("", "NullMedia");
+                                }
+                            }
+                            break;
                         }
                     }
                 }
@@ -140,7 +149,8 @@ namespace JalleVia.ViewModels.XuLyHoSo
                     {
                         if (DanhSachMedia[j].PicID == stthinh)
                         {
-                            DanhSachMedia[j].IsUpload = true;
+                            CameraModel media = DanhSachMedia[j];
+                            media.IsUpload = true;
                             string path = string.Empty;
                             if (Device.RuntimePlatform == Device.Android)
                             {
@@ -155,10 +165,19 @@ namespace JalleVia.ViewModels.XuLyHoSo
                             }
                             if (!String.IsNullOrEmpty(path))
                             {
-                                DanhSachMedia[j].UrlIMG = path.Substring(1, path.Length - 1);
-                                DanhSachMedia[j].IMGShow = App._connectAPI.Url_Web + DanhSachMedia[j].UrlIMG;
-                                DanhSachMedia[j].IsUpload = false;
+                                media.UrlIMG = path.Substring(1, path.Length - 1);
+                                media.IMGShow = App._connectAPI.Url_Web + media.UrlIMG;
+                                media.IsUpload = false;
                             }
+                            else
+                            {
+                                DanhSachMedia.Remove(media);
+                                if (DanhSachMedia.Count() == 0)
+                                {
+                                    MessagingCenter.Send<string>("", "NullMedia");
+                                }
+                            }
+                            break;
 
                         }
                     }
@@ -229,6 +248,10 @@ namespace JalleVia.ViewModels.XuLyHoSo
                else if (DanhSachMedia.Count()==0)
                 {
                     await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa chụp hình", "Đóng");
+                }
+                else if (DanhSachMedia.Any(x => x == null || x.IsUpload || String.IsNullOrEmpty(x.UrlIMG)))
+                {
+                    await Application.Current.MainPage.DisplayAlert("Thông báo", "Hình ảnh chưa tải lên xong", "Đóng");
                 }
                 else
                 {
