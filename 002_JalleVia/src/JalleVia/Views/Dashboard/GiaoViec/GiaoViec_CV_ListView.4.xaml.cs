@@ -69,10 +69,10 @@ namespace JalleVia.Views.Dashboard.GiaoViec
             if (checkConnect)
             {
                 NavigationPage.SetHasNavigationBar(this, false);
-                // _active starts true and only becomes false after a successful load, so as the
-                // code stands this branch is not entered on the first appearance. LoadData stops a
+                // _active starts true and only becomes false after a successful load, so this
+                // branch is entered on the first appearance. LoadData stops a
                 // second reload once it has run.
-                if (_active == false && LoadData == false)
+                if (_active == true && LoadData == false)
                 {
                     await LoadDanhSachCongViecAsync(index);
                     LoadData = true;
@@ -153,8 +153,8 @@ namespace JalleVia.Views.Dashboard.GiaoViec
             if (httpRequest.Success)
             {
                 ListPhanHeQuanTrong(httpRequest.Data);
-                // This is cleared only on success. A failed load leaves it true, so the guard in
-                // OnAppearing keeps skipping the load.
+                // This is cleared only on success. A failed load leaves it true, and LoadData
+                // still makes the guard in OnAppearing skip later loads.
                 _active = false;
             }
             else
