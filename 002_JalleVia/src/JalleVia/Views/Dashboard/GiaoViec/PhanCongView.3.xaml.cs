@@ -22,10 +22,10 @@ namespace JalleVia.Views.Dashboard.GiaoViec
             // down.
             ListPhanCongViewModel _listPhanCongViewModel = new ListPhanCongViewModel();
             this.BindingContext = _listPhanCongViewModel;
-            // The scroll view is asked to be as tall as the raw display height from
-            // MainDisplayInfo. That value is in pixels, not device-independent units, so on a
-            // dense screen the request can be larger than the visible area.
-            svOto.HeightRequest = DeviceDisplay.MainDisplayInfo.Height;
+            // The scroll view is asked to be as tall as the display height from
+            // MainDisplayInfo. That value is in pixels, so it is divided by the display density
+            // to get device-independent units.
+            svOto.HeightRequest = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
             // Called after InitializeComponent, because it uses the named controls that
             // InitializeComponent creates.
             ShowInput();
