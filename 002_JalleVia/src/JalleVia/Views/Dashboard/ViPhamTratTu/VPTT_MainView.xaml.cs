@@ -16,8 +16,13 @@ namespace JalleVia.Views.Dashboard.ViPhamTratTu
         public VPTT_MainView()
         {
             InitializeComponent();
-            // Runs after the layout is built, so when chart permission is "N" the page is already
-            // complete but is popped back to the navigation root. The pop is not awaited.
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Runs once the page is on the navigation stack, so when chart permission is "N" the page
+            // is popped back to the navigation root. The pop is not awaited.
             SystemPermissionAllowed();
         }
         private void SystemPermissionAllowed()
