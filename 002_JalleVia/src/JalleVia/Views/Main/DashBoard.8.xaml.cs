@@ -66,13 +66,13 @@ namespace JalleVia.Views.Main
                 }
                 else if (e.OldIndex < e.NewIndex)
                 {
-                    // Moving from index 1 to 3 gives length 2: DisplayItems[1] and [2] get "2" and
-                    // "3", and the moved item gets "3".
+                    // Moving from index 1 to 3 gives length 2: DisplayItems[2] and [3] get "1" and
+                    // "2", and the moved item gets "3".
                     int length = e.NewIndex - e.OldIndex;
                     for (int i = 0; i < length; i++)
                     {
-                        item = this.dashboardlst.DataSource.DisplayItems[e.OldIndex + i] as CarouselItemList;
-                        item.PositionPATemp = (e.OldIndex + i + 1).ToString();
+                        item = this.dashboardlst.DataSource.DisplayItems[e.OldIndex + i + 1] as CarouselItemList;
+                        item.PositionPATemp = (e.OldIndex + i).ToString();
                     }
                     movedItem.PositionPATemp = e.NewIndex.ToString();
                 }
@@ -98,8 +98,8 @@ namespace JalleVia.Views.Main
                     int length = e.NewIndex - e.OldIndex;
                     for (int i = 0; i < length; i++)
                     {
-                        item = this.dashboardlst.DataSource.DisplayItems[e.OldIndex + i] as CarouselItemList;
-                        item.PositionPATemp = (e.OldIndex + i + 1).ToString();
+                        item = this.dashboardlst.DataSource.DisplayItems[e.OldIndex + i + 1] as CarouselItemList;
+                        item.PositionPATemp = (e.OldIndex + i).ToString();
                     }
                 }
             }
