@@ -14,8 +14,8 @@ namespace JalleVia.Views.Main.GiaoViec
             StackLayout container = new StackLayout();
             Grid grid = new Grid() { Margin = new Thickness(10, 0, 0, 0) };
             // A fixed 14-unit column holds the icon, and the name takes all remaining width.
-            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLengthTypeConverter().ConvertFromInvariantString("14") });
-            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLengthTypeConverter().ConvertFromInvariantString("*") });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("14") });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("*") });
 
             // The cast throws if the "MaterialIcons" resource is missing or is not an
             // OnPlatform<string>; "attach_file" renders as the paperclip only with that icon font.
@@ -47,8 +47,8 @@ namespace JalleVia.Views.Main.GiaoViec
         private object LoadAttachmentGridTemplate()
         {
             Grid grid = new Grid() { Margin = new Thickness(10, 0, 0, 0) };
-            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLengthTypeConverter().ConvertFromInvariantString("14") });
-            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLengthTypeConverter().ConvertFromInvariantString("*") });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("14") });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("*") });
 
             Label iconTypeView = new Label { Text = "attach_file", TextColor = Color.Gray, FontSize = 18, VerticalOptions = LayoutOptions.Center, FontFamily = (OnPlatform<string>)Application.Current.Resources["MaterialIcons"] };
             grid.Children.Add(iconTypeView);
