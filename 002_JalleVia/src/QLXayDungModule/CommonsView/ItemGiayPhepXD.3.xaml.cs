@@ -133,25 +133,25 @@ namespace QLXayDungModule.CommonsView
         {
             // A navigation command opens the file in the normal container and takes precedence
             // over any custom action. Nothing happens when no file can be resolved.
+            var item = (e as TappedEventArgs)?.Parameter as ItemFile ?? etemp(this);
             if (CommandXemGiayPhep is CommandNavigationView)
             {
-                var item = etemp(this);
                 if (item != null)
                     (this.CommandXemGiayPhep as CommandNavigationView).ViewItems(item, ContainerType.Normal, attachmenType: TypeAttachContract.Foder);
                 return;
             }
-            (CommandXemGiayPhep as CustomCommand)?.Action(etemp(this));
+            (CommandXemGiayPhep as CustomCommand)?.Action(item);
         }
         private void XemFileBanVe_Tapped(object sender, EventArgs e)
         {
+            var item = (e as TappedEventArgs)?.Parameter as ItemFile ?? (Parent is null ? null : ItemRecievedBanVe);
             if (CommandXemBanVe is CommandNavigationView)
             {
-                var item = etemp(this);
                 if (item != null)
                     (this.CommandXemBanVe as CommandNavigationView).ViewItems(item, ContainerType.Normal, attachmenType: TypeAttachContract.Foder);
                 return;
             }
-            (CommandXemBanVe as CustomCommand)?.Action(etemp(this));
+            (CommandXemBanVe as CustomCommand)?.Action(item);
 
         }
         /// <summary>
