@@ -359,10 +359,12 @@ namespace QLXayDungModule.CommonsView
             if (NgayLapQD.HasValue && String.IsNullOrEmpty(SoQD))
             {
                 lblQuyetDinh.IsVisible = true;
+                viewThongTinQDInsideThiHanhQD.IsVisible = false;
             }
             else if (!String.IsNullOrEmpty(SoQD))
             {
                 viewThongTinQDInsideThiHanhQD.IsVisible = true;
+                lblQuyetDinh.IsVisible = false;
             }
             /// không có quyết định 
             else
