@@ -92,6 +92,11 @@ namespace QLXayDungModule.CommonsView
                     control.lblNoiDung.Text = item.NoiDung;
                     control.lblNoiDung.IsVisible = true;
                 }
+                else
+                {
+                    control.lblNoiDung.Text = string.Empty;
+                    control.lblNoiDung.IsVisible = false;
+                }
             }
 
         }
