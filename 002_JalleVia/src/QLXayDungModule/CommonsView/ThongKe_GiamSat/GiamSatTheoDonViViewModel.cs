@@ -1,6 +1,7 @@
 using Akavache;
 using NugetNavigation;
 using QLXayDungModule.ConfigSettings;
+using QLXayDungModule.Utils;
 using ShareXayDung.Interfaces;
 using ShareXayDung.Models;
 using System;
@@ -31,11 +32,13 @@ namespace QLXayDungModule.CommonsView.ThongKe_GiamSat
 
         }
         /// <summary>
-        /// Being async void, an exception from the query or cache write is not observed by the
-        /// constructor that starts it.
+        /// Being async void, it catches and logs an exception from the query or cache write
+        /// itself, as none reaches the constructor that starts it.
         /// </summary>
         async private void Get_ThongKeCongTrinh()
         {
+            try
+            {
             var param = new Param_CongTrinh();
             param.UserID = configData.GetUserID();
             param.MaDonVi = configData.GetMaDonVi();
@@ -51,6 +54,11 @@ namespace QLXayDungModule.CommonsView.ThongKe_GiamSat
                 // The cache key is per user, for example user 42 gives "42_GiamSatCongTrinh", so
                 // users on one device keep separate lists.
                 await BlobCache.LocalMachine.InsertObject(configData.GetUserID() + "_GiamSatCongTrinh", LstGiamSat);
+            }
+            }
+            catch (Exception ex)
+            {
+                WriteLogApp.ExceptionLog(ex, nameof(GiamSatTheoDonViViewModel), nameof(Get_ThongKeCongTrinh));
             }
         }
     }
