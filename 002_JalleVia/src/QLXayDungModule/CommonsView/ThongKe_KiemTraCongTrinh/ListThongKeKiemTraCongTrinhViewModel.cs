@@ -248,6 +248,7 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
 
         async Task<bool> GetData()
         {
+            var danhSach = DSThongKe;
             try
             {
                 // ItemThreshold doubles as the page number: 1 for the first page, raised by one
@@ -255,6 +256,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
                 // to 30.
                 contrinh.PageNum = ItemThreshold;
                     var commits = await _thongKe.Get_LstKTCongTrinh(contrinh);
+                    if (danhSach != DSThongKe)
+                        return DSThongKe.Count > 0;
                     if (commits?.Count > 0)
                     {
                         foreach (var item in commits)
@@ -269,6 +272,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
             {
                 WriteLogApp.ExceptionLog(ex, this.GetType().Name, nameof(GetData));
             }
+            if (danhSach != DSThongKe)
+                return DSThongKe.Count > 0;
             // Reached on an empty page and on a failed fetch alike. In Xamarin.Forms a
             // RemainingItemsThreshold of -1 turns off the threshold event, so bound lists stop
             // asking for more pages until InitData resets it to 1.
