@@ -301,12 +301,17 @@ namespace QLXayDungModule.CommonsView.ThongKe_QuyetDinh
 
         private async Task<bool> GetData()
         {
+            var target = DSThongKe;
             try
             {
                 // The page number sent is the current threshold, so InitData resets it to 1 and
                 // each page that returns rows advances it by one.
                 ParamService.PageNum = ItemThreshold;
                 var result = await thongKeXayDungDb.QuyetDinh_Lst(ParamService);
+                if (target != DSThongKe)
+                {
+                    return DSThongKe.Count > 0;
+                }
 
                 if (result?.Count > 0)
                 {
@@ -325,6 +330,10 @@ namespace QLXayDungModule.CommonsView.ThongKe_QuyetDinh
             }
             // An empty page or a failed call sets the threshold to -1, which the list uses as the
             // signal to stop asking for more items.
+            if (target != DSThongKe)
+            {
+                return DSThongKe.Count > 0;
+            }
             ItemThreshold = -1;
             return false;
         }
