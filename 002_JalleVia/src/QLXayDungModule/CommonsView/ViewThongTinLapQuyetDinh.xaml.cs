@@ -64,7 +64,7 @@ namespace QLXayDungModule.CommonsView
                                 // date exists. Otherwise ListFileThiHanhQDs keeps whatever value
                                 // it had.
                                 item.ListFileThiHanhQDs = new List<TapTinModel>();
-                                foreach (var file in item.FileThiHanhQD.Split('@').Where(x => !string.IsNullOrEmpty(x)))
+                                foreach (var file in (item.FileThiHanhQD ?? string.Empty).Split('@').Where(x => !string.IsNullOrEmpty(x)))
                                 {
                                     item.ListFileThiHanhQDs.Add(new TapTinModel()
                                     {
