@@ -720,13 +720,13 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
         /// <summary>
         /// The tile is added before the upload starts, with IsUpload set, so the list shows
         /// progress and submit waits for it. On failure the tile is removed again. If an exception
-        /// is thrown, it is only logged and the tile stays.
+        /// is thrown, it is logged and the tile is removed as well.
         /// </summary>
         private async void UploadFile(string pathFile, byte[] byteFile = null)
         {
+            CameraQLXDModel camera = new CameraQLXDModel();
             try
             {
-                CameraQLXDModel camera = new CameraQLXDModel();
                 string fileFirst = "PhanAnhVPXD";
                 // The extension is the text after the last '.'. A path with no dot yields the
                 // whole path as the type.
@@ -784,6 +784,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
             {
                 WriteLogApp.ExceptionLog(ex, "KiemTraCongTrinhViewModel", "UploadFile");
                 System.Console.WriteLine(ex);
+                camera.IsUpload = false;
+                XoaMedia(camera);
             }
         }
         /// <summary>
@@ -807,7 +809,9 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                     }
                 }
             }
-            OnNavigationFileViewerAlfresco(imagesUrl[index]);
+            var target = DanhSachMedia?.ElementAtOrDefault(index);
+            if (target == null || string.IsNullOrEmpty(target.UrlIMG)) return;
+            OnNavigationFileViewerAlfresco(imagesUrl[DanhSachMedia.Take(index).Count(m => m != null && !string.IsNullOrEmpty(m.UrlIMG))]);
         }
         private void XoaMedia(CameraQLXDModel item)
         {
