@@ -297,18 +297,23 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
             // The search targets whichever tab is active. TapActive "1" is the permit list and any
             // other value is the no-permit list. Only that tab's KeySearch is changed, and its
             // list is reloaded from page 1.
-            TimKiemCommand = new Command<string>((string value) =>
+            TimKiemCommand = new Command<string>(async (string value) =>
             {
+                if (IsBusy || IsLoading) return;
+                IsBusy = true;
+                IsLoading = true;
                 if (_tapActive.Equals("1"))
                 {
                     ParamService.KeySearch = value;
-                    InitData();
+                    await InitData();
                 }
                 else
                 {
                     ParamService_PhanAnh.KeySearch = value;
-                    InitData_PhanAnh();
+                    await InitData_PhanAnh();
                 }
+                IsLoading = false;
+                IsBusy = false;
             });
         }
 
@@ -419,9 +424,9 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
         }
         
         /// <summary>
-        /// This async void method is fire-and-forget, so its exceptions are not caught here. The
-        /// statistics list is replaced only when rows come back, so an empty result keeps the
-        /// previous DSThongKe. The permit number is passed in LoaiKiemTra.
+        /// This async void method is fire-and-forget, so its exceptions are caught and logged here.
+        /// The statistics list is replaced on every call, so an empty result clears the previous
+        /// DSThongKe. The permit number is passed in LoaiKiemTra.
         /// </summary>
         private async void Get_LichSuKiemTra(string soGiayPhep)
         {
@@ -434,10 +439,21 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
                 PageSize = 10,
                 LoaiKiemTra = soGiayPhep,
             };
-            var res = await thongKeDb.Get_LichSuKiemTra(param);
-            if (res?.Count > 0)
+            try
             {
-                DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>(res);
+                var res = await thongKeDb.Get_LichSuKiemTra(param);
+                if (res?.Count > 0)
+                {
+                    DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>(res);
+                }
+                else
+                {
+                    DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>();
+                }
+            }
+            catch (Exception e)
+            {
+                WriteLogApp.ExceptionLog(e, "LichSuCongTrinhViewModel", nameof(Get_LichSuKiemTra));
             }
         }
         
