@@ -222,11 +222,14 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
         }
         /// <summary>
         /// Loads one inspection's detail. The IDs are stored first so RefreshKiemTraCommand can
-        /// repeat the call. This method has no catch, so service exceptions reach the caller.
+        /// repeat the call. Service exceptions are logged here, so neither caller (the refresh, the
+        /// page's tap on an inspection) is left loading.
         /// </summary>
         public async Task InitChiTietKiemTra(long viPhamID, long thongTinKiemTraID)
         {
             IsLoading = true;
+            try
+            {
             ParamServiceThongTinKiemTra.QL_ViPhamXayDungID = viPhamID;
             ParamServiceThongTinKiemTra.ThongTinKiemTraID = thongTinKiemTraID;
             // The same permit-or-address rule as the list picks the detail service.
@@ -274,6 +277,11 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
                 {
                     IsHaveThongTinKiemTra = false;
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                WriteLogApp.ExceptionLog(ex, nameof(LichSuKiemTraViewModel), nameof(InitChiTietKiemTra));
             }
             IsLoading = false;
 
