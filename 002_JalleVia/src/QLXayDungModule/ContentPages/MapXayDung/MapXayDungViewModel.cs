@@ -155,7 +155,8 @@ namespace QLXayDungModule.ContentPages.MapXayDung
                 var locationRequest = new GeolocationRequest(GeolocationAccuracy.Best); // Độ chính xác cao
                 var locationResponse = await Geolocation.GetLocationAsync(locationRequest); // lấy location hiện tại
 
-                LocationCurrent = locationResponse;
+                if (locationResponse != null)
+                    LocationCurrent = locationResponse;
             }
             else
             {
@@ -187,27 +188,33 @@ namespace QLXayDungModule.ContentPages.MapXayDung
             if (lat_to == 0 || lat_to == null || long_to == 0 || long_to == null)
             {
                 List<VietBandoPOI> picture = await mapXayDungAPI.SearchMapAPI(new MapAPI() { Keyword = address });
-                if (picture != null)
+                if (picture != null && picture.Count > 0)
                 {
                     // Takes the first search result that has a non-empty street or name. When
-                    // neither of the first two has one, the third result is used without checking
-                    // it.
+                    // neither of the first two has one, the third result, when there is one, is
+                    // used without checking it.
                     if (picture[0].street != "" || picture[0].name != "")
                     {
                         lat_to = picture[0].latitude;
                         long_to = picture[0].longitude;
                     }
-                    else if (picture[1].street != "" || picture[1].name != "")
+                    else if (picture.Count > 1 && (picture[1].street != "" || picture[1].name != ""))
                     {
                         lat_to = picture[1].latitude;
                         long_to = picture[1].longitude;
                     }
-                    else
+                    else if (picture.Count > 2)
                     {
                         lat_to = picture[2].latitude;
                         long_to = picture[2].longitude;
                     }
                 }
+            }
+
+            if (lat_to == null || long_to == null)
+            {
+                configUserDialog.HideLoading();
+                return;
             }
 
             // The route request uses the current position as the start and the destination found
