@@ -22,8 +22,21 @@ namespace QLXayDungModule.ContentPages.Medias
         {
             InitializeComponent();
             // The static MediaManager event keeps a reference to this page for as long as the
-            // handler stays attached.
+            // handler stays attached, so it is detached while the page is not shown.
             CrossMediaManager.Current.StateChanged += OnCrossMediaManager;
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            CrossMediaManager.Current.StateChanged -= OnCrossMediaManager;
+            CrossMediaManager.Current.StateChanged += OnCrossMediaManager;
+        }
+
+        protected override void OnDisappearing()
+        {
+            CrossMediaManager.Current.StateChanged -= OnCrossMediaManager;
+            base.OnDisappearing();
         }
 
         private void OnCrossMediaManager(object sender, MediaManager.Playback.StateChangedEventArgs e)
@@ -141,8 +154,8 @@ namespace QLXayDungModule.ContentPages.Medias
                     // gives ".MP4", which GetLoaiFile lowercases; a name without a dot yields "."
                     // plus the whole name and falls to Documents.
                     string type = "." + fileName.Split('.').Last();
-                    LoaiTapTinMedia = GetLoaiFile(type);
                     ImageURL = filedir;
+                    LoaiTapTinMedia = GetLoaiFile(type);
 
                 }
                 catch (Exception ex)
@@ -209,9 +222,9 @@ namespace QLXayDungModule.ContentPages.Medias
 
                 case ".mp4":
                     Title = "Video";
-                    // The thumbnail is generated from the extension string, not from the file
-                    // path.
-                    ImageMedia = GetVideoThumb(duoiFile);
+                    // The thumbnail is generated from the file path held in ImageURL, which
+                    // InitData sets before this call.
+                    ImageMedia = GetVideoThumb(ImageURL);
                     loaitap = LoaiTapTin.Video;
                     break;
                 default:
