@@ -10,13 +10,26 @@ namespace QLXayDungModule.ContentPages.Medias {
 	public partial class VideoAlfrescoView : ContentPage
         {
             /// <summary>
-            /// Subscribes to the shared MediaManager instance, which outlives this page, so the
-            /// handler stays attached after the page closes.
+            /// Subscribes to the shared MediaManager instance, which outlives this page; the
+            /// handler is detached while the page is not shown.
             /// </summary>
             public VideoAlfrescoView()
             {
                 InitializeComponent();
                 CrossMediaManager.Current.StateChanged += OnCrossMediaManager;
+            }
+
+            protected override void OnAppearing()
+            {
+                base.OnAppearing();
+                CrossMediaManager.Current.StateChanged -= OnCrossMediaManager;
+                CrossMediaManager.Current.StateChanged += OnCrossMediaManager;
+            }
+
+            protected override void OnDisappearing()
+            {
+                CrossMediaManager.Current.StateChanged -= OnCrossMediaManager;
+                base.OnDisappearing();
             }
 
             private void OnCrossMediaManager(object sender, MediaManager.Playback.StateChangedEventArgs e)
