@@ -143,6 +143,8 @@ namespace QLXayDungModule.ContentPages.Medias
                     // Documents.
                     var loai = "." + fileName.Split('.').Last();
                     LoaiTapTinMedia = GetLoaiFile(loai);
+                    if (LoaiTapTinMedia == LoaiTapTin.Video)
+                        ImageMedia = GetVideoThumb(filedir);
                     // The type is set before the source, so the view's triggers already know the
                     // kind when the path arrives.
                     ImageURL = filedir;
@@ -190,7 +192,7 @@ namespace QLXayDungModule.ContentPages.Medias
         }
 
         /// <summary>
-        /// Besides returning the type, this sets the page Title, and sets ImageMedia for video.
+        /// Besides returning the type, this sets the page Title.
         /// </summary>
         private LoaiTapTin GetLoaiFile(string duoiFile)
         {
@@ -206,7 +208,6 @@ namespace QLXayDungModule.ContentPages.Medias
                     break;
                 case ".mp4":
                     Title = "Video";
-                    ImageMedia = GetVideoThumb(duoiFile);
                     _lFile = LoaiTapTin.Video;
                     break;
                 default:
