@@ -609,14 +609,13 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
 
         /// <summary>
         /// This is async void, so the caller does not wait and IsBusy is cleared before the upload
-        /// ends. Errors are only logged, and in that case the item can stay in the list with
-        /// IsUpload true.
+        /// ends. Errors are logged and the item is taken off the list.
         /// </summary>
         private async void UploadFile(string pathFile, byte[] byteFile = null)
         {
+            Models.CameraQLXDModel camera = new Models.CameraQLXDModel();
             try
             {
-                Models.CameraQLXDModel camera = new Models.CameraQLXDModel();
                 string imei = "PhanAnhVPXD";
                 // The extension is the text after the last dot; a path with no dot yields the
                 // whole path as the extension.
@@ -674,30 +673,39 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
             {
                 Utils.WriteLogApp.ExceptionLog(ex, nameof(LapBienBanViewModel), nameof(LapBienBanViewModel.UploadFile));
                 Console.WriteLine(ex);
+                camera.IsUpload = false;
+                XoaMedia(camera);
             }
         }
 
         /// <summary>
-        /// The index comes from the full media list, but only items with a UrlIMG are added here,
-        /// so the two can differ when an item has no URL yet.
+        /// The index comes from the full media list; only items with a UrlIMG are listed here, so
+        /// it is mapped to that item's place in the list, and an item with no URL yet opens nothing.
         /// </summary>
         private void XemMedia(int index)
         {
             List<string> listurl = new List<string>();
+            int viewIndex = -1;
             if (DanhSachMedia != null)
             {
                 string urlLocalView = "https://qlxd.example/app/SourceWeb/";
+                int position = 0;
                 foreach (var item in DanhSachMedia)
                 {
                     if (item != null && !string.IsNullOrEmpty(item.UrlIMG))
                     {
+                        if (position == index)
+                            viewIndex = listurl.Count;
                         // The base already ends in "/", so the joined URL contains a double slash.
                         listurl.Add($"{urlLocalView}/{item.UrlIMG}");
                     }
+                    position++;
                 }
             }
 
-            OnNavigationFileViewerAlfresco(listurl[index], false);
+            if (viewIndex < 0)
+                return;
+            OnNavigationFileViewerAlfresco(listurl[viewIndex], false);
         }
 
         private void XoaMedia(Models.CameraQLXDModel item)
