@@ -249,6 +249,12 @@ namespace JalleVia.Tests
                 Assert.Contains("[LapQuyetDinhView]", screen);
                 Assert.Contains("toast: Vui lòng thêm quyết định!", phone.Do("tap Cập nhật"));
                 Assert.Contains("toast: Vui lòng chọn loại quyết định", phone.Do("tap Thêm quyết định"));
+                phone.Do("pick Chọn loại quyết định = Đình chỉ thi công"); // added by mistake, deleted below while 61 is edited
+                phone.Do("type Số = 60");
+                phone.Do("type Kí hiệu = QĐ-ĐC");
+                phone.Do("type Nội dung = Đình chỉ");
+                phone.Photo("Đính kèm ảnh chụp");
+                phone.Do("tap Thêm quyết định");
                 phone.Do("pick Chọn loại quyết định = Xử phạt vi phạm hành chính");
                 phone.Do("type Số = 61");
                 phone.Do("type Kí hiệu = QĐ-XPHC");
@@ -256,10 +262,15 @@ namespace JalleVia.Tests
                 phone.Do("pick date = " + DateTime.Today.AddDays(-2).ToString("dd/MM/yyyy"));
                 phone.Photo("Đính kèm ảnh chụp");
                 Assert.Contains("Số QĐ: 61/QĐ-XPHC", phone.Do("tap Thêm quyết định"));
+                phone.Do("tap " + Regex.Match(phone.Screen, @"61/QĐ-XPHC\n(#\d+) ").Groups[1].Value);
+                phone.Do("tap " + Regex.Match(phone.Screen, @"60/QĐ-ĐC\n#\d+ \[image\]\n(#\d+) ").Groups[1].Value);
+                phone.Do("type Nội dung = Phạt 35 triệu đồng");
+                Assert.Contains("[Thêm quyết định]", phone.Do("tap Lưu")); // the form is left for a new one
                 Assert.Contains("toast: Lưu thành công", phone.Do("tap Cập nhật"));
                 Assert.Equal(3, (int)report["TinhTrangID"]);
                 var decision = store.Where("qlxd_decisions", "PhanAnhID", (long)report["ID"]).Single();
                 Assert.Equal("61", (string)decision["SoQD"]);
+                Assert.Equal("Phạt 35 triệu đồng", (string)decision["NoiDungXuLyQD"]); // the edit is kept
                 Assert.Equal(DateTime.Today.AddDays(-2), Store.Date(decision["NgayLapQD"])); // the day picked
                 phone.Do("back");
                 Assert.Contains("Quyết định số 61", phone.Do("tap #4") + phone.WaitFor("221 Phan Văn Trị"));

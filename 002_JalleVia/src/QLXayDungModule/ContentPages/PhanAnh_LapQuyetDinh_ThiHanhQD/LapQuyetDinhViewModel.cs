@@ -199,6 +199,10 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
                         xuly.ID -= 1;
                     }
                 }
+                // The form holds a copy, so its ID follows the same renumbering. If the decision
+                // being edited was itself removed, the form is reset.
+                if (XuLyLapQuyetDinhTemp.ID > item.ID) XuLyLapQuyetDinhTemp.ID -= 1;
+                else if (XuLyLapQuyetDinhTemp.ID > 0 && XuLyLapQuyetDinhTemp.ID == item.ID) HuyXuLyQDCommand.Execute(null);
             });
             SubmitCommand = new Command(async () =>
             {
@@ -534,7 +538,9 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
                     }
                 }
             }
-            OnNavigationFileViewerAlfresco(files[index], false);
+            if (DanhSachMedia == null || DanhSachMedia[index] == null || string.IsNullOrEmpty(DanhSachMedia[index].UrlIMG)) return;
+            int fileIndex = DanhSachMedia.Take(index).Count(x => x != null && !string.IsNullOrEmpty(x.UrlIMG));
+            OnNavigationFileViewerAlfresco(files[fileIndex], false);
         }
         private void XoaMedia(CameraQLXDModel item)
         {
