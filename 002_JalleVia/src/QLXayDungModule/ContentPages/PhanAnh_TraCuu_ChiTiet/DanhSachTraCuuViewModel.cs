@@ -481,11 +481,13 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
                 IsXuLy = false;
                 IsShowQuanHuyen = true;
                 IsShowPhuongXa = true;
+                InitDmQuan();
             }
             else if (roleName.Equals(ShareXayDung.Enums.UserRole.quan.ToString()))
             {
                 IsShowQuanHuyen = true;
                 IsShowPhuongXa = true;
+                InitDmQuan();
             }
             else if (roleName.Equals(ShareXayDung.Enums.UserRole.phuong.ToString()))
             {
@@ -585,8 +587,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
         /// <summary>
         /// Starts a search from the beginning. It replaces the collection and resets the page to 1
         /// before fetching, so old rows are never mixed with new ones. It is async void, so callers
-        /// do not wait for it, and a second call made while one is running can add to the
-        /// collection the second call created.
+        /// do not wait for it. A call that has been replaced by a later one discards its result.
         /// </summary>
         private async void InitData()
         {
@@ -594,10 +595,13 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
             configUserDialog.ShowLoading(null, MaskType.None);
             try
             {
-                PhanAnhVPXD_TraCuu_Results = new ObservableCollection<PhanAnhVPXD_TraCuu_Result>();
+                var results = new ObservableCollection<PhanAnhVPXD_TraCuu_Result>();
+                PhanAnhVPXD_TraCuu_Results = results;
                 ItemThreshold = 1;
                 // IsHaveData reflects only whether the first page had rows.
-                IsHaveData = await GetData();
+                var haveData = await GetData();
+                if (results == PhanAnhVPXD_TraCuu_Results)
+                    IsHaveData = haveData;
             }
             catch (Exception ex)
             {
@@ -631,6 +635,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
         /// </summary>
         private async Task<bool> GetData()
         {
+            var results = PhanAnhVPXD_TraCuu_Results;
             try
             {
                 // ItemThreshold works as both the page number sent to the server and the list's
@@ -648,6 +653,8 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
                 {
                     PhanAnhVPXDs = await TraCuuPhanAnhVPXDDb.TraCuuPhanAnh(ParamService);
                 }
+                if (results != PhanAnhVPXD_TraCuu_Results)
+                    return false;
 
                 if (PhanAnhVPXDs?.Count > 0)
                 {
@@ -668,7 +675,8 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
                 WriteLogApp.ExceptionLog(ex, "DanhSachTraCuuViewModel", "GetData");
             }
             // -1 marks that there is nothing more to load. It is reset to 1 only by InitData.
-            ItemThreshold = -1;
+            if (results == PhanAnhVPXD_TraCuu_Results)
+                ItemThreshold = -1;
             return false;
         }
 
