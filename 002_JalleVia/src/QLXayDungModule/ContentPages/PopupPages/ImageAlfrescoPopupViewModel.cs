@@ -66,15 +66,14 @@ namespace QLXayDungModule.ContentPages.PopupPages
         }
         public ImageAlfrescoPopupViewModel(INavigationService navigationService, string url, bool islocal) : base(navigationService)
         {
-            // The last path segment becomes the cache file name, so remote urls ending in the same
-            // segment share one cached file.
+            // The last path segment is the file name; the cache name also depends on the whole url.
             var nameFile = url?.Split('/').Last();
             InitData(url, "" , nameFile, islocal);
 
         }
 
         /// <summary>
-        /// Remote files are cached under fileName and only fetched when no cached copy exists.
+        /// Remote files are cached under a name built from url and fileName and only fetched when no cached copy exists.
         /// Local paths are shown as given.
         /// </summary>
         async void InitData(string url, string sub, string fileName, bool isLocal = false)
@@ -88,7 +87,7 @@ namespace QLXayDungModule.ContentPages.PopupPages
                     {
                         IsLoadingInit = true;
 
-                        filedir = GetPathFile(fileName);
+                        filedir = GetPathFile(GetCacheName(url, fileName));
                         if (!File.Exists(filedir))
                         {
                             var mediaFile = await DownloadFileManager.DownloadFileAlfresco(fileName, url);
@@ -115,6 +114,7 @@ namespace QLXayDungModule.ContentPages.PopupPages
                     // ".JPG". A name without a dot yields "." plus the whole name and falls into
                     // the document case.
                     var djFile = "." + fileName.Split('.').Last();
+                    _mediaPath = filedir;
                     LoaiTapTinMedia = GetLoaiFile(djFile);
        
                     // Set last, so the bound Image only receives a path once the file has been
@@ -130,6 +130,17 @@ namespace QLXayDungModule.ContentPages.PopupPages
                     // Runs on success, early return and exception alike.
                     IsLoadingInit = false;
                 }
+            }
+        }
+
+        private string _mediaPath;
+
+        internal static string GetCacheName(string url, string fileName)
+        {
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+            {
+                var hash = BitConverter.ToString(sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(url))).Replace("-", "");
+                return hash + "_" + fileName;
             }
         }
 
@@ -172,7 +183,7 @@ namespace QLXayDungModule.ContentPages.PopupPages
 					return Models.LoaiTapTin.Image;
 				case ".mp4":
 					this.Title = "Video";
-					ImageMedia = GetVideoThumb(duoiFile);
+					ImageMedia = GetVideoThumb(_mediaPath);
 					return Models.LoaiTapTin.Video;
 				default:
 					this.Title = "Tệp đính kèm";
