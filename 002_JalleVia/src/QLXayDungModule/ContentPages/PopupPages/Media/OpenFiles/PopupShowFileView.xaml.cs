@@ -39,6 +39,11 @@ namespace QLXayDungModule.ContentPages.PopupPages.Media.OpenFiles
             this.BindingContext = popup;
 
             var list = popup.ListFile;
+            if (list == null)
+            {
+                filesView.HeightRequest = 20;
+                return;
+            }
             // A partly filled last row still needs a full row's height, so the row count rounds
             // up.
             if (list.Count % 3 != 0)
