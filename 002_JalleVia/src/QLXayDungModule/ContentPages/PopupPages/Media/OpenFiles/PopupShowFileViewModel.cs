@@ -35,8 +35,8 @@ namespace QLXayDungModule.ContentPages.PopupPages.Media.OpenFiles {
 				loaiTep = -1;
 			}
 
-			// Throws when files is null, since the null check above only sets the flag.
-			ListFile = files.Where(x => (loaiTep == -1 ? true : x.LoaiTep == loaiTep)).ToList();
+			// ListFile is null when files is null.
+			ListFile = files?.Where(x => (loaiTep == -1 ? true : x.LoaiTep == loaiTep)).ToList();
 			this.ShowFileCommand = ShowFileCommand;
 		}
 
