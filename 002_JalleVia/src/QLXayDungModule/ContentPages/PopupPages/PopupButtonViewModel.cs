@@ -369,7 +369,7 @@ namespace QLXayDungModule.ContentPages.PopupPages
                   {
                       if (DKSuaChua_Results != null)
                       {
-                          foreach (var item in DanhMucLyDo_Results)
+                          foreach (var item in DanhMucLyDo_Results ?? new ObservableCollection<DanhMucSelectedModel>())
                           {
                               if (item.IsSelected)
                               {
@@ -429,9 +429,13 @@ namespace QLXayDungModule.ContentPages.PopupPages
                           param.TenChucVu = configData.GetTenChucVu();
 
                           param.UserNameNguoiNop = DKSuaChua_Results.UserNguoiNop;
-                          // Navigation below runs only after this call returns without throwing.
-                          // If it throws, the popup stays open and the exception is caught.
-                          await confirmServiceAPI.XacNhanCongTrinh(param);
+                          // Navigation below runs only after this call answers a positive value.
+                          // Otherwise, or if it throws, the popup stays open with a failure toast.
+                          if (await confirmServiceAPI.XacNhanCongTrinh(param) <= 0)
+                          {
+                              configUserDialog.Toast("Gửi không thành công!", 2000, 2, StyleMessageToast.FAIL);
+                              return;
+                          }
                           // When ThamDinhSC is true, the popup closes and the previous page is
                           // reloaded via "isReload". Otherwise the popup closes and the caller's
                           // thamdinhCommand runs.
@@ -454,7 +458,8 @@ namespace QLXayDungModule.ContentPages.PopupPages
                   }
                   catch (Exception ex)
                   {
-
+                      WriteLogApp.ExceptionLog(ex, "PopupButtonViewModel", "UnAcceptComand");
+                      configUserDialog.Toast("Gửi không thành công!", 2000, 2, StyleMessageToast.FAIL);
                   }
                   
               }
@@ -613,10 +618,10 @@ namespace QLXayDungModule.ContentPages.PopupPages
         /// </summary>
         async void UploadFile(string pathFile, long sizeFile, byte[] byteFile = null, int index = 0, bool isUpdate = false)
         {
+            CameraQLXDModel camera = new CameraQLXDModel();
             try
             {
                 isLoadFile = true;
-                CameraQLXDModel camera = new CameraQLXDModel();
                 var strName = $"PhanAnhVPXD";
                 // The extension is whatever follows the last dot of the path. For example,
                 // "clip.mp4" gives "mp4".
@@ -680,6 +685,10 @@ namespace QLXayDungModule.ContentPages.PopupPages
             {
                 WriteLogApp.ExceptionLog(ex,"ThamDinhViewModel", "UploadFile");
                 System.Console.WriteLine(ex);
+                camera.IsUpload = false;
+                isLoadFile = false;
+                XoaMedia(camera);
+                configUserDialog.Toast("Tải tập tin không thành công!", 2000, 2, StyleMessageToast.FAIL);
             }
         }
         /// <summary>
