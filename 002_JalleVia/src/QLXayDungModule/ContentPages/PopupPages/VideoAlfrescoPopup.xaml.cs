@@ -51,8 +51,16 @@ namespace QLXayDungModule.ContentPages.PopupPages
         protected override void OnDisappearing()
         {
             // The shared player would otherwise keep going after the popup is removed.
+            CrossMediaManager.Current.MediaItemFinished -= Current_MediaItemFinished;
             CrossMediaManager.Current.Stop();
             base.OnDisappearing();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            CrossMediaManager.Current.MediaItemFinished -= Current_MediaItemFinished;
+            CrossMediaManager.Current.MediaItemFinished += Current_MediaItemFinished;
         }
     }
 }
