@@ -59,6 +59,8 @@ namespace QLXayDungModule.ContentPages.PopupPages
 
         private int _pos;
 
+        private string _mediaPath;
+
         private int count = 1;
         public ICommand Close
         {
@@ -95,9 +97,8 @@ namespace QLXayDungModule.ContentPages.PopupPages
                     if (!isLocal)
                     {
                         IsLoadingInit = true;
-                        // The cache key is the file name alone, so any URL ending in the same
-                        // segment reuses the file already on the device.
-                        filedir = GetPathFile(fileName);
+                        // The cache name also depends on the whole url, as for images.
+                        filedir = GetPathFile(ImageAlfrescoPopupViewModel.GetCacheName(url, fileName));
                         if (!File.Exists(filedir))
                         {
                             // An empty result ends loading without setting ImageURL. The finally
@@ -123,6 +124,7 @@ namespace QLXayDungModule.ContentPages.PopupPages
                     // The extension comes from the last dot, e.g. "clip.MP4" gives ".MP4". A name
                     // with no dot, such as "report", gives ".report" and is classed as a document.
                     var loai = "." + fileName.Split('.').Last();
+                    _mediaPath = filedir;
                     LoaiTapTinMedia = GetLoaiFile(loai);
                     // Set last because the VideoView binds its Source to this with AutoPlay, so
                     // playback starts only once the file exists.
@@ -185,7 +187,7 @@ namespace QLXayDungModule.ContentPages.PopupPages
                 case ".mp4":
                     {
                         Title = "Video";
-                        ImageMedia = GetVideoThumb(duoiFile);
+                        ImageMedia = GetVideoThumb(_mediaPath);
                         loaiTT = LoaiTapTin.Video;
                         break;
                     }
