@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -252,10 +253,10 @@ namespace QLXayDungModule.ContentPages.SuaChua
                      if (IsBusy) return;
                      IsBusy = true;
                      var data = item as SuaChuaResult;
-                     if (data != null && data.lstTepDinhKem != null)
+                     if (data != null && data.lstTepDinhKem != null && data.lstTepDinhKem.Any())
                      {
                          // The popup takes the file type of the first attachment only; an empty
-                         // list throws here before the popup opens.
+                         // list opens no popup.
                          var loai = int.Parse(data.lstTepDinhKem[0].LoaiTep.ToString());
                          await PopupNavigation.Instance.PushAsync(new QLXayDungModule.ContentPages.PopupPages.Media.OpenFiles.PopupShowFileView(XemTapTinAlfrescoCommand, data.lstTepDinhKem, loai), true);
                      }
@@ -276,7 +277,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
                     if (IsBusy) return;
                     IsBusy = true;
                     var data = item as SuaChuaResult;
-                    if (data != null && data.lstTepDinhKem2 != null)
+                    if (data != null && data.lstTepDinhKem2 != null && data.lstTepDinhKem2.Any())
                     {
                         var loai = int.Parse(data.lstTepDinhKem2[0].LoaiTep.ToString());
                         await PopupNavigation.Instance.PushAsync(new QLXayDungModule.ContentPages.PopupPages.Media.OpenFiles.PopupShowFileView(XemTapTinAlfrescoCommand, data.lstTepDinhKem2, loai), true);
@@ -316,7 +317,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
                     if (IsBusy) return;
                     IsBusy = true;
                     var data = item as SuaChuaResult;
-                    if (data != null && data.lstTepDinhKemThamDinh != null)
+                    if (data != null && data.lstTepDinhKemThamDinh != null && data.lstTepDinhKemThamDinh.Any())
                     {
                         var loai = int.Parse(data.lstTepDinhKemThamDinh[0].LoaiTep.ToString());
                         await PopupNavigation.Instance.PushAsync(new QLXayDungModule.ContentPages.PopupPages.Media.OpenFiles.PopupShowFileView(XemTapTinAlfrescoCommand, data.lstTepDinhKemThamDinh, loai), true);
