@@ -112,14 +112,17 @@ namespace JalleVia.Tests
             }
         }
 
-        // J62: the leader approves a registration awaiting approval (LDD, with the leader's name).
+        // J62: the leader approves a registration awaiting approval (LDD, with the leader's name); its empty
+        // list of appraisal files opens nothing and blocks nothing.
         [Fact]
         public void LeaderApprovesRegistration()
         {
             using (var phone = PhoneApp.Start())
             {
+                Registration(504)["lstTepDinhKemThamDinh"] = new JArray();
                 var screen = Open(phone, "Duyệt đăng ký sửa chữa");
                 Assert.Contains("Chờ lãnh đạo duyệt", screen);
+                phone.Do("tap " + In(screen, "Phạm Thu Dung", "Xem tệp thẩm định"));
                 screen = phone.Do("tap " + In(screen, "Phạm Thu Dung", "Duyệt"));
                 Assert.Contains("[PopupAcceptView]", screen);
                 Assert.Equal("LDD", (string)Registration(504)["MaTinhTrang"]);

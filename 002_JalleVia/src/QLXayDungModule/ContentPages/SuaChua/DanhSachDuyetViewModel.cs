@@ -138,11 +138,10 @@ namespace QLXayDungModule.ContentPages.SuaChua
 
                     IsBusy = true;
                     var tepdinhkem = item as ShareXayDung.Models.SuaChuaResult;
-                    if (tepdinhkem != null && tepdinhkem.lstTepDinhKemThamDinh != null)
+                    if (tepdinhkem != null && tepdinhkem.lstTepDinhKemThamDinh != null && tepdinhkem.lstTepDinhKemThamDinh.Count > 0)
                     {
                         // Only the first attachment's LoaiTep is passed to the popup, as the file
-                        // type for the whole list. An empty list throws on index 0, and IsBusy
-                        // then stays true.
+                        // type for the whole list. An empty list opens no popup.
                         int loaitepphaply = int.Parse(tepdinhkem.lstTepDinhKemThamDinh[0].LoaiTep.ToString());
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new PopupShowFileView(XemTapTinAlfrescoCommand, tepdinhkem.lstTepDinhKemThamDinh, loaitepphaply));
                     }
@@ -187,7 +186,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
 
                     IsBusy = true;
                     var tepdinhkem = item as ShareXayDung.Models.SuaChuaResult;
-                    if (tepdinhkem != null && tepdinhkem.lstTepDinhKem != null)
+                    if (tepdinhkem != null && tepdinhkem.lstTepDinhKem != null && tepdinhkem.lstTepDinhKem.Count > 0)
                     {
                         int loaitepphaply = int.Parse(tepdinhkem.lstTepDinhKem[0].LoaiTep.ToString());
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new PopupShowFileView(XemTapTinAlfrescoCommand, tepdinhkem.lstTepDinhKem, loaitepphaply));
@@ -208,7 +207,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
 
                     IsBusy = true;
                     var tepdinhkem = item as ShareXayDung.Models.SuaChuaResult;
-                    if (tepdinhkem != null && tepdinhkem.lstTepDinhKem2 != null)
+                    if (tepdinhkem != null && tepdinhkem.lstTepDinhKem2 != null && tepdinhkem.lstTepDinhKem2.Count > 0)
                     {
                         int loaitephiontrang = int.Parse(tepdinhkem.lstTepDinhKem2[0].LoaiTep.ToString());
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new PopupShowFileView(XemTapTinAlfrescoCommand, tepdinhkem.lstTepDinhKem2, loaitephiontrang));
@@ -420,8 +419,8 @@ namespace QLXayDungModule.ContentPages.SuaChua
         }
 
         /// <summary>
-        /// async void: the caller cannot await it, so the reason list may arrive after GetData. Any
-        /// exception here is not caught by GetData's handler.
+        /// async void: the caller cannot await it, so the reason list may arrive after GetData. A
+        /// failed load is logged here and leaves the list empty.
         /// </summary>
         public async void GetDMThamDinh()
         {
@@ -429,7 +428,14 @@ namespace QLXayDungModule.ContentPages.SuaChua
 
             DanhMucLyDo_Results = new ObservableCollection<DanhMucSelectedModel>();
             List<DanhMucLyDoResult> result = null;
-            result = await danhmucserviceAPI.GET_DM_LYDO(dmparam);
+            try
+            {
+                result = await danhmucserviceAPI.GET_DM_LYDO(dmparam);
+            }
+            catch (Exception ex)
+            {
+                WriteLogApp.ExceptionLog(ex, "DanhSachDuyetViewModel", "GetDMThamDinh");
+            }
 
             // A null or empty reply leaves DanhMucLyDo_Results as an empty collection rather than
             // null, so the foreach in AcceptCommand does not hit null.
