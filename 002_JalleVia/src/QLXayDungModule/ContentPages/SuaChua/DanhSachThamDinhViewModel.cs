@@ -128,7 +128,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
 
             IsBusy = true;
             SuaChuaResult suaChuaResult = item as SuaChuaResult;
-            if (suaChuaResult != null && suaChuaResult.lstTepDinhKem != null)
+            if (suaChuaResult != null && suaChuaResult.lstTepDinhKem != null && suaChuaResult.lstTepDinhKem.Any())
             {
                 // The popup takes its file type from the first attachment only. The list therefore
                 // has to hold at least one item, and its LoaiTep text must parse as an int.
@@ -151,7 +151,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
 
             IsBusy = true;
             SuaChuaResult suaChuaResult = item as SuaChuaResult;
-            if (suaChuaResult != null && suaChuaResult.lstTepDinhKem2 != null)
+            if (suaChuaResult != null && suaChuaResult.lstTepDinhKem2 != null && suaChuaResult.lstTepDinhKem2.Any())
             {
                 // Same rule as XemTapTin, applied to the second attachment list.
                 int LoaiTep = int.Parse(suaChuaResult.lstTepDinhKem2[0].LoaiTep.ToString());
@@ -395,7 +395,14 @@ namespace QLXayDungModule.ContentPages.SuaChua
             List<DanhMucLyDoResult> lstResults = null;
 
             // Lấy danh mục lý do
-            lstResults = await danhmucserviceAPI.GET_DM_LYDO(dmparam);
+            try
+            {
+                lstResults = await danhmucserviceAPI.GET_DM_LYDO(dmparam);
+            }
+            catch (Exception ex)
+            {
+                WriteLogApp.ExceptionLog(ex, "DanhSachThamDinhViewModel", "GetDMThamDinh");
+            }
 
             // Ghi dữ liệu danh mục lý do vào List
             if (lstResults?.Count > 0)
