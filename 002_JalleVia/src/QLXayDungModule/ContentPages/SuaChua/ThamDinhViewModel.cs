@@ -154,7 +154,14 @@ namespace QLXayDungModule.ContentPages.SuaChua
             DanhMucLyDo_Results = new ObservableCollection<DanhMucSelectedModel>();
             List<DanhMucLyDoResult> dmThamDinh = null;
            
-            dmThamDinh = await danhMucDb.GET_DM_LYDO(dmparam);  
+            try
+            {
+                dmThamDinh = await danhMucDb.GET_DM_LYDO(dmparam);
+            }
+            catch (Exception ex)
+            {
+                WriteLogApp.ExceptionLog(ex, "ThamDinhViewModel", "GetDMThamDinh");
+            }
             if (dmThamDinh?.Count>0)
             {
                 foreach (var dm in dmThamDinh)
@@ -214,7 +221,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
             if (IsBusy) { return; }
             IsBusy = true;
 
-            if (SuaChuaThamDinh_Results != null && SuaChuaThamDinh_Results.lstTepDinhKem != null)
+            if (SuaChuaThamDinh_Results != null && SuaChuaThamDinh_Results.lstTepDinhKem != null && SuaChuaThamDinh_Results.lstTepDinhKem.Count > 0)
             {
                 // The popup gets a single type, taken from the first attachment, and that type
                 // applies to the whole list.
@@ -230,7 +237,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
             if (IsBusy) { return; }
             IsBusy = true;
 
-            if (SuaChuaThamDinh_Results != null && SuaChuaThamDinh_Results.lstTepDinhKem2 != null)
+            if (SuaChuaThamDinh_Results != null && SuaChuaThamDinh_Results.lstTepDinhKem2 != null && SuaChuaThamDinh_Results.lstTepDinhKem2.Count > 0)
             {
                 var type = int.Parse(SuaChuaThamDinh_Results.lstTepDinhKem2[0].LoaiTep.ToString());
                 await PopupNavigation.Instance.PushAsync(new PopupShowFileView(XemTapTinAlfrescoCommand, SuaChuaThamDinh_Results.lstTepDinhKem2, type), true);
@@ -557,11 +564,10 @@ namespace QLXayDungModule.ContentPages.SuaChua
         /// </summary>
         private async void UploadFile(string pathFile, long sizeFile, byte[] byteFile = null, int index = 0,bool isUpdate=false)
         {
+            CameraQLXDModel camera = new CameraQLXDModel();
             try
             {
                 isLoadFile = true;
-
-                CameraQLXDModel camera = new CameraQLXDModel();
                 var preFixFile = "PhanAnhVPXD";
                 var prefixType = pathFile.Split('.').Last();
                 // The name is the fixed prefix, a millisecond timestamp and the source extension
@@ -611,13 +617,13 @@ namespace QLXayDungModule.ContentPages.SuaChua
                     // Setting UrlIMG here is what makes the file eligible for attachment.
                     camera.UrlIMG = kq;
                     camera.IsUpload = false;
-                    isLoadFile = false;
+                    isLoadFile = DanhSachMedia.Any(m => m.IsUpload);
                     uploadImageView();
                 }
                 else
                 {
                     camera.IsUpload = false;
-                    isLoadFile = false;
+                    isLoadFile = DanhSachMedia.Any(m => m.IsUpload);
                     uploadImageView();
                     XoaMedia(camera);
                     configUserDialog.Toast("Tải tập tin không thành công!", 2000, 2, StyleMessageToast.FAIL);
@@ -627,6 +633,10 @@ namespace QLXayDungModule.ContentPages.SuaChua
             {
                 WriteLogApp.ExceptionLog(ex,"ThamDinhViewModel","UploadFile");
                 Console.WriteLine(ex);
+                camera.IsUpload = false;
+                XoaMedia(camera);
+                isLoadFile = DanhSachMedia.Any(m => m.IsUpload);
+                configUserDialog.Toast("Tải tập tin không thành công!", 2000, 2, StyleMessageToast.FAIL);
             }
         }
 
