@@ -183,8 +183,8 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
             return base.OnNavigationAsync(parameters, navigationType);
         }
         /// <summary>
-        /// Fire-and-forget: callers do not await this, so two quick refreshes can run at once and
-        /// both append into whichever collection is current.
+        /// Fire-and-forget: callers do not await this, so two quick refreshes can run at once; a
+        /// load whose collection has since been replaced discards its rows.
         /// </summary>
         private async void InitData()
         {
@@ -195,12 +195,15 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
                 // A new collection is created instead of clearing the old one, and the page
                 // counter goes back to 1, so a refresh, search or filter change always restarts
                 // from the first page.
-                DanhSachCongTrinh = new ObservableCollection<CongTrinhDaCapPhep_Result>();
+                var danhSach = new ObservableCollection<CongTrinhDaCapPhep_Result>();
+                DanhSachCongTrinh = danhSach;
                 ItemThreshold = 1;
 
                 // IsHaveData reflects only whether the first page returned rows; later pages do
                 // not change it.
-                IsHaveData = await GetData();
+                var coDuLieu = await GetData();
+                if (danhSach == DanhSachCongTrinh)
+                    IsHaveData = coDuLieu;
             }
             catch (Exception ex)
             {
@@ -231,6 +234,7 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
                 // one after each non-empty page, so with PageSize 10 the third call asks for rows
                 // 21 to 30.
                 ParamService.PageNum = ItemThreshold;
+                var danhSach = DanhSachCongTrinh;
 
                 var result = new System.Collections.Generic.List<CongTrinhDaCapPhep_Result>();
                 // isKiemTra picks the data source: inspected-violation projects versus projects by
@@ -243,6 +247,8 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
                 {
                     result = await thongKeXayDungDb.CongTrinhDaCapPhep_LstCongTrinh_ByCapPhepAndKhoiCong(ParamService);
                 }
+                if (danhSach != DanhSachCongTrinh)
+                    return false;
                 
                 // A null or empty result falls through to the end-of-list path below rather than
                 // returning early.
