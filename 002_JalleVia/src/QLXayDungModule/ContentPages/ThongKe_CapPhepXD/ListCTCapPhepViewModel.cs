@@ -132,17 +132,21 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
             {
                 IsLoadingInit = true;
                 contrinh.PageNum = ItemThreshold;
+                var danhSach = DSThongKe;
                 var listRequest = await _thongKe.Get_LstTTCongTrinh(contrinh);
+                if (danhSach != DSThongKe)
+                    return;
                 if (listRequest?.Count > 0)
                 {
                     foreach (var p in listRequest)
                     {
                         DSThongKe.Add(p);
                     }
+                    ItemThreshold++;
                 }
                 else IsPhanTrang = false;
                 if (DSThongKe?.Count > 0)
-                    IsHaveData = false;
+                    IsHaveData = true;
             }
             catch (Exception)
             {
@@ -150,7 +154,7 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
             finally
             {
                 if (DSThongKe?.Count > 0)
-                    IsHaveData = false;
+                    IsHaveData = true;
                 IsLoadingInit = false;
                 // Always runs, so the loading dialog shown by the calling command is closed even
                 // when the request throws.
@@ -269,7 +273,10 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
             try
             {
                 contrinh.PageNum = ItemThreshold;
+                var danhSach = DSThongKe;
                 var listRequest = await _thongKe.Get_LstTTCongTrinh(contrinh);
+                if (danhSach != DSThongKe)
+                    return DSThongKe.Count > 0;
                 if (listRequest?.Count > 0)
                 {
                     foreach (var p in listRequest)
