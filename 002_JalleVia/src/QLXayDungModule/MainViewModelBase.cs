@@ -144,11 +144,17 @@ namespace QLXayDungModule
             {
                 var userDialog = ServiceLocator.Instance.Resolve<IConfigUserDialog>();
                 userDialog.ShowLoading();
-                // The name handed to the opener is the text after the last '/'; for example,
-                // ".../files/report.pdf" gives "report.pdf".
-                var lastChar = urlFile.Split('/').Last();
-                await OpenFileManager.OpenDocumentAlfresco(lastChar, urlFile);
-                userDialog.HideLoading();
+                try
+                {
+                    // The name handed to the opener is the text after the last '/'; for example,
+                    // ".../files/report.pdf" gives "report.pdf".
+                    var lastChar = urlFile.Split('/').Last();
+                    await OpenFileManager.OpenDocumentAlfresco(lastChar, urlFile);
+                }
+                finally
+                {
+                    userDialog.HideLoading();
+                }
             }
         }
 
