@@ -91,7 +91,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J42: a report to handle is opened, followed, then marked as spam and leaves the list.
+        // J42: a report to handle is found by its ward (after a street of another ward), opened, followed, then marked as spam and leaves the list.
         [Fact]
         public void ReportToHandleIsFollowedThenMarkedAsSpam()
         {
@@ -99,6 +99,11 @@ namespace JalleVia.Tests
             {
                 var screen = Open(phone, 3);
                 Assert.Contains("[DanhSachXuLyView]", screen);
+                phone.Do("tap " + Regex.Match(screen, @"(#\d+) switch").Groups[1].Value);
+                phone.Do("pick Chọn Phường = Phường 1");
+                Assert.DoesNotContain("60 Quang Trung", phone.Do("pick Chọn Đường = Phan Văn Trị"));
+                screen = phone.Do("pick Chọn Phường = Phường 3");
+                Assert.Contains("60 Quang Trung", screen); // Phường 1's street no longer filters the list
                 screen = phone.Do("tap " + In(screen, "60 Quang Trung", "image"));
                 Assert.Contains("Băng rôn treo trên cây xanh", screen);
                 phone.Do("tap Quan tâm");

@@ -570,6 +570,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                 if (PhuongItem != null)
                 {
                     PhuongDaChon(PhuongItem.PhuongID);
+                    DuongItem = null;
                     GetDsTraCuuViPham();
                 }
             }
@@ -595,8 +596,8 @@ namespace JalleVia.ViewModels.VPTT.XuLy
 
         /// <summary>
         /// The street list is fetched without awaiting it in ChonPhuong, so the list reload runs
-        /// alongside it. Because DuongItem is not cleared, a street chosen in the previous ward
-        /// stays in the filter.
+        /// alongside it. ChonPhuong clears DuongItem first, so the previous ward's street is not
+        /// sent with the new ward.
         /// </summary>
         private async void PhuongDaChon(int? phuongId)
         {
