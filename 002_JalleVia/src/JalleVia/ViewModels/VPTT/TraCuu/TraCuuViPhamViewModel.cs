@@ -623,6 +623,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                 {
                     // The search reruns only when the street list loads, so a failed street
                     // request leaves the previous results showing.
+                    DuongItem = null;
                     GetDsTraCuuViPham();
                     DmDuongs = result;
                 }
