@@ -508,6 +508,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                 {
                     // The list reloads only when the street lookup returns data, so a failed
                     // lookup leaves the current list in place.
+                    DuongItem = null;
                     GetDsTraCuuViPham();
                     DmDuongs = data;
                 }
