@@ -409,6 +409,7 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                 if (value == null)
                     return;
                 PhuongDaChon(value.PhuongID);
+                DuongItem = null;
                 GetDsTraCuuViPham();
             }
         }
