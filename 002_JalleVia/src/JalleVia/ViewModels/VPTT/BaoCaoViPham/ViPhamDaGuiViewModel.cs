@@ -389,9 +389,9 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                 if (PhuongItem != null)
                 {
                     // The street list is requested for the chosen ward without being awaited. The
-                    // report list reloads at once with the previously chosen street, which is not
-                    // reset when the ward changes.
+                    // report list reloads at once, without the previous ward's street.
                     PhuongDaChon(PhuongItem.PhuongID);
+                    DuongItem = null;
                     GetDsTraCuuViPham();
                 }
             }
