@@ -424,10 +424,11 @@ namespace JalleVia.ViewModels.VPTT.XuLy
             set
             {
                 // Setting a ward loads that ward's streets and reloads the list. The street
-                // selection is left as it is.
+                // selection is cleared.
                 SetProperty(ref _phuongItem, value);
                 if (value == null) return;
                 PhuongDaChon(value.PhuongID);
+                DuongItem = null;
 
                 GetDsTraCuuViPham();
             }
