@@ -28,7 +28,7 @@ namespace JalleVia.Tests
             return phone.Do("tap #" + entry);
         }
 
-        // J40: a report with a photo, a video and the device's ward and street goes to the sent list and to the to-handle list.
+        // J40: a report with a photo, a video and the device's ward and street (asked again after a ward change) goes to the sent list and to the to-handle list.
         [Fact]
         public void ReportWithPhotoVideoAndLocationIsSent()
         {
@@ -43,6 +43,11 @@ namespace JalleVia.Tests
                 phone.Do("type Số nhà hoặc mô tả địa điểm (bắt buộc) = 12 Phan Văn Trị");
                 phone.Do("tap Lấn chiếm lòng đường");
                 phone.Do("type Nội dung báo cáo = Xe máy đậu kín lòng đường");
+                phone.Do("pick Chọn Phường = Phường 3"); // Phường 1's street is not kept for Phường 3
+                Assert.Contains("alert: Thông Báo — Vui lòng chọn đường", phone.Do("tap GỬI TIN"));
+                phone.Do("Đóng");
+                phone.Do("pick Chọn Phường = Phường 1");
+                phone.Do("pick Chọn Đường = Phan Văn Trị");
                 screen = phone.Do("tap GỬI TIN");
                 Assert.Contains("[ViPhamDaGuiView]", screen);
                 var sent = store.All("violations").Single(v => (string)v["NoiDung"] == "Xe máy đậu kín lòng đường");

@@ -474,6 +474,7 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                 {
                     Baocao.PhuongID = PhuongItem.PhuongID;
                     Baocao.TenPhuong = PhuongItem.TenPhuong;
+                    Baocao.TenDuong = null;
                     PhuongDaChon(PhuongItem.PhuongID, duongid);
                 }
             }
