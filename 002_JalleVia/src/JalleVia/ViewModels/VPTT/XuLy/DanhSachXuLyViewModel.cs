@@ -645,7 +645,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                 int _pageIndex = 1;
                 string maphuong = PhuongItem?.PhuongID.ToString();
                 string maduong = DuongItem?.DuongID.ToString();
-                DSXuLy = new InfiniteScrollCollection<ListTraCuuViPham>
+                var dsXuLy = DSXuLy = new InfiniteScrollCollection<ListTraCuuViPham>
                 {
                     OnLoadMore = async () =>
                     {
@@ -729,7 +729,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             item.CheckSoQD = true;
                         }
                     }
-                    DSXuLy.AddRange(result);
+                    dsXuLy.AddRange(result);
                     // The "handle again" flag is taken only from the first row of page 1. It is
                     // kept only when page 1 returns data, and it is later passed to the detail
                     // page from ItemTappedCommand.
