@@ -176,7 +176,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                 var maduong = DuongItem?.DuongID.ToString();
                 // Each call replaces the whole collection, which resets paging and drops rows
                 // already loaded under the old filters.
-                DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
+                var dsDaGui = DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
                 {
                     OnLoadMore = async () =>
                     {
@@ -234,7 +234,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                         if (item.SoQD != null)
                             item.CheckSoQD = true;
                     }
-                    DSDaGui.AddRange(result);
+                    dsDaGui.AddRange(result);
                 }
                 IsPhanTrang = (result?.Count >= 10 ? true : false);
                 IsHaveData = (result?.Count > 0 ? true : false);
