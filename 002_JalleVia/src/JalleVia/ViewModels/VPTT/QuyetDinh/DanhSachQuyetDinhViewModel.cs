@@ -491,7 +491,7 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                 // violation type and status are read again on every load-more.
                 string maphuong = PhuongItem?.PhuongID.ToString();
                 string maduong = DuongItem?.DuongID.ToString();
-                DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
+                var dsDaGui = DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
                 {
                     OnLoadMore = async () =>
                     {
@@ -568,7 +568,7 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                     }
                     // Page 1 is added only after the collection has been created with its
                     // load-more handlers. This lets the view start paging from this list.
-                    DSDaGui.AddRange(result);
+                    dsDaGui.AddRange(result);
                 }
                 IsPhanTrang = result?.Count >= 10 ? true : false;
                 // An empty first page sets IsHaveData to false. IsHaveData was optimistically set
