@@ -442,7 +442,7 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                 // Each rebuild starts a fresh collection whose load-more closure captures its own
                 // page counter and filter values. Filter changes made later do not reach an older
                 // collection's paging. It stays on the values read when it was built.
-                DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
+                var dsDaGui = DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
                 {
                     OnLoadMore = async () =>
                     {
@@ -531,7 +531,7 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                         }
                     }
 
-                    DSDaGui.AddRange(dataDSDaGui);
+                    dsDaGui.AddRange(dataDSDaGui);
                 }
 
                 this.IsPhanTrang = dataDSDaGui?.Count >= 10;
