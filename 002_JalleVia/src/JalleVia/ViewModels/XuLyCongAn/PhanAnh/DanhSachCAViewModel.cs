@@ -402,7 +402,7 @@ namespace JalleVia.ViewModels.XuLyCongAn.PhanAnh
 
                 #region
 
-                DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
+                var dsDaGui = DSDaGui = new InfiniteScrollCollection<ListTraCuuViPham>
                 {
                     OnLoadMore = async () =>
                     {
@@ -466,7 +466,7 @@ namespace JalleVia.ViewModels.XuLyCongAn.PhanAnh
 						item.CheckSoBB = (item.SoBB != null) ? true : false;
 						item.CheckSoQD = (item.SoQD != null) ? true : false;
                     }
-                    DSDaGui.AddRange(lst);
+                    dsDaGui.AddRange(lst);
                 }
                 // Run after the collection is assigned, so the load-more check fails until the
                 // first page has arrived.
