@@ -136,7 +136,7 @@ namespace JalleVia.ViewModels.VPTT.PhanAnh
                         // Other pages subscribed to "_itemViPham" get the case ID so their lists
                         // can refresh the follow mark.
                         MessagingCenter.Send(ChitietVP.ViPhamID.ToString(), "_itemViPham");
-                        IsQuanTam = quantams.FirstOrDefault().IsQuanTam;
+                        IsQuanTam = quantams.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
                     }
                     IsBusy = false;
                 });
