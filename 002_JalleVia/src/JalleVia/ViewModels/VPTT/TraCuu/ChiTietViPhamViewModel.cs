@@ -58,7 +58,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                         // listening on "_itemViPham" can refresh that item.
                         MessagingCenter.Send<string>(this.ChitietVP.ViPhamID.ToString(), "_itemViPham");
                         // Only the first returned row is read for the new follow state.
-                        this.IsQuanTam = quantam.FirstOrDefault().IsQuanTam;
+                        this.IsQuanTam = quantam.FirstOrDefault()?.IsQuanTam ?? this.IsQuanTam;
                     }
 
                     IsBusy = false;
