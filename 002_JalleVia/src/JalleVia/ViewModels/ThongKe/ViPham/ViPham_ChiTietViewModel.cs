@@ -117,7 +117,7 @@ namespace JalleVia.ViewModels.ThongKe.ViPham
                         MessagingCenter.Send<string>(ChiTiet_VPTT.ViPhamID.ToString(), "_itemViPham");
                         // The follow state shown is taken from the server response, not toggled
                         // locally.
-                        IsQuanTam = obj.FirstOrDefault().IsQuanTam;
+                        IsQuanTam = obj.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
                     }
                     IsBusy = false;
                 });
