@@ -150,7 +150,7 @@ namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
                     if (_response != null)
                     {
                         // Only the first item of the reply is used.
-                        IsQuanTam = _response.FirstOrDefault().IsQuanTam;
+                        IsQuanTam = _response.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
                     }
 
                     IsBusy = false;
