@@ -161,9 +161,9 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                         // Subscribers to "_itemViPham" receive the violation ID so they can
                         // refresh its follow state.
                         MessagingCenter.Send<string>(ChitietVP.ViPhamID.ToString(), "_itemViPham");
-                        // FirstOrDefault() on an empty result returns null, which throws here
-                        // before IsBusy is reset.
-                        IsQuanTam = quanTam.FirstOrDefault().IsQuanTam;
+                        // FirstOrDefault() on an empty result returns null, and then the current
+                        // value is kept.
+                        IsQuanTam = quanTam.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
                     }
 
                     IsBusy = false;
