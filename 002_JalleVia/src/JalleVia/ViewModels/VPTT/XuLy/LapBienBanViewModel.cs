@@ -61,10 +61,8 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                 if (ds != null)
                 {
                     MessagingCenter.Send(ChitietVP.ViPhamID.ToString(), "_itemViPham");
-                    // FirstOrDefault assumes the list is non-empty; an empty reply throws a
-                    // NullReferenceException here, and IsBusy is never cleared because nothing
-                    // catches it.
-                    IsQuanTam = ds.FirstOrDefault().IsQuanTam;
+                    // An empty reply keeps the current value.
+                    IsQuanTam = ds.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
                 }
 
                 IsBusy = false;
