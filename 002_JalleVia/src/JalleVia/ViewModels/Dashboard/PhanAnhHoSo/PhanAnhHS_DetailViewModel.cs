@@ -61,9 +61,9 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
                     var reQ = await App._connectAPI.HoSoQuanTam(hosoID, App._appSetting.UserID.ToString(), App._appSetting.DonViID.ToString());
                     if (reQ != null)
                     {
-                        // FirstOrDefault on an empty result returns null and this line throws,
-                        // leaving IsBusy set.
-                        IsQuanTam = reQ.FirstOrDefault().IsQuanTam;
+                        // FirstOrDefault on an empty result returns null, and then the current
+                        // value is kept.
+                        IsQuanTam = reQ.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
                     }
                     IsBusy = false;
                 });
