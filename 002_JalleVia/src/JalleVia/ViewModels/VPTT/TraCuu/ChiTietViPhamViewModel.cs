@@ -329,13 +329,13 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                         {
                             App._common.ShowLoading("Đang xử lý");
                             var r = await App._connectAPI.SendTinRac(this.ChitietVP?.ViPhamID?.ToString(), App._appSetting.DonViID.ToString(), App._appSetting.UserName, App._appSetting.FullName, result , false);
-                            // Loading is hidden only on success. The screen then goes back after
-                            // notifying the list through "_itemBienBan".
+                            App._common.HideLoading();
+                            // On success the screen goes back after notifying the list through
+                            // "_itemBienBan".
                             if (r)
                             {
                                 //refresh list bien ban 
                                 MessagingCenter.Send<string>(this.ChitietVP?.ViPhamID?.ToString(), "_itemBienBan");
-                                App._common.HideLoading();
                                 await NavigationService.NavigateBackAsync();
                             }
                         }
