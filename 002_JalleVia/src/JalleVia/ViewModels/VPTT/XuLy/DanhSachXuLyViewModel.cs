@@ -151,13 +151,12 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             App._common.ShowLoading("Đang xử lý");
                             // if have ViPhamID
                             var result = await App._connectAPI.SendTinRac(_viPhamID.ToString(), App._appSetting.DonViID.ToString(), App._appSetting.UserName, App._appSetting.FullName, text, false);
+                            App._common.HideLoading();
                             if (result)
                             {
                                 // The row is removed from this list through the "_itemBienBan"
-                                // subscription and not by reloading. The loading overlay is hidden
-                                // only in the success branch.
+                                // subscription and not by reloading.
                                 MessagingCenter.Send<string>(_viPhamID.ToString(), "_itemBienBan");
-                                App._common.HideLoading();
                             }
                         }
                     }
