@@ -166,7 +166,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J44: handled on the spot with a photo: the report is handled and leaves the list.
+        // J44: handled on the spot with a photo (not with cleared text): the report is handled and leaves the list.
         [Fact]
         public void HandledOnTheSpot()
         {
@@ -176,6 +176,10 @@ namespace JalleVia.Tests
                 phone.Do("tap " + In(screen, "5 Lê Đức Thọ", "[icon-f2bd]"));
                 Assert.Contains("[XuLyTaiChoView]", phone.Do("tap Xử lý tại chỗ"));
                 phone.Photo("#2");
+                phone.Do("type Nội dung báo cáo = Đã nhắc");
+                phone.Do("type Nội dung báo cáo ="); // typed, then cleared
+                Assert.Contains("alert: Thông Báo — Chưa nhập nội dung", phone.Do("tap Gửi"));
+                phone.Do("Đóng");
                 phone.Do("type Nội dung báo cáo = Đã nhắc nhở dọn hàng");
                 Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi"));
                 Assert.DoesNotContain("5 Lê Đức Thọ", phone.Do("Đóng"));

@@ -285,8 +285,8 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                     {
                         _common.ShowLoading("Đang xử lý");
                         string strimg = null;
-                        // Only null is rejected here, so an empty report text still passes.
-                        if (NoiDungBC == null)
+                        // Null and empty report text are both rejected here.
+                        if (string.IsNullOrEmpty(NoiDungBC))
                         {
                             await Application.Current.MainPage.DisplayAlert("Thông Báo", "Chưa nhập nội dung", "Đóng");
                         }
