@@ -96,7 +96,7 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                 
                 _common.ShowLoading("Đang xử lý");
                 string pathHinhBb = null;
-                if (NoiDungBC == null)
+                if (string.IsNullOrEmpty(NoiDungBC))
                 {
                     await Application.Current.MainPage.DisplayAlert("Thông Báo", "Chưa nhập nội dung", "Đóng");
                 }
