@@ -311,7 +311,7 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                 {
                     await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa chọn loại quyết định", "Đóng");
                 }
-                else if (NoiDungQD == null)
+                else if (string.IsNullOrEmpty(NoiDungQD))
                 {
                     await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa nhập nhập nội dung", "Đóng");
                 }
