@@ -40,8 +40,8 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                 try
                 {
                     _common.ShowLoading("Đang xử lý");
-                    // Only null is rejected, so an empty string is sent to the server.
-                    if (NoiDungPH == null)
+                    // Null and empty text are both rejected.
+                    if (string.IsNullOrEmpty(NoiDungPH))
                     {
                         await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa nhập nội dung", "Đóng");
                     }
