@@ -191,9 +191,8 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                     IsBusy = false;
                     return;
                 }
-                // Only null is rejected, so an empty string that has been typed and then cleared
-                // passes through.
-                if (NoiDungChuyen == null)
+                // Null and empty text (typed and then cleared) are both rejected.
+                if (string.IsNullOrEmpty(NoiDungChuyen))
                 {
                     await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Thông Báo", "Vui lòng nhập nội dung", "Đóng");
                     _common.HideLoading();
