@@ -45,7 +45,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                 try
                 {
                     _common.ShowLoading("Đang xử lý");
-                    if (NoiDungPH == null)
+                    if (string.IsNullOrEmpty(NoiDungPH))
                     {
                         await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa nhập lý do", "Đóng");
                     }
