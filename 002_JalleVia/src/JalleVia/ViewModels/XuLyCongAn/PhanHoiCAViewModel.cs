@@ -29,9 +29,8 @@ namespace JalleVia.ViewModels.XuLyCongAn
                     try
                     {
                         _common.ShowLoading("Đang xử lý");
-                        // Only null is rejected here; an empty or whitespace-only string still
-                        // goes to the server.
-                        if (NoiDungPH == null)
+                        // Null and empty content are both rejected here.
+                        if (string.IsNullOrEmpty(NoiDungPH))
                         {
                             await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa nhập nội dung", "Đóng");
                         }
