@@ -166,16 +166,20 @@ namespace JalleVia.ViewModels.Dashboard
 
         /// <summary>
         /// Gets the device push token, stores it when present, and sends it to the server even when
-        /// it is empty.
+        /// it is empty. Async void: a failure is caught here, since AfterLogin does not await it.
         /// </summary>
         private async void InsertTokenAsync(long userID, long donViID)
         {
-            string token = await DependencyService.Get<ITextToPlatform>().Speak(App._connectAPI.senderID);
-            if (!string.IsNullOrEmpty(token))
+            try
             {
-                _appSetting.Token_Old = token;
+                string token = await DependencyService.Get<ITextToPlatform>().Speak(App._connectAPI.senderID);
+                if (!string.IsNullOrEmpty(token))
+                {
+                    _appSetting.Token_Old = token;
+                }
+                await _connectAPI.InsertToken(userID, donViID, token);
             }
-            await _connectAPI.InsertToken(userID, donViID, token);
+            catch (Exception ex) { }
         }
     }
 
