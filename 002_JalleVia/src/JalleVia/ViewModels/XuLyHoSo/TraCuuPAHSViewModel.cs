@@ -145,11 +145,9 @@ namespace JalleVia.ViewModels.XuLyHoSo
 
                     try
                     {
-                        _common.ShowLoading("Đang vào nhóm...");
-                        // The loading indicator is shown before the busy check, so a rejected
-                        // second tap leaves it up.
                         if (IsBusy) return;
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
                         //lấy view chat cộng viêc của phản ánh hồ sơ
                         var check = await App._connectAPI.CheckGroupCongViec(
                                                                         obj.ViTri,
@@ -183,6 +181,7 @@ namespace JalleVia.ViewModels.XuLyHoSo
                     catch (Exception)
                     {
                         _common.HideLoading();
+                        IsBusy = false;
                     }
 
                 });
@@ -366,7 +365,7 @@ namespace JalleVia.ViewModels.XuLyHoSo
                 IsHaveData = ds?.Count > 0;
                 IsLoadingInit = false;
             }
-            catch (Exception err) { Console.WriteLine(err); }
+            catch (Exception err) { IsLoadingInit = false; Console.WriteLine(err); }
         }
         public override void Destroy()
         {
