@@ -142,11 +142,20 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                                 // The first character of the returned server path is dropped. For
                                 // example, "/a.jpg" is stored as "a.jpg", and the display URL is
                                 // Url_Web plus that relative path. If the upload returns nothing,
-                                // the item stays a placeholder with IsUpload true.
+                                // the placeholder is removed.
                                 item.IMGShow = App._connectAPI.Url_Web + upload.Substring(1, upload.Length - 1);
                                 item.UrlIMG = upload.Substring(1, upload.Length - 1);
                                 item.IsUpload = false;
                             }
+                            else
+                            {
+                                DanhSachMedia.Remove(item);
+                                if (DanhSachMedia.Count() == 0)
+                                {
+                                    MessagingCenter.Send("", "NullMedia");
+                                }
+                            }
+                            break;
                         }
                     }
                 }
@@ -202,7 +211,8 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                     {
                         if (DanhSachMedia[j].PicID == stthinh)
                         {
-                            DanhSachMedia[j].IsUpload = true;
+                            CameraModel media = DanhSachMedia[j];
+                            media.IsUpload = true;
                             string _att = string.Empty;
                             if (Device.RuntimePlatform == Device.Android)
                             {
@@ -222,10 +232,19 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             {
                                 // This uses the same leading-character trim as in TakePhoto, so
                                 // UrlIMG is always stored relative to Url_Web.
-                                DanhSachMedia[j].UrlIMG = _att.Substring(1, _att.Length - 1);
-                                DanhSachMedia[j].IMGShow = App._connectAPI.Url_Web + DanhSachMedia[j].UrlIMG;
-                                DanhSachMedia[j].IsUpload = false;
+                                media.UrlIMG = _att.Substring(1, _att.Length - 1);
+                                media.IMGShow = App._connectAPI.Url_Web + media.UrlIMG;
+                                media.IsUpload = false;
                             }
+                            else
+                            {
+                                DanhSachMedia.Remove(media);
+                                if (DanhSachMedia.Count() == 0)
+                                {
+                                    MessagingCenter.Send("", "NullMedia");
+                                }
+                            }
+                            break;
                         }
                     }
                 }
@@ -293,6 +312,10 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                         else if (DanhSachMedia.Count == 0)
                         {
                             await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa chụp hình", "Đóng");
+                        }
+                        else if (DanhSachMedia.Any(x => x == null || x.IsUpload || string.IsNullOrEmpty(x.UrlIMG)))
+                        {
+                            await Application.Current.MainPage.DisplayAlert("Thông báo", "Hình ảnh chưa tải lên xong", "Đóng");
                         }
                         else
                         {
