@@ -296,6 +296,10 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                 {
                     await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa chụp hình biên bản", "Đóng");
                 }
+                else if (DanhSachMedia.Any(x => x == null || x.IsUpload || string.IsNullOrEmpty(x.UrlIMG)))
+                {
+                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Thông báo", "Hình ảnh chưa tải lên xong", "Đóng");
+                }
                 else
                 {
                     foreach (var item in DanhSachMedia)
@@ -393,11 +397,19 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             {
                                 item.IMGShow = CamRes.Path;
                                 // Drops the first character of the upload reply; for example
-                                // "/a/b.jpg" becomes "a/b.jpg". An empty reply leaves the item
-                                // with IsUpload set to true, so MediaSelect ignores it.
+                                // "/a/b.jpg" becomes "a/b.jpg". An empty reply removes the item.
                                 item.UrlIMG = res.Substring(1, res.Length - 1);
                                 item.IsUpload = false;
                             }
+                            else
+                            {
+                                DanhSachMedia.Remove(item);
+                                if (DanhSachMedia.Count() == 0)
+                                {
+                                    MessagingCenter.Send("", "NullMedia");
+                                }
+                            }
+                            break;
                         }
                     }
                 }
@@ -426,7 +438,8 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                     {
                         if (DanhSachMedia[j].PicID == stthinh)
                         {
-                            DanhSachMedia[j].IsUpload = true;
+                            CameraModel media = DanhSachMedia[j];
+                            media.IsUpload = true;
                             var res = string.Empty;
                             // On Android the picked file is first copied through NewFilePart and
                             // the copy is uploaded and then cleared; on other platforms the picked
@@ -444,10 +457,19 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             }
                             if (!string.IsNullOrEmpty(res))
                             {
-                                DanhSachMedia[j].UrlIMG = res.Substring(1, res.Length - 1);
-                                DanhSachMedia[j].IMGShow = App._connectAPI.Url_Web + DanhSachMedia[j].UrlIMG;
-                                DanhSachMedia[j].IsUpload = false;
+                                media.UrlIMG = res.Substring(1, res.Length - 1);
+                                media.IMGShow = App._connectAPI.Url_Web + media.UrlIMG;
+                                media.IsUpload = false;
                             }
+                            else
+                            {
+                                DanhSachMedia.Remove(media);
+                                if (DanhSachMedia.Count() == 0)
+                                {
+                                    MessagingCenter.Send("", "NullMedia");
+                                }
+                            }
+                            break;
                         }
                     }
                 }
