@@ -104,6 +104,10 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                 {
                     await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa chụp hình biên bản", "Đóng");
                 }
+                else if (DanhSachMedia.Any(x => x == null || x.IsUpload || string.IsNullOrEmpty(x.UrlIMG)))
+                {
+                    await Application.Current.MainPage.DisplayAlert("Thông báo", "Hình ảnh chưa tải lên xong", "Đóng");
+                }
                 else
                 {
                     foreach (var item in DanhSachMedia)
@@ -202,10 +206,18 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                                 // "img/a.jpg" and shown as Url_Web + "img/a.jpg".
                                 pic.IMGShow = App._connectAPI.Url_Web + url.Substring(1, url.Length - 1);
                                 pic.UrlIMG = url.Substring(1, url.Length - 1);
-                                // Cleared only when a URL came back. If the upload returns empty,
-                                // the item stays marked as uploading and keeps its placeholder.
+                                // Cleared when a URL came back; an empty reply removes the item.
                                 pic.IsUpload = false;
                             }
+                            else
+                            {
+                                DanhSachMedia.Remove(pic);
+                                if (DanhSachMedia.Count() == 0)
+                                {
+                                    MessagingCenter.Send("", "NullMedia");
+                                }
+                            }
+                            break;
                         }
 
                     }
@@ -239,7 +251,8 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                     {
                         if (DanhSachMedia[j].PicID == stthinh)
                         {
-                            DanhSachMedia[j].IsUpload = true;
+                            CameraModel media = DanhSachMedia[j];
+                            media.IsUpload = true;
                             var url = string.Empty;
                             if (Device.RuntimePlatform == Device.Android)
                             {
@@ -257,10 +270,19 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                             }
                             if (!string.IsNullOrEmpty(url))
                             {
-                                DanhSachMedia[j].UrlIMG = url.Substring(1, url.Length - 1);
-                                DanhSachMedia[j].IMGShow = App._connectAPI.Url_Web + DanhSachMedia[j].UrlIMG;
-                                DanhSachMedia[j].IsUpload = false;
+                                media.UrlIMG = url.Substring(1, url.Length - 1);
+                                media.IMGShow = App._connectAPI.Url_Web + media.UrlIMG;
+                                media.IsUpload = false;
                             }
+                            else
+                            {
+                                DanhSachMedia.Remove(media);
+                                if (DanhSachMedia.Count() == 0)
+                                {
+                                    MessagingCenter.Send("", "NullMedia");
+                                }
+                            }
+                            break;
 
                         }
 
