@@ -307,6 +307,10 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                 {
                     await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa chụp hình biên bản", "Đóng");
                 }
+                else if (DanhSachMedia.Any(x => x == null || x.IsUpload || string.IsNullOrEmpty(x.UrlIMG)))
+                {
+                    await Application.Current.MainPage.DisplayAlert("Thông báo", "Hình ảnh chưa tải lên xong", "Đóng");
+                }
                 else if (QuyetDinhItem == null)
                 {
                     await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa chọn loại quyết định", "Đóng");
@@ -431,9 +435,7 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                             MessagingCenter.Send<string>("true", "VisibleDSMedia");
                             item.IsUpload = true;
 
-                            // If the upload returns null or empty, the item keeps its placeholder
-                            // and IsUpload stays true, so it can be neither viewed nor deleted
-                            // from the action sheet.
+                            // If the upload returns null or empty, the placeholder is removed.
                             var rs = await App._connectAPI.UploadFile(CamRes.Path, null, false);
                             if (!string.IsNullOrEmpty(rs))
                             {
@@ -445,6 +447,15 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                                 item.UrlIMG = rs.Substring(1, rs.Length - 1);
                                 item.IsUpload = false;
                             }
+                            else
+                            {
+                                DanhSachMedia.Remove(item);
+                                if (DanhSachMedia.Count() == 0)
+                                {
+                                    MessagingCenter.Send<string>("", "NullMedia");
+                                }
+                            }
+                            break;
                         }
                     }
                 }
@@ -478,7 +489,8 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                     {
                         if (DanhSachMedia[j].PicID == stthinh)
                         {
-                            DanhSachMedia[j].IsUpload = true;
+                            CameraModel media = DanhSachMedia[j];
+                            media.IsUpload = true;
                             var rs = string.Empty;
                             // On Android the picked file goes through NewFilePart and that copy is
                             // uploaded and then cleared. On other platforms the picked path itself
@@ -497,10 +509,19 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
 
                             if (!string.IsNullOrEmpty(rs))
                             {
-                                DanhSachMedia[j].UrlIMG = rs.Substring(1, rs.Length - 1);
-                                DanhSachMedia[j].IMGShow = App._connectAPI.Url_Web + DanhSachMedia[j].UrlIMG;
-                                DanhSachMedia[j].IsUpload = false;
+                                media.UrlIMG = rs.Substring(1, rs.Length - 1);
+                                media.IMGShow = App._connectAPI.Url_Web + media.UrlIMG;
+                                media.IsUpload = false;
                             }
+                            else
+                            {
+                                DanhSachMedia.Remove(media);
+                                if (DanhSachMedia.Count() == 0)
+                                {
+                                    MessagingCenter.Send<string>("", "NullMedia");
+                                }
+                            }
+                            break;
                         }
                     }
                 }
