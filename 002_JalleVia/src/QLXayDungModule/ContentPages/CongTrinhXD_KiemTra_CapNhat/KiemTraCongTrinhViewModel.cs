@@ -328,13 +328,17 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                 LoaiKiemTra = soGiayPhep
             };
 
-            var dsThongtin = await thongKeDb.Get_LichSuKiemTra(param);
-
-            // The history is replaced only when the server returns rows. Null or an empty result
-            // leaves the previous list on screen.
-            if (dsThongtin?.Count > 0)
+            try
             {
-                DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>(dsThongtin);
+                var dsThongtin = await thongKeDb.Get_LichSuKiemTra(param);
+
+                // The history is replaced on every call, so null or an empty result clears the
+                // previous permit's list.
+                DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>(dsThongtin ?? new List<DanhSachCacThongKe_Model>());
+            }
+            catch (Exception ex)
+            {
+                WriteLogApp.ExceptionLog(ex, "KiemTraCongTrinhViewModel", nameof(Get_LichSuKiemTra));
             }
         }
         private void InitParamService()
