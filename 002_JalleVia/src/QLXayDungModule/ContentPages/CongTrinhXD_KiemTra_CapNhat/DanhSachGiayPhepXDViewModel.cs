@@ -740,7 +740,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
         }
         /// <summary>
         /// The permit number is sent in the LoaiKiemTra field, and only the first 10 rows are
-        /// fetched. An empty result leaves DSThongKe as it was.
+        /// fetched. Null or an empty result clears DSThongKe; an exception is logged.
         /// </summary>
         private async void Get_LichSuKiemTra(string soGiayPhep)
         {
@@ -753,10 +753,14 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                 PageSize = 10,
                 LoaiKiemTra = soGiayPhep,
             };
-            List<DanhSachCacThongKe_Model> response = await thongKeDb.Get_LichSuKiemTra(Params);
-            if (response?.Count > 0)
+            try
             {
-                DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>(response);
+                List<DanhSachCacThongKe_Model> response = await thongKeDb.Get_LichSuKiemTra(Params);
+                DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>(response ?? new List<DanhSachCacThongKe_Model>());
+            }
+            catch (Exception ex)
+            {
+                WriteLogApp.ExceptionLog(ex, GetType().Name, nameof(Get_LichSuKiemTra));
             }
         }
         /// <summary>
