@@ -83,10 +83,13 @@ namespace QLXayDungModule.CommonsView.ThongKe_ChuaKiemTra
         /// <summary>Appends the next page; an empty page or a failure ends the paging (-1).</summary>
         private async Task<bool> GetData()
         {
+            var danhSach = DSThongKe;
             try
             {
                 ParamService.PageNum = ItemThreshold;
                 var result = await thongKeDb.Get_SoCongTrinhChuaKiemTraLst(ParamService);
+                if (danhSach != DSThongKe)
+                    return DSThongKe.Count > 0;
                 if (result?.Count > 0)
                 {
                     foreach (var item in result) DSThongKe.Add(item);
@@ -98,6 +101,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_ChuaKiemTra
             {
                 WriteLogApp.ExceptionLog(ex, "ChuaKiemTraListViewModel", "GetData");
             }
+            if (danhSach != DSThongKe)
+                return DSThongKe.Count > 0;
             ItemThreshold = -1;
             return false;
         }
