@@ -248,6 +248,7 @@ namespace QLXayDungModule.CommonsView.ThongKe_KhongDanhKy
         /// </summary>
         private async Task<bool> GetData()
         {
+            var danhSach = DanhSachCongTrinh;
             try
             {
                 
@@ -255,6 +256,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_KhongDanhKy
                 // beforehand.
                 ParamService.PageNum = ItemThreshold;
                 var danhSachCongTrinh = await thongKeXayDungDb.XayDungKhongPhep_LstCongTrinh(ParamService);
+                if (danhSach != DanhSachCongTrinh)
+                    return DanhSachCongTrinh.Count > 0;
                 if (danhSachCongTrinh?.Count > 0)
                 {
                     foreach (var item in danhSachCongTrinh)
@@ -273,6 +276,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_KhongDanhKy
 
             // Reached on empty, null or failed results; -1 tells the list that no more pages
             // should be requested.
+            if (danhSach != DanhSachCongTrinh)
+                return DanhSachCongTrinh.Count > 0;
             ItemThreshold = -1;
             return false;
         }
