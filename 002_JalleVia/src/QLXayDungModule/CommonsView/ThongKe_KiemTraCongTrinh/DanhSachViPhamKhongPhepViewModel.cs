@@ -299,6 +299,7 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
         /// </summary>
         async Task<bool> GetData()
         {
+            var danhSach = DanhSachCongTrinh;
             try
             {
                 // ItemThreshold is the 1-based page number of the next request. After InitData and
@@ -307,6 +308,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
                 ParamService.PageNum = ItemThreshold;
 
                 var result = await thongKeXayDungDb.KiemTraViPham_LstKhongPhep(ParamService);
+                if (danhSach != DanhSachCongTrinh)
+                    return DanhSachCongTrinh.Count > 0;
 
                 if (result?.Count > 0)
                 {
@@ -327,6 +330,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
 
             // -1 marks that no further pages remain. Only InitData sets it back to 1, so scrolling
             // after this point keeps requesting page -1 until a refresh or new search.
+            if (danhSach != DanhSachCongTrinh)
+                return DanhSachCongTrinh.Count > 0;
             ItemThreshold = -1;
             return false;
         }
