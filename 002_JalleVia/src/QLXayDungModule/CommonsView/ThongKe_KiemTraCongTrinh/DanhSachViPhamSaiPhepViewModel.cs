@@ -238,6 +238,7 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
         }
         async Task<bool> GetData()
         {
+            var danhSach = DanhSachCongTrinh;
             try
             {
                 // ItemThreshold doubles as the 1-based page number: it starts at 1, goes up by one
@@ -245,6 +246,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
                 // fails.
                 ParamService.PageNum = ItemThreshold;
                 var lstInfo = await thongKeXayDungDb.KiemTraViPham_LstSaiPhep(ParamService);
+                if (danhSach != DanhSachCongTrinh)
+                    return DanhSachCongTrinh.Count > 0;
                 if (lstInfo?.Count > 0)
                 {
                     foreach (var item in lstInfo)
@@ -264,6 +267,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
             // Reached when the service returns null, an empty page or throws. -1 means there are
             // no more pages, so a later threshold call would request page -1 unless a new search
             // resets the counter.
+            if (danhSach != DanhSachCongTrinh)
+                return DanhSachCongTrinh.Count > 0;
             ItemThreshold = -1;
             return false;
         }
