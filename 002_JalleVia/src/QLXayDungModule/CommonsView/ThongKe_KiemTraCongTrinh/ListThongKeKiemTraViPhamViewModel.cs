@@ -244,12 +244,15 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
 
         private async Task<bool> GetData()
         {
+            var danhSach = DSThongKe;
             try
             {
                 // The page number sent is the current ItemThreshold, so after pages 1 and 2 have
                 // loaded it is 3 and the next call asks for page 3 of 10 rows.
                 contrinh.PageNum = ItemThreshold;
                 List<ThongKeKiemTraViPham_Result> results = await _thongKe.Get_LstKTSaiPham(contrinh);
+                if (danhSach != DSThongKe)
+                    return DSThongKe.Count > 0;
                 // Any non-empty result is taken as a full page, so a last page of 4 rows still
                 // moves ItemThreshold on and one more request is made, which then returns nothing.
                 if (results?.Count > 0)
@@ -268,6 +271,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
             }
             // An empty page, a null result or a failed call all set ItemThreshold to -1 to mark
             // the end of the list; only InitData sets it back to 1.
+            if (danhSach != DSThongKe)
+                return DSThongKe.Count > 0;
             ItemThreshold = -1;
             return false;
         }
