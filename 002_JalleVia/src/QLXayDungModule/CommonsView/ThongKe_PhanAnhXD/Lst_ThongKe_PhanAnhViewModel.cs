@@ -233,12 +233,15 @@ namespace QLXayDungModule.CommonsView.ThongKe_PhanAnhXD
         /// </summary>
         private async Task<bool> GetData()
         {
+            var danhSach = PhanAnhVPXD_TraCuu_Results;
             try
             {
                 // ItemThreshold doubles as the page cursor: the first call asks for page 1, and
                 // after three non-empty pages of up to 10 rows it is 4.
                 param.PageNum = ItemThreshold;
                 var resultList = await _thongkedb.TraCuuPhanAnh_ThongKe(param);
+                if (danhSach != PhanAnhVPXD_TraCuu_Results)
+                    return PhanAnhVPXD_TraCuu_Results.Count > 0;
                 if (resultList?.Count > 0)
                 {
                     foreach (var item in resultList)
@@ -255,6 +258,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_PhanAnhXD
             }
             // Reached both on an empty page and after a logged failure, so a network error ends
             // paging just as the last page does.
+            if (danhSach != PhanAnhVPXD_TraCuu_Results)
+                return PhanAnhVPXD_TraCuu_Results.Count > 0;
             ItemThreshold = -1;
             return false;
         }
