@@ -261,6 +261,7 @@ namespace QLXayDungModule.CommonsView.ThongKe_QuyetDinh
 
         private async Task<bool> GetData()
         {
+            var danhSach = DSThongKe;
             try
             { 
                 // The page number sent with each request is ItemThreshold: 1 for the first page,
@@ -268,6 +269,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_QuyetDinh
                 // asks for items 21 to 30.
                 contrinh.PageNum = ItemThreshold;
                 var dt = await _thongKe.Get_LstTTQuyetDinh(contrinh);
+                if (danhSach != DSThongKe)
+                    return DSThongKe.Count > 0;
                 if (dt?.Count > 0)
                 {
                     foreach (var item in dt)
@@ -285,6 +288,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_QuyetDinh
 
             // An empty result, a null result or an exception sets ItemThreshold to -1, which ends
             // infinite scrolling until InitData resets it to 1.
+            if (danhSach != DSThongKe)
+                return DSThongKe.Count > 0;
             ItemThreshold = -1;
             return false;
         }
