@@ -693,6 +693,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
         /// </summary>
         private async Task<bool> GetData()
         {
+            var danhSach = GiayPhepXayDungGetLst_Results;
             try
             {
                 ParamService.PageNum = ItemThreshold;
@@ -705,6 +706,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                 {
                     response = await giayPhepXayDungDb.GiayPhepXayDung_GetLst_GetSoLuotKiemTra(ParamService);
                 }
+                if (danhSach != GiayPhepXayDungGetLst_Results)
+                    return GiayPhepXayDungGetLst_Results.Count > 0;
                 if (response?.Count > 0)
                 {
                     foreach (GiayPhepXayDungGetLst_Result item in response)
@@ -719,6 +722,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
             {
                 WriteLogApp.ExceptionLog(ex, GetType().Name, nameof(GetData));
             }
+            if (danhSach != GiayPhepXayDungGetLst_Results)
+                return GiayPhepXayDungGetLst_Results.Count > 0;
             ItemThreshold = -1;
             return false;
         }
@@ -800,10 +805,13 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
         /// </summary>
         private async Task<bool> GetData_KiemTraKhongPhep()
         {
+            var danhSach = KiemTraKhongPhepLst;
             try
             {
                 ParamService_KiemTraKhongPhep.PageNum = ItemThresholdKhongPhep;
                 List<LichSuCongTrinh_GetLstCongTrinh_KhongPhep_Result> response = await lichSuCongTrinhDb.LichSuCongTrinh_GetLstCongTrinh_KhongPhep(ParamService_KiemTraKhongPhep);
+                if (danhSach != KiemTraKhongPhepLst)
+                    return KiemTraKhongPhepLst.Count > 0;
                 if (response?.Count > 0)
                 {
                     foreach (LichSuCongTrinh_GetLstCongTrinh_KhongPhep_Result item in response)
@@ -818,6 +826,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
             {
                 WriteLogApp.ExceptionLog(ex, GetType().Name, nameof(GetData_KiemTraKhongPhep));
             }
+            if (danhSach != KiemTraKhongPhepLst)
+                return KiemTraKhongPhepLst.Count > 0;
             ItemThresholdKhongPhep = -1;
             return false;
         }
