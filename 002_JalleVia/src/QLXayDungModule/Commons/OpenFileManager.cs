@@ -15,7 +15,7 @@ namespace QLXayDungModule.Utils
         public static async Task OpenDocumentAlfresco(string fileName, string fileUrl)
         {
             var fileManager = ServiceLocator.Instance.Resolve<IConfigFileManager>();
-            var folder = fileManager.DocumentDirectoryPath();
+            var folder = Path.Combine(fileManager.DocumentDirectoryPath(), ContentPages.PopupPages.ImageAlfrescoPopupViewModel.GetCacheName(fileUrl, ""));
             if (!Directory.Exists(folder))
                 Directory.CreateDirectory(folder);
             var path = Path.Combine(folder, fileName);
