@@ -125,10 +125,8 @@ namespace QLXayDungModule.ContentPages.Medias
                     if (!isLocal)
                     {
                         configUserDialog.ShowLoading();
-                        // Downloaded files are cached under their bare file name, so two different
-                        // URLs ending in the same name share one cached file and the second is
-                        // never downloaded.
-                        filedir = GetPathFile(fileName);
+                        // The cache name also depends on the whole url, as for the popups.
+                        filedir = GetPathFile(PopupPages.ImageAlfrescoPopupViewModel.GetCacheName(url, fileName));
                         if (!System.IO.File.Exists(filedir))
                         {
                             // The download result is expected as a Base64 string; an empty or null
