@@ -113,9 +113,8 @@ namespace QLXayDungModule.ContentPages.Medias
                     if (!isLocal)
                     {
                         configUserDialog.ShowLoading();
-                        // The cache is keyed by file name alone, so two different URLs with the
-                        // same name share one cached copy.
-                        filedir = GetPathFile(fileName);
+                        // The cache name also depends on the whole url, as for the popups.
+                        filedir = GetPathFile(PopupPages.ImageAlfrescoPopupViewModel.GetCacheName(url, fileName));
                         if (!File.Exists(filedir))
                         {
                             var obj = await DownloadFileManager.DownloadFileAlfresco(fileName, url);
