@@ -134,14 +134,11 @@ namespace JalleVia.ViewModels.Dashboard.TkeIso
                 {
                     try
                     {
-                        _common.ShowLoading("Đang vào nhóm...");
-
-                        // The loading overlay is shown before this check, so a second tap while
-                        // busy leaves it visible until the first call hides it.
                         if (IsBusy)
                             return;
 
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
                         // The topic text is built from the receipt number and dossier type, and is
                         // sent with the dossier id when looking up or creating the work group.
                         var ChuDeChatMasterCode = "Hồ sơ: " + obj.soBienNhan + ", về việc " + obj.tenLoaiHoSo;
@@ -171,6 +168,7 @@ namespace JalleVia.ViewModels.Dashboard.TkeIso
                     catch (Exception ex)
                     {
                         _common.HideLoading();
+                        IsBusy = false;
                     }
                 });
             }
