@@ -91,11 +91,9 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
                     ICommon _common = new JalleVia.Commons.Common();
                     try
                     {
-                        // The overlay is shown before the busy check, so a tap while busy returns
-                        // with it still visible.
-                        _common.ShowLoading("Đang vào nhóm...");
                         if (IsBusy) return;
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
                         // DonThuID must parse as a long; otherwise the catch hides the overlay.
                         var id = long.Parse(obj.DonThuID);
                         // "13" is sent as the group type for complaints; the task list sends "16".
@@ -122,9 +120,8 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
                     }
                     catch (Exception)
                     {
-                        // IsBusy is not reset on this path, so later taps guarded by IsBusy return
-                        // early.
                         _common.HideLoading();
+                        IsBusy = false;
                     }
                 });
             }
