@@ -354,14 +354,12 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 return new Command(async () =>
                 {
 
-                    // The overlay appears before the IsBusy check. A busy early return does not
-                    // hide it.
-                    App._common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy == true)
                             return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         // ChiTiet_GiaoViec is null until loading succeeds. The exception thrown
                         // here if it is still null is caught below, which clears the overlay.
                         long gid = ChiTiet_GiaoViec.GiaoViecID;
