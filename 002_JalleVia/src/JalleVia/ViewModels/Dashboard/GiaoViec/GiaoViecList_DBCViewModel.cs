@@ -336,13 +336,11 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
         });
         public Command GoChat => new Command<App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
         {
-            // The loading overlay appears before the IsBusy check. If a call returns early because
-            // IsBusy is set, the overlay from that tap is not hidden by this call.
-            App._common.ShowLoading("Đang vào nhóm...");
             try
             {
                 if (IsBusy) { return; }
                 IsBusy = true;
+                App._common.ShowLoading("Đang vào nhóm...");
                 long giaoviecID = obj.GiaoViecID;
                 // The task description is sent as the group key and also used as the group name.
                 string nhiemvuID = obj.NoiDungGiaoViec;
