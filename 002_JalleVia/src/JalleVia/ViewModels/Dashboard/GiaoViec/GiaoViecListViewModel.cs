@@ -377,13 +377,11 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
             {
                 return new Command<App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
                 {
-                    // The loading overlay is shown before the busy check. Every branch below hides
-                    // it.
-                    App._common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy) return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         long GiaoViecID = obj.GiaoViecID;
                         string title = obj.NoiDungGiaoViec;
                         // This asks the server for the chat group tied to this task. A null result
