@@ -403,13 +403,11 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
         {
             get => new Command<App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
             {
-                // The loading overlay is shown before the IsBusy check, so a tap that returns
-                // early leaves the overlay open.
-                App._common.ShowLoading("Đang vào nhóm...");
                 try
                 {
                     if (IsBusy) return;
                     IsBusy = true;
+                    App._common.ShowLoading("Đang vào nhóm...");
                     long giaoviecID = obj.GiaoViecID;
                     string noidung = obj.NoiDungGiaoViec;
                     // The group is looked up, or created, from the task ID, and its name comes
