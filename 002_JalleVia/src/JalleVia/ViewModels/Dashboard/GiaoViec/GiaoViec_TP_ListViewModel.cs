@@ -463,14 +463,12 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
             {
                 return new Command<App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
                 {
-                    // The loading overlay is shown before the busy check. Every exit path below
-                    // hides it, including the exception path.
-                    App._common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         var flagID = obj.GiaoViecID;
                         var name = obj.NoiDungGiaoViec;
                         // Looks up, or creates, the discussion group tied to this task's ID. A
