@@ -392,14 +392,12 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 return new Command<App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
                 {
                    
-                    // The loading overlay is shown before the IsBusy check. If the command is
-                    // already busy, this early return leaves the overlay visible.
-                    App._common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy == true)
                             return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         long gid = obj.GiaoViecID;
                         // Looks up the chat group for this task by its ID; "17" is passed as is. A
                         // null result means no group, so the command only hides the overlay.
