@@ -366,14 +366,12 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
             {
                 return new Command<App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
                 {
-                    App._common.ShowLoading("Đang vào nhóm...");
                     try
                     {
-                        // The loading overlay is shown before this check, so a second tap while
-                        // busy returns with the overlay still visible.
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         // "17" is passed as given to CheckGroupCongViec; a null group result
                         // simply hides the loading overlay and stays on this page.
                         resultDanhSachNhom GV = await App._connectAPI.CheckGroupCongViec(obj.NoiDungGiaoViec, "17", obj.GiaoViecID, App._appSetting.UserID, App._appSetting.DonViID);
