@@ -130,13 +130,11 @@ namespace JalleVia.ViewModels.Dashboard.NhiemVu
             {
                 return new Command<ListNhiemVu>(async (obj) =>
                 {
-                    // The loading overlay is shown before the busy check, so a tap while busy
-                    // returns without hiding it.
-                    _common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy) return;
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
                         var NhiemVuID = obj.ID;
                         // The group name joins five task fields with "☹"; the same string is
                         // passed as the group key and shown as groupName, so field order matters
