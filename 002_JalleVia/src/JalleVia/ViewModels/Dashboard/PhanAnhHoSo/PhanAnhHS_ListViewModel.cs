@@ -102,12 +102,10 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
                     var _common = new Common();
                     try
                     {
-                        // The loading overlay is shown before the IsBusy check, so a tap that
-                        // returns early leaves the overlay showing.
-                        _common.ShowLoading("Đang vào nhóm...");
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
 
 
                         // The group is looked up by the case content, the code "12", the case ID,
