@@ -80,10 +80,8 @@ namespace JalleVia.ViewModels.Dashboard.Iso
            {
                try
                {
-                   // The loading overlay is shown before the busy check, so a second tap while
-                   // busy returns with the overlay still showing.
-                   _common.ShowLoading("Đang vào nhóm...");
                    if (IsBusy) return; IsBusy = true;
+                   _common.ShowLoading("Đang vào nhóm...");
                    // The group name is built from the receipt number and the case type, and the
                    // call also carries the case id, user and unit.
                    string groupName = "Hồ sơ: " + obj.soBienNhan + ", về việc " + obj.tenLoaiHoSo;
@@ -107,13 +105,12 @@ namespace JalleVia.ViewModels.Dashboard.Iso
                    {
                        _common.HideLoading();
                    }
-                   // IsBusy is only cleared on the normal path; after an exception it stays true
-                   // and later taps return early.
                    IsBusy = false;
                }
                catch (Exception)
                {
                    _common.HideLoading();
+                   IsBusy = false;
                }
            });
 
