@@ -80,14 +80,14 @@ namespace JalleVia.ViewModels.Dashboard.ChiTieu
         });
         public Command GoChat => new Command<ListChiTieu>(async (obj) =>
         {
-            _common.ShowLoading("Đang vào nhóm...");
             try
             {
                 if (IsBusy) return;
                 IsBusy = true;
+                _common.ShowLoading("Đang vào nhóm...");
                 var noidungPL = obj;
                 // long.Parse throws on an empty or non-numeric ChiTieuID. The catch hides the
-                // overlay but leaves IsBusy true.
+                // overlay and clears IsBusy.
                 var ChiTieuID = long.Parse(noidungPL.ChiTieuID);
                 var name = noidungPL.TenChiTieu;
                 // "15" is the group type for indicators.
@@ -118,6 +118,7 @@ namespace JalleVia.ViewModels.Dashboard.ChiTieu
             catch (Exception)
             {
                 _common.HideLoading();
+                IsBusy = false;
                 Debugger.Break();
             }
         });
