@@ -93,14 +93,12 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
         {
             get => new Command<ThongKeChiDao_List>(async (obj) =>
             {
-                // Loading is shown before the IsBusy check, and an early return while busy leaves
-                // it visible.
-                _common.ShowLoading("Đang vào nhóm...");
                 try
                 {
                     if (IsBusy)
                         return;
                     IsBusy = true;
+                    _common.ShowLoading("Đang vào nhóm...");
                     //Xử lý hội thoại vào phòng và tạo hội thoại công việc
                     long indexOfOther = obj.nhiemVuId;
                     resultDanhSachNhom ketqua;
