@@ -111,17 +111,13 @@ namespace JalleVia.ViewModels.Dashboard.DatDai
             await NavigationService.NavigateToAsync<DatDaiDetailViewModel>(_navigationParams);
             IsBusy = false;
         });
-        /// <summary>
-        /// ShowLoading runs before the busy check, so a repeated tap that returns early leaves the
-        /// overlay shown until another path hides it.
-        /// </summary>
         public Command GoChat => new Command<Chilrden_List>(async (obj) =>
         {
-            _common.ShowLoading("Đang vào nhóm...");
             try
             {
                 if (IsBusy) return;
                 IsBusy = true;
+                _common.ShowLoading("Đang vào nhóm...");
                 var FileID = obj.fileId;
                 var name = "Hồ sơ đất đai - SBN: " + obj.receiptNumber;
                 // "14" is the group type passed for land dossiers; the indicator screen passes
@@ -154,6 +150,7 @@ namespace JalleVia.ViewModels.Dashboard.DatDai
             catch (Exception)
             {
                 _common.HideLoading();
+                IsBusy = false;
                 Debugger.Break();
             }
         });
