@@ -143,13 +143,10 @@ namespace JalleVia.ViewModels.ThongKe.ISO
                 {
                     try
                     {
-                        // The loading indicator is shown before the IsBusy check, so a second tap
-                        // while busy returns with the indicator still showing.
-                        _common.ShowLoading("Đang vào nhóm...");
-
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
                         //check group here
                         var gr = await _connectAPI.CheckGroupCongViec(obj.nguoiNopView, "3", Convert.ToInt32(obj.HoSoMotCuaId), _appSetting.UserID, _appSetting.DonViID);
                         if (gr != null)
@@ -172,14 +169,13 @@ namespace JalleVia.ViewModels.ThongKe.ISO
                         {
                             _common.HideLoading();
                         }
-                        // IsBusy is reset only on the normal path; an exception leaves it true and
-                        // GoChatCommand then returns early on every later tap.
                         IsBusy = false;
                         
                     }
                     catch (Exception ex)
                     {
                         _common.HideLoading();
+                        IsBusy = false;
                         Crashes.TrackError(ex);
                         System.Diagnostics.Debugger.Break();
                     }
