@@ -98,13 +98,11 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
         {
             get => new Xamarin.Forms.Command<ThongKeChiDao_List>(async (obj) =>
             {
-                _common.ShowLoading("Đang vào nhóm...");
                 try
                 {
-                    // The loading dialog is shown before this busy check, so an early return
-                    // leaves it on screen.
                     if (IsBusy) return;
                     IsBusy = true;
+                    _common.ShowLoading("Đang vào nhóm...");
                     long chidaiID = obj.chiDaoId;
                     // "1" is sent to CheckGroupCongViec unchanged; the directive's content text is
                     // passed as the group name source.
@@ -128,13 +126,12 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
                     {
                         _common.HideLoading();
                     }
-                    // IsBusy is not reset on the exception path, so after a failure this command
-                    // and the other guarded ones stay blocked.
                     IsBusy = false;
                 }
                 catch (Exception ex)
                 {
                     _common.HideLoading();
+                    IsBusy = false;
                     Crashes.TrackError(ex);
                     Debugger.Break();
                 }
