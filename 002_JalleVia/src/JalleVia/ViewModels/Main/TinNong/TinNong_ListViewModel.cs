@@ -95,13 +95,10 @@ namespace JalleVia.ViewModels.Main.TinNong
                {
                    try
                    {
-                       // The loading overlay is shown before the busy check. If a second tap
-                       // arrives while IsBusy is true, it returns without hiding the overlay; the
-                       // first tap's path hides it.
-                       _common.ShowLoading("Đang vào nhóm...");
                        if (IsBusy)
                            return;
                        IsBusy = true;
+                       _common.ShowLoading("Đang vào nhóm...");
 
                        // Passes the preview text, not the full text, together with the report id
                        // as an integer. Convert.ToInt32 throws on a non-numeric id, and the catch
