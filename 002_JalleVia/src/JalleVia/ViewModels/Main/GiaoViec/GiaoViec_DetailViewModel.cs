@@ -156,17 +156,16 @@ namespace JalleVia.ViewModels.Main.GiaoViec
 
         /// <summary>
         /// Uses the loaded ChiTiet_GiaoViec, so it throws if run before the detail has loaded; the
-        /// catch then hides the loader. ShowLoading runs before the IsBusy check, so a tap while
-        /// busy leaves the indicator showing.
+        /// catch then hides the loader.
         /// </summary>
         public Command GoChat =>
          new Command(async () =>
          {
-             _common.ShowLoading("Đang vào nhóm...");
              try
              {
                  if (IsBusy) return;
                  IsBusy = true;
+                 _common.ShowLoading("Đang vào nhóm...");
                  var FlagIDGroup = ChiTiet_GiaoViec.GiaoViecID;
                  var groupName = ChiTiet_GiaoViec.NoiDungGiaoViec;
                  var result = await _connectAPI.CheckGroupCongViec(groupName, "17", FlagIDGroup, _appSetting.UserID, _appSetting.DonViID);
