@@ -465,13 +465,13 @@ namespace JalleVia.ViewModels.Main.GiaoViec
         {
             get => new Command<App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
             {
-                _common.ShowLoading("Đang vào nhóm...");
                 try
                 {
                     if (IsBusy)
                         return;
 
                     IsBusy = true;
+                    _common.ShowLoading("Đang vào nhóm...");
                     long _giaoviecID = obj.GiaoViecID;
                     var _noidung = obj.NoiDungGiaoViec;
 
