@@ -480,13 +480,11 @@ namespace JalleVia.ViewModels.Main.GiaoViec
             {
                 return new Command<App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
                 {
-                    // The loading overlay is shown before the IsBusy check, so the early return
-                    // while busy leaves it on screen.
-                    _common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy == true) { return; }
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
 
                         var ID = obj.GiaoViecID;
                         var tenNhom = obj.NoiDungGiaoViec;
