@@ -315,18 +315,14 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                     obj.IsXemThem = !obj.IsXemThem;
                 }
             });
-        /// <summary>
-        /// ShowLoading runs before the IsBusy check, so a tap while busy returns with the loading
-        /// indicator still showing.
-        /// </summary>
         public Command GoChat =>
           new Command<Models.Main.App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
           {
-              _common.ShowLoading("Đang vào nhóm...");
               try
               {
                   if (IsBusy) return;
                   IsBusy = true;
+                  _common.ShowLoading("Đang vào nhóm...");
                   var FlagIDGroup = obj.GiaoViecID;
                   var groupName = obj.NoiDungGiaoViec;
                   // The task ID and its full text are sent as the group key and group name; a null
