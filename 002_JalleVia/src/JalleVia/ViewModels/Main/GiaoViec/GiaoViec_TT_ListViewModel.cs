@@ -371,12 +371,11 @@ namespace JalleVia.ViewModels.Main.GiaoViec
         {
             get => new Command<App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
             {
-                // The loading overlay is shown before the IsBusy check.
-                _common.ShowLoading("Đang vào nhóm...");
                 try
                 {
                     if (IsBusy) return;
                     IsBusy = true;
+                    _common.ShowLoading("Đang vào nhóm...");
                     long giaoviecID = obj.GiaoViecID;
                     string tenviec = obj.NoiDungGiaoViec;
                     // The chat group is looked up, or created, from the task text and ID. A null
