@@ -157,14 +157,12 @@ namespace JalleVia.ViewModels.Main.DatDai
             {
                 return new Command<Chilrden_List>(async (obj) =>
                 {
-                    // Loading is shown before the busy check, so a tap that returns early while
-                    // busy leaves the overlay up.
-                    _common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
 
                         long FileID = obj.fileId;
                         // The group name is built from the receipt number, so the same case always
@@ -195,13 +193,12 @@ namespace JalleVia.ViewModels.Main.DatDai
                         {
                             _common.HideLoading();
                         }
-                        // On an exception this line is skipped, so IsBusy stays true and later
-                        // chat, detail and home taps are ignored.
                         IsBusy = false;
                     }
                     catch (Exception ex)
                     {
                         _common.HideLoading();
+                        IsBusy = false;
                         Crashes.TrackError(ex);
                         // Breaks into an attached debugger only; without one the call does nothing
                         // and execution goes on.
