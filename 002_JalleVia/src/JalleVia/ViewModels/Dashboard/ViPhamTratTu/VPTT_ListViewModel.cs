@@ -103,15 +103,13 @@ namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
                     ICommon _common = new Commons.Common();
                     try
                     {
-                        // The loading overlay opens before the IsBusy check; an early return
-                        // leaves it on screen.
-                        _common.ShowLoading("Đang xử lý");
                         if (IsBusy)
                         {
                             return;
                         }
 
                         IsBusy = true;
+                        _common.ShowLoading("Đang xử lý");
                         long _viPhamID = obj.ViPhamID.Value;
 
                         // "5" is passed as the group-type argument; a null result means no group
