@@ -213,17 +213,14 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
                     ICommon _common = new Common();
                     try
                     {
-                        // The overlay is shown before the busy check, so a tap while busy returns
-                        // with the overlay still visible.
-                        _common.ShowLoading("Đang xử lý");
-
                         if (this.IsBusy)
                             return;
 
                         this.IsBusy = true;
+                        _common.ShowLoading("Đang xử lý");
 
-                        // Value throws when ViPhamID is null; the catch hides the overlay but
-                        // leaves IsBusy set, which blocks this page's busy-guarded commands.
+                        // Value throws when ViPhamID is null; the catch hides the overlay and
+                        // clears IsBusy.
                         var viPhamID = obj.ViPhamID.Value;
 
                         // "5" is passed as the group type for this lookup; a null result means no
@@ -255,6 +252,7 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
                     catch (Exception)
                     {
                         _common.HideLoading();
+                        this.IsBusy = false;
                     }
                     
                 });
