@@ -106,14 +106,12 @@ namespace JalleVia.ViewModels.ThongKe.PhanAnh
                 {
                     try
                     {
-                        // The loading overlay is shown before the busy check, so a second tap
-                        // while busy returns with the overlay still up.
-                        _common.ShowLoading("Đang xử lý");
                         if (IsBusy)
                             return;
                         IsBusy = true;
-                        // Value throws when ViPhamID is null; the catch only hides the overlay and
-                        // does not reset IsBusy.
+                        _common.ShowLoading("Đang xử lý");
+                        // Value throws when ViPhamID is null; the catch hides the overlay and
+                        // resets IsBusy.
                         var ViPhamID = obj.ViPhamID.Value;
 
                         var resultGroupInfo =
@@ -145,6 +143,7 @@ namespace JalleVia.ViewModels.ThongKe.PhanAnh
                     catch (Exception)
                     {
                         _common.HideLoading();
+                        IsBusy = false;
                     }
                    
                 });
