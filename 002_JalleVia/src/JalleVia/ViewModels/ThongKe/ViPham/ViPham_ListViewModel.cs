@@ -74,14 +74,12 @@ namespace JalleVia.ViewModels.ThongKe.ViPham
             {
                 try
                 {
-                    // Loading is shown before the busy check, so a tap ignored because IsBusy is
-                    // set leaves the indicator on screen.
-                    _common.ShowLoading("Đang xử lý");
                     if (IsBusy)
                         return;
                     IsBusy = true;
-                    // ViPhamID is nullable; .Value throws on null, which lands in the catch and
-                    // only hides the loading.
+                    _common.ShowLoading("Đang xử lý");
+                    // ViPhamID is nullable; .Value throws on null, which lands in the catch that
+                    // hides the loading and clears IsBusy.
                     var _viPhamID = obj.ViPhamID.Value;
                     // Asks for the chat group of this record, passing "5" as the job type code,
                     // together with the current user and unit.
@@ -111,6 +109,7 @@ namespace JalleVia.ViewModels.ThongKe.ViPham
                 catch (Exception)
                 {
                     _common.HideLoading();
+                    IsBusy = false;
                 }
             });
         }
