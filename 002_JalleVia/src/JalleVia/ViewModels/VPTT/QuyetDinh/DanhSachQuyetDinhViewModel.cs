@@ -687,12 +687,12 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                {
                    try
                    {
-                       App._common.ShowLoading("Đang xử lý");
                        if (IsBusy)
                        {
                            return;
                        }
                        IsBusy = true;
+                       App._common.ShowLoading("Đang xử lý");
                        // Value throws when ViPhamID is null. The catch below then hides the
                        // loading indicator.
                        long _viPhamID = obj.ViPhamID.Value;
@@ -724,6 +724,7 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                    catch (Exception)
                    {
                        App._common.HideLoading();
+                       IsBusy = false;
                    }
                });
             }
