@@ -265,14 +265,11 @@ namespace JalleVia.ViewModels.VPTT.ThongKe
                     ICommon _common = new Common();
                     try
                     {
-                        // Loading is shown before the busy check, so a tap while busy returns with
-                        // the indicator still visible.
-                        _common.ShowLoading("Đang xử lý");
                         if (IsBusy)
                             return;
                         IsBusy = true;
-                        // Throws if ViPhamID is null; the catch hides loading but leaves IsBusy as
-                        // it is.
+                        _common.ShowLoading("Đang xử lý");
+                        // Throws if ViPhamID is null; the catch hides loading and clears IsBusy.
                         long _viPhamID = obj.ViPhamID.Value;
                         // "5" is passed as is, along with the current user and unit, to find or
                         // create the case's work chat group.
@@ -300,6 +297,7 @@ namespace JalleVia.ViewModels.VPTT.ThongKe
                     catch (Exception)
                     {
                         _common.HideLoading();
+                        IsBusy = false;
                     }
                 });
 
