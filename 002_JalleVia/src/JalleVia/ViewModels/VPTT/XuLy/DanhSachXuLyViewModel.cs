@@ -220,14 +220,13 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                 {
                     try
                     {
-                        // The loading overlay is shown before the IsBusy check.
-                        App._common.ShowLoading("Đang xử lý");
                         if (IsBusy)
                             return;
 
                         IsBusy = true;
+                        App._common.ShowLoading("Đang xử lý");
                         // ViPhamID is nullable, and .Value throws when it is null. The catch below
-                        // then only hides the overlay.
+                        // then hides the overlay and clears IsBusy.
                         long _viPhamID = obj.ViPhamID.Value;
 
                         var result = await App._connectAPI.CheckGroupCongViec(obj.ViTri, "5", _viPhamID, App._appSetting.UserID, App._appSetting.DonViID);
@@ -254,6 +253,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                     catch (Exception)
                     {
                         App._common.HideLoading();
+                        IsBusy = false;
                     }
                 });
             }
