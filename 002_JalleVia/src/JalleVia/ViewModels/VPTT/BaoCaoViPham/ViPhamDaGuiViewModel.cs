@@ -83,7 +83,7 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                 IsBusy = true;
                 _common.ShowLoading("Đang xử lý");
                 // ViPhamID is nullable, and .Value throws on null. That exception lands in the
-                // catch below, which hides the loader but leaves IsBusy set.
+                // catch below, which hides the loader and clears IsBusy.
                 long _viPhamID = obj.ViPhamID.Value;
                 // The work group is looked up by location, the type code "5", the report id, the
                 // current user and the unit. A null result means no group, and the command only
@@ -114,6 +114,7 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
             catch (Exception e)
             {
                 _common.HideLoading();
+                IsBusy = false;
             }
         });
         public Command ItemTappedCommand => new Command<ListTraCuuViPham>(async (ListTraCuuViPham itemvp) =>
