@@ -116,6 +116,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                     catch (Exception)
                     {
                         _common.HideLoading();
+                        IsBusy = false;
                     }
                 });
             }
