@@ -169,7 +169,7 @@ namespace JalleVia.ViewModels.XuLyHoSo
                     {
                         // Takes the server's reply as the new state rather than flipping the flag
                         // on the device, so the screen shows what the server stored.
-                        IsQuanTam = list.FirstOrDefault().IsQuanTam;
+                        IsQuanTam = list.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
                     }
                     IsBusy = false;
                 });
