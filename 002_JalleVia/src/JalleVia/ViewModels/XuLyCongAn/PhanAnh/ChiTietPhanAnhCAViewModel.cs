@@ -95,7 +95,7 @@ namespace JalleVia.ViewModels.XuLyCongAn.PhanAnh
             if (result != null)
             {
                 MessagingCenter.Send<string>(ChitietVP.ViPhamID.ToString(), "_itemViPham");
-                IsQuanTam = result.FirstOrDefault().IsQuanTam;
+                IsQuanTam = result.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
             }
             IsBusy = false;
         });
