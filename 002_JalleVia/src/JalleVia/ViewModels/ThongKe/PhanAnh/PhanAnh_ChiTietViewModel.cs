@@ -193,7 +193,7 @@ namespace JalleVia.ViewModels.ThongKe.PhanAnh
                 MessagingCenter.Send(ChitietVP.ViPhamID.ToString(), "_itemViPham");
                 // The state shown is the server's answer, not a local toggle, so it stays in sync
                 // after repeated taps.
-                IsQuanTam = data.FirstOrDefault().IsQuanTam;
+                IsQuanTam = data.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
             }
             IsBusy = false;
         });
