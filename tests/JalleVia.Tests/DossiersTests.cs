@@ -28,7 +28,7 @@ namespace JalleVia.Tests
 
         JObject LastPush() => store.All("push").LastOrDefault();
 
-        // J56: a waiting complaint is handled on the spot with a photo: it is handled, with its report, whose photo opens from the list.
+        // J56: a waiting complaint is handled on the spot with a photo (not with cleared text): it is handled, with its report, whose photo opens from the list.
         [Fact]
         public void ComplaintIsHandledWithPhotos()
         {
@@ -38,6 +38,10 @@ namespace JalleVia.Tests
                 Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
                 phone.Do("tap " + In(phone.WaitFor("HS-0008"), "HS-0008", "icon-f2bd"));
                 Assert.Contains("[XuLyPAHSView]", phone.Do("tap Xử lý"));
+                phone.Do("type Nội dung báo cáo = Đã trả kết quả");
+                phone.Do("type Nội dung báo cáo ="); // typed, then cleared
+                Assert.Contains("Chưa nhập nội dung", phone.Do("tap Gửi"));
+                phone.Do("Đóng");
                 Assert.Contains("Chưa chụp hình", phone.Do("type Nội dung báo cáo = Đã trả kết quả") + phone.Do("tap Gửi"));
                 phone.Do("Đóng");
                 phone.Do("tap icon-e412");

@@ -241,7 +241,7 @@ namespace JalleVia.ViewModels.XuLyHoSo
             {
                 _common.ShowLoading("Đang xử lý");
                 string lsturl = null;
-                if(NoiDungBC == null)
+                if(string.IsNullOrEmpty(NoiDungBC))
                 {
                     await Application.Current.MainPage.DisplayAlert("Thông Báo", "Chưa nhập nội dung", "Đóng");
                 }
