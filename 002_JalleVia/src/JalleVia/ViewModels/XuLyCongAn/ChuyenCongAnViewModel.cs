@@ -85,7 +85,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                 {
                     await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Thông Báo", "Chưa chọn đơn vị chuyển", "Đóng");
                 }
-                else if (NoiDungChuyen == null)
+                else if (string.IsNullOrEmpty(NoiDungChuyen))
                 {
                     await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Thông Báo", "Chưa nhập nội dung", "Đóng");
                 }
