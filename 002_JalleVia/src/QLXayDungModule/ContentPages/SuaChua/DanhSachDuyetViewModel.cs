@@ -358,11 +358,13 @@ namespace QLXayDungModule.ContentPages.SuaChua
                         ThamDinhCongTrinhParam.MaChucNang = "HUY";
                         ThamDinhCongTrinhParam.TenCanBo = configData.GetFullName();
 
-                        // In the reject flow the popup is pushed first and gets no reason list.
-                        // The reject request is sent after the push returns, and its result is not
-                        // checked.
-                        await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new PopupAcceptView(NavigationService, sc, null, null, null, confirmServiceAPI, configData, true, CallbackThamDinhCommand));
+                        // The reject is sent first; its popup, with no reason list, shows only when
+                        // the service returns a positive value.
                         var result = await confirmServiceAPI.XacNhanCongTrinh(ThamDinhCongTrinhParam);
+                        if (result > 0)
+                            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new PopupAcceptView(NavigationService, sc, null, null, null, confirmServiceAPI, configData, true, CallbackThamDinhCommand));
+                        else
+                            configUserDialog.Toast("Gửi không thành công.", ConfigSettings.StyleMessageToast.WARNING);
                     }
 
                     IsBusy = false;
