@@ -166,11 +166,14 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
         /// </summary>
         async Task<bool> GetData()
         {
+            var danhSach = PhanAnhVPXD_TraCuu_Results;
             try
             {
                 var searchModel = new PhanAnhVPXD_TraCuu_Param { PageNum = ItemThreshold, PageSize = 10 };
 
                 List<PhanAnhVPXD_TraCuu_Result> result = await TraCuuPhanAnhVPXDDb.PhanAnhVPXD_TraCuuTinhTrangQuyetDinh(searchModel);
+                if (danhSach != PhanAnhVPXD_TraCuu_Results)
+                    return PhanAnhVPXD_TraCuu_Results.Count > 0;
                 if (result?.Count > 0)
                 {
                     foreach (var item in result)
@@ -192,6 +195,8 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
                 WriteLogApp.ExceptionLog(ex, this.GetType().Name);
             }
 
+            if (danhSach != PhanAnhVPXD_TraCuu_Results)
+                return PhanAnhVPXD_TraCuu_Results.Count > 0;
             // -1 is the value the list's remaining-items threshold takes to stop firing
             // ItemThresholdReachedCommand, so paging halts after the first empty page or failure
             // until InitData resets it.
