@@ -47,6 +47,10 @@ namespace JalleVia.Tests
                 Assert.Contains("toast: Vui lòng đánh giá tất cả các hạng mục.", phone.Do("tap Đồng ý"));
                 Assert.Equal("CTD", (string)Registration(503)["MaTinhTrang"]);
                 Assert.Contains("radio Đạt: on", phone.Do("tap Đạt"));
+                phone.Do("type Nhập nội dung thẩm định = Đủ");
+                phone.Do("type Nhập nội dung thẩm định ="); // typed, then cleared
+                Assert.Contains("toast: Vui lòng nhập nội dung thẩm định.", phone.Do("tap Đồng ý"));
+                Assert.Equal("CTD", (string)Registration(503)["MaTinhTrang"]);
                 phone.Do("type Nhập nội dung thẩm định = Đủ điều kiện sửa chữa");
                 phone.Do("tap Đính kèm ảnh chụp");
                 phone.Do("Chụp hình");

@@ -339,7 +339,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
                         configUserDialog.Toast("Tập tin đang được tải lên vui lòng đơi trong giây lát.", 2000, 1, StyleMessageToast.WARNING);
                         return;
                     }
-                    if(NDKDY != null)
+                    if(!string.IsNullOrEmpty(NDKDY))
                     {
                         SuaChuaResult item2 = item as SuaChuaResult;
                         if (item2 != null)
@@ -378,7 +378,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
                             }
                         }
                     }
-                    else if (NDKDY == null)
+                    else if (string.IsNullOrEmpty(NDKDY))
                         configUserDialog.Toast("Vui lòng nhập nội dung thẩm định.", 2000, 1, StyleMessageToast.WARNING);
                    
                 }
@@ -447,7 +447,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
             {
                 configUserDialog.Toast("Tập tin đang được tải lên vui lòng đơi trong giây lát.", 2000, 1, StyleMessageToast.WARNING);
             }
-            else if(NDKDY != null && lstImageView.Count > 0)
+            else if(!string.IsNullOrEmpty(NDKDY) && lstImageView.Count > 0)
             { 
                 await PopupNavigation.Instance.PushAsync(new PopupUnAcceptView(NavigationService, item, dmlydokhongdong, NDKDY, data_tepdinhkem, confirmServiceAPI, configData, dongy), true);
             }
@@ -455,7 +455,7 @@ namespace QLXayDungModule.ContentPages.SuaChua
             {
                 configUserDialog.Toast("Vui lòng chọn tệp đính kèm.", 2000, 1, StyleMessageToast.WARNING);
             }
-            else if (NDKDY == null)
+            else if (string.IsNullOrEmpty(NDKDY))
                 configUserDialog.Toast("Vui lòng nhập nội dung thẩm định.", 2000, 1, StyleMessageToast.WARNING);
 
             IsBusy = false;
