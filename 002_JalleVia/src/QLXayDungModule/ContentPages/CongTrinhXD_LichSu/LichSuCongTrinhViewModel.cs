@@ -442,14 +442,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
             try
             {
                 var res = await thongKeDb.Get_LichSuKiemTra(param);
-                if (res?.Count > 0)
-                {
-                    DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>(res);
-                }
-                else
-                {
-                    DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>();
-                }
+                DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>(res ?? new List<DanhSachCacThongKe_Model>());
             }
             catch (Exception e)
             {
