@@ -112,11 +112,7 @@ namespace JalleVia.ViewModels.XuLyHoSo
                             }
                             else
                             {
-                                DanhSachMedia.Remove(item);
-                                if (DanhSachMedia.Count() == 0)
-                                {
-                                    MessagingCenter.Send<string>("", "NullMedia");
-                                }
+                                XoaMedia(item);
                             }
                             break;
                         }
@@ -171,11 +167,7 @@ namespace JalleVia.ViewModels.XuLyHoSo
                             }
                             else
                             {
-                                DanhSachMedia.Remove(media);
-                                if (DanhSachMedia.Count() == 0)
-                                {
-                                    MessagingCenter.Send<string>("", "NullMedia");
-                                }
+                                XoaMedia(media);
                             }
                             break;
 

@@ -211,11 +211,7 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                             }
                             else
                             {
-                                DanhSachMedia.Remove(pic);
-                                if (DanhSachMedia.Count() == 0)
-                                {
-                                    MessagingCenter.Send("", "NullMedia");
-                                }
+                                XoaMedia(pic);
                             }
                             break;
                         }
@@ -276,11 +272,7 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                             }
                             else
                             {
-                                DanhSachMedia.Remove(media);
-                                if (DanhSachMedia.Count() == 0)
-                                {
-                                    MessagingCenter.Send("", "NullMedia");
-                                }
+                                XoaMedia(media);
                             }
                             break;
 

@@ -449,11 +449,7 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                             }
                             else
                             {
-                                DanhSachMedia.Remove(item);
-                                if (DanhSachMedia.Count() == 0)
-                                {
-                                    MessagingCenter.Send<string>("", "NullMedia");
-                                }
+                                XoaMedia(item);
                             }
                             break;
                         }
@@ -515,11 +511,7 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                             }
                             else
                             {
-                                DanhSachMedia.Remove(media);
-                                if (DanhSachMedia.Count() == 0)
-                                {
-                                    MessagingCenter.Send<string>("", "NullMedia");
-                                }
+                                XoaMedia(media);
                             }
                             break;
                         }

@@ -403,11 +403,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             }
                             else
                             {
-                                DanhSachMedia.Remove(item);
-                                if (DanhSachMedia.Count() == 0)
-                                {
-                                    MessagingCenter.Send("", "NullMedia");
-                                }
+                                XoaMedia(item);
                             }
                             break;
                         }
@@ -463,11 +459,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             }
                             else
                             {
-                                DanhSachMedia.Remove(media);
-                                if (DanhSachMedia.Count() == 0)
-                                {
-                                    MessagingCenter.Send("", "NullMedia");
-                                }
+                                XoaMedia(media);
                             }
                             break;
                         }

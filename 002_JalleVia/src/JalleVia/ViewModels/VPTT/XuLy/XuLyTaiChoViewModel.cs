@@ -149,11 +149,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             }
                             else
                             {
-                                DanhSachMedia.Remove(item);
-                                if (DanhSachMedia.Count() == 0)
-                                {
-                                    MessagingCenter.Send("", "NullMedia");
-                                }
+                                XoaMedia(item);
                             }
                             break;
                         }
@@ -238,11 +234,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             }
                             else
                             {
-                                DanhSachMedia.Remove(media);
-                                if (DanhSachMedia.Count() == 0)
-                                {
-                                    MessagingCenter.Send("", "NullMedia");
-                                }
+                                XoaMedia(media);
                             }
                             break;
                         }
