@@ -685,27 +685,22 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
         private void XemMedia(int index)
         {
             List<string> listurl = new List<string>();
-            int viewIndex = -1;
             if (DanhSachMedia != null)
             {
                 string urlLocalView = "https://qlxd.example/app/SourceWeb/";
-                int position = 0;
                 foreach (var item in DanhSachMedia)
                 {
                     if (item != null && !string.IsNullOrEmpty(item.UrlIMG))
                     {
-                        if (position == index)
-                            viewIndex = listurl.Count;
                         // The base already ends in "/", so the joined URL contains a double slash.
                         listurl.Add($"{urlLocalView}/{item.UrlIMG}");
                     }
-                    position++;
                 }
             }
 
-            if (viewIndex < 0)
-                return;
-            OnNavigationFileViewerAlfresco(listurl[viewIndex], false);
+            var target = DanhSachMedia?.ElementAtOrDefault(index);
+            if (target == null || string.IsNullOrEmpty(target.UrlIMG)) return;
+            OnNavigationFileViewerAlfresco(listurl[DanhSachMedia.Take(index).Count(m => m != null && !string.IsNullOrEmpty(m.UrlIMG))], false);
         }
 
         private void XoaMedia(Models.CameraQLXDModel item)
