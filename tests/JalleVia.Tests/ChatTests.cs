@@ -177,6 +177,18 @@ namespace JalleVia.Tests
             }
         }
 
+        // A chat push without a message id is dropped, not a crash.
+        [Fact]
+        public void ChatPushWithoutAMessageIdIsDropped()
+        {
+            using (var phone = OpenChatTab("lanhdao", "482913"))
+            {
+                phone.WaitFor("Tổ kiểm tra trật tự đô thị");
+                phone.Do("push text=\"Tổ tập trung lúc 7 giờ\" userID=103 fullName=\"Phạm Minh Đức\" avatar= groupId=3 groupCode=2 groupName=Tổ imgFlag=0 flagGroup=0 messageId=");
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // J32: a group of persons is made with its name and members; a group without a name is refused.
         [Fact]
         public void CreateGroupWithMembers()

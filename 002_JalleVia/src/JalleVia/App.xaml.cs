@@ -111,6 +111,9 @@ namespace JalleVia
         /// code holding an earlier reference may hold a client that is no longer stored here.
         /// </summary>
         public static SignalRClient _client;
+        private static EventHandler _receiverMessageHandler;
+        private static EventHandler<ConnectivityChangedEventArgs> _connectivityChangedHandler;
+        private static EventHandler _notifyOpenedHandler;
         void BuildDependencies()
         {
             try
@@ -218,7 +221,8 @@ namespace JalleVia
                      .On<Xamarin.Forms.PlatformConfiguration.Android>(), Xamarin.Forms.PlatformConfiguration.AndroidSpecific.WindowSoftInputModeAdjust.Resize);
             // Only NetworkAccess.Internet reloads chat; None and Unknown show the same offline
             // toast, and other access values do nothing.
-            Connectivity.ConnectivityChanged += ((sender, args) =>
+            Connectivity.ConnectivityChanged -= _connectivityChangedHandler;
+            _connectivityChangedHandler = ((sender, args) =>
             {
                 var access = args.NetworkAccess;
                 switch (access)
@@ -247,7 +251,9 @@ namespace JalleVia
                         break;
                 }
             });
-            OnReceiverMessage += (async (data, e) =>
+            Connectivity.ConnectivityChanged += _connectivityChangedHandler;
+            OnReceiverMessage -= _receiverMessageHandler;
+            _receiverMessageHandler = (async (data, e) =>
             {
                 #region Code nhận thông báo sau 1 thời gian đóng app IOS
                 // The sender is expected to be a string dictionary; any other type makes valueItem
@@ -316,6 +322,7 @@ namespace JalleVia
                 }
                 #endregion
             });
+            OnReceiverMessage += _receiverMessageHandler;
 
             this.InitNavigation();
 
@@ -369,6 +376,8 @@ namespace JalleVia
                     // lookup and MessagingCenter sends all happen on the main thread.
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                      try
+                      {
                         // Each user has a separate Realm file named after the user name, so
                         // messages from one account do not show up in another.
                         var _realm = Realm.GetInstance(_appSetting.UserName + ".db");
@@ -505,6 +514,11 @@ namespace JalleVia
                             }
                         }
                         #endregion
+                      }
+                      catch (Exception)
+                      {
+                          Debugger.Break();
+                      }
                     });
 
                 }
@@ -536,7 +550,8 @@ namespace JalleVia
             
             // Unread counts are awaited before the screen opens so the badge is current; the full
             // message reload runs afterwards in the background.
-            OnNotifyOpened += (async (s, e) =>
+            OnNotifyOpened -= _notifyOpenedHandler;
+            _notifyOpenedHandler = (async (s, e) =>
             {
                 var data = s as IDictionary<string, string>;
                 await _connectAPI.GetAllMessageUnreadByUserId(_appSetting.DonViID, _appSetting.UserID);
@@ -548,6 +563,7 @@ namespace JalleVia
                     _connectAPI.GetAllMessage(_appSetting.UserID, _appSetting.DonViID);
                 });
             });
+            OnNotifyOpened += _notifyOpenedHandler;
             // Push payload values are objects; the handler first tries the registration key route,
             // then handles chat data when a "text" entry exists.
             CrossFirebasePushNotification.Current.OnNotificationOpened +=async (s, p) =>
