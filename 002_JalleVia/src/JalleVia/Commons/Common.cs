@@ -705,7 +705,7 @@ namespace JalleVia.Commons
             {
                 ShowLoading("Đang tải tập tin");
                 Uri ur = new Uri(url);
-                string ext = Path.GetExtension(ur.AbsoluteUri);
+                string ext = Path.GetExtension(ur.AbsolutePath);
                 string name = loai + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ext;
                 var filedir = GetPathFile(name);
                 if (!File.Exists(filedir))
