@@ -41,15 +41,15 @@ namespace JalleVia.CustomLayout
             set => SetValue(TitleProperty, value);
         }
         /// <summary>
-        /// The default is Transparent. A property-changed callback does not run for the default
+        /// The default is null. A property-changed callback does not run for the default
         /// value, so the banner stays as declared in XAML (#00BFFF, with a blank canvas) until a
         /// colour is assigned.
         /// </summary>
         public static BindableProperty Title_BackgroundColorProperty = BindableProperty.Create(
             propertyName: nameof(Title_BackgroundColor),
-            returnType: typeof(Color),
+            returnType: typeof(string),
             declaringType: typeof(HeaderThongKe_DashBoardView),
-            defaultValue: Color.Transparent, defaultBindingMode: BindingMode.TwoWay,
+            defaultValue: default(string), defaultBindingMode: BindingMode.TwoWay,
             propertyChanged: Title_BackgroundColorPropertyChanged
             );
         private static void Title_BackgroundColorPropertyChanged(BindableObject bindable, object oldValue, object newValue)
@@ -60,7 +60,7 @@ namespace JalleVia.CustomLayout
                 if (newValue != null)
                 {
                     //Xả nền Grid Chính
-                    Color color = (Color)newValue;
+                    Color color = (Color)new ColorTypeConverter().ConvertFromInvariantString(newValue.ToString());
                     // The grid's own background is set as well as the canvas, so the colour shows
                     // before the first PaintSurface and wherever the canvas leaves area undrawn.
                     control.Titailt_Background.BackgroundColor = color;
@@ -121,7 +121,7 @@ namespace JalleVia.CustomLayout
 
         public string Title_BackgroundColor
         {
-            // The getter casts to string, while the property is registered with return type Color.
+            // The getter casts to string, matching the registered return type.
             get => (string)GetValue(Title_BackgroundColorProperty);
             set => SetValue(Title_BackgroundColorProperty, value);
         }
