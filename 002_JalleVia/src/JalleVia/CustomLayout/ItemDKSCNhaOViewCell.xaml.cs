@@ -49,8 +49,11 @@ namespace JalleVia.CustomLayout
                         cell.spanViTri.Text = item.LoDatSo + ", " + item.TenDuong + ", " + item.TenPhuongXa;
 
                         // Each status turns on exactly one of the three action buttons, which all
-                        // sit in column 0 of the button row. Any other status value leaves them as
-                        // they already are.
+                        // sit in column 0 of the button row. Any other status value leaves all
+                        // three hidden.
+                        cell.btnHenXacMinh.IsVisible = false;
+                        cell.btnXacMinh.IsVisible = false;
+                        cell.btnDuyet.IsVisible = false;
                         switch (item.IDTinhTrang)
                         {
                             case 1:
