@@ -90,10 +90,13 @@ namespace JalleVia.Extensions
                         !string.IsNullOrEmpty(data.SoQD) ||
                         !string.IsNullOrEmpty(data.NguoiPhanHoi))
                     {
+                        control.noiDungXuLy.IsVisible = true;
+
                         // Inside the block the transfer row needs only a sender. The status 7
                         // check above only decides whether the block opens.
                         if (!string.IsNullOrEmpty(data.NguoiChuyen))
                         {
+                            control.lblChuyen.IsVisible = true;
                             // A null time and DateTime.MinValue both give an empty time, so the
                             // row reads "sender (  ) - content" rather than showing a placeholder
                             // date.
@@ -107,6 +110,7 @@ namespace JalleVia.Extensions
 
                         if (!string.IsNullOrEmpty(data.NoiDungChuyenQuyetDinh) && data.TinhTrangID == 9)
                         {
+                            control.lblChuyenQD.IsVisible = true;
                             control.spanChuyenQD.Text = data.NoiDungChuyenQuyetDinh;
                         }
                         else
@@ -118,6 +122,7 @@ namespace JalleVia.Extensions
                         // number exists.
                         if (!string.IsNullOrEmpty(data.SoBB) && data.TinhTrangID != 5 && data.TinhTrangID != 6 && data.TinhTrangID != 7)
                         {
+                            control.lblSoBB.IsVisible = true;
                             control.spanSoBB.Text = data.SoBB;
                             control.spanNgayBB.Text = (data.NgayLapBB.HasValue && data.NgayLapBB != DateTime.MinValue) ? data.NgayLapBB?.ToString("HH:mm dd/MM/yyyy") : "";
                         }
@@ -129,6 +134,7 @@ namespace JalleVia.Extensions
                         // Handling text is hidden for statuses 6 and 7 even when present.
                         if (!string.IsNullOrEmpty(data.NoiDungXuLy) && data.TinhTrangID != 6 && data.TinhTrangID != 7)
                         {
+                            control.lblXuLyBB.IsVisible = true;
                             control.spanXuLyBB.Text = $"{data.TenChuViPham} - {data.NoiDungXuLy}";
                         }
                         else
@@ -158,6 +164,7 @@ namespace JalleVia.Extensions
 
                         if (!string.IsNullOrEmpty(data.SoQD) && data.TinhTrangID != 5)
                         {
+                            control.lblSoQD.IsVisible = true;
                             control.spanSoQD.Text = data.SoQD;
                             // The decision date is date-only and keeps its leading space, which
                             // separates it from the text before it.
@@ -170,6 +177,7 @@ namespace JalleVia.Extensions
 
                         if (!string.IsNullOrEmpty(data.NguoiPhanHoi))
                         {
+                            control.stackPhanHoi.IsVisible = true;
                             if (!string.IsNullOrEmpty(data.NguoiPhanHoi))
                             {
                                 var thoiGianPhanHoi = (data.ThoiGianPhanHoi.HasValue && data.ThoiGianPhanHoi != DateTime.MinValue) ? data.ThoiGianPhanHoi?.ToString("HH:mm dd/MM/yyyy") : "";
@@ -191,6 +199,7 @@ namespace JalleVia.Extensions
                     // does not shift URL2 into the first slot.
                     if (!string.IsNullOrEmpty(data.URL1))
                     {
+                        control.imgURL1.IsVisible = true;
                         control.imgURL1.Source = ImagevsVideoConverter(data.URL1);
                     }
                     else
@@ -200,6 +209,7 @@ namespace JalleVia.Extensions
 
                     if (!string.IsNullOrEmpty(data.URL2))
                     {
+                        control.imgURL2.IsVisible = true;
                         control.imgURL2.Source = ImagevsVideoConverter(data.URL2); 
                     }
                     else
@@ -209,6 +219,7 @@ namespace JalleVia.Extensions
 
                     if (!string.IsNullOrEmpty(data.URL3))
                     {
+                        control.imgURL3.IsVisible = true;
                         control.imgURL3.Source = ImagevsVideoConverter(data.URL3);
                     }
                     else
