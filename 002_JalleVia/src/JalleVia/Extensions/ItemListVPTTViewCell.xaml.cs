@@ -166,6 +166,7 @@ namespace JalleVia.Extensions
                         formattedString.Spans.Add(new Span { Text = itemSource.NoiDungPhanAnh });
                         itemVPHC.lblNoiDungPA.FormattedText = formattedString;
                         itemVPHC.stlNoiDungPA.IsVisible = true;
+                        itemVPHC.lblNoiDungPA.IsVisible = true;
                     }
                     else
                     {
@@ -240,7 +241,7 @@ namespace JalleVia.Extensions
         }
         private static string ImagevsVideoConverter(string url)
         {
-            if (url?.LastIndexOf("mp4") != -1)
+            if (url != null && url.LastIndexOf("mp4") != -1)
             {
                 return "VideoClip.png";
             }
