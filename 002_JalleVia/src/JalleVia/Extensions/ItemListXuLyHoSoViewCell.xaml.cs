@@ -109,11 +109,15 @@ namespace JalleVia.Extensions
                     var value = (ThongKePhanAnhHoSo_List)newValue;
                     if(value != null)
                     {
-                        // When URL1 is empty the image source is not reset, so a reused cell may
-                        // keep the earlier item's picture instead of the loading placeholder.
+                        // When URL1 is empty the image source is cleared, so a reused cell does
+                        // not keep the earlier item's picture.
                         if (!string.IsNullOrEmpty(value.URL1))
                         {
                             gridItem.imgURL.Source = ImagevsVideoConverter(value.URL1);
+                        }
+                        else
+                        {
+                            gridItem.imgURL.Source = null;
                         }
 
                         gridItem.lblNoiDung.Text = "Nội dung: " + value.NoiDungPhanAnh;
@@ -141,8 +145,7 @@ namespace JalleVia.Extensions
                         }
 
                         // Status 7 shows the transfer row only when NoiDungChuyen has text. For
-                        // status 7 with empty content the row's visibility is left unchanged, so
-                        // it keeps whatever the last bound item set.
+                        // status 7 with empty content the row is hidden.
                         if(value.TinhTrangID == 7)
                         {
                             if (!string.IsNullOrEmpty(value.NoiDungChuyen))
@@ -152,6 +155,10 @@ namespace JalleVia.Extensions
                                 var ngayChuyen = value.ThoiGianChuyen == null || value.ThoiGianChuyen == DateTime.MinValue ? "" : value.ThoiGianChuyen?.ToString("HH:mm dd/MM/yyyy");
                                 gridItem.spanChuyen.Text = value.NguoiChuyen + " ( " + ngayChuyen + " ) - " + value.NoiDungChuyen;
                                 gridItem.gridChuyen.IsVisible = true;
+                            }
+                            else
+                            {
+                                gridItem.gridChuyen.IsVisible = false;
                             }
                         }
                         else
