@@ -375,8 +375,7 @@ namespace JalleVia.Extensions
         {
             var _sender = (ImageButton)sender;
             // The tapped item is stored before the command runs. The command then receives the
-            // row's own data, and the value stays available to the handler on line 436, which
-            // reuses it.
+            // row's own data, and the value stays readable through the bindable property.
             TappedCommandParam = _sender.BindingContext;
             // Only a null check guards the call, and CanExecute is never consulted. A bound
             // command runs even when it reports it cannot execute.
@@ -471,9 +470,9 @@ namespace JalleVia.Extensions
 
         private void TapGestureRecognizer_Tapped_4(object sender, EventArgs e)
         {
-            // This passes whatever TappedCommandParam last held, not the tapped element. That is
-            // the BindingContext stored by the most recent tap on another button, folder or
-            // column, or the property's default if none of them has been tapped yet.
+            // This stores the tapped element's BindingContext and passes it to the command.
+            var _sender = (BindableObject)sender;
+            TappedCommandParam = _sender.BindingContext;
             XemTapTinThamDinh?.Execute(TappedCommandParam);
         }
     }
