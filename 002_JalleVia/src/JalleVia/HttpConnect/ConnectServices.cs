@@ -255,7 +255,7 @@ namespace JalleVia.HttpConnect
                 var param = new Dictionary<string, object>
                 {
                     { "username", uname },
-                    { "password", "password" }
+                    { "password", pword }
                 };
 
                 var url = Url_DB + "/api/CheckLogin";
@@ -3290,7 +3290,7 @@ namespace JalleVia.HttpConnect
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     var _realm = Realms.Realm.GetInstance(App._appSetting.UserName+".db");
-                    var _listData = await GetListMessageByGroupId(App._appSetting.DonViID, App._appSetting.UserID, 0, dateTime_ToDay,"1000",type,"");
+                    var _listData = await GetListMessageByGroupId(App._appSetting.DonViID, App._appSetting.UserID, 0, dateTime_ToDay,"","1000",type);
 
                     var lstMessages = _listData;
                     if (lstMessages?.Count > 0)
