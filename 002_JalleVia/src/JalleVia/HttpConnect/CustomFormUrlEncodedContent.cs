@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -41,7 +42,7 @@ namespace JalleVia.HttpConnect
         {
             var value = string.Empty;
             if (data is DateTime)
-                value = ((DateTime) data).ToString("MM/dd/yyyy HH:mm");
+                value = ((DateTime) data).ToString("MM/dd/yyyy HH:mm", CultureInfo.InvariantCulture);
             else 
                 value = data?.ToString();
 
