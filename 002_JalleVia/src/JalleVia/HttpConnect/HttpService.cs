@@ -311,7 +311,14 @@ namespace JalleVia.HttpConnect
 
                 string url = Url_Api + "/getToken";
 
-                var content = await PostAsync(url, param);
+                var tokenRequest = DefaultRequest(HttpMethod.Post, url, GetHeader_Authentication());
+                tokenRequest.Content = new CustomFormUrlEncodedContent(param);
+                var tokenResponse = await _httpClient.SendAsync(tokenRequest);
+                var content = new HttpResponse
+                {
+                    Code = tokenResponse.StatusCode,
+                    Content = tokenResponse.StatusCode == HttpStatusCode.OK ? await tokenResponse.Content.ReadAsStringAsync() : string.Empty
+                };
                 if (!string.IsNullOrEmpty(content.Content))
                 {
                     TokenAccessModel tokenAccessModel = JsonConvert.DeserializeObject<TokenAccessModel>(content.Content);
