@@ -489,10 +489,10 @@ namespace JalleVia.Models.Main
         public string Diadiem { get; set; }
         public long PhongbanId { get; set; }
         /// <summary>
-        /// Group header text in dd/MM/yyyy form, for example 05/03/2024. It reads Ngayhop.Value, so
-        /// every schedule must have a date before this is read.
+        /// Group header text in dd/MM/yyyy form, for example 05/03/2024. A schedule without a date
+        /// gives an empty header.
         /// </summary>
-        public string NameSort => Ngayhop.Value.ToString("dd/MM/yyyy").ToUpper();
+        public string NameSort => Ngayhop?.ToString("dd/MM/yyyy").ToUpper() ?? string.Empty;
     }
 
     public class Dsthanhphanthamdu
