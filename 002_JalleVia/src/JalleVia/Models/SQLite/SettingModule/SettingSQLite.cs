@@ -36,7 +36,7 @@ namespace JalleVia.Models.SQLite.SettingModule
             // Insert if not exist
             foreach (var i in items)
             {
-                if (await GetItemAsync(i.keyModule) == null)
+                if (await GetItemAsync(i.key) == null)
                 {
                     await database.InsertAsync(i);
                 }
@@ -49,7 +49,7 @@ namespace JalleVia.Models.SQLite.SettingModule
             //update from list
             foreach (var i in items)
             {
-                if (await GetItemAsync(i.keyModule) != null)
+                if (await GetItemAsync(i.key) != null)
                 {
                     await database.UpdateAsync(i);
                 }
