@@ -79,8 +79,8 @@ namespace JalleVia.Modules.QLXayDung.ContentPages.PopupPages
                         // The picked date plus the picked time of day. If either is null, .Value
                         // throws, and the catch below swallows it.
                         DateTime dateTimeTemp = dateTime.Value.Add(Time.Value);
-                        // Compared against local time. The constructor fills both pickers with the
-                        // current moment.
+                        // Compared against local time. The constructor fills the pickers with
+                        // today's date and the current time of day.
                         if(dateTimeTemp < DateTime.Now)
                         {
                             configUserDialog.Toast("Vui lòng nhập thời gian sau thời điểm hiện tại.", 3000, 1, StyleMessageToast.WARNING);
@@ -154,7 +154,7 @@ namespace JalleVia.Modules.QLXayDung.ContentPages.PopupPages
             this.confirmServiceAPI = confirmServiceAPI;
             this.suaChuaResult = suaChuaResult;
             this.command = command;
-            dateTime = DateTime.Now;
+            dateTime = DateTime.Today;
             Time = DateTime.Now.TimeOfDay;
         }
 
