@@ -273,6 +273,26 @@ namespace JalleVia.Tests
             }
         }
 
+        // J76: back from the feedback form after a scroll to the next page, the list starts again from its first page.
+        [Fact]
+        public void FeedbackListStartsAgainAfterTheForm()
+        {
+            for (int i = 0; i < 10; i++)
+                store.Insert("feedback", JObject.FromObject(new { Id = 10 + i, ThongTinNguoiGui = "Người gửi " + i, NoiDung = "Góp ý " + i,
+                    NgayGui = System.DateTime.Today.AddDays(-10).ToString("yyyy-MM-dd"), IsCanBo = false }));
+            using (var phone = PhoneApp.Start())
+            {
+                phone.LogIn("lanhdao", "482913");
+                Open(phone, "Danh sách góp ý");
+                phone.WaitFor("Nguyễn Văn An");
+                phone.Do("scroll");
+                phone.Do("tap Góp ý");
+                phone.Do("back");
+                Assert.Contains("Nguyễn Văn An", phone.WaitFor("Nguyễn Văn An"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // J77: a citizen's feedback is answered; the answer is kept and shown under the feedback.
         [Fact]
         public void FeedbackIsAnswered()

@@ -37,6 +37,7 @@ namespace JalleVia.ViewModels.CaiDat
 
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)
         {
+            PageIndex = 1;
             InitData();
             return base.OnNavigationAsync(parameters, navigationType);
         }
@@ -151,8 +152,8 @@ namespace JalleVia.ViewModels.CaiDat
                         PageIndex++;
                         // load the next page
                         var items = await _connectAPI.ListGopY(App._appSetting.UserName, KeyWork, isShowByUserName, PageIndex);
-                        // A null result from the server would throw here, because there is no null
-                        // check in the loop.
+                        // A null result from the server skips the loop and stops paging.
+                        if (items != null)
                         foreach (var item in items)
                         {
                             if (string.IsNullOrEmpty(item.Username))
