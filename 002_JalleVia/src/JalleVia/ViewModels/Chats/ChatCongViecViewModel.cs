@@ -346,9 +346,9 @@ namespace JalleVia.ViewModels.Chats
                     _pageIndex = 0;
                     await getMessaeLocal();
                 }
-                // Details and the contact list load in the background so the stored messages
-                // appear without waiting on the network.
-                Task.Run(() =>
+                // Details and the contact list load on the UI thread, not awaited, so the stored
+                // messages appear without waiting on the network.
+                Device.BeginInvokeOnMainThread(() =>
                 {
                     GetDetails();
                     getDanhBa();
@@ -962,7 +962,7 @@ namespace JalleVia.ViewModels.Chats
                         // reading. Example: 80 items and _pageIndex 40 give index 80 - 40 + 3 =
                         // 43. The index must stay below Count or this throws and the catch stops
                         // loading.
-                        GoBottom.Execute(CurrencyList[CurrencyList.Count - _pageIndex + 3]);
+                        GoBottom.Execute(CurrencyList[Math.Min(CurrencyList.Count - _pageIndex + 3, CurrencyList.Count - 1)]);
                         IsLoading = false;
                         // The offset advances only when a page was found, so an empty read repeats
                         // the same offset next time.
@@ -1034,7 +1034,7 @@ namespace JalleVia.ViewModels.Chats
                                 }
                                 CurrencyList.Insert(0, itemNow);
                             }
-                            GoBottom.Execute(CurrencyList[CurrencyList.Count - _pageIndex + 3]);
+                            GoBottom.Execute(CurrencyList[Math.Min(CurrencyList.Count - _pageIndex + 3, CurrencyList.Count - 1)]);
                             IsLoading = false;
                             _pageIndex = _pageIndex + 40;
                         }
@@ -1112,8 +1112,9 @@ namespace JalleVia.ViewModels.Chats
         {
             MessagingCenter.Subscribe<objdata>(this, "sendMessage_CV", (listItem) =>
             {
-                // A push that arrives while IsBusy is set is dropped, not queued.
-                if (!IsBusy)
+                // A push is shown even while IsBusy is set; the earlier IsBusy value is restored
+                // afterwards.
+                bool wasBusy = IsBusy;
                 {
                     IsBusy = true;
                     // Pushed messages for other groups are ignored; the group id arrives as a
@@ -1171,7 +1172,7 @@ namespace JalleVia.ViewModels.Chats
                         GoBottom?.Execute(item);
                         UpdateMessageUnRead();
                     }
-                    IsBusy = false;
+                    IsBusy = wasBusy;
                 }
             });
         }
@@ -1227,10 +1228,12 @@ namespace JalleVia.ViewModels.Chats
             #endregion
         }
 
-        private async void sendMessage(string imgFlag, string tbody)
+        private async void sendMessage(string imgFlag, string tbody, ListMessageDetail row = null)
         {
             try
             {
+                // The bubble of this send is taken before any await; media callers pass their own.
+                row = row ?? CurrencyList.LastOrDefault();
                 string title = _common.GetTitleByImgFlag(imgFlag);
                 // An empty title from the type lookup means plain text, so the typed text becomes
                 // the notification body.
@@ -1241,7 +1244,7 @@ namespace JalleVia.ViewModels.Chats
                 if (!string.IsNullOrEmpty(listIdString))
                 {
                     // kiem tra nguoi gui co thanh vien chua
-                    if (listIdString.LastIndexOf(IDCrrrent.ToString() + ",") == -1)
+                    if (("," + listIdString).LastIndexOf("," + IDCrrrent.ToString() + ",") == -1)
                     {
                         // them user vao group
                         SoLuong = SoLuong + 1;
@@ -1249,17 +1252,19 @@ namespace JalleVia.ViewModels.Chats
                         // it wholesale.
                         listIdString += IDCrrrent.ToString() + ",";
                         string resultUpdate = await App._connectAPI.CheckUserInGroup(Item.groupId, IDCrrrent, donviID);
-                        // Here a null result blocks the send, while in the empty-list branch an
-                        // empty string also blocks it.
+                        // Here a null result blocks the send and marks the bubble failed, while in
+                        // the empty-list branch an empty string also does.
                         if (resultUpdate != null)
                         {
                             listIdString = resultUpdate;
-                            SendMessageLast(imgFlag, tbody, title);
+                            SendMessageLast(imgFlag, tbody, title, row);
                         }
+                        else
+                            row.sended = true;
                     }
                     else
                     {
-                        SendMessageLast(imgFlag, tbody, title);
+                        SendMessageLast(imgFlag, tbody, title, row);
                     }
                 }
                 else
@@ -1270,25 +1275,29 @@ namespace JalleVia.ViewModels.Chats
                     if (!string.IsNullOrEmpty(resultUpdate))
                     {
                         listIdString = resultUpdate;
-                        SendMessageLast(imgFlag, tbody, title);
+                        SendMessageLast(imgFlag, tbody, title, row);
                     }
+                    else
+                        row.sended = true;
                 }
             }
             catch (Exception)
             {
+                if (row != null)
+                    row.sended = true;
             }
         }
 
-        private async void SendMessageLast(string imgFlag, string tbody, string title)
+        private async void SendMessageLast(string imgFlag, string tbody, string title, ListMessageDetail row)
         {
             try
             {
                 ClassFirebase item_firebase = new ClassFirebase();
                 item_firebase.notification = new objNotifis();
                 item_firebase.data = new objdata();
-                // The bubble to update is taken as the last one at call time; a message added
-                // after the send started can shift which bubble receives the id.
-                int count = CurrencyList.Count - 1;
+                // The bubble to update is the one taken when the send started, so a message
+                // added meanwhile does not shift which bubble receives the id.
+                int count = CurrencyList.IndexOf(row);
                 if (imgFlag == "0" && IsShowReply)
                 {
                     // A reply is sent in the name☹quoted text☹message form that the loaders split
@@ -1564,17 +1573,18 @@ namespace JalleVia.ViewModels.Chats
                 MessageType = "1",
                 IsGroup = true
             });
-            GoBottom?.Execute(CurrencyList.LastOrDefault());
+            var imageRow = CurrencyList.LastOrDefault();
+            GoBottom?.Execute(imageRow);
             string filename_result = await App._connectAPI.UploadFile(path, "ChatImg_");
             if (!string.IsNullOrEmpty(filename_result))
             {
                 // The server returns a path starting with '~'; it is removed so the web prefix can
                 // be joined to it later.
                 string fileNameAdd = filename_result.Replace("~", "");
-                sendMessage("1", fileNameAdd);
+                sendMessage("1", fileNameAdd, imageRow);
             }
             else
-                CurrencyList.LastOrDefault().sended = true;
+                imageRow.sended = true;
         }
 
         private async Task Video_Up(string path)
@@ -1594,7 +1604,8 @@ namespace JalleVia.ViewModels.Chats
                     MessageType = "2",
                     IsGroup = true
                 });
-                GoBottom?.Execute(CurrencyList.LastOrDefault());
+                var videoRow = CurrencyList.LastOrDefault();
+                GoBottom?.Execute(videoRow);
 
                 // Compression and upload run off the calling thread without being awaited, so the
                 // command returns and clears IsBusy before the video is sent.
@@ -1610,13 +1621,13 @@ namespace JalleVia.ViewModels.Chats
                             // apparently quotes, which Substring(1, Length - 2) strips. Example:
                             // "\"/a.mp4\"" becomes "/a.mp4".
                             string fileNameAdd = filename_result.Substring(1, filename_result.Length - 2);
-                            sendMessage("2", fileNameAdd);
+                            sendMessage("2", fileNameAdd, videoRow);
                         }
                         else
-                            CurrencyList.LastOrDefault().sended = true;
+                            videoRow.sended = true;
                     }
                     else
-                        CurrencyList.LastOrDefault().sended = true;
+                        videoRow.sended = true;
                 });
             }
             catch (Exception ex)
@@ -1653,7 +1664,8 @@ namespace JalleVia.ViewModels.Chats
                             fileName = filedata.FileName,
                             IsGroup = true
                         });
-                        GoBottom?.Execute(CurrencyList.LastOrDefault());
+                        var fileRow = CurrencyList.LastOrDefault();
+                        GoBottom?.Execute(fileRow);
 
                         string filename_result = await App._connectAPI.UploadFileByte(filedata.FileName, filedata.DataArray);
                         if (!string.IsNullOrEmpty(filename_result))
@@ -1661,11 +1673,11 @@ namespace JalleVia.ViewModels.Chats
                             string file_name = filename_result.Substring(1, filename_result.Length - 2);
                             // After upload the bubble's local path becomes the server URL, so
                             // tapping it downloads from the server.
-                            CurrencyList.LastOrDefault().Message = App._connectAPI.Url_Web + file_name;
-                            sendMessage("4", file_name);
+                            fileRow.Message = App._connectAPI.Url_Web + file_name;
+                            sendMessage("4", file_name, fileRow);
                         }
                         else
-                            CurrencyList.LastOrDefault().sended = true;
+                            fileRow.sended = true;
                     }
                     else
                     {
