@@ -31,7 +31,7 @@ namespace JalleVia.ViewModels.Chats
         /// Ungrouped snapshot taken after loading; clearing the search text restores this list
         /// instead of regrouping.
         /// </summary>
-        private List<Grouping<string, DanhBaObject>> dataAll;
+        private List<Grouping<string, DanhBaObject>> dataAll = new List<Grouping<string, DanhBaObject>>();
         private ObservableCollection<Grouping<string, DanhBaObject>> _danhbaGrouped;
         public ObservableCollection<Grouping<string, DanhBaObject>> DanhbaGrouped
         {
@@ -41,7 +41,7 @@ namespace JalleVia.ViewModels.Chats
         private ObservableCollection<ListDonVi> _listDV;
         private ObservableCollection<ListChucVu> _listCV;
         //Danh bạ
-        private List<DanhBaObject> _datanotgroup;
+        private List<DanhBaObject> _datanotgroup = new List<DanhBaObject>();
         public ChatDanhSachNguoiDungViewModel(INavigationService navigationService) : base(navigationService)
         {
             IsHaveData = false;
@@ -307,7 +307,7 @@ namespace JalleVia.ViewModels.Chats
             }
             catch (Exception e)
             {
-                // On failure the list keeps whatever it had and _datanotgroup may stay null.
+                // On failure the list keeps whatever it had and _datanotgroup may stay empty.
                 IsLoading = false;
             }
         }
