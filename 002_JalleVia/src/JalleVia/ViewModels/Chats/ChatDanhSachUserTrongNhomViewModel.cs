@@ -83,12 +83,12 @@ namespace JalleVia.ViewModels.Chats
                     if (!string.IsNullOrEmpty(text))
                     {
                         var keyword = _common.RemoveUnicode(text.ToLower());
-                        var data = dataAll.Where(x => _common.RemoveUnicode(x.FullName).ToLower().Contains(keyword))?.ToList();
+                        var data = (dataAll ?? new List<ListUser>()).Where(x => _common.RemoveUnicode(x.FullName).ToLower().Contains(keyword))?.ToList();
                         Items = new ObservableCollection<ListUser>(data);
                     }
                     else
                     {
-                        Items = new ObservableCollection<ListUser>(dataAll);
+                        Items = new ObservableCollection<ListUser>(dataAll ?? new List<ListUser>());
                     }
                     IsLoading = false;
                     IsBusy = false;
