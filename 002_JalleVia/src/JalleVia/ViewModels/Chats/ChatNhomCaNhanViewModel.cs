@@ -1,6 +1,7 @@
 #pragma warning disable CS4014
 
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
@@ -153,6 +154,7 @@ namespace JalleVia.ViewModels.Chats
             set => SetProperty(ref _slTitle, value);
         }
         private string listIdString = "";
+        private readonly ConcurrentDictionary<string, ListMessageDetail> _pendingMediaRows = new ConcurrentDictionary<string, ListMessageDetail>();
         /// <summary>
         /// These values are read once, at construction. A settings change after that is not seen by
         /// this screen.
@@ -187,9 +189,9 @@ namespace JalleVia.ViewModels.Chats
                     Title = Item?.FullName;
                     _pageIndex = 0;
                     await getMessaeLocal();
-                    // Group info and contacts load off the UI thread after the cached page is
+                    // Group info and contacts load on the UI thread after the cached page is
                     // shown. Group -1 has no server group to query.
-                    Task.Run(() =>
+                    Device.BeginInvokeOnMainThread(() =>
                     {
                         if (Item.groupId != -1) checkGroupInfo();
                         getDanhBa();
@@ -851,8 +853,8 @@ namespace JalleVia.ViewModels.Chats
                             CurrencyList.Insert(0, itemNow);
                         }
                         // This uses the same scroll-anchor arithmetic as the cache-only branch
-                        // above.
-                        GoBottom.Execute(CurrencyList[(CurrencyList.Count) - _pageIndex + 3]);
+                        // above, kept within the bounds of the list.
+                        GoBottom.Execute(CurrencyList[Math.Max(0, Math.Min(CurrencyList.Count - 1, (CurrencyList.Count) - _pageIndex + 3))]);
                         IsLoading = false;
                         _pageIndex += 40;
                     }
@@ -940,9 +942,9 @@ namespace JalleVia.ViewModels.Chats
         {
             MessagingCenter.Subscribe<objdata>(this, "sendMessage_Room", (listItem) =>
             {
-                // A message that arrives while IsBusy is true is not added to the list by this
-                // handler.
-                if (IsBusy == false)
+                // A message that arrives while IsBusy is true is still added to the list; the
+                // earlier busy state is restored afterwards.
+                var wasBusy = IsBusy;
                 {
                     IsBusy = true;
 
@@ -1005,7 +1007,7 @@ namespace JalleVia.ViewModels.Chats
                         // away.
                         UpdateMessageUnRead();
                     }
-                    IsBusy = false;
+                    IsBusy = wasBusy;
                 }
             }, null);
         }
@@ -1063,8 +1065,9 @@ namespace JalleVia.ViewModels.Chats
         }
         /// <summary>
         /// Sends one message to the server, stores it in Realm, and fills in the server message ID
-        /// on the optimistic row. The caller must already have appended that row to CurrencyList,
-        /// because the row is located as the last item at entry.
+        /// on the optimistic row. For text the caller must already have appended that row to
+        /// CurrencyList, because it is located as the last item at entry; media callers register
+        /// their pending row under the stored path.
         /// </summary>
         public async void sendMessage(string imgFlag, string tbody)
         {
@@ -1079,7 +1082,7 @@ namespace JalleVia.ViewModels.Chats
                 item_firebase.data = new objdata();
                 // The index of the optimistic row is captured before any await. Later appends from
                 // other sends or incoming messages cannot shift it to the wrong row.
-                var count = CurrencyList.Count - 1;
+                var count = imgFlag != "0" && _pendingMediaRows.TryRemove(tbody, out var pendingRow) ? CurrencyList.IndexOf(pendingRow) : CurrencyList.Count - 1;
                 if (imgFlag == "0")
                 {
                     if (IsShowReply == true)
@@ -1214,6 +1217,7 @@ namespace JalleVia.ViewModels.Chats
                             IsGroup = true
                         });
                         GoBottom?.Execute(CurrencyList.LastOrDefault());
+                        var fileRow = CurrencyList.LastOrDefault();
                         var filenam_new = await App._connectAPI.UploadFileByte(fileData.FileName, fileData.DataArray);
                         if (!string.IsNullOrEmpty(filenam_new))
                         {
@@ -1222,10 +1226,11 @@ namespace JalleVia.ViewModels.Chats
                             string address = filenam_new.Substring(1, filenam_new.Length - 2);
                             // The local path on the pending row is swapped for the server URL, so
                             // tapping it later downloads from the server.
-                            CurrencyList.LastOrDefault().Message = App._connectAPI.Url_Web + address;
+                            fileRow.Message = App._connectAPI.Url_Web + address;
+                            _pendingMediaRows[address] = fileRow;
                             sendMessage("4", address);
                         }
-                        else CurrencyList.LastOrDefault().sended = true;//Quan trong
+                        else fileRow.sended = true;//Quan trong
                     }
                     else
                     {
@@ -1267,6 +1272,7 @@ namespace JalleVia.ViewModels.Chats
                     IsGroup = true
                 });
                 GoBottom?.Execute(CurrencyList.LastOrDefault());
+                var videoRow = CurrencyList.LastOrDefault();
                 Task.Run(async () =>
                 {
                     var ketqua = await Xamarin.Forms.DependencyService.Get<IMobileFeature>()
@@ -1279,11 +1285,12 @@ namespace JalleVia.ViewModels.Chats
                             // The first and last character are dropped, as in the file upload
                             // path.
                             string address = filenam_new.Substring(1, filenam_new.Length - 2);
+                            _pendingMediaRows[address] = videoRow;
                             sendMessage("2", address);
                         }
-                        else CurrencyList.LastOrDefault().sended = true;//Quan trong
+                        else videoRow.sended = true;//Quan trong
                     }
-                    else CurrencyList.LastOrDefault().sended = true;//Quan trong
+                    else videoRow.sended = true;//Quan trong
                 });
 
 
@@ -1314,13 +1321,15 @@ namespace JalleVia.ViewModels.Chats
                     IsGroup = true
                 });
                 GoBottom?.Execute(CurrencyList.LastOrDefault());
+                var imageRow = CurrencyList.LastOrDefault();
                 var filenam_new = await App._connectAPI.UploadFile(path, "ChatImg_", false);
                 if (!string.IsNullOrEmpty(filenam_new))
                 {
                     string address = filenam_new.Replace("~", "");
+                    _pendingMediaRows[address] = imageRow;
                     sendMessage("1", address);
                 }
-                else CurrencyList.LastOrDefault().sended = true;//Quan trong
+                else imageRow.sended = true;//Quan trong
             }
             catch (Exception vE)
             {
