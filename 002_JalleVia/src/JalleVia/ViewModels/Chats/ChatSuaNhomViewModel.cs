@@ -322,7 +322,7 @@ namespace JalleVia.ViewModels.Chats
                             // Only the last word of the name is kept (the given name in Vietnamese
                             // order), to fit the short chip list. Split(null) splits on any
                             // whitespace.
-                            item.FullName = item.FullName.Split(null).Last();
+                            item.FullName = item.FullName?.Split(null).Last();
                             // The server returns a relative avatar path, so the web base URL is
                             // put in front of it.
                             item.Avatar = App._connectAPI.Url_Web + item.Avatar;
@@ -525,13 +525,14 @@ namespace JalleVia.ViewModels.Chats
                             IsListUser = false;
                         }
                         _common.HideLoading();
-                        // IsBusy is only reset on the normal path. If an exception occurs, IsBusy
-                        // stays true and the loading overlay stays shown.
+                        // IsBusy and the loading overlay are also reset in the catch block.
                         IsBusy = false;
 
                     }
                     catch (Exception ex)
                     {
+                        _common.HideLoading();
+                        IsBusy = false;
                         System.Diagnostics.Debugger.Break();
                     }
                 });
