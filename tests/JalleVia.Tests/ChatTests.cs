@@ -210,6 +210,25 @@ namespace JalleVia.Tests
             }
         }
 
+        // J32: "Chọn tất cả" after a unit filter and a person already ticked lists that person once.
+        [Fact]
+        public void CreateGroupSelectAllKeepsEachPersonOnce()
+        {
+            using (var phone = OpenChatTab("truongphong", "730154"))
+            {
+                phone.Do("tap ic_moremenu");
+                phone.Do("tap Tạo nhóm");
+                phone.Do("tap icon-e6a2");
+                phone.Do("tap Phòng Quản lý đô thị | 4");
+                phone.Do("tap Đồng ý");
+                phone.Do("tap Phạm Minh Đức");
+                var strip = phone.Do("tap Chọn tất cả").Split('\n').Where(l => l.StartsWith("#")).ToList();
+                Assert.Single(strip, l => l.TrimEnd().EndsWith(" Đức"));
+                Assert.Contains(strip, l => l.TrimEnd().EndsWith(" Sương"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // J33: the groups list; a unit opens the user's group with that unit's staff.
         [Fact]
         public void BrowseGroupsOpensUnitGroup()

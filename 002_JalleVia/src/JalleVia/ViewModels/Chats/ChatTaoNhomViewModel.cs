@@ -276,6 +276,8 @@ namespace JalleVia.ViewModels.Chats
             catch (Exception ex)
             {
                 Debugger.Break();
+                if (dataAll == null) { Items = new ObservableCollection<DanhBaObject>(); dataAll = Items; }
+                IsLoading = false;
             }
         }
         async void GetDonVi()
@@ -325,7 +327,7 @@ namespace JalleVia.ViewModels.Chats
                             item.IsSelected = true;
                             // Every visible row is ticked, but the current user is skipped in the
                             // selected strip.
-                            if (item.UserId != IDCrrrent)
+                            if (item.UserId != IDCrrrent && !ListItemSelected.Any(x => x.UserId == item.UserId))
                             {
                                 var la = new DanhBaObject()
                                 {
@@ -359,6 +361,8 @@ namespace JalleVia.ViewModels.Chats
                 catch (Exception ex)
                 {
                     Debugger.Break();
+                    _common.HideLoading();
+                    IsBusy = false;
                 }
             });
         }
