@@ -163,8 +163,9 @@ namespace JalleVia.ViewModels.Chats
             if (groupId == Item.groupId)
             {
                 // LastOrDefault returns null on an empty list.
-                var last = CurrencyList.LastOrDefault();
-                last.IsSeem = true;
+                var last = CurrencyList?.LastOrDefault();
+                if (last != null)
+                    last.IsSeem = true;
             }
         }
 
@@ -196,7 +197,7 @@ namespace JalleVia.ViewModels.Chats
                         getMessaeLocal();
                     }
 
-                    Task.Run(() =>
+                    Device.BeginInvokeOnMainThread(() =>
                     {
                         GetCheckOnline();
                     });
@@ -449,7 +450,8 @@ namespace JalleVia.ViewModels.Chats
                                 {
                                     var now = DateTime.Now;
                                     CurrencyList.Add(new ListMessageDetail { Message = fileData.FilePath, CreateDate = now, Avatar = urlAvatarCurrent, StrDate = now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture), senderID = IDCrrrent, IsIncoming = true, MessageType = "4", fileName = fileData.FileName });
-                                    GoBottom?.Execute(CurrencyList.LastOrDefault());
+                                    var fileBubble = CurrencyList.LastOrDefault();
+                                    GoBottom?.Execute(fileBubble);
 
                                     var fileAttackment = await App._connectAPI.UploadFileByte(fileData.FileName, fileData.DataArray);
                                     if (!String.IsNullOrEmpty(fileAttackment))
@@ -458,12 +460,12 @@ namespace JalleVia.ViewModels.Chats
                                         // dropped. The bubble then switches from the local path to
                                         // the server URL, which is what enables download on tap.
                                         var fileUrl = fileAttackment.Substring(1, fileAttackment.Length - 2);
-                                        CurrencyList.LastOrDefault().Message = App._connectAPI.Url_Web + fileUrl;
-                                        sendMessageAsync("4", fileUrl);
+                                        fileBubble.Message = App._connectAPI.Url_Web + fileUrl;
+                                        sendMessageAsync("4", fileUrl, fileBubble);
                                     }
                                     else
                                     {
-                                        CurrencyList.LastOrDefault().sended = true;
+                                        fileBubble.sended = true;
                                     }
                                 }
                                 else
@@ -1066,7 +1068,12 @@ namespace JalleVia.ViewModels.Chats
             }
         }
 
-        public async void sendMessageAsync(string imgFlag, string tbody)
+        public void sendMessageAsync(string imgFlag, string tbody)
+        {
+            sendMessageAsync(imgFlag, tbody, CurrencyList?.LastOrDefault());
+        }
+
+        async void sendMessageAsync(string imgFlag, string tbody, ListMessageDetail bubble)
         {
             try
             {
@@ -1081,10 +1088,9 @@ namespace JalleVia.ViewModels.Chats
 
                 item_firebase.data = new objdata();
 
-                // Index of the optimistic bubble the caller added just before this call, captured
-                // before any await. Later bubbles then don't shift which row gets the server
+                // The bubble is the optimistic row the caller added for this send, held by
+                // reference. Later bubbles then don't shift which row gets the server
                 // MessageID or the failed flag.
-                int count = (CurrencyList.Count) - 1;
 
                 // Only plain text (flag "0") can carry a reply. Attachments ignore IsShowReply and
                 // leave it set.
@@ -1127,8 +1133,8 @@ namespace JalleVia.ViewModels.Chats
                     {
                         // The server id is needed later to delete this message, and it also shows
                         // the delete option.
-                        CurrencyList[count].MessageID = resultIsert.MessageID;
-                        CurrencyList[count].IsShowDelete = true;
+                        bubble.MessageID = resultIsert.MessageID;
+                        bubble.IsShowDelete = true;
 
 
                         var group_ChatNew = new TinNhanGroup();
@@ -1175,12 +1181,12 @@ namespace JalleVia.ViewModels.Chats
                     }
                     else
                     {
-                        CurrencyList[count].sended = true;
+                        bubble.sended = true;
                     }
                 }
                 else
                 {
-                    CurrencyList[count].sended = true;
+                    bubble.sended = true;
 
                 }
             }
@@ -1209,7 +1215,7 @@ namespace JalleVia.ViewModels.Chats
         /// <summary>
         /// The bubble shows the local file and thumbnail at once. Compression and upload run in the
         /// background, and the message is sent only after both succeed. Either failure sets the
-        /// sended flag on the last bubble.
+        /// sended flag on this video's bubble.
         /// </summary>
         async Task Video_Up(string path)
         {
@@ -1229,7 +1235,8 @@ namespace JalleVia.ViewModels.Chats
                     IsIncoming = true,
                     MessageType = "2"
                 });
-                GoBottom?.Execute(CurrencyList.LastOrDefault());
+                var videoBubble = CurrencyList.LastOrDefault();
+                GoBottom?.Execute(videoBubble);
 
                 // Not awaited, so the caller's IsBusy is released before the upload ends.
                 Task.Run(async () =>
@@ -1242,16 +1249,16 @@ namespace JalleVia.ViewModels.Chats
                             // The upload result has its first and last characters dropped. A
                             // 12-character result yields the middle 10.
                             var fileUrl = res.Substring(1, res.Length - 2);
-                            sendMessageAsync("2", fileUrl);
+                            sendMessageAsync("2", fileUrl, videoBubble);
                         }
                         else
                         {
-                            CurrencyList.LastOrDefault().sended = true;
+                            videoBubble.sended = true;
                         }
                     }
                     else
                     {
-                        CurrencyList.LastOrDefault().sended = true;
+                        videoBubble.sended = true;
                     }
                 });
             }
@@ -1279,17 +1286,18 @@ namespace JalleVia.ViewModels.Chats
                     IsIncoming = true,
                     MessageType = "1"
                 });
-                GoBottom?.Execute(CurrencyList.LastOrDefault());
+                var imageBubble = CurrencyList.LastOrDefault();
+                GoBottom?.Execute(imageBubble);
                 var res = await App._connectAPI.UploadFile(path, "ChatImg_", false);
                 if (!String.IsNullOrEmpty(res))
                 {
                     var fileUrl = res.Replace("~", "");
 
-                    sendMessageAsync("1", fileUrl);
+                    sendMessageAsync("1", fileUrl, imageBubble);
                 }
                 else
                 {
-                    CurrencyList.LastOrDefault().sended = true;
+                    imageBubble.sended = true;
                 }
 
 
