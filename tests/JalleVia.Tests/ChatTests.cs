@@ -334,5 +334,25 @@ namespace JalleVia.Tests
                 Assert.Equal(0, phone.Crashes);
             }
         }
+
+        // J36: the groups of a forward ("Xem thêm"): clearing a search gives back the units as well as the groups.
+        [Fact]
+        public void ForwardGroupSearchClearedShowsUnitsAgain()
+        {
+            using (var phone = OpenChatTab("lanhdao", "482913"))
+            {
+                phone.WaitFor("Lê Thị Cúc");
+                phone.Do("tap Lê Thị Cúc");
+                phone.WaitFor("sáng mai em gửi");
+                phone.Do("hold sáng mai em gửi");
+                phone.Do("tap Chuyển tiếp");
+                Assert.Contains("UBND Quận | 1 thành viên", phone.Do("tap #4"));
+                phone.Do("type inputTimKiem = kiem tra");
+                Assert.DoesNotContain("UBND Quận", phone.Do("tap icon-f375"));
+                phone.Do("tap icon-f2c0");
+                Assert.Contains("UBND Quận | 1 thành viên", phone.Do("tap icon-f375"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
     }
 }

@@ -44,6 +44,7 @@ namespace JalleVia.ViewModels.Chats.Modal
 
         private List<DanhBaObject> _itemsAll;
         private List<resultDanhSachNhom> _dsNhomAll;
+        private List<resultDanhSachNhom> _dsNhomFull;
 
         private ObservableCollection<DanhBaObject> _itens;
         public ObservableCollection<DanhBaObject> Items { get => _itens; set => SetProperty(ref _itens, value); }
@@ -174,6 +175,7 @@ namespace JalleVia.ViewModels.Chats.Modal
                     });
                 }
             }
+            _dsNhomFull = DanhSachNhom.ToList();
         }
         #region tìm kiếm người dùng(user)
         /// <summary>
@@ -243,9 +245,9 @@ namespace JalleVia.ViewModels.Chats.Modal
                 }
                 else
                 {
-                    // Clearing the search restores only the server groups, so the unit entries are
-                    // lost until the screen reloads.
-                    DanhSachNhom = new ObservableCollection<resultDanhSachNhom>(_dsNhomAll);
+                    // Clearing the search restores the server groups together with the unit
+                    // entries.
+                    DanhSachNhom = new ObservableCollection<resultDanhSachNhom>(_dsNhomFull ?? new List<resultDanhSachNhom>());
                 }
 
             }
@@ -330,6 +332,10 @@ namespace JalleVia.ViewModels.Chats.Modal
                                     // is reset before the send completes. That method hides the
                                     // loading indicator itself.
                                     SendDataToServer(item);
+                                }
+                                else
+                                {
+                                    _common.HideLoading();
                                 }
                             }
                             else
@@ -436,10 +442,14 @@ namespace JalleVia.ViewModels.Chats.Modal
                             _realm.Add(objMessageLocal, update: true);
                         });
                     });
-                    // The loading indicator is hidden only on success with a non-zero groupId. On
-                    // a failed insert it stays visible.
+                    // On success with a non-zero groupId the loading indicator is hidden here;
+                    // a failed insert hides it below.
                     _common.HideLoading();
                 }
+            }
+            else
+            {
+                _common.HideLoading();
             }
         }
 
