@@ -31,7 +31,7 @@ namespace JalleVia.ViewModels.DangKySuaChua
             get { return _dsDaGui; }
             set { SetProperty(ref _dsDaGui, value); }
         }
-        DMThongTinCongTrinhModel _dsDaGuiItem, _dsDaGuiItemXM;
+        DMThongTinCongTrinhModel _dsDaGuiItem, _dsDaGuiItemXM, _dsDaGuiItemFile;
         SearchAll_imei search_tam;
         public SearchAll_imei search
         {
@@ -320,7 +320,7 @@ namespace JalleVia.ViewModels.DangKySuaChua
             if (IsBusy) { return; }
             IsBusy = true;
             if (obj != null)
-                XemMedia(obj.PicID, _dsDaGuiItem.fileDinhKems);
+                XemMedia(obj.PicID, _dsDaGuiItemFile.fileDinhKems);
             IsBusy = false;
         });
         public Command TapTinDinhKiemXM => new Command<Camera_FilePicker>((obj) =>
@@ -340,6 +340,7 @@ namespace JalleVia.ViewModels.DangKySuaChua
             if (obj.IsShowItemFile == true)
             {
                 _dsDaGuiItem = obj;
+                _dsDaGuiItemFile = obj;
             }
             IsBusy = false;
         });
@@ -409,6 +410,8 @@ namespace JalleVia.ViewModels.DangKySuaChua
                 if (search != null)
                 {
                     search.PhuongXaID = value.PhuongID;
+                    search.DuongID = 0;
+                    DuongItem = null;
                     // PhuongDaChon reloads the list only if the street list is fetched
                     // successfully.
                     PhuongDaChon(value.PhuongID);
@@ -594,14 +597,17 @@ namespace JalleVia.ViewModels.DangKySuaChua
                 };
                 // The first page is fetched here with PageNum = 1. OnLoadMore only runs when the
                 // list scrolls, and then it sends the incremented page number.
+                var dsHienTai = DSDaGui;
                 var ds = await _connectAPI.ThongTinCongTrinh_GetAllByImei(search);
+                if (dsHienTai != DSDaGui)
+                    return;
                 if (ds?.Count > 0)
                     DSDaGui.AddRange(ds);
                 IsPhanTrang = ds?.Count >= 10 ? true : false;
                 IsHaveData = ds?.Count > 0 ? true : false;
                 IsLoadShimmer = false;
                 // This releases the IsBusy flag set by GoCapNhat before it called this method. The
-                // catch block does not reset IsBusy.
+                // catch block resets IsBusy too.
                 IsBusy = false;
             }
             catch (Exception ex)
@@ -611,6 +617,7 @@ namespace JalleVia.ViewModels.DangKySuaChua
                 IsLoadingInit = false;
                 IsLoadShimmer = false;
                 IsLoading = false;
+                IsBusy = false;
                 Crashes.TrackError(ex);
                 Debugger.Break();
             }
