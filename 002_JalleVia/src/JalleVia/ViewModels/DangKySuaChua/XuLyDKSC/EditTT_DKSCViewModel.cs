@@ -424,6 +424,7 @@ namespace JalleVia.ViewModels.DangKySuaChua.XuLyDKSC
             catch (Exception)
             {
                 _common.HideLoading();
+                _common.Toast("Lưu không thành công", 2000, 2);
                 System.Diagnostics.Debugger.Break();
             }
         }
@@ -477,6 +478,7 @@ namespace JalleVia.ViewModels.DangKySuaChua.XuLyDKSC
             catch (Exception)
             {
                 _common.HideLoading();
+                _common.Toast("Lưu không thành công", 2000, 2);
                 System.Diagnostics.Debugger.Break();
             }
         }
@@ -723,7 +725,7 @@ namespace JalleVia.ViewModels.DangKySuaChua.XuLyDKSC
                     var urlIMG = isFile ? stringUpload.Substring(1, stringUpload.Length - 2) : stringUpload.Substring(1, stringUpload.Length - 1);
                     dmFile.ListTapTin.Add(new Camera_FilePicker()
                     {
-                        PicID = file.ID,
+                        PicID = idFile,
                         ID = idFile,
                         IMGShow = isFile ? "fileType.png" : pathFile,
                         UrlIMG = urlIMG,
