@@ -240,6 +240,7 @@ namespace JalleVia.ViewModels.DangKySuaChua.XuLyDKSC
                 // Hide the loading overlay here as well so a failed save does not leave it
                 // covering the screen.
                 _common.HideLoading();
+                _common.Toast("Lưu không thành công, vui lòng thử lại...!", 2000, 3, Color.Red.ToHex());
                 System.Diagnostics.Debugger.Break();
             }
         }
