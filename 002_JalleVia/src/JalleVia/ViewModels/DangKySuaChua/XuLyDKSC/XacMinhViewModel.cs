@@ -306,6 +306,7 @@ namespace JalleVia.ViewModels.DangKySuaChua.XuLyDKSC
             catch (Exception ex)
             {
                 _common.HideLoading();
+                _common.Toast("Lưu không thành công", 2000, 2);
                 System.Diagnostics.Debugger.Break();
             }
         }
@@ -320,7 +321,7 @@ namespace JalleVia.ViewModels.DangKySuaChua.XuLyDKSC
             var _listUri = new List<string>();
             foreach (var item in camera_FilePicker)
             {
-                _listUri.Add(_connectAPI.Url_Web + item.UrlIMG.TrimStart('/'));
+                _listUri.Add(item.UrlIMG.StartsWith(_connectAPI.Url_Web) ? item.UrlIMG : _connectAPI.Url_Web + item.UrlIMG.TrimStart('/'));
             }
 
             _navigationParam.Add("ImgURL", _listUri);
