@@ -32,7 +32,7 @@ namespace JalleVia.ViewModels.DanhBa
         private ObservableCollection<ListChucVu> _listCV;
         private string SearchForce { get; set; }
         List<Grouping<string, DanhBaObject>> dataAll;
-        List<DanhBaObject> _datanotgroup;
+        List<DanhBaObject> _datanotgroup = new List<DanhBaObject>();
         
         /// <summary>
         /// One Realm file per signed-in user, named after the user name. The instance is opened
@@ -519,6 +519,8 @@ namespace JalleVia.ViewModels.DanhBa
             {
                 IsLoading = true;
                 list = await App._connectAPI.DownLoadDanhBa(null);
+                if (list == null || list.Count == 0)
+                    IsLoading = false;
                 if (list != null && list.Count > 0)
                 {
                     _realm.Write(() =>
