@@ -115,10 +115,9 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                     return;
                 IsBusy = true;
                 _common.ShowLoading("Đang xử lý");
-                // Not awaited, so IsBusy clears at once; the loading overlay is hidden by
+                // Not awaited; IsBusy is cleared and the loading overlay is hidden by
                 // ChiDaoOnService on every path.
                 ChiDaoOnService(1);
-                IsBusy = false;
             });
         }
 
@@ -175,10 +174,13 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
             if (!CrossConnectivity.Current.IsConnected)
             {
                 _common.HideLoading();
+                if (check == 1)
+                    IsBusy = false;
                 _common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
                 return;
             }
 
+            IsBusy = true;
             try
             {
                 // A null list does not match Count == 0, so the spinner shows only when the list
@@ -231,16 +233,19 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
 
                 App._appSetting.NgayCapNhat_ChiDao = now;
                 NgayCapNhat = now;
+                IsLoadingInit = false;
                 _common.HideLoading();
                 if (check == 1)
                 {
                     _common.HideLoading();
                     _common.Toast("Đã đồng bộ dữ liệu.", 3000);
                 }
+                IsBusy = false;
             }
             catch (Exception)
             {
                 IsBusy = false;
+                IsLoadingInit = false;
                 _common.HideLoading();
                 Debugger.Break();
             }
