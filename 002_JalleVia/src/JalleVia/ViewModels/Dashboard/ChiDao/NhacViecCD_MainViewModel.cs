@@ -205,6 +205,7 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
             if (!CrossConnectivity.Current.IsConnected)
             {
                 _common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
+                _common.HideLoading();
                 return;
             }
             try
