@@ -91,20 +91,23 @@ namespace JalleVia.ViewModels.Dashboard.DGCanBo
             // Expects "bool,color" such as "true,1": the first part picks staff versus application
             // ratings, the second the tab color. A string without a comma or with a non-boolean
             // first part throws.
-            get => new Command<string>((string loai) =>
+            get => new Command<string>(async (string loai) =>
             {
+                if (IsBusy) return;
                 List<string> _loaiDGsplit = loai.Split(',').ToList();
                 _loaiDG = Convert.ToBoolean(_loaiDGsplit[0]);
                 LoaiDGColor = _loaiDGsplit[1];                                
 
                 LoaiDanhGia = _loaiDG ? "Đánh giá cán bộ" : "Đánh giá hồ sơ";
 
+                IsBusy = true;
                 ItemThreshold = 1;
                 IsPhanTrang = true;
                 GetListDGCB = new ObservableCollection<App_Get_DGHL_Result>();
-                // Not awaited and not guarded by IsBusy, so it can overlap a scroll-triggered
+                // Awaited and guarded by IsBusy, so it does not overlap a scroll-triggered
                 // load.
-                Get_ListDGCB();
+                await Get_ListDGCB();
+                IsBusy = false;
             });
         }
 
