@@ -477,15 +477,16 @@ namespace JalleVia.ViewModels.Dashboard
                     //hỗ trợ vsize ios
                     if (Device.RuntimePlatform == Device.iOS)
                     {
-                        // On iOS the comma is turned into a dot and elsewhere the dot into a
-                        // comma, because double.TryParse uses the current culture. For example,
-                        // "85,5%" becomes "85.5" on iOS and "85,5" on Android. If the parse fails
-                        // the value stays 0, so the chart shows 0 and 100.
+                        // On iOS the comma is turned into a dot and elsewhere the separator into
+                        // the culture's decimal separator, because double.TryParse uses the current
+                        // culture. For example, "85,5%" becomes "85.5" on iOS and "85,5" on a
+                        // Vietnamese Android device. If the parse fails the value stays 0, so the
+                        // chart shows 0 and 100.
                         phantramDungHan = kq.DungHan.phantramDungHan.Split('%')[0].Replace(",", ".");
                     }
                     else
                     {
-                        phantramDungHan = kq.DungHan.phantramDungHan.Split('%')[0].Replace(".", ",");
+                        phantramDungHan = kq.DungHan.phantramDungHan.Split('%')[0].Replace(",", ".").Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                     }
                     double percentDungHanDouble = 0;
                     double.TryParse(phantramDungHan, out percentDungHanDouble);
@@ -514,7 +515,7 @@ namespace JalleVia.ViewModels.Dashboard
                     }
                     else
                     {
-                        phantramQuaHan = kq.TreHan.phantramQuaHan.Split('%')[0].Replace(".", ",");
+                        phantramQuaHan = kq.TreHan.phantramQuaHan.Split('%')[0].Replace(",", ".").Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                     }
                     double percentTreHanDouble = 0;
                     double.TryParse(phantramQuaHan, out percentTreHanDouble);
