@@ -7,6 +7,7 @@ using NugetNavigation;
 using Syncfusion.SfChart.XForms;
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -88,7 +89,7 @@ namespace JalleVia.ViewModels.Dashboard.DatDai
         /// <param name="de"></param>
         private void doSomething(QuaTrinh de)
         {
-            if (de.children != null)
+            if (de.children != null && de.children.Any())
             {
                 this.ChiTiet_QuaTrinh.Add(de.children[0]);
                 doSomething(de.children[0]);
