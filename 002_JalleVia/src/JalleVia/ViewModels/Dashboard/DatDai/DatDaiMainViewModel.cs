@@ -94,7 +94,7 @@ namespace JalleVia.ViewModels.Dashboard.DatDai
             IsBusy = true;
             _common.ShowLoading("Đang xử lý");
             // DatDaiOnService is not awaited, so IsBusy clears right away. The loading overlay is
-            // hidden inside it only when check is 1 or an error is caught.
+            // hidden inside it when check is 1 (including with no network) or an error is caught.
             DatDaiOnService(1);
 
             IsBusy = false;
@@ -154,6 +154,10 @@ namespace JalleVia.ViewModels.Dashboard.DatDai
         {
             if (!CrossConnectivity.Current.IsConnected)
             {
+                if (check == 1)
+                {
+                    _common.HideLoading();
+                }
                 _common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
                 return;
             }
@@ -220,6 +224,7 @@ namespace JalleVia.ViewModels.Dashboard.DatDai
             catch (Exception)
             {
                 IsBusy = false;
+                IsLoadingInit = false;
                 _common.HideLoading();
                 Debugger.Break();
             }
