@@ -246,8 +246,8 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
                     if (this.IsBusy)
                         return;
                     this.IsBusy = true;
-                    // The loading overlay is hidden only when the fetch succeeds; the offline path
-                    // and the error path leave it showing.
+                    // The loading overlay is hidden when the fetch ends, whether it succeeds, fails
+                    // or finds the device offline.
                     _common.ShowLoading("Đang xử lý");
                     IsoOnService(1);
                     this.IsBusy = false;
@@ -281,10 +281,12 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
         /// <param name="check">0: Init data, 1: Cap nhat</param>
         private async void IsoOnService(int check = 0)
         {
-            // When offline it returns before IsLoadingInit is cleared, so a first load stays in
-            // the loading state until a refresh succeeds.
+            // When offline it clears the loading state and returns without fetching.
             if (!CrossConnectivity.Current.IsConnected)
             {
+                IsLoadingInit = false;
+                if (check == 1)
+                    _common.HideLoading();
                 _common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
                 return;
             }
@@ -352,9 +354,12 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
             }
             catch (Exception)
             {
-                // On failure IsLoadingInit is not cleared, so the page can stay on its loading
-                // view.
+                // On failure the loading state is cleared and a message is shown.
                 this.IsBusy = false;
+                this.IsLoadingInit = false;
+                if (check == 1)
+                    _common.HideLoading();
+                _common.Toast("Lỗi khi tải dữ liệu.", 4000, 3, "style", "background");
                 Debugger.Break();
             }
         }
