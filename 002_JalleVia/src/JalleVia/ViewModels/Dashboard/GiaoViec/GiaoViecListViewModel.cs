@@ -106,6 +106,12 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                         pageNum++;
                         //goi API
                         var data = await App._connectAPI.ThongKe_GiaoViecList(userID, appSettings.DonViID.ToString(), loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
+                        if (data == null)
+                        {
+                            IsPhanTrang = false;
+                            IsLoading = false;
+                            return new System.Collections.Generic.List<App_ThongKe_GiaoViecByUserID_Result>();
+                        }
                         foreach (App_ThongKe_GiaoViecByUserID_Result item in data)
                         {
                             if (!string.IsNullOrEmpty(item.FileGiaoViec))
@@ -173,7 +179,9 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 };
                 // Same query as OnLoadMore, but through this view model's own connection and with
                 // pageNum still at 1.
+                var currentList = ListData;
                 var listData = await _connectAPI.ThongKe_GiaoViecList(userID, appSettings.DonViID.ToString(), loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (currentList != ListData) return;
                 // A null or empty first page shows the empty state. IsPhanTrang then evaluates to
                 // false, so no more pages are requested.
                 if (listData?.Count > 0)
