@@ -21,6 +21,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
         ConnectServices _connectAPI;
         private bool isDV = false;
         int pageNum = 1;
+        private int initVersion = 0;
         private IAppSettings appSettings;
         private InfiniteScrollCollection<App_ThongKe_GiaoViecByUserID_Result> _listData;
         public InfiniteScrollCollection<App_ThongKe_GiaoViecByUserID_Result> ListData
@@ -95,6 +96,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
         {
             IsHaveData = true;
             IsLoadingInit = true;
+            var version = ++initVersion;
             try
             {
                 pageNum = 1;
@@ -108,8 +110,14 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                         // this instance's own _connectAPI. Both requests send the same filter
                         // values: type, user, unit, isDV, assigner and search key.
                         var list = await App._connectAPI.ThongKe_GiaoViecList(userID, appSettings.DonViID.ToString(), loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
+                        if (list == null)
+                        {
+                            pageNum--;
+                            IsLoading = false;
+                            return new List<App_ThongKe_GiaoViecByUserID_Result>();
+                        }
 
-                        // If the request returns null, this loop throws before IsLoading is reset.
+                        // A null result ends this load early and the same page is asked for again next time.
                         foreach (var entry in list)
                         {
                             // Attachment paths come as one string split by '@'. Empty pieces, such
@@ -181,6 +189,10 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 // The first page is fetched directly and added item by item. It does not come from
                 // OnLoadMore, so pageNum stays 1 here and the next load asks for page 2.
                 var gv = await _connectAPI.ThongKe_GiaoViecList(userID, appSettings.DonViID.ToString(), loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (version != initVersion)
+                {
+                    return;
+                }
                 if (gv?.Count > 0)
                 {
                     foreach (var entry in gv)
