@@ -37,6 +37,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
         /// </summary>
         string loaitk = "XL",hanxuly;
         int pageNum;
+        int loadVersion;
         private bool _isModalCopy;
         private string _textCopy;
         private bool _isOption;
@@ -91,6 +92,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
         /// </summary>
         private async void InitData()
         {
+            int version = ++loadVersion;
             try
             {
                 pageNum = 1;
@@ -107,7 +109,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                         // after it.
                         pageNum++;
                         var items = await App._connectAPI.ThongKe_GiaoViecByUserID(appSettings.PortalID.ToString(), appSettings.DonViID.ToString(), loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
-                        foreach (var item in items)
+                        foreach (var item in items ?? Enumerable.Empty<App_ThongKe_GiaoViecByUserID_Result>())
                         {
                             if (!string.IsNullOrEmpty(item.FileGiaoViec))
                             {
@@ -168,7 +170,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                         // page or a null result stops further paging.
                         IsPhanTrang = (items?.Count >= pageSize) ? true : false;
                         IsLoading = false;
-                        return items;
+                        return items ?? Enumerable.Empty<App_ThongKe_GiaoViecByUserID_Result>();
                     },
                     OnCanLoadMore = () =>
                     {
@@ -176,6 +178,8 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                     }
                 };
                 var listcv = await _connectAPI.ThongKe_GiaoViecByUserID(appSettings.PortalID.ToString(), appSettings.DonViID.ToString(), loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (version != loadVersion)
+                    return;
                 if (listcv?.Count > 0)
                 {
                     // A first row with GiaoViecID of -1 is treated as "no data". IsHaveData = true
@@ -252,8 +256,13 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
             }
             catch (Exception)
             {
-                // On failure IsLoadingInit is not cleared, so the initial loading state stays on.
+                // On failure the initial loading state is cleared and a message is shown.
                 IsLoading = false;
+                if (version == loadVersion)
+                {
+                    IsLoadingInit = false;
+                    App._common.Toast("Không tải được dữ liệu");
+                }
                 Debugger.Break();
             }
         }
