@@ -113,8 +113,8 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
 
         public ICommand CapNhatCommand
         {
-            // IsBusy is cleared right after ChiDaoOnService starts, not when it finishes, because
-            // that method is async void and cannot be awaited here.
+            // IsBusy is cleared by ChiDaoOnService when it finishes, because that method is async
+            // void and cannot be awaited here.
             get => new Command(() =>
             {
                 if (IsBusy) return;
@@ -123,7 +123,6 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 // Passing 1 makes the refresh show the "synced" toast when it ends; the loading
                 // overlay opened above is hidden by the refresh itself.
                 ChiDaoOnService(1);
-                IsBusy = false;
             });
         }
         #endregion
@@ -186,13 +185,17 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
         private async void ChiDaoOnService(int check = 0)
         {
             // Without a connection the cached figures stay on screen and only a toast is shown;
-            // the loading overlay from CapNhatCommand is not hidden on this path.
+            // the loading overlay from CapNhatCommand is hidden on this path too.
             if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
             {
+                App._common.HideLoading();
+                if (check == 1)
+                    IsBusy = false;
                 App._common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
                 return;
             }
 
+            IsBusy = true;
             try
             {
                 // The full-screen loader appears only when a list exists and is empty. When
@@ -252,16 +255,19 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 App._appSetting.NgayCapNhat_ChiDao = date;
                 NgayCapNhat = date;
 
+                IsLoadingInit = false;
                 App._common.HideLoading();
                 if (check == 1)
                 {
                     App._common.HideLoading();
                     App._common.Toast("Đã đồng bộ dữ liệu.", 3000, 3, "", "");
                 }
+                IsBusy = false;
             }
             catch (Exception)
             {
                 IsBusy = false;
+                IsLoadingInit = false;
                 App._common.HideLoading();
                 Debugger.Break();
             }
