@@ -32,6 +32,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
         private string _noiDungPhanHoi;
         private App_ThongKe_GiaoViecByUserID_Result _tempItemDuyet;
         private App_ThongKe_GiaoViecByUserID_Result _ItemOption;
+        private int _initVersion;
         public InfiniteScrollCollection<App_ThongKe_GiaoViecByUserID_Result> ListData
         {
             get { return _listData; }
@@ -111,6 +112,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
             try
             {
                 pageNum = 1;
+                var version = ++_initVersion;
 
                 // Later pages are fetched lazily by the collection itself. The lambda reads
                 // loaitk, hanxuly and keySearch when it runs, not when it is built, so a tab
@@ -125,6 +127,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                         // so on.
                         pageNum++;
                         var items = await App._connectAPI.ThongKe_GiaoViecByUserID(appSettings.PortalID.ToString(), appSettings.DonViID.ToString(), loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
+                        if (items != null)
                         foreach (var i in items)
                         {
                             // New rows take the button visibility of the tab that is current when
@@ -214,6 +217,8 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 }
                 // The first page always uses pageNum 1, because InitData resets it above.
                 var items_static = await _connectAPI.ThongKe_GiaoViecByUserID(appSettings.PortalID.ToString(), appSettings.DonViID.ToString(), loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (version != _initVersion)
+                    return;
                 if (items_static?.Count > 0)
                 {
                     IsHaveData = true;
