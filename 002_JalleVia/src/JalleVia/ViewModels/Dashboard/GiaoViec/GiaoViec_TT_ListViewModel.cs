@@ -107,6 +107,8 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                     {
                         IsLoading = true;
                         pageNum += 1;
+                        try
+                        {
                         // Rows from later pages go through the same attachment and truncation
                         // preparation as the first page below; a change to one copy must be made
                         // in both.
@@ -166,6 +168,13 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                         IsPhanTrang = items?.Count >= pageSize ? true : false;
                         IsLoading = false;
                         return items;
+                        }
+                        catch (Exception)
+                        {
+                            IsPhanTrang = false;
+                            IsLoading = false;
+                            return new List<App_ThongKe_GiaoViecByUserID_Result>();
+                        }
                     },
                     OnCanLoadMore = () =>
                     {
@@ -174,7 +183,10 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 };
                 // The first page is fetched here with pageNum 1; OnLoadMore increments pageNum
                 // before each fetch, so the second call asks for page 2.
+                var currentList = ListData;
                 var items2 = await _connectAPI.ThongKe_GiaoViecByUserID((appSettings.PortalID).ToString(), (appSettings.DonViID).ToString(), loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (currentList != ListData)
+                    return;
                 if (items2?.Count > 0)
                 {
                     // A first row whose GiaoViecID is -1 is treated as an empty result, shown the
@@ -242,10 +254,12 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
             }
             catch (Exception)
             {
-                // IsLoadingInit is not cleared on failure, so the initial loading state stays on
-                // after an error.
+                // On failure the loading states are cleared and the user is told the list could
+                // not be loaded.
                 IsLoading = false;
+                IsLoadingInit = false;
                 Debugger.Break();
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("", "Không tải được dữ liệu", "Thoát");
             }
         }
         public Command TapTinDinhKiem
