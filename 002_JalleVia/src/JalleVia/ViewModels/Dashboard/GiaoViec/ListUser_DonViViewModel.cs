@@ -279,7 +279,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                     LstUser.Insert(0, item);
                 }
             }
-            System.Threading.Tasks.Task.Run(() =>
+            Device.BeginInvokeOnMainThread(() =>
             {
                 GetListUser(keySearch, _isDonVi);
             });
@@ -288,6 +288,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
         private async void GetListUser(string keySearch, bool? isDonVi = null)
         {
             pageIndex = 1;
+            var lstUser = LstUser;
 
             try
             {
@@ -300,6 +301,11 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 else
                 {
                     lst = await App._connectAPI.App_GetListUser_DonVi(keySearch, pageIndex.ToString(), isDonVi.ToString(), pageSize.ToString());
+                }
+
+                if (lstUser != LstUser)
+                {
+                    return;
                 }
 
                 if (lst != null)
