@@ -339,7 +339,6 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                                     IsUpload = true
                                 };
                                 ListFileUpLoad.Add(itemFileUploads);
-                                int index = ListFileUpLoad.IndexOf(itemFileUploads);
                                 FileManager.Plugin.Abstractions.IUploadFile file = FileManager.Plugin.CrossFileManager.Current.CreateFileUpload(
                                 App._connectAPI.Url_DB + "/api/UploadFileAlfresco/",
                                 fileName,
@@ -350,21 +349,19 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                                     switch (result.StatusCode)
                                     {
                                         case FileManager.Plugin.Abstractions.FileStatus.Uploaded:
-                                            // The slot is found by the index captured when the
-                                            // item was added, not by reference; if an earlier
-                                            // entry is removed before this callback runs, the
-                                            // index points at a different item or past the end.
-                                            ListFileUpLoad[index].IsUpload = false;
+                                            // The entry is updated by reference, so other entries
+                                            // removed before this callback runs do not affect it.
+                                            itemFileUploads.IsUpload = false;
                                             // The upload result arrives as a JSON-encoded string,
                                             // so it is deserialized to a plain string before being
                                             // kept as the file URL.
-                                            ListFileUpLoad[index].UrlFile = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(fileUpload.DataResult);
+                                            itemFileUploads.UrlFile = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(fileUpload.DataResult);
                                             break;
                                         case FileManager.Plugin.Abstractions.FileStatus.UploadError:
                                             // A failed upload drops the entry and steps the
                                             // running file id back, so the next picked file may
                                             // reuse the id.
-                                            ListFileUpLoad.Remove(ListFileUpLoad[index]);
+                                            ListFileUpLoad.Remove(itemFileUploads);
                                             fileid--;
                                             break;
                                     }
@@ -413,12 +410,10 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                             switch (result.StatusCode)
                             {
                                 case FileManager.Plugin.Abstractions.FileStatus.Uploaded:
-                                    // The finished photo is taken to be the last entry in the
-                                    // list; if another file was added after it before this
-                                    // callback fires, that later entry gets this URL and loses its
-                                    // pending flag instead.
-                                    ListFileUpLoad.LastOrDefault().IsUpload = false;
-                                    ListFileUpLoad.LastOrDefault().UrlFile = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(fileUpload.DataResult);
+                                    // The finished photo's own entry receives the URL and loses
+                                    // its pending flag.
+                                    itemFileUpload.IsUpload = false;
+                                    itemFileUpload.UrlFile = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(fileUpload.DataResult);
                                     break;
                                 case FileManager.Plugin.Abstractions.FileStatus.UploadError:
                                     ListFileUpLoad.Remove(itemFileUpload);
@@ -496,11 +491,10 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                                     switch (result.StatusCode)
                                     {
                                         case FileManager.Plugin.Abstractions.FileStatus.Uploaded:
-                                            // Same rule as for photos: the last entry in the list
-                                            // receives the URL, not necessarily the file that
-                                            // finished uploading.
-                                            ListFileUpLoad.LastOrDefault().IsUpload = false;
-                                            ListFileUpLoad.LastOrDefault().UrlFile = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(fileUpload.DataResult);
+                                            // Same rule as for photos: the entry of the file that
+                                            // finished uploading receives the URL.
+                                            itemFileUpload.IsUpload = false;
+                                            itemFileUpload.UrlFile = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(fileUpload.DataResult);
                                             break;
                                         case FileManager.Plugin.Abstractions.FileStatus.UploadError:
                                             ListFileUpLoad.Remove(itemFileUpload);
