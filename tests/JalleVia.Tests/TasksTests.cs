@@ -145,6 +145,24 @@ namespace JalleVia.Tests
             }
         }
 
+        // J23 for a task without a deadline: its edit screen opens filled and saves.
+        [Fact]
+        public void LeaderEditsATaskWithoutADeadline()
+        {
+            var task = Insert("J23 Dọn vệ sinh chợ Bến Thành", 1);
+            task["HanXuLy"] = null;
+            using (var phone = LogIn("lanhdao", "482913"))
+            {
+                phone.Do("tap Còn hạn");
+                TapIn(phone, "J23 Dọn vệ sinh chợ Bến Thành", "more_vert");
+                Assert.Contains("Lê Thị Cúc", phone.Do("tap Sửa"));
+                phone.Do("type Nhập nội dung giao việc ... = J23 Dọn vệ sinh chợ Bến Thành sáng thứ Bảy");
+                Assert.Contains("Đã chỉnh sửa thành công", phone.Do("tap Cập Nhật"));
+                Assert.Equal("J23 Dọn vệ sinh chợ Bến Thành sáng thứ Bảy", (string)store.Find("tasks", "GiaoViecID", (long)task["GiaoViecID"])["NoiDung"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // J24: a head of department gives a task to do on to a member of staff.
         [Fact]
         public void HeadOfDepartmentDelegatesATask()

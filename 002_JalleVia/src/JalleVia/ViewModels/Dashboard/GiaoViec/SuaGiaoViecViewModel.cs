@@ -295,6 +295,8 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
 
         private async void GetChiTietGiaoViec(long giaoViecID)
         {
+            try
+            {
             GiaoViecItem = await App._connectAPI.ThongKe_GiaoViecChiTiet(giaoViecID.ToString());
             
             if (GiaoViecItem != null)
@@ -302,10 +304,13 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 GiaoViecParams.GiaoViecID = GiaoViecItem.GiaoViecID;
                 GiaoViecParams.NoiDungGiaoViec = GiaoViecItem.NoiDungGiaoViec;
                 this.TextChonCanBo = GiaoViecItem.TenNguoiThucHien;
-                // HanXuLy.Value throws if the task has no deadline. The value is split back into
-                // the separate date and time pickers.
-                DateHanXuLy = GiaoViecItem.HanXuLy.Value.Date;
-                TimeHanXuLy = GiaoViecItem.HanXuLy.Value.TimeOfDay;
+                // A task with no deadline keeps the pickers' current values. Otherwise the value is
+                // split back into the separate date and time pickers.
+                if (GiaoViecItem.HanXuLy.HasValue)
+                {
+                    DateHanXuLy = GiaoViecItem.HanXuLy.Value.Date;
+                    TimeHanXuLy = GiaoViecItem.HanXuLy.Value.TimeOfDay;
+                }
                 GiaoViecParams.NguoiThucHienID = GiaoViecItem.NguoiThucHienID;
                 GiaoViecParams.TenNguoiThucHien = GiaoViecItem.TenNguoiThucHien;
                 GiaoViecParams.DonViThucHienID = GiaoViecItem.DonViThucHienID;
@@ -336,6 +341,11 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                     }
                 }
             }    
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
         }
 
         /// <summary>
