@@ -144,7 +144,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 {
                     var param = (List<ListUser_DonVi_Result>)parameters["UserDonVi"];
                     // A returned list that is null or empty shows a reset prompt. The copy on the
-                    // next line is made from that list either way.
+                    // lines below is made from that list only when it is not null.
                     if (param?.Count > 0)
                     {
                         TextChonCanBo = "Cán Bộ/Đơn Vị đã chọn: " + param.Count.ToString();
@@ -155,7 +155,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                     }
                     // The selection is copied, so later changes on the picker page do not affect
                     // the list kept here.
-                    _ListSelect = new List<ListUser_DonVi_Result>(param);
+                    _ListSelect = param != null ? new List<ListUser_DonVi_Result>(param) : null;
                 }
                 else if (parameters.ContainsKey("UserNguoiTheoDoi"))
                 {
