@@ -78,8 +78,8 @@ namespace JalleVia.ViewModels.Dashboard.Iso
 
         #region click button
         /// <summary>
-        /// IsoOnService is async void and is not awaited, so IsBusy is cleared at once while the
-        /// refresh is still running; the loading overlay is hidden by IsoOnService itself.
+        /// IsoOnService is async void and is not awaited; IsBusy and the loading overlay are cleared
+        /// by IsoOnService itself when the refresh ends.
         /// </summary>
         public Xamarin.Forms.Command CapNhatCommand =>
             new Xamarin.Forms.Command(() =>
@@ -88,7 +88,6 @@ namespace JalleVia.ViewModels.Dashboard.Iso
                 IsBusy = true;
                 _common.ShowLoading("Đang xử lý");
                 IsoOnService(1);
-                IsBusy = false;
                 
             });
 
@@ -163,9 +162,9 @@ namespace JalleVia.ViewModels.Dashboard.Iso
                 ConHanTong = ch;
                 NgayCapNhat = App._appSetting.NgayCapNhat_Iso_ThuTuc;
                 IsLoadingInit = false;
-                // Starts the server refresh on a thread-pool thread with check 0, so no toast
-                // appears and the cached figures stay on screen until it finishes.
-                Task.Run(() => IsoOnService(0));
+                // Starts the server refresh with check 0, so no toast appears and the cached
+                // figures stay on screen until it finishes.
+                IsoOnService(0);
 
             }
             catch (Exception ex)
@@ -176,6 +175,7 @@ namespace JalleVia.ViewModels.Dashboard.Iso
         }
         private async void IsoOnService(int check = 0)
         {
+            IsBusy = true;
             try
             {
                 // The full-screen loading state is used only when nothing is cached; otherwise the
@@ -225,11 +225,13 @@ namespace JalleVia.ViewModels.Dashboard.Iso
                     _common.HideLoading();
                     _common.Toast("Đã đồng bộ dữ liệu.", 3000, 3);
                 }
+                IsBusy = false;
 
             }
             catch (Exception ex)
             {
                 IsBusy = false;
+                IsLoadingInit = false;
                 System.Diagnostics.Debugger.Break();
                 _common.HideLoading();
             }
