@@ -113,15 +113,14 @@ namespace JalleVia.ViewModels.Dashboard.Iso
         });
 
         /// <summary>
-        /// Refresh starts without being awaited, so IsBusy is cleared at once while the request may
-        /// still be running; check 1 makes it hide the overlay and toast when done.
+        /// Refresh starts without being awaited; IsoOnService clears IsBusy when it ends, and check 1
+        /// makes it hide the overlay and toast when done.
         /// </summary>
         public ICommand CapNhatCommand => new Command(() =>
         {
             if (IsBusy) return; IsBusy = true;
             _common.ShowLoading("Đang xử lý");
             IsoOnService(1);
-            IsBusy = false;
             return;
         });
         /// <summary>
@@ -174,11 +173,16 @@ namespace JalleVia.ViewModels.Dashboard.Iso
         {
             if (!CrossConnectivity.Current.IsConnected)
             {
-                if (check == 1) _common.HideLoading();
+                if (check == 1)
+                {
+                    _common.HideLoading();
+                    IsBusy = false;
+                }
                 _common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
                 return;
             }
 
+            IsBusy = true;
             try
             {
                 // The full loading state is only shown when there is no cached data to keep on
@@ -232,10 +236,12 @@ namespace JalleVia.ViewModels.Dashboard.Iso
                     _common.HideLoading();
                     _common.Toast("Đã đồng bộ dữ liệu.", 3000, 3, "", "");
                 }
+                IsBusy = false;
             }
             catch (Exception)
             {
                 IsBusy = false;
+                IsLoadingInit = false;
                 if (check == 1) _common.HideLoading();
                 Debugger.Break();
             }
