@@ -171,6 +171,7 @@ namespace JalleVia.ViewModels.Dashboard.Iso
                 return;
             }
 
+            IsBusy = true;
             try
             {
                 if (TKIso_DonVi.Count == 0)
@@ -216,11 +217,13 @@ namespace JalleVia.ViewModels.Dashboard.Iso
                     _common.HideLoading();
                     _common.Toast("Đã đồng bộ dữ liệu.", 3000, 3, "", "");
                 }
+                IsBusy = false;
             }
             catch (Exception)
             {
                 // Clearing IsBusy here releases the refresh command after an exception.
                 IsBusy = false;
+                IsLoadingInit = false;
                 if (check == 1) _common.HideLoading();
                 Debugger.Break();
             }
