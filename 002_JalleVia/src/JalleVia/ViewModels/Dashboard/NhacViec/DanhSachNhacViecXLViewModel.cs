@@ -86,11 +86,13 @@ namespace JalleVia.ViewModels.Dashboard.NhacViec
             }
 
 
-            // Loading runs on a background task without awaiting, so navigation completes before
+            // Loading is queued on the UI thread without awaiting, so navigation completes before
             // data arrives.
-            Task.Run(async () =>
+            Device.BeginInvokeOnMainThread(async () =>
             {
+                IsBusy = true;
                 await initData();
+                IsBusy = false;
             });
             base.OnNavigationAsync(parameters, navigationType);
         }
