@@ -68,7 +68,7 @@ namespace JalleVia.ViewModels.Dashboard.TkeIso
         }
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)
         {
-            if (navigationType == NavigationType.Initialize)
+            if (navigationType == NavigationType.Initial)
             {
                 // Nothing loads unless "cap" is passed; "phongBanId" must then be present too, or
                 // the indexer throws.
@@ -150,8 +150,7 @@ namespace JalleVia.ViewModels.Dashboard.TkeIso
         #endregion
         #region Function
         /// <summary>
-        /// InitHub is async void and not awaited, so IsBusy is cleared before the reload ends; on
-        /// failure the loading overlay is not hidden.
+        /// InitHub is async void and not awaited, so IsBusy is cleared before the reload ends.
         /// </summary>
         public Command CapNhatCommand => new Command(() =>
         {
@@ -198,6 +197,11 @@ namespace JalleVia.ViewModels.Dashboard.TkeIso
             catch (Exception)
             {
                 IsLoadingInit = false;
+                if (check == 1)
+                {
+                    _common.HideLoading();
+                    _common.Toast("Không thể đồng bộ dữ liệu.", 3000, 3, "", "");
+                }
             }
         }
     }
