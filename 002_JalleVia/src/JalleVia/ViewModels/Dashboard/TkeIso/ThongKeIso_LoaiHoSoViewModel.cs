@@ -190,6 +190,11 @@ namespace JalleVia.ViewModels.Dashboard.TkeIso
             (Exception ex)
             {
                 IsLoadingInit = false;
+                if (check == 1)
+                {
+                    _common.HideLoading();
+                    _common.Toast("Đồng bộ dữ liệu không thành công.", 3000, 3, "", "");
+                }
             }
 
         }
