@@ -199,6 +199,11 @@ namespace JalleVia.ViewModels.Dashboard.TkeIso
             (Exception ex)
             {
                 IsLoadingInit = false;
+                if (check == 1)
+                {
+                    _common.HideLoading();
+                    _common.Toast("Không thể đồng bộ dữ liệu.", 3000, 3, "", "");
+                }
             }
 
         }
