@@ -182,7 +182,6 @@ namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
             IsBusy = true;
             _common.ShowLoading("Đang xử lý");
             VPTTOnService(1);
-            IsBusy = false;
         });
 
         #endregion
@@ -383,7 +382,7 @@ namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
         #region Services
         /// <summary>
         /// check is 1 for a manual refresh, which hides the loading overlay and confirms with a
-        /// toast; 0 is silent. Without a network it returns early, and the overlay stays shown when
+        /// toast; 0 is silent. Without a network it returns early, and the overlay is hidden when
         /// check is 1.
         /// </summary>
         private async void VPTTOnService(int check = 0)
@@ -391,8 +390,14 @@ namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
             if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
             {
                 _common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
+                if (check == 1)
+                {
+                    _common.HideLoading();
+                    IsBusy = false;
+                }
                 return;
             }
+            IsBusy = true;
             try
             {
                 ThongKeVPTT_TongHop data = await App._connectAPI.ThongKeViPhamTratTu_TongHop(_maPhuong, _userID, _donViID, false);
@@ -482,6 +487,7 @@ namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
                     _common.HideLoading();
                     _common.Toast("Đã đồng bộ dữ liệu.", 4000, 3, "", "");
                 }
+                IsBusy = false;
             }
             catch (Exception ex)
             {
