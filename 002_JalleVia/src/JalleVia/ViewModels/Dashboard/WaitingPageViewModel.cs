@@ -161,6 +161,8 @@ namespace JalleVia.ViewModels.Dashboard
             catch (Exception ex)
             {
                 Debugger.Break();
+                await NavigationService.NavigateBackAsync();
+                await _common.ConfirmYes("Thông báo", "Có lỗi xảy ra. Vui lòng thử lại.", "Đồng ý");
             }
         }
 
