@@ -149,7 +149,14 @@ namespace JalleVia.ViewModels.DichVuCong
                     }
                 };
 
+                var collection = DVC_ChuDauTu_DVTK_Lsts;
                 var response = await GetDataOnService(pageIndex, keySearch);
+                if (collection != DVC_ChuDauTu_DVTK_Lsts)
+                {
+                    // A newer search replaced the collection; its load sets the flags.
+                    return;
+                }
+
                 if (response != null)
                 {
                     DVC_ChuDauTu_DVTK_Lsts.AddRange(response);
