@@ -55,6 +55,7 @@ namespace JalleVia.ViewModels.LichCongTac
         /// username.
         /// </summary>
         private string _loaiLich = "1";
+        private int _loadVersion;
 
         public LichCongTacViewModel(INavigationService navigationService) : base(navigationService)
         {
@@ -66,6 +67,7 @@ namespace JalleVia.ViewModels.LichCongTac
         }
         async void InitLichCongTac()
         {
+            var version = ++_loadVersion;
             try
             {
                 IsLoading = true;
@@ -79,6 +81,10 @@ namespace JalleVia.ViewModels.LichCongTac
                 var date2 = date.Subtract(span).ToString("yyyy-MM-dd");
                 var username = LoaiLich == "1" ? App._appSetting.UserName : "";
                 List<LichCongTac_Service> kq = await App._connectAPI.InitLichCongTac(date1, date2, username);
+                if (version != _loadVersion)
+                {
+                    return;
+                }
                 if (kq != null && kq.Count > 0)
                 {
                     foreach (var item in kq)
@@ -126,6 +132,10 @@ namespace JalleVia.ViewModels.LichCongTac
             catch (Exception ex)
             {
                 System.Diagnostics.Debugger.Break();
+                if (version != _loadVersion)
+                {
+                    return;
+                }
                 IsHaveData = false;
                 IsLoading = false;
             }
