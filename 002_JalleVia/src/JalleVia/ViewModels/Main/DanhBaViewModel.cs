@@ -197,7 +197,7 @@ namespace JalleVia.ViewModels.Main
                         // each name has its diacritics removed and then is lowercased, so matching
                         // ignores both case and accents. The search always runs over the full flat
                         // list, never over an earlier filtered result.
-                        var showItems = _datanotgroup
+                        var showItems = (_datanotgroup ?? new List<DanhBaObject>())
                                 .Where(x => _common.RemoveUnicode(x.FullName).ToLower().Contains(keyword))
                                 .ToList()
                                 .OrderBy(danhba => danhba.FullName)
@@ -274,7 +274,7 @@ namespace JalleVia.ViewModels.Main
                 {
                     foreach (var id in App.listSearches)
                     {
-                        foreach (var obj in _datanotgroup)
+                        foreach (var obj in _datanotgroup ?? new List<DanhBaObject>())
                         {
                             if (obj.PhongBanId.ToString() == id)
                             {
@@ -304,7 +304,7 @@ namespace JalleVia.ViewModels.Main
                     {
                         foreach (var id in App.listSearches_CV)
                         {
-                            foreach (var obj in _datanotgroup)
+                            foreach (var obj in _datanotgroup ?? new List<DanhBaObject>())
                             {
                                 if (obj.ChucVuId.ToString() == id)
                                 {
@@ -324,7 +324,7 @@ namespace JalleVia.ViewModels.Main
                 {
                     if(App.listSearches_CV?.Count == 0)
                     {
-                        var items = _datanotgroup
+                        var items = (_datanotgroup ?? new List<DanhBaObject>())
                                  .OrderBy(danhba => danhba.FullName)
                                  .OrderBy(danhba => danhba.NameSort)
                                  .GroupBy(danhba => danhba.NameSort)
