@@ -123,12 +123,9 @@ namespace JalleVia.ViewModels.Main.DatDai
                         return;
                     IsBusy = true;
                     _common.ShowLoading("Đang xử lý");
-                    // DatDaiOnService is async void and is not awaited, so loading is hidden and
-                    // IsBusy cleared right away, before the refresh ends; the refresh hides
-                    // loading again when it finishes.
-                    DatDaiOnService();
-                    _common.HideLoading();
-                    IsBusy = false;
+                    // DatDaiOnService is async void and is not awaited; the refresh hides loading
+                    // and clears IsBusy when it finishes.
+                    DatDaiOnService(true);
                 });
             }
         }
@@ -189,7 +186,7 @@ namespace JalleVia.ViewModels.Main.DatDai
             }
         }
 
-        async void DatDaiOnService()
+        async void DatDaiOnService(bool capNhat = false)
         {
             try
             {
@@ -233,6 +230,13 @@ namespace JalleVia.ViewModels.Main.DatDai
                 _common.HideLoading();
                 Crashes.TrackError(e);
                 System.Diagnostics.Debugger.Break();
+            }
+            finally
+            {
+                if (capNhat)
+                {
+                    IsBusy = false;
+                }
             }
         }
     }
