@@ -142,6 +142,12 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                         // advances it, so the next scroll asks for the following page.
                         pageNum++;
                         var items = await _connectAPI.ThongKe_GiaoViecList(userID, _appSetting.DonViID.ToString(), loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
+                        if (items == null)
+                        {
+                            IsPhanTrang = false;
+                            IsLoading = false;
+                            return new List<App_ThongKe_GiaoViecByUserID_Result>();
+                        }
 
                         foreach (var item in items)
                         {
@@ -225,7 +231,10 @@ namespace JalleVia.ViewModels.Main.GiaoViec
 
                 // This repeats the same per-item preparation as OnLoadMore. Both paths must stay
                 // in step, or the first page and later pages will render differently.
+                var current = ListData;
                 var list = await _connectAPI.ThongKe_GiaoViecList(userID, _appSetting.DonViID.ToString(), loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (!ReferenceEquals(ListData, current))
+                    return;
 
                 // A null or empty result switches to the empty-state view.
                 if (list?.Count > 0)
