@@ -278,7 +278,7 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                 // waiting for the history.
                 IsLoadingInit = false;
                 // Runs unawaited on a thread-pool thread; its exceptions are not caught by the
-                // surrounding try, and QuyTrinhs is set from that background thread.
+                // surrounding try, and QuyTrinhs is set back on the main thread.
                 Task.Run(async () =>
                 {
                     var result = await _connectAPI.ThongKe_GiaoViecQuaTrinh(GiaoViecID);
@@ -304,7 +304,7 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                         }
                         // Set only when the history has rows; an empty or failed result leaves any
                         // earlier QuyTrinhs in place.
-                        QuyTrinhs = new List<Models.Main.App_ThongKe_GiaoViec_QuaTrinhByID_Result>(result);
+                        Device.BeginInvokeOnMainThread(() => QuyTrinhs = new List<Models.Main.App_ThongKe_GiaoViec_QuaTrinhByID_Result>(result));
                     }
                 });
             }
