@@ -33,9 +33,8 @@ namespace JalleVia.ViewModels.Main.GiaoViec
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
-            // Data loads only when the navigation mode is Back. Any other way of arriving leaves
-            // the screen unloaded.
-            if (parameters.GetNavigationMode() == NavigationMode.Back)
+            // Data loads when the screen is opened by new navigation or reached by going back.
+            if (parameters.GetNavigationMode() == NavigationMode.Back || parameters.GetNavigationMode() == NavigationMode.New)
             {
                 InitData();
             }
@@ -200,6 +199,7 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                     IsHaveData = false;
                 }
                 data = await _connectAPI.ThongKe_PCGiaoViec_TheoLD(_appSetting.UserID.ToString(), _appSetting.DonViID.ToString());
+                IsLoadingInit = false;
                 #endregion
                 if (data != null)
                 {
@@ -250,6 +250,7 @@ namespace JalleVia.ViewModels.Main.GiaoViec
             catch (Exception)
             {
                 IsBusy = false;
+                IsLoadingInit = false;
                 _common.HideLoading();
                 System.Diagnostics.Debugger.Break();
             }
