@@ -175,12 +175,15 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                     }
                 };
 
+                var currentList = ListData;
                 var dt = await _connectAPI.ThongKe_GiaoViecByUserID(_appSetting.UserID.ToString(), _appSetting.DonViID.ToString(),
                     loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (!ReferenceEquals(currentList, ListData)) return;
                 // A first row with GiaoViecID 0 or less counts as no result, just like an empty or
                 // null reply, so nothing is added to the list.
                 if (dt?.Count > 0 && dt[0].GiaoViecID > 0)
                 {
+                    IsHaveData = false;
                     foreach (var item in dt)
                     {
                         if (!string.IsNullOrEmpty(item.FileGiaoViec))
@@ -251,6 +254,7 @@ namespace JalleVia.ViewModels.Main.GiaoViec
             {
                 IsLoadShimmer = false;
                 IsLoading = false;
+                IsLoadingInit = false;
                 Debugger.Break();
             }
         }
