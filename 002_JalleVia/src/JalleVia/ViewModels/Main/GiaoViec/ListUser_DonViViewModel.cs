@@ -190,10 +190,10 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                         {
                             foreach (var item in items)
                             {
-                                // Later pages drop any row whose DonViID or UserID equals that of
-                                // any earlier pick, so those rows are not listed twice below the
+                                // Later pages drop rows matching an earlier pick by the same rule as
+                                // the first page, so those rows are not listed twice below the
                                 // picks at the top.
-                                if (!(_lsttemp.Find(x => (x.DonViID == item.DonViID || x.UserID == item.UserID)) != null))
+                                if (!(_lsttemp.Find(x => (x.IsDonVi ? x.DonViID == item.DonViID : x.UserID == item.UserID)) != null))
                                 {
                                     if (!item.IsDonVi)
                                         item.Avatar = _connectAPI.Url_Web + item.Avatar;
@@ -236,18 +236,21 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                 }
             }
 
-            // The first page is requested off the UI thread and is not awaited, so methodAdd
+            // The first page is requested without being awaited, so methodAdd
             // returns before any rows arrive.
-            Task.Run(() => GetListUser(keySearch, _isDonVi));
+            GetListUser(keySearch, _isDonVi);
         }
 
         private async void GetListUser(string keySearch, bool? isDonVi = null)
         {
             // Every new search or filter starts again from the first page.
             pageIndex = 1;
+            var list = LstUser;
             try
             {
                 var items = await _connectAPI.App_GetListUser_DonVi(keySearch: keySearch, page: pageIndex.ToString(), isDonVi: isDonVi.ToString(), count: pageSize.ToString());
+                if (list != LstUser)
+                    return;
                 #region added Item
                 if (items != null)
                 {
