@@ -124,11 +124,8 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                         // The short pause lets the added row reach the bound list before the next
                         // file is queued; the item stays in the list while its upload runs.
                         await Task.Delay(100);
-                        // The index is captured once, after the item is added; the upload callback
-                        // later writes and removes by this position, so it relies on the list not
-                        // shifting (another failed upload or a delete) before this file's upload
-                        // finishes.
-                        int index = ListFileUpLoad.IndexOf(itemFileUpload);
+                        // The upload callback updates and removes the item itself, so list shifts
+                        // do not affect it.
 
                         // Picked photos are uploaded from their byte array, not their path.
                         IUploadFile file = CrossFileManager.Current.CreateFileUpload(urlRequest: $"{_connectAPI.Url_DB}/api/UploadFileAlfresco/",
@@ -141,14 +138,14 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                             switch (result.StatusCode)
                             {
                                 case FileStatus.UploadSuccess:
-                                    ListFileUpLoad[index].IsUpload = false;
+                                    itemFileUpload.IsUpload = false;
                                     // The server returns the file URL as a JSON string, which is
                                     // deserialized before storing; IsUpload set to false marks the
                                     // file as ready for submission.
-                                    ListFileUpLoad[index].UrlFile = JsonConvert.DeserializeObject<string>(uploadFile.DataResult);
+                                    itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(uploadFile.DataResult);
                                     break;
                                 case FileStatus.UploadFailed:
-                                    ListFileUpLoad.Remove(ListFileUpLoad[index]);
+                                    ListFileUpLoad.Remove(itemFileUpload);
                                     // fileid is decremented on a failed upload so the counter
                                     // tracks the number of files accepted; ids can therefore be
                                     // reused after a failure.
@@ -400,8 +397,8 @@ namespace JalleVia.ViewModels.Main.GiaoViec
             if (IsBusy)
                 return;
             IsBusy = true;
-            // Removing a file here shifts list positions, which the photo upload callbacks above
-            // index by.
+            // Removing a file here shifts list positions; the upload callbacks above refer to
+            // their items directly.
             ListFileUpLoad.Remove(obj);
             IsBusy = false;
         });
