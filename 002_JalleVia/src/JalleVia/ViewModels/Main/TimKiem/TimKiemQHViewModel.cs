@@ -333,6 +333,7 @@ namespace JalleVia.ViewModels.Main.TimKiem
                 // PageIndex is captured by OnLoadMore, so each load-more call pre-increments it:
                 // the first call asks for page 2, the next for page 3.
                 int PageIndex = 1;
+                bool phanTrangVB = false;
                 ListTraCuuVanBan = new InfiniteScrollCollection<ListDocument>
                 {
 
@@ -371,11 +372,11 @@ namespace JalleVia.ViewModels.Main.TimKiem
                         // A page of fewer than 10 items is treated as the last one. With exactly
                         // 10 items on the final page, one more empty request is made before paging
                         // stops.
-                        IsPhanTrang = _items?.Count >= 10 ? true : false;
+                        IsPhanTrang = phanTrangVB = _items?.Count >= 10 ? true : false;
                         IsLoading = false;
                         return _items;
                     },
-                    OnCanLoadMore = () => IsPhanTrang
+                    OnCanLoadMore = () => phanTrangVB
                 };
 
                 var listItem = await _connectAPI.TimKiemVanBan(KeywordSearch_VB, PageIndex.ToString());
@@ -399,7 +400,7 @@ namespace JalleVia.ViewModels.Main.TimKiem
                 }
                 // This is the same 10-item rule as on later pages: a first page of 10 or more
                 // allows load-more.
-                IsPhanTrang = ListTraCuuVanBan?.Count >= 10 ? true : false;
+                IsPhanTrang = phanTrangVB = ListTraCuuVanBan?.Count >= 10 ? true : false;
                 IsHaveData_VB = ListTraCuuVanBan?.Count > 0 ? true : false;
                 IsLoadingInit_VB = false;
             }
@@ -429,6 +430,7 @@ namespace JalleVia.ViewModels.Main.TimKiem
                 IsLoadingInit_HS = true;
                 IsHaveData_HS = true;
                 int PageIndex = 1;
+                bool phanTrangHS = false;
                 ListTraCuuHoSo = new InfiniteScrollCollection<DanhSachHoSoMotCua>
                 {
 
@@ -456,11 +458,11 @@ namespace JalleVia.ViewModels.Main.TimKiem
                         }
                         // When _items is null, the comparison is false, so paging stops rather
                         // than throwing.
-                        IsPhanTrang = _items?.DanhSachHoSoMotCua.Count >= 10 ? true : false;
+                        IsPhanTrang = phanTrangHS = _items?.DanhSachHoSoMotCua?.Count >= 10 ? true : false;
                         IsLoading = false;
                         return _items?.DanhSachHoSoMotCua;
                     },
-                    OnCanLoadMore = () => IsPhanTrang
+                    OnCanLoadMore = () => phanTrangHS
                 };
 
                 var listItem = await _connectAPI.TimKiemHoSo(KeywordSearch_HS, PageIndex.ToString());
@@ -474,7 +476,7 @@ namespace JalleVia.ViewModels.Main.TimKiem
                     }
                     ListTraCuuHoSo.AddRange(listItem.DanhSachHoSoMotCua);
                 }
-                IsPhanTrang = ListTraCuuHoSo.Count >= 10 ? true : false;
+                IsPhanTrang = phanTrangHS = ListTraCuuHoSo.Count >= 10 ? true : false;
                 IsHaveData_HS = ListTraCuuHoSo.Count > 0 ? true : false;
                 IsLoadingInit_HS = false;
             }
