@@ -88,6 +88,8 @@ namespace JalleVia.ViewModels.Member
         public async void checkLoginbyUserName(string userName)
         {
             _common.ShowLoading("Đang xử lý");
+            try
+            {
             var a = await App._connectAPI.CheckLoginByUserName(userName, "", "", false);
             // A null result and an ISFIRST without a value are both reported as a wrong account.
             if (a != null && a.ISFIRST.HasValue == true)
@@ -110,8 +112,16 @@ namespace JalleVia.ViewModels.Member
             {
                 await Application.Current.MainPage.DisplayAlert("Thông báo", "Tài khoản không đúng.", "Đóng");
             }
-            // Reached only after the navigation or the alert has been awaited.
-            _common.HideLoading();
+            }
+            catch (Exception)
+            {
+                IsBusy = false;
+            }
+            finally
+            {
+                // Reached after the navigation or the alert has been awaited, or after a failure.
+                _common.HideLoading();
+            }
         }
 
         public ICommand GoBackLoginRemember => new Command(async () =>
