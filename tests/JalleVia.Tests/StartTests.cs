@@ -44,6 +44,18 @@ namespace JalleVia.Tests
             }
         }
 
+        // J1: a user with no department id logs in as well.
+        [Fact]
+        public void LogInWithoutADepartment()
+        {
+            store.Find("users", "UserName", "lanhdao")["PhongBanID"] = null;
+            using (var phone = PhoneApp.Start())
+            {
+                Assert.Contains("[Dashboard_MainView]", phone.LogIn("lanhdao", "482913"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // J1, first log-in: a user with no phone gives an e-mail and a phone, the code is sent there
         // by SMS, and that code logs in.
         [Fact]

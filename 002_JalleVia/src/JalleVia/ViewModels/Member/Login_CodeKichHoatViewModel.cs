@@ -164,7 +164,7 @@ namespace JalleVia.ViewModels.Member
                     NavigationParameters param = new NavigationParameters();
                     DangKyUser item = new DangKyUser();
                     // .Value throws if DonViID or User_PortalID is null; the catch below then
-                    // swallows it with the overlay still shown and nothing navigated.
+                    // hides the overlay and shows an error, with nothing navigated.
                     item.DonViID = Item.DonViID.Value;
                     item.FullName = Item.FullName;
                     item.TenDonVi = Item.MaDonVi;
@@ -182,9 +182,9 @@ namespace JalleVia.ViewModels.Member
                     _appSetting.DonViID = Item.DonViID.Value;
                     _appSetting.FullName = Item.FullName;
                     _appSetting.PhuongXaID = Item.PhuongXaID;
-                    // Round-trips through a string; a null PhongBanID gives an empty string and
-                    // int.Parse throws.
-                    _appSetting.PhongBanID = int.Parse(Item.PhongBanID.ToString());
+                    // Round-trips through a string; a null or unparsable PhongBanID is stored as 0.
+                    int.TryParse(Item.PhongBanID?.ToString(), out int phongBanId);
+                    _appSetting.PhongBanID = phongBanId;
                     _appSetting.RoleNameXayDung = Item.RoleNameXayDung;
                     _appSetting.IsLogin = true;
                     // TenDonVi and MaDonViQLXD are both filled from MaDonVi, here and in the
@@ -210,7 +210,9 @@ namespace JalleVia.ViewModels.Member
             }
             catch (Exception)
             {
+                _common.HideLoading();
                 Debugger.Break();
+                await Application.Current.MainPage.DisplayAlert("Thông báo", "Có lỗi xảy ra. Vui lòng thử lại.", "Đóng");
             }
         }
     }
