@@ -431,9 +431,16 @@ namespace JalleVia.ViewModels.MenuLeft
             }
             catch (Exception)
             {
-                // Breaks only with a debugger attached; otherwise the error is ignored and IsBusy
+                // Breaks only with a debugger attached; the login screen is then opened and IsBusy
                 // is cleared below.
                 Debugger.Break();
+                try
+                {
+                    await NavigationService.NavigateToAsync(_appSetting.IsRemember ? typeof(LoginWithRememberViewModel) : typeof(LoginViewModel), containNavigationPage: PageMode.ClearOnlyNavigation);
+                }
+                catch (Exception)
+                {
+                }
             }
             IsBusy = false;
         }
