@@ -119,14 +119,20 @@ namespace JalleVia.ViewModels.Modal
             IsHaveData = true;
             // Clears the list first so an empty result or a missing calendar shows no stale items.
             DSNhacViec_Local = new List<CalendarEvent>();
-            var a = await CrossCalendars.Current.GetCalendarsAsync();
-            // Only a calendar whose name carries the logged-in UserID is read, so each account
-            // sees only its own reminders.
-            checkca = a.Where(ca => ca.Name == "Dashboard_BCNew_" + App._appSetting.UserID.ToString()).FirstOrDefault();
-            if (checkca != null)
+            try
             {
-                var calendarEvents = await CrossCalendars.Current.GetEventsAsync(checkca, DateTime.Now.Date, DateTime.Now.Date.AddMonths(2).AddTicks(-1));
-                DSNhacViec_Local = calendarEvents == null ? DSNhacViec_Local : calendarEvents.ToList();
+                var a = await CrossCalendars.Current.GetCalendarsAsync();
+                // Only a calendar whose name carries the logged-in UserID is read, so each account
+                // sees only its own reminders.
+                checkca = a.Where(ca => ca.Name == "Dashboard_BCNew_" + App._appSetting.UserID.ToString()).FirstOrDefault();
+                if (checkca != null)
+                {
+                    var calendarEvents = await CrossCalendars.Current.GetEventsAsync(checkca, DateTime.Now.Date, DateTime.Now.Date.AddMonths(2).AddTicks(-1));
+                    DSNhacViec_Local = calendarEvents == null ? DSNhacViec_Local : calendarEvents.ToList();
+                }
+            }
+            catch (Exception)
+            {
             }
             // IsHaveData is set true at the start so the empty state stays hidden while loading,
             // then gets its real value here.
