@@ -30,8 +30,7 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
             base(navigationService,
                 common, appSettings)
         {
-            // The shimmer stays on until InItData finishes; if the load throws it is never turned
-            // off here.
+            // The shimmer stays on until InItData finishes or fails.
             IsLoadShimmer = true;
         }
 
@@ -143,14 +142,13 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
                 var data = await _connectAPI.ChiDao_Detail(ChiDaoID);
                 if (data != null)
                 {
-                    // Server dates are Unix epoch milliseconds. For example, "1700000000000"
-                    // becomes 14/11/2023 in UTC, which can be one day off from local time near
-                    // midnight.
+                    // Server dates are Unix epoch milliseconds, converted to local time before
+                    // formatting.
                     DateTime start = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-                    // long.Parse throws on non-numeric text; the catch below then leaves the
-                    // shimmer on.
-                    if (!string.IsNullOrEmpty(data?.hanXuLy)) data.hanXuLy = start.AddMilliseconds(long.Parse(data?.hanXuLy)).ToString("dd/MM/yyyy");
-                    if (!string.IsNullOrEmpty(data?.ngayVanBan)) data.ngayVanBan = start.AddMilliseconds(long.Parse(data?.ngayVanBan)).ToString("dd/MM/yyyy");
+                    // long.Parse throws on non-numeric text; the catch below then turns the
+                    // shimmer off.
+                    if (!string.IsNullOrEmpty(data?.hanXuLy)) data.hanXuLy = start.AddMilliseconds(long.Parse(data?.hanXuLy)).ToLocalTime().ToString("dd/MM/yyyy");
+                    if (!string.IsNullOrEmpty(data?.ngayVanBan)) data.ngayVanBan = start.AddMilliseconds(long.Parse(data?.ngayVanBan)).ToLocalTime().ToString("dd/MM/yyyy");
                     // IsListFile is false when the attachment list is null or empty.
                     data.IsListFile = (data.attachFileEntrys?.Count > 0) ?  true :  false;
                      
@@ -162,6 +160,8 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+                IsHaveData = (ChiTiet_ChiDao == null) ? false : true;
+                IsLoadShimmer = false;
                 Debugger.Break();
             }
         }
