@@ -133,7 +133,7 @@ namespace JalleVia.ViewModels.ThongKe.DGCanBo
                     // fetching again.
                     if (!obj.IsShow)
                     {
-                        foreach (var item in GetListDGCB)
+                        foreach (var item in GetListDGCB.ToList())
                         {
                             if (item.ID == obj.ID)
                             {
@@ -208,7 +208,10 @@ namespace JalleVia.ViewModels.ThongKe.DGCanBo
                     {
                         IsLoading = true;
                         // The counter is incremented before the request, so the first scroll load
-                        // asks for page 2, following the page 1 fetched below.
+                        // asks for page 2, following the page 1 fetched below; a failed request
+                        // puts it back.
+                        try
+                        {
                         List<App_Get_DGHL_Result> result = await _connectAPI.GetListDGCanBo(DonViID: _donviid.ToString(), TuNgay: TuNgay.Value.ToString("yyyy-MM-dd"), DenNgay: DenNgay.Value.ToString("yyyy-MM-dd"), PageIndex: (++_pageIndex).ToString(), LoaiDanhGia: _loaiDG.ToString());
                         if (result != null)
                         {
@@ -228,6 +231,13 @@ namespace JalleVia.ViewModels.ThongKe.DGCanBo
 
                         IsLoading = false;
                         return result;
+                        }
+                        catch (Exception)
+                        {
+                            _pageIndex--;
+                            IsLoading = false;
+                            return null;
+                        }
                     },
                     OnCanLoadMore = () =>
                     {
@@ -235,7 +245,10 @@ namespace JalleVia.ViewModels.ThongKe.DGCanBo
                     }
                 };
 
+                var current = GetListDGCB;
                 List<App_Get_DGHL_Result> list_1 = await _connectAPI.GetListDGCanBo(DonViID: _donviid.ToString(), TuNgay: TuNgay.Value.ToString("yyyy-MM-dd"), DenNgay: DenNgay.Value.ToString("yyyy-MM-dd"), PageIndex: _pageIndex.ToString(), LoaiDanhGia: _loaiDG.ToString());
+                if (current != GetListDGCB)
+                    return;
                 if (list_1 != null)
                 {
                     foreach (var temp in list_1)
