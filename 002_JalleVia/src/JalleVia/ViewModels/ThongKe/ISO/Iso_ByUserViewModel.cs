@@ -122,30 +122,32 @@ namespace JalleVia.ViewModels.ThongKe.ISO
             {
                 // The call is not awaited, so the shimmer is cleared straight after the cached
                 // data is shown.
-                Task.Run(() =>
-                {
-                    GetDsThongKeUser();
-                });
+                GetDsThongKeUser();
             }
             IsLoadShimmer = false;
         }
 
         async void GetDsThongKeUser()
         {
-            // IsHaveData stays false when the server returns nothing, even if cached rows are
-            // still on screen.
-            IsHaveData = false;
-            var data = await _connectAPI.DSThongKeISO(null, null);
-            if (data?.Count > 0)
+            // IsHaveData follows the cached rows still on screen when the server returns nothing.
+            IsHaveData = DanhSachIso?.Count > 0;
+            try
             {
-                // The cache is replaced only when the server returns at least one row, so a failed
-                // or empty response keeps the old data.
-                await _hoSoSQL.DeleteData();
-                await _hoSoSQL.InsertData(data);
-                // The timestamp is set only on a successful refresh; NgayCapNhat still shows the
-                // last stored value when the refresh fails.
-                _appSetting.NgayCapNhat_ISO = DateTime.Now.ToString("HH:mm - dd/MM/yyyy");
-                LoadLocal(false);
+                var data = await _connectAPI.DSThongKeISO(null, null);
+                if (data?.Count > 0)
+                {
+                    // The cache is replaced only when the server returns at least one row, so a failed
+                    // or empty response keeps the old data.
+                    await _hoSoSQL.DeleteData();
+                    await _hoSoSQL.InsertData(data);
+                    // The timestamp is set only on a successful refresh; NgayCapNhat still shows the
+                    // last stored value when the refresh fails.
+                    _appSetting.NgayCapNhat_ISO = DateTime.Now.ToString("HH:mm - dd/MM/yyyy");
+                    LoadLocal(false);
+                }
+            }
+            catch (Exception)
+            {
             }
             NgayCapNhat = _appSetting.NgayCapNhat_ISO;
         }
