@@ -175,7 +175,7 @@ namespace JalleVia.ViewModels.ThongKe.ISO
             {
                 // Started without awaiting; ISOMethod is async void, so its own catch is the only
                 // error handling.
-                Task.Run(() =>
+                Device.BeginInvokeOnMainThread(() =>
                 {
                     ISOMethod(_maLV);
                 });
