@@ -109,6 +109,8 @@ namespace JalleVia.ViewModels.ThongKe.ViPham
                     if (IsBusy)
                         return;
                     IsBusy = true;
+                    try
+                    {
                     var obj = await _connectAPI.ViPhamQuanTam(ChiTiet_VPTT.ViPhamID.ToString(), _appSetting.UserID.ToString(), _appSetting.DonViID.ToString());
                     if (obj != null)
                     {
@@ -120,6 +122,13 @@ namespace JalleVia.ViewModels.ThongKe.ViPham
                         IsQuanTam = obj.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
                     }
                     IsBusy = false;
+                    }
+                    catch (Exception ex)
+                    {
+                        IsBusy = false;
+                        Crashes.TrackError(ex);
+                        System.Diagnostics.Debugger.Break();
+                    }
                 });
             }
         }
