@@ -106,8 +106,9 @@ namespace JalleVia.ViewModels.ThongKe.ViPham
 
                     IsBusy = false;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Crashes.TrackError(ex);
                     _common.HideLoading();
                     IsBusy = false;
                 }
@@ -254,8 +255,10 @@ namespace JalleVia.ViewModels.ThongKe.ViPham
                     {
                         IsLoading = true;
                         // PageIndex is advanced before the request, so the first scroll after the
-                        // initial load asks for page 2.
+                        // initial load asks for page 2; a failed request puts it back.
                         this.PageIndex = this.PageIndex + 1;
+                        try
+                        {
                         var items = await _connectAPI.ThongKeViPhamTratTu_DS_New(_userName
                             , _trangThai
                             , _tinhTrang
@@ -282,6 +285,13 @@ namespace JalleVia.ViewModels.ThongKe.ViPham
                         IsPhanTrang = items?.Count >= 10 ? true : false;
                         IsLoading = false;
                         return items;
+                        }
+                        catch (Exception)
+                        {
+                            this.PageIndex = this.PageIndex - 1;
+                            IsLoading = false;
+                            return null;
+                        }
 
                     },
                     OnCanLoadMore = () =>
@@ -292,6 +302,7 @@ namespace JalleVia.ViewModels.ThongKe.ViPham
 
                 // First page uses the current PageIndex, which is 1 on first navigation and after
                 // every search.
+                var current = DanhSachVPTT;
                 var result = await _connectAPI.ThongKeViPhamTratTu_DS_New(_userName
                     , _trangThai
                     , _tinhTrang
@@ -300,6 +311,8 @@ namespace JalleVia.ViewModels.ThongKe.ViPham
                     , PageIndex.ToString()
                     , KeyWork
                     , _appSetting.UserName, _loaiPA, _isPhanAnh);
+                if (current != DanhSachVPTT)
+                    return;
                 if (result != null)
                 {
                     foreach (var itemNew in result)
