@@ -21,7 +21,7 @@ namespace JalleVia.ViewModels.ThongTinApp
         }
         public DelegateCommand GoGopYUngDung { get; private set; }
         private async void goGopYAsync() {
-            await NavigationService.NavigateAsync(new Uri("/GopYUngDung", UriKind.Relative));
+            await NavigationService.NavigateAsync(new Uri("GopYUngDung", UriKind.Relative));
         }
     }
 }
