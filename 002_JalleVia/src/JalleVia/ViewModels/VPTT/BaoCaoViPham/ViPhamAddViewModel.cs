@@ -288,9 +288,13 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                Console.WriteLine(ex);
+                var failed = DanhSachMedia.FirstOrDefault(x => x.PicID == picid && x.IsUpload);
+                if (failed != null)
+                    failed.IsUpload = false;
+                new Common().Alert("Thông Báo", "Không thể tải video lên, vui lòng thử lại", "Đóng");
             }
         }
 
