@@ -115,6 +115,7 @@ namespace JalleVia.ViewModels.VPTT.ThongKe
             catch (Exception ex)
             {
                 IsHaveData = true;
+                IsLoadingInit = false;
             }
 
 
