@@ -50,7 +50,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                         var ds = await App._connectAPI.LapBBPhanHon(_viphamid, NoiDungPH, App._appSetting.UserName, App._appSetting.FullName);
 
                         // A non-empty string reply counts as success. On an empty reply the page
-                        // stays open and no message is shown.
+                        // stays open and a failure message is shown.
                         if (!string.IsNullOrEmpty(ds))
                         {
                             _common.HideLoading();
@@ -60,6 +60,11 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                                 await NavigationService.NavigateToAsyncWithPage(null, 2);
                             }
                             await NavigationService.NavigateBackAsync();
+                        }
+                        else
+                        {
+                            _common.HideLoading();
+                            await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa gửi được", "Đóng");
                         }
                         _common.HideLoading();
                     }
