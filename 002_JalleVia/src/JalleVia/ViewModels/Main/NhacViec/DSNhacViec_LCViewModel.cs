@@ -147,17 +147,23 @@ namespace JalleVia.ViewModels.Main.NhacViec
             }
 
             DSNhacViec_Local = new List<CalendarEvent>();
-            var checkCalendar = await CrossCalendars.Current.GetCalendarsAsync();
-            // Only the calendar whose name is SQLName followed by UserID is read, so each user
-            // sees only their own reminders.
-            checkca = checkCalendar.Where(ca => ca.Name == _connectAPI.SQLName + _appSetting.UserID).FirstOrDefault();
-
-            if (checkca != null)
+            try
             {
-                // Covers today through 60 days ahead, and the end is one tick before midnight of
-                // day 60.
-                var item = await CrossCalendars.Current.GetEventsAsync(checkca, DateTime.Now.Date, DateTime.Now.Date.AddDays(60).AddTicks(-1));
-                DSNhacViec_Local = item != null ? item.ToList() : DSNhacViec_Local;
+                var checkCalendar = await CrossCalendars.Current.GetCalendarsAsync();
+                // Only the calendar whose name is SQLName followed by UserID is read, so each user
+                // sees only their own reminders.
+                checkca = checkCalendar.Where(ca => ca.Name == _connectAPI.SQLName + _appSetting.UserID).FirstOrDefault();
+
+                if (checkca != null)
+                {
+                    // Covers today through 60 days ahead, and the end is one tick before midnight of
+                    // day 60.
+                    var item = await CrossCalendars.Current.GetEventsAsync(checkca, DateTime.Now.Date, DateTime.Now.Date.AddDays(60).AddTicks(-1));
+                    DSNhacViec_Local = item != null ? item.ToList() : DSNhacViec_Local;
+                }
+            }
+            catch (Exception)
+            {
             }
 
             // When no matching calendar exists, the list stays empty and IsHaveData becomes false.
