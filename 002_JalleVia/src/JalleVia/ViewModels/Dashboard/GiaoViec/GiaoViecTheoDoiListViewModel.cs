@@ -129,7 +129,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                             loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
 
                         //Các xử lý dữ liệu
-                        foreach (var item in items)
+                        foreach (var item in items ?? Enumerable.Empty<App_ThongKe_GiaoViecByUserID_Result>())
                         {
                             if (!string.IsNullOrEmpty(item.FileGiaoViec))
                             {
@@ -194,7 +194,9 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
 
                 // The first page goes through this view model's own ConnectServices instance,
                 // while later pages use App._connectAPI.
+                var currentList = ListData;
                 var data = await _connectAPI.ThongKe_GiaoViecList(userID, appSettings.DonViID.ToString(), loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (currentList != ListData) return;
                 if (data?.Count > 0)
                 {
                     foreach (var item in data)
