@@ -236,7 +236,9 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                     loaitk = "DV";
                 }
                 else loaitk = "XL";
+                var requestList = ListData;
                 var listData = await _connectAPI.ThongKe_GiaoViecByUserID(_appSetting.UserID.ToString(), _appSetting.DonViID.ToString(), loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (requestList != ListData) return;
                 // A first row with GiaoViecID 0 or less is treated as no data, the same as an
                 // empty or null response. Both tab counters are read from the first row, so a
                 // filtered result also updates the count on the tab that is not shown.
@@ -670,25 +672,31 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                 {
                     if (IsBusy == true) { return; }
                     IsBusy = true;
-                    if (await _common.Confirm("Thông báo", "Bạn có muốn duyệt không?", "Đồng ý", "Thoát"))
+                    try
                     {
-                        var Params = new GiaoViec_Params
+                        if (await _common.Confirm("Thông báo", "Bạn có muốn duyệt không?", "Đồng ý", "Thoát"))
                         {
-                            GiaoViecID = obj.GiaoViecID,
-                            NguoiGiaoViecID = _appSetting.UserID,
-                            TenNguoiGiaoViec = _appSetting.FullName,
-                            IsDuyet = true
+                            var Params = new GiaoViec_Params
+                            {
+                                GiaoViecID = obj.GiaoViecID,
+                                NguoiGiaoViecID = _appSetting.UserID,
+                                TenNguoiGiaoViec = _appSetting.FullName,
+                                IsDuyet = true
 
-                        };
-                        // Approval uses the same endpoint as returning a task, told apart by
-                        // IsDuyet true. The list reloads only when the result is not null.
-                        var result = await _connectAPI.App_Duyet_TraLai_GiaoViec(Params);
-                        if (result != null)
-                        {
-                            InitData();
+                            };
+                            // Approval uses the same endpoint as returning a task, told apart by
+                            // IsDuyet true. The list reloads only when the result is not null.
+                            var result = await _connectAPI.App_Duyet_TraLai_GiaoViec(Params);
+                            if (result != null)
+                            {
+                                InitData();
+                            }
                         }
                     }
-                    IsBusy = false;
+                    finally
+                    {
+                        IsBusy = false;
+                    }
                 });
             }
         }
