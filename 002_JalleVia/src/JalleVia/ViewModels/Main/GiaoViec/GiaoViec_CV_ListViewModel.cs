@@ -150,7 +150,9 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                 };
                 // The first page is fetched with pageNum 1 after the collection exists, so
                 // ListData is never null while rows are added.
+                var currentList = ListData;
                 var data = await _connectAPI.ThongKe_GiaoViecByUserID(_appSetting.UserID.ToString(), _appSetting.DonViID.ToString(), loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (currentList != ListData) return;
                 // A first row with GiaoViecID 0 or less is treated as no data, even when the list
                 // is not empty.
                 if (data?.Count > 0 && data[0].GiaoViecID > 0)
