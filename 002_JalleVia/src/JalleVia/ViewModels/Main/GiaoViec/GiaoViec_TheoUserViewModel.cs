@@ -63,7 +63,7 @@ namespace JalleVia.ViewModels.Main.GiaoViec
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
-            if (parameters.GetNavigationMode() == NavigationMode.Back)
+            if (parameters.GetNavigationMode() == NavigationMode.Back || parameters.GetNavigationMode() == NavigationMode.New)
             {
                 // tinhTrang is read only when userID is present. The caller always adds both keys
                 // together.
