@@ -284,5 +284,21 @@ namespace JalleVia.Tests
                 Assert.Equal(0, phone.Crashes);
             }
         }
+
+        // J28's refresh of the statistics by the one doing the tasks: the loading closes on the figures.
+        [Fact]
+        public void RefreshingTheStatisticsByDoerClosesItsLoading()
+        {
+            using (var phone = LogIn("lanhdao", "482913"))
+            {
+                phone.WaitFor("Phân công giao việc");
+                var row = phone.Do("tap Phân công giao việc").Split('\n').First(l => l.Contains("Trần Văn Bình"));
+                phone.Do("tap #" + Regex.Matches(row, @"#(\d+)").Cast<Match>().Last().Groups[1].Value);
+                var screen = phone.Do("tap ic_refresh");
+                Assert.Contains("TK CÁN BỘ/ĐƠN VỊ THỰC HIỆN", screen);
+                Assert.DoesNotContain("loading", screen);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
     }
 }

@@ -225,6 +225,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 ConHanTong = ch;
                 NgayCapNhat = App._appSetting.NgayCapNhat_ChiDao;
                 IsLoadingInit = false;
+                App._common.HideLoading();
 
                 // Time comes first on a 24-hour clock, then day/month/year; the invariant culture
                 // keeps the '/' and ':' separators from following the device locale.
@@ -237,6 +238,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 IsHaveData = false;
 
                 IsLoadingInit = false;
+                App._common.HideLoading();
                 System.Diagnostics.Debugger.Break();
             }
         }
