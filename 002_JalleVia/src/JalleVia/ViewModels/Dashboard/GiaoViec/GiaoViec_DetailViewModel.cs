@@ -141,7 +141,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                 // while the history is still loading.
                 IsLoadingInit = false;
                 // History loads on a pool thread and is not awaited. Exceptions thrown in it do
-                // not reach the catch below, and QuyTrinhs is set from that thread.
+                // not reach the catch below, and QuyTrinhs is set back on the main thread.
                 _ = Task.Run(async () =>
                   {
                       var listQuaTrinh = await App._connectAPI.ThongKe_GiaoViecQuaTrinh(GiaoViecID);
@@ -173,7 +173,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                           }
                           // A new list is assigned, not the returned one modified in place, so
                           // SetProperty raises a change for the binding.
-                          QuyTrinhs = new List<App_ThongKe_GiaoViec_QuaTrinhByID_Result>(listQuaTrinh);
+                          Device.BeginInvokeOnMainThread(() => QuyTrinhs = new List<App_ThongKe_GiaoViec_QuaTrinhByID_Result>(listQuaTrinh));
                       }
                   });
 
