@@ -53,20 +53,28 @@ namespace JalleVia.ViewModels.Dashboard.ChiTieu
         }
         private async void InitData()
         {
-            // Not wrapped in try: a failed call escapes this async void method, and IsLoading
-            // stays true.
-            var data = await App._connectAPI.GetChiTietChiTieu(loaiTK, isCapDonVi,donviID);
-            if (data?.Count > 0)
+            // A failed call is caught here so it does not escape this async void method, and
+            // IsLoading is cleared.
+            try
             {
-                ListChiTieu = new ObservableCollection<ListChiTieu>(data);
-                IsHaveData = true;
+                var data = await App._connectAPI.GetChiTietChiTieu(loaiTK, isCapDonVi,donviID);
+                if (data?.Count > 0)
+                {
+                    ListChiTieu = new ObservableCollection<ListChiTieu>(data);
+                    IsHaveData = true;
+                }
+                else
+                {
+                    IsHaveData = false;
+                }
+                var ngayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
+                NgayCapNhat = ngayCapNhat;
             }
-            else
+            catch (Exception ex)
             {
+                Debug.WriteLine(ex);
                 IsHaveData = false;
             }
-            var ngayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-            NgayCapNhat = ngayCapNhat;
             IsLoading = false;
             _common.HideLoading();
         }
