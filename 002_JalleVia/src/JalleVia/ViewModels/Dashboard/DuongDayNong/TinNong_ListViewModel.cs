@@ -45,7 +45,7 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
 
         /// <summary>
         /// Page numbers start at 1; the first fetch uses the current value and each load-more
-        /// increments it before it fetches.
+        /// asks for the page after it and increments it once the request returns.
         /// </summary>
         private int pageIndex = 1;
 
@@ -84,11 +84,19 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
                     OnLoadMore = async () =>
                     {
                         this.IsLoading = true;
-                        pageIndex++;
+                        List<ListTraCuuViPham> _list;
 
                         // The user name is passed twice, in the first and fourth arguments, and
                         // the page size "10" must match the threshold of 10 below.
-                        var _list = await  App._connectAPI.ThongKeTinNongDS(_appSetting.UserName, trangThai, tinhTrang, _appSetting.UserName, _appSetting.DonViID.ToString(), loaiViPhamID, pageIndex.ToString(), "10", this.KeyWork);
+                        try
+                        {
+                            _list = await  App._connectAPI.ThongKeTinNongDS(_appSetting.UserName, trangThai, tinhTrang, _appSetting.UserName, _appSetting.DonViID.ToString(), loaiViPhamID, (pageIndex + 1).ToString(), "10", this.KeyWork);
+                        }
+                        finally
+                        {
+                            this.IsLoading = false;
+                        }
+                        pageIndex++;
                         if (_list != null)
                         {
                             foreach (var item in _list)
@@ -113,7 +121,6 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
                         // page stops further loading. A null list is returned to the collection as
                         // it is.
                         this.IsPhanTrang = _list?.Count >= 10;
-                        this.IsLoading = false;
 
                         return _list;
                     },
@@ -126,7 +133,10 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
 
 
                 // The first page uses pageIndex, which a new search resets to 1.
+                var _currentItems = Items;
                 var data = await App._connectAPI.ThongKeTinNongDS(_appSetting.UserName, trangThai, tinhTrang, _appSetting.UserName, _appSetting.DonViID.ToString(), loaiViPhamID, pageIndex.ToString(), "10", this.KeyWork);
+                if (_currentItems != Items)
+                    return;
 
                 if (data != null)
                 {
@@ -157,7 +167,9 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
             }
             catch (Exception)
             {
-                // On failure IsLoadingInit stays true, so the list stays in its loading state.
+                // On failure the loading state is ended and a message is shown.
+                IsLoadingInit = false;
+                _common.Toast("Không tải được dữ liệu", 2000);
                 this.IsBusy = false;
                 Debugger.Break();
             }
