@@ -238,6 +238,7 @@ namespace JalleVia.ViewModels.Main.TinNong
                                 }
                                 else
                                 {
+                                    item.noiDungRutGon = item.noiDungPhanAnh;
                                     item.IsShowButton = false;
                                 }
                             }
@@ -278,6 +279,7 @@ namespace JalleVia.ViewModels.Main.TinNong
                         }
                         else
                         {
+                            item.noiDungRutGon = item.noiDungPhanAnh;
                             item.IsShowButton = false;
                         }
                     }
