@@ -29,8 +29,8 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
             this._common = common;
         }
         /// <summary>
-        /// Starts at 1; the first page is fetched directly and OnLoadMore increments before
-        /// fetching, so later loads ask for page 2, 3 and so on.
+        /// Starts at 1; the first page is fetched directly and OnLoadMore asks for the next page
+        /// and increments it once the request returns, so later loads ask for page 2, 3 and so on.
         /// </summary>
         private int PageIndex = 1;
         InfiniteScrollCollection<ThongKeChiDao_List> _danhsachChiDao;
@@ -255,24 +255,32 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                     OnLoadMore = async () =>
                     {
                         IsLoading = true;
-                        PageIndex++;
+                        try
+                        {
+                            var items = await App._connectAPI.ChiDaoList((PageIndex + 1).ToString(), type, _phongBanID.ToString(), KeyWork, username, url);
+                            PageIndex++;
 
-                        var items = await App._connectAPI.ChiDaoList(PageIndex.ToString(), type, _phongBanID.ToString(), KeyWork, username, url);
+                            // A page of ten or more means more may follow; with a page size of ten, a
+                            // full last page of exactly ten costs one more empty request before paging
+                            // stops.
+                            IsPhanTrang = (items?.Count >= 10);
 
-                        // A page of ten or more means more may follow; with a page size of ten, a
-                        // full last page of exactly ten costs one more empty request before paging
-                        // stops.
-                        IsPhanTrang = (items?.Count >= 10);
-                        IsLoading = false;
-
-                        return items;
+                            return items;
+                        }
+                        finally
+                        {
+                            IsLoading = false;
+                        }
                     },
                     OnCanLoadMore = () =>
                     {
                         return IsPhanTrang;
                     }
                 };
+                var _currentItems = DanhSachChiDao;
                 List<ThongKeChiDao_List> data = await App._connectAPI.ChiDaoList(PageIndex.ToString(), type, _phongBanID.ToString(), KeyWork, username, url);
+                if (_currentItems != DanhSachChiDao)
+                    return;
                 // A null response leaves IsLoadingInit true and IsHaveData true with an empty
                 // list.
                 if (data != null)
