@@ -236,16 +236,18 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
                     OnLoadMore = async () =>
                     {
                         IsLoading = true;
-                        // The counter is incremented before the fetch, so if the call fails the
-                        // page is skipped and not retried.
+                        // The counter is incremented before the fetch and put back if the call
+                        // fails, so the page is asked for again.
                         PageIndex++;
+                        try
+                        {
                         var result = await _connectAPI.ChiDaoList(PageIndex.ToString(), type, _phongBanID.ToString());
                         if (result != null && result.Count > 0)
                         {
                             foreach (var item in result)
                             {
-                                if (!string.IsNullOrEmpty(item?.hanXuLy)) item.hanXuLy = start.AddMilliseconds(long.Parse(item?.hanXuLy)).ToString("dd/MM/yyyy");
-                                if (!string.IsNullOrEmpty(item?.ngayVanBan)) item.ngayVanBan = start.AddMilliseconds(long.Parse(item?.ngayVanBan)).ToString("dd/MM/yyyy");
+                                if (!string.IsNullOrEmpty(item?.hanXuLy)) item.hanXuLy = start.AddMilliseconds(long.Parse(item?.hanXuLy)).ToLocalTime().ToString("dd/MM/yyyy");
+                                if (!string.IsNullOrEmpty(item?.ngayVanBan)) item.ngayVanBan = start.AddMilliseconds(long.Parse(item?.ngayVanBan)).ToLocalTime().ToString("dd/MM/yyyy");
                                 item.IsListFile = (item.attachFileEntrys?.Count > 0) ? true : false;
                             }
                         }
@@ -254,6 +256,13 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
                         IsPhanTrang = (result?.Count >= 20) ? true : false;
                         IsLoading = false;
                         return result;
+                        }
+                        catch (Exception)
+                        {
+                            PageIndex--;
+                            IsLoading = false;
+                            return null;
+                        }
                     },
                     OnCanLoadMore = () =>
                     {
@@ -262,15 +271,18 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
                 };
 
                 // The first fetch uses the current PageIndex, which is 1 on first entry.
+                var current = DanhSachChiDao;
                 var data = await _connectAPI.ChiDaoList(PageIndex.ToString(), type, _phongBanID.ToString());
+                if (current != DanhSachChiDao)
+                    return;
                 if (data != null)
                 {
                     if (data != null && data.Count > 0)
                     {
                         foreach (var item in data)
                         {
-                            if (!string.IsNullOrEmpty(item?.hanXuLy)) item.hanXuLy = start.AddMilliseconds(long.Parse(item?.hanXuLy)).ToString("dd/MM/yyyy");
-                            if (!string.IsNullOrEmpty(item?.ngayVanBan)) item.ngayVanBan = start.AddMilliseconds(long.Parse(item?.ngayVanBan)).ToString("dd/MM/yyyy");
+                            if (!string.IsNullOrEmpty(item?.hanXuLy)) item.hanXuLy = start.AddMilliseconds(long.Parse(item?.hanXuLy)).ToLocalTime().ToString("dd/MM/yyyy");
+                            if (!string.IsNullOrEmpty(item?.ngayVanBan)) item.ngayVanBan = start.AddMilliseconds(long.Parse(item?.ngayVanBan)).ToLocalTime().ToString("dd/MM/yyyy");
                             item.IsListFile = (item.attachFileEntrys?.Count > 0) ? true : false;
                         }
                     }
