@@ -250,9 +250,12 @@ namespace JalleVia.ViewModels.ThongKe.ISO
                        IsLoading = true;
                       
                         // Increment before fetching: the first load-more asks for page 2, because
-                        // page 1 is fetched below.
+                        // page 1 is fetched below. A failed fetch puts it back, so the page is
+                        // asked for again.
                         PageIndex++;
 
+                       try
+                       {
                        var items = await _connectAPI.DSHoSoIso_loaiTK(_loaihs.ToString(), _loaiTK, PageIndex.ToString(), keysearch);
                        if (items != null)
                        {
@@ -271,8 +274,15 @@ namespace JalleVia.ViewModels.ThongKe.ISO
                        }
                        IsLoading = false;
                        IsPhanTrang = false;
-                       // An empty or failed page turns paging off and adds nothing.
+                       // An empty page turns paging off and adds nothing.
                        return null;
+                       }
+                       catch (Exception)
+                       {
+                           PageIndex--;
+                           IsLoading = false;
+                           return null;
+                       }
                    },
                     OnCanLoadMore = () =>
                     {
@@ -280,7 +290,10 @@ namespace JalleVia.ViewModels.ThongKe.ISO
                     }
                     
                 };
+                var current = DsLoaiHsIso;
                 var data = await _connectAPI.DSHoSoIso_loaiTK(_loaihs.ToString(), _loaiTK, PageIndex.ToString(), keysearch);
+                if (!ReferenceEquals(current, DsLoaiHsIso))
+                    return;
                 if (data?.DanhSachHoSoMotCua != null)
                 {
                     foreach (var item in data?.DanhSachHoSoMotCua)
