@@ -183,19 +183,28 @@ namespace JalleVia.ViewModels.ThongKe.PhanAnh
         {
             if (IsBusy) return;
             IsBusy = true;
-            // Not in a try block; a network error here leaves IsBusy true and the follow button
-            // stops responding.
-            var data = await _connectAPI.ViPhamQuanTam(ChitietVP.ViPhamID.ToString(), _appSetting.UserID.ToString(), _appSetting.DonViID.ToString());
-            if (data != null)
+            // Errors are tracked and IsBusy is always reset so the follow button keeps responding.
+            try
             {
-                // Tells other screens holding this report's ID under "_itemViPham" that its follow
-                // state changed.
-                MessagingCenter.Send(ChitietVP.ViPhamID.ToString(), "_itemViPham");
-                // The state shown is the server's answer, not a local toggle, so it stays in sync
-                // after repeated taps.
-                IsQuanTam = data.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
+                var data = await _connectAPI.ViPhamQuanTam(ChitietVP.ViPhamID.ToString(), _appSetting.UserID.ToString(), _appSetting.DonViID.ToString());
+                if (data != null)
+                {
+                    // Tells other screens holding this report's ID under "_itemViPham" that its follow
+                    // state changed.
+                    MessagingCenter.Send(ChitietVP.ViPhamID.ToString(), "_itemViPham");
+                    // The state shown is the server's answer, not a local toggle, so it stays in sync
+                    // after repeated taps.
+                    IsQuanTam = data.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
+                }
             }
-            IsBusy = false;
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         });
         #endregion
         #region Hình ảnh
