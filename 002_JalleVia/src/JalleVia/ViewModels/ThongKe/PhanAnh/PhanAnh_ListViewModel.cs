@@ -300,9 +300,11 @@ namespace JalleVia.ViewModels.ThongKe.PhanAnh
                     OnLoadMore =
                         async () =>
                         {
+                            try
+                            {
                             IsLoading = true;
-                            // The page number is increased before the request; a failed or empty
-                            // page is not rolled back.
+                            // The page number is increased before the request; an empty page is
+                            // not rolled back, a failed request is.
                             PageIndex++;
                             var data = await _connectAPI.ThongKeViPhamTratTu_DS_New(_userName, _trangThai, _tinhTrang,
                                 _loaiViPhamID, _donViID, PageIndex.ToString(), KeyWork,_appSetting.UserName,"1",_isPhanAnh);
@@ -335,11 +337,21 @@ namespace JalleVia.ViewModels.ThongKe.PhanAnh
                             IsPhanTrang = data?.Count >= 10;
                             IsLoading = false;
                             return data;
+                            }
+                            catch (Exception)
+                            {
+                                PageIndex--;
+                                IsLoading = false;
+                                return null;
+                            }
                         },
                     OnCanLoadMore = () => { return IsPhanTrang; }
                 };
+                var current = DanhSachVPTT;
                 var resultALl = await _connectAPI.ThongKeViPhamTratTu_DS_New(_userName, _trangThai, _tinhTrang,
                     _loaiViPhamID, _donViID, PageIndex.ToString(),KeyWork, _appSetting.UserName, "1",_isPhanAnh);
+                if (current != DanhSachVPTT)
+                    return;
 
                 if (resultALl != null)
                 {
