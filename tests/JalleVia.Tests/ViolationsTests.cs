@@ -406,6 +406,21 @@ namespace JalleVia.Tests
             }
         }
 
+        // J54 rule: an answer that no colleague can be pushed (no push token) is still shown as sent.
+        [Fact]
+        public void FeedbackAnswerWithNoPushTokenIsShownAsSent()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 10);
+                store.Remove("pushtokens", t => true);
+                phone.Do("tap " + In(screen, "30 Phan Văn Trị", "image"));
+                phone.Do("tap TRẢ LỜI PHẢN ÁNH");
+                phone.Do("type Nội dung phản ánh = Phường sẽ kiểm tra lại vào buổi tối");
+                Assert.Contains("toast: Đã gửi phản ánh", phone.Do("tap Gửi tin"));
+            }
+        }
+
         // J55: the reports the user follows.
         [Fact]
         public void FollowedReports()

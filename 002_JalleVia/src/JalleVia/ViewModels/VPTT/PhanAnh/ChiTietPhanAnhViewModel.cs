@@ -126,7 +126,7 @@ namespace JalleVia.ViewModels.VPTT.PhanAnh
                 {
                     // IsBusy guards against double taps; each command sets it back to false when
                     // it finishes.
-                    if (IsBusy) return;
+                    if (IsBusy || ChitietVP == null) return;
                     IsBusy = true;
                     // The server toggles follow state and returns the new value, which is copied
                     // into IsQuanTam rather than flipped locally.
@@ -268,10 +268,11 @@ namespace JalleVia.ViewModels.VPTT.PhanAnh
 
                     List<string> listToken = new List<string>();
                     // Every returned token is collected so each colleague gets the push; the case
-                    // ID sent with it is read from the first token entry, so an empty token list
-                    // ends in an exception logged by the catch.
+                    // ID sent with it is read from the first token entry, so the push is skipped
+                    // when the token list is empty.
                     listToken.AddRange(kq?.PhanAnhToken.Select(x => x.Token));
-                    await App._connectAPI.PushNotifiAsync(listToken, "Có phản ánh", "Phản ánh sau xử lý", kq?.PhanAnhToken?[0].ViPhamID.ToString(), "PASXL");
+                    if (listToken.Count > 0)
+                        await App._connectAPI.PushNotifiAsync(listToken, "Có phản ánh", "Phản ánh sau xử lý", kq?.PhanAnhToken?[0].ViPhamID.ToString(), "PASXL");
 
                     // The same layout pass as in GetChiTietVP must run again because the
                     // collection was rebuilt from fresh objects with no layout values set.
