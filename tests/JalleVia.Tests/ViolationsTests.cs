@@ -421,6 +421,21 @@ namespace JalleVia.Tests
             }
         }
 
+        // J49 rule: a picture of the album that can no longer be read is dropped, without a crash.
+        [Fact]
+        public void PostEnforcementReportWithAnAlbumPictureGone()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 5);
+                phone.Do("tap " + In(screen, "18 Lê Đức Thọ", "[icon-f2bd]"));
+                phone.Do("tap #2");
+                phone.Do("Album");
+                phone.Do("/nonexistent/anh1.jpg");
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // J55: the reports the user follows.
         [Fact]
         public void FollowedReports()

@@ -250,6 +250,8 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                             CameraModel media = DanhSachMedia[j];
                             media.IsUpload = true;
                             var url = string.Empty;
+                            try
+                            {
                             if (Device.RuntimePlatform == Device.Android)
                             {
                                 // On Android the upload is made from a new file part, and that
@@ -263,6 +265,12 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                             {
                                 url = await App._connectAPI.UploadFile(fileData[i].Path, "VPTT", false);
                                 DependencyService.Get<ISelectMultiMedia>().ClearFiles(fileData[i].Path);
+                            }
+                            }
+                            catch (Exception ex)
+                            {
+                                // An IO error counts as an upload that returned nothing.
+                                Console.WriteLine(ex);
                             }
                             if (!string.IsNullOrEmpty(url))
                             {
@@ -295,9 +303,8 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
                     {
                         return;
                     }
-                    // The position is taken from the full media list and passed to the viewer as
-                    // the starting index.
-                    int pos = DanhSachMedia.IndexOf(ItemMedia);
+                    // The position is taken among uploaded items only, matching the viewer's list.
+                    int pos = DanhSachMedia.Where(x => !string.IsNullOrEmpty(x.UrlIMG)).ToList().IndexOf(ItemMedia);
                     string results = await Xamarin.Forms.Application.Current.MainPage.DisplayActionSheet("Chọn chức năng", "Hủy", null, "Xem", "Xóa");
                     switch (results)
                     {
