@@ -152,7 +152,7 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
             {
                 return new Command(async () =>
                 {
-                    if (IsBusy) return;
+                    if (IsBusy || ChitietVP == null) return;
                     IsBusy = true;
 
                     var quanTam = await App._connectAPI.ViPhamQuanTam(ChitietVP.ViPhamID.ToString(), App._appSetting.UserID.ToString(), App._appSetting.DonViID.ToString());
@@ -321,6 +321,7 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                 }
                 else
                 {
+                    ChitietVP.FileQD = null;
                     if (DanhSachMedia != null)
                     {
                         foreach (var item in DanhSachMedia)
@@ -491,6 +492,8 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                             // On Android the picked file goes through NewFilePart and that copy is
                             // uploaded and then cleared. On other platforms the picked path itself
                             // is uploaded and then cleared.
+                            try
+                            {
                             if (Xamarin.Forms.Device.RuntimePlatform == "Android")
                             {
                                 var newpart = DependencyService.Get<JalleVia.Interfaces.ISelectMultiMedia>().NewFilePart(fileData[i].Path);
@@ -501,6 +504,12 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                             {
                                 rs = await App._connectAPI.UploadFile(fileData[i].Path, "VPTT", false);
                                 DependencyService.Get<JalleVia.Interfaces.ISelectMultiMedia>().ClearFiles(fileData[i].Path);
+                            }
+                            }
+                            catch (Exception ex)
+                            {
+                                // An IO error counts as an upload that returned nothing.
+                                Console.WriteLine(ex);
                             }
 
                             if (!string.IsNullOrEmpty(rs))
