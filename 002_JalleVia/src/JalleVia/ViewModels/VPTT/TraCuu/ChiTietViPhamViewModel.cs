@@ -44,7 +44,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                 {
                     // IsBusy drops repeated taps while a request is running, so the same follow
                     // toggle is not sent twice.
-                    if (this.IsBusy)
+                    if (this.IsBusy || this.ChitietVP == null)
                         return;
                     IsBusy = true;
 
@@ -352,12 +352,12 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                         {
                             App._common.ShowLoading("Đang xử lý");
                             var xoa = await App._connectAPI.XoaViPham(this.ChitietVP?.ViPhamID.ToString());
+                            App._common.HideLoading();
                             // Only a positive result counts as deleted and triggers the list
                             // refresh and the navigation back.
                             if (xoa > 0)
                             {
                                 MessagingCenter.Send<string>(this.ChitietVP?.ViPhamID.ToString(), "_itemBienBan");
-                                App._common.HideLoading();
                                 await NavigationService.NavigateBackAsync();
                             }
                         }
