@@ -169,9 +169,9 @@ namespace JalleVia.ViewModels.VPTT.XuLy
             }
 
             GetDsTraCuuViPham();
-            // The plan-type and ward catalogues are requested off the UI thread while the list
+            // The plan-type and ward catalogues are requested on the UI thread while the list
             // loads.
-            Task.Run(() =>
+            Device.BeginInvokeOnMainThread(() =>
             {
                 Get_DM_LoaiPA();
                 GetPhuong();
