@@ -169,11 +169,11 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             App._common.ShowLoading("Đang xử lý");
                             // if have ViPhamID
                             var result = await App._connectAPI.XoaViPham(_viPhamID.ToString());
+                            App._common.HideLoading();
                             // A positive count from XoaViPham is treated as a successful delete.
                             if (result > 0)
                             {
                                 MessagingCenter.Send<string>(_viPhamID.ToString(), "_itemBienBan");
-                                App._common.HideLoading();
                             }
                         }
                     }
