@@ -793,8 +793,8 @@ namespace JalleVia.ViewModels.VPTT.XuLy
             else
             {
                 Get_DM_LoaiPA();
-                // Run in Treading
-                System.Threading.Tasks.Task.Run(() =>
+                // Run on the main thread
+                Device.BeginInvokeOnMainThread(() =>
                 {
                     GetPhuong();
                     GetHanXuLy();
