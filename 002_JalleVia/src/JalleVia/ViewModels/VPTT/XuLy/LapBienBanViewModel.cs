@@ -84,9 +84,12 @@ namespace JalleVia.ViewModels.VPTT.XuLy
 
                 IsBusy = true;
                 var sbb = await App._connectAPI.GetSoBienBan(App._appSetting.DonViID.ToString(), "1");
-                ChitietVP.SoBB = sbb[0];
-                ChitietVP.NgayLapBB = DateTime.Now;
-                IsSoBB = true;
+                if (sbb?.Count() > 0)
+                {
+                    ChitietVP.SoBB = sbb[0];
+                    ChitietVP.NgayLapBB = DateTime.Now;
+                    IsSoBB = true;
+                }
 
                 IsBusy = false;
             });
@@ -302,14 +305,15 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                 }
                 else
                 {
+                    ChitietVP.FileBB = null;
                     foreach (var item in DanhSachMedia)
                     {
                         // Thêm dấu @ giữa 2 URL
                         if (item != null)
                         {
                             // FileBB is built by appending "url@" for each photo, so the string
-                            // always ends with "@". It is not reset first, so a second attempt
-                            // after a failure appends the same URLs again.
+                            // always ends with "@". It is cleared before the loop, so a second
+                            // attempt after a failure starts afresh.
                             ChitietVP.FileBB += item.UrlIMG + "@";
                         }
                     }
@@ -536,7 +540,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
 
         /// <summary>
         /// Leaving without a successful send cancels the record number, so unused numbers are given
-        /// back. The call is not awaited, and it runs even when no number was ever taken.
+        /// back. The call is not awaited, and it runs only when a number was taken.
         /// </summary>
         public override void Destroy()
         {
@@ -545,7 +549,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
             MessagingCenter.Unsubscribe<string>(this, "NullMedia");
             MessagingCenter.Unsubscribe<string>(this, "VisibleDSMedia");
 
-            if(!_daXuLy)
+            if(!_daXuLy && ChitietVP?.SoBB != null)
             {
                 App._connectAPI.HuySoBienBan(ChitietVP.ViPhamID.ToString(), App._appSetting.UserName, "1", ChitietVP.SoBB, App._appSetting.DonViID.ToString(), LyDoHuy);
             }
