@@ -209,6 +209,28 @@ namespace JalleVia.Tests
             }
         }
 
+        // J43 and J45 on a report that another user removes meanwhile: the record screen's follow and back
+        // do not crash, and the reply says it was not sent.
+        [Fact]
+        public void ReportRemovedMeanwhile()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 3);
+                phone.Do("tap " + In(screen, "25 Phan Văn Trị", "[icon-f2bd]"));
+                store.Remove("violations", v => (int)v["ViPhamID"] == 1);
+                Assert.Contains("[LapBienBanView]", phone.Do("tap Lập biên bản"));
+                phone.Do("tap Quan tâm");
+                screen = phone.Do("back");
+                phone.Do("tap " + In(screen, "60 Quang Trung", "[icon-f2bd]"));
+                store.Remove("violations", v => (int)v["ViPhamID"] == 2);
+                phone.Do("tap Phản hồi");
+                phone.Do("type Nội dung phản hồi = Phường sẽ kiểm tra trong tuần");
+                Assert.Contains("alert: Thông báo — Chưa gửi được", phone.Do("tap Gửi"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // J46: an "other behaviour" report is transferred to a department with its field.
         [Fact]
         public void TransferToAnotherUnit()

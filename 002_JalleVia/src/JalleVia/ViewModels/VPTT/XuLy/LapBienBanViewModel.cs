@@ -52,7 +52,7 @@ namespace JalleVia.ViewModels.VPTT.XuLy
         {
             get => new Command(async () =>
             {
-                if (IsBusy)
+                if (IsBusy || ChitietVP == null)
                     return;
 
                 IsBusy = true;
@@ -444,6 +444,8 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             // On Android the picked file is first copied through NewFilePart and
                             // the copy is uploaded and then cleared; on other platforms the picked
                             // path itself is cleared after upload.
+                            try
+                            {
                             if (Device.RuntimePlatform == Device.Android)
                             {
                                 var newpart = DependencyService.Get<ISelectMultiMedia>().NewFilePart(fileData[i].Path);
@@ -454,6 +456,12 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             {
                                 res = await App._connectAPI.UploadFile(fileData[i].Path, "VPTT", false);
                                 DependencyService.Get<ISelectMultiMedia>().ClearFiles(fileData[i].Path);
+                            }
+                            }
+                            catch (Exception ex)
+                            {
+                                // An IO error counts as an upload that returned nothing.
+                                Console.WriteLine(ex);
                             }
                             if (!string.IsNullOrEmpty(res))
                             {
