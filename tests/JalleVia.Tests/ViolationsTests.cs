@@ -458,6 +458,28 @@ namespace JalleVia.Tests
             }
         }
 
+        // J43 and J44 rule: the same on the record and on-the-spot screens.
+        [Fact]
+        public void RecordAndOnTheSpotWithAnAlbumPictureGone()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 3);
+                phone.Do("tap " + In(screen, "25 Phan Văn Trị", "[icon-f2bd]"));
+                phone.Do("tap Lập biên bản");
+                phone.Do("tap icon-e412");
+                phone.Do("Album");
+                phone.Do("/nonexistent/anh1.jpg");
+                screen = phone.Do("back");
+                phone.Do("tap " + In(screen, "5 Lê Đức Thọ", "[icon-f2bd]"));
+                phone.Do("tap Xử lý tại chỗ");
+                phone.Do("tap icon-e412");
+                phone.Do("Album");
+                phone.Do("/nonexistent/anh1.jpg");
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // J55: the reports the user follows.
         [Fact]
         public void FollowedReports()

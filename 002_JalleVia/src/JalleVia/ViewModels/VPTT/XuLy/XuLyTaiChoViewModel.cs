@@ -174,8 +174,8 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                     {
                         return;
                     }
-                    // The position is taken in the full list, including items not yet uploaded.
-                    int pos = DanhSachMedia.IndexOf(ItemMedia);
+                    // The position is taken among uploaded items only, matching the viewer's list.
+                    int pos = DanhSachMedia.Where(x => !string.IsNullOrEmpty(x.UrlIMG)).ToList().IndexOf(ItemMedia);
                     string action = await App.Current.MainPage.DisplayActionSheet("Chọn chức năng", "Hủy", null, "Xem", "Xóa");
                     switch (action)
                     {
@@ -210,6 +210,8 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             CameraModel media = DanhSachMedia[j];
                             media.IsUpload = true;
                             string _att = string.Empty;
+                            try
+                            {
                             if (Device.RuntimePlatform == Device.Android)
                             {
                                 // On Android the file is copied to a new path before upload, and
@@ -223,6 +225,12 @@ namespace JalleVia.ViewModels.VPTT.XuLy
                             {
                                 _att = await App._connectAPI.UploadFile(fileData[i].Path, "VPTT", false);
                                 DependencyService.Get<ISelectMultiMedia>().ClearFiles(fileData[i].Path);
+                            }
+                            }
+                            catch (Exception ex)
+                            {
+                                // An IO error counts as an upload that returned nothing.
+                                Console.WriteLine(ex);
                             }
                             if (!string.IsNullOrEmpty(_att))
                             {
