@@ -221,7 +221,7 @@ namespace JalleVia.ViewModels.Dashboard.Iso
                 // PageIndex is reset before the first request because OnLoadMore increments it
                 // before each later request.
                 PageIndex = 1;
-                DanhSachIso = new InfiniteScrollCollection<DanhSachHoSo>
+                var list = new InfiniteScrollCollection<DanhSachHoSo>
                 {
                     OnLoadMore = async () =>
                     {
@@ -252,10 +252,12 @@ namespace JalleVia.ViewModels.Dashboard.Iso
                         return IsPhanTrang;
                     }
                 };
+                DanhSachIso = list;
                 var data = await App._connectAPI.ThongKeHoSoISO_DanhSach(thutucID, type, keySearch, PageIndex.ToString(), "10");
+                if (list != DanhSachIso) return;
                 // AddRange is only called when rows came back, so a null or empty result leaves
                 // the new collection empty.
-                if (data?.Count > 0) DanhSachIso.AddRange(data);
+                if (data?.Count > 0) list.AddRange(data);
                 IsPhanTrang = data?.Count >= 10 ? true : false;
                 IsHaveData = data?.Count > 0 ? true : false;
                 IsLoadingInit = false;
