@@ -258,7 +258,7 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
                 IsLoadingInit = true;
                 IsHaveData = true;
                 PageIndex = 1;
-                DanhSachKNTC = new InfiniteScrollCollection<ThongKeKNTC>
+                var danhSach = DanhSachKNTC = new InfiniteScrollCollection<ThongKeKNTC>
                 {
                     OnLoadMore = async () =>
                     {
@@ -280,6 +280,7 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
 
                 // The first page is fetched directly, because OnLoadMore starts at page 2.
                 var data = await App._connectAPI.ThongKeKhieuNaiToCao_DS(_key, phongBanId, PageIndex.ToString(), KeyWork);
+                if (danhSach != DanhSachKNTC) return;
                 if (data != null) DanhSachKNTC.AddRange(data);
                 IsPhanTrang = data?.Count >= pageSize;
                 IsHaveData = data?.Count > 0 ? true : false;
@@ -288,6 +289,8 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
             catch (Exception)
             {
                 Debugger.Break();
+                IsLoadingInit = false;
+                IsHaveData = false;
             }
         }
     }
