@@ -216,7 +216,7 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
                 // fetching, so the second request asks for page 2.
                 PageIndex = 1;
 
-                DanhSachPhanAnhHoSo = new InfiniteScrollCollection<ThongKePhanAnhHoSo_List>
+                var danhSach = DanhSachPhanAnhHoSo = new InfiniteScrollCollection<ThongKePhanAnhHoSo_List>
                 {
                     OnLoadMore = async () =>
                     {
@@ -253,6 +253,8 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
                 };
 
                 var list = await App._connectAPI.ThongKePhanAnhHoSo_DS(_userName, _trangThai, _tinhTrang, _loaiViPhamID, _donViID, PageIndex.ToString(), KeyWord);
+                if (danhSach != DanhSachPhanAnhHoSo)
+                    return;
                 if (list != null)
                 {
                     foreach (var item in list)
@@ -276,8 +278,9 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
             }
             catch (Exception)
             {
-                // A failure leaves IsLoadingInit set to true, so the loading indicator stays
-                // visible.
+                // A failure clears IsLoadingInit and shows the list as having no data.
+                IsLoadingInit = false;
+                IsHaveData = false;
                 IsBusy = false;
             }
         }
