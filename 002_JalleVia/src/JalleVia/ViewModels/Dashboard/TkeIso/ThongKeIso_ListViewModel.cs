@@ -309,7 +309,7 @@ namespace JalleVia.ViewModels.Dashboard.TkeIso
                 #region Chạy dữ liệu
                 // A new collection replaces the old one, which drops the load-more handler that
                 // was bound to the previous search.
-                DanhSachIso = new InfiniteScrollCollection<ThongKeIsoList>
+                var danhSach = DanhSachIso = new InfiniteScrollCollection<ThongKeIsoList>
                 {
                     OnLoadMore = async () =>
                        {
@@ -343,6 +343,8 @@ namespace JalleVia.ViewModels.Dashboard.TkeIso
 
                 #region Goi API
                 var resultList = await App._connectAPI.ThongKeIsotheocap_DanhSach(donViID, linhVuc, loaiHoSo, loaiTK,keySearch, PageIndex.ToString(), "10", cap, tuNgay, denNgay);
+                if (danhSach != DanhSachIso)
+                    return;
 
                 if (resultList?.Count > 0)
                 {
