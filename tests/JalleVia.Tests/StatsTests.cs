@@ -225,6 +225,21 @@ namespace JalleVia.Tests
             }
         }
 
+        // J14 rule: a report deleted after the list showed it opens with no details; following it then does not crash the app.
+        [Fact]
+        public void ReportDeletedMeanwhileIsFollowedWithoutACrash()
+        {
+            using (var phone = Home())
+            {
+                Tile(phone, "Trật tự đô thị", "VPTT_MainView");
+                TapAfter(phone, "UBND Phường 3", 0, "VPTT_ListView");
+                store.Remove("violations", v => Store.Same(v["ViPhamID"], 13));
+                TapRowEnd(phone, "80 Quang Trung", "VPTT_DetailView");
+                phone.Do("tap Quan tâm");
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // J15: complaints about late dossiers by kind, the overdue ones, one complaint; following toggles.
         [Fact]
         public void LateDossierComplaintsOpenAndFollowOne()

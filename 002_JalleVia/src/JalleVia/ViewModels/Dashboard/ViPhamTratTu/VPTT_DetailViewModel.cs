@@ -96,15 +96,16 @@ namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
  
                     ChiTiet_VPTT = _ChiTiet;
                 }
-                // Null details mean no data; this line and the one below it are skipped if the
-                // request throws.
+                // Null details mean no data; the catch sets the same two flags if the request
+                // throws.
                 IsHaveData = ChiTiet_VPTT != null ? true : false;
 
                 IsLoadingInit = false;
             }
             catch (Exception ex)
             {
-
+                IsHaveData = ChiTiet_VPTT != null ? true : false;
+                IsLoadingInit = false;
             }
         }
 
@@ -143,14 +144,20 @@ namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
 
                     IsBusy = true;
 
-                    // The reply decides the new state, so the icon matches the server instead of
-                    // being flipped here.
-                    var _response = await App._connectAPI.ViPhamQuanTam(_chitiet_VPTT.ViPhamID.ToString(), App._appSetting.UserID.ToString(), App._appSetting.DonViID.ToString());
-
-                    if (_response != null)
+                    try
                     {
-                        // Only the first item of the reply is used.
-                        IsQuanTam = _response.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
+                        // The reply decides the new state, so the icon matches the server instead of
+                        // being flipped here.
+                        var _response = await App._connectAPI.ViPhamQuanTam(_chitiet_VPTT.ViPhamID.ToString(), App._appSetting.UserID.ToString(), App._appSetting.DonViID.ToString());
+
+                        if (_response != null)
+                        {
+                            // Only the first item of the reply is used.
+                            IsQuanTam = _response.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
                     }
 
                     IsBusy = false;
