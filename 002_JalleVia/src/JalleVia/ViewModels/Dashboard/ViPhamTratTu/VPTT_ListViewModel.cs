@@ -378,7 +378,12 @@ namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
 
                 // Uses the current PageIndex, which is 1 after a search; after that, OnLoadMore
                 // takes care of paging.
+                var _danhSach = DanhSachVPTT;
                 var _listCurrent = await App._connectAPI.ThongKeViPhamTratTu_DS(_loaipaid, _userName, _trangThai, _tinhTrang, _loaiViPhamID, _donViID, PageIndex.ToString(), KeyWork);
+                if (_danhSach != DanhSachVPTT)
+                {
+                    return;
+                }
 
                 if (_listCurrent != null)
                 {
@@ -414,6 +419,8 @@ namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
             catch (Exception ex)
             {
                 IsBusy = false;
+                IsHaveData = false;
+                IsLoadingInit = false;
             }
         }
     }
