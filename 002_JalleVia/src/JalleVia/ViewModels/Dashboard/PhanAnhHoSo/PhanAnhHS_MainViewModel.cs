@@ -94,10 +94,9 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
 
                 IsBusy = true;
                 _common.ShowLoading("Đang xử lý");
-                // PhanAnhHSOnService is async void, so IsBusy is cleared before the sync finishes;
+                // PhanAnhHSOnService is async void and clears IsBusy when the sync finishes;
                 // check 1 makes it hide the loader and show the result toast.
                 PhanAnhHSOnService(1);
-                IsBusy = false;
             });
         }
 
@@ -204,11 +203,15 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
                 // Only a manual refresh (check 1) put up a loader, so only that case hides it; the
                 // no-network toast shows in both cases.
                 if (check == 1)
+                {
                     _common.HideLoading();
+                    IsBusy = false;
+                }
                 _common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
                 return;
             }
 
+            IsBusy = true;
             try
             {
                 List<ThongKePhanAnhHoSo_LoaiVP> data = await App._connectAPI.ThongKePhanAnhHoSoTheoLoaiVP(_maPhuong);
@@ -254,6 +257,7 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
                     _common.HideLoading();
                     _common.Toast("Đã đồng bộ dữ liệu.");
                 }
+                IsBusy = false;
             }
             catch (Exception ex)
             {
