@@ -158,6 +158,7 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
 
         private async Task KNTCOnService()
         {
+            IsBusy = true;
             try
             {
                 // Counts are requested for App._appSetting.UserName, so the figures follow
@@ -189,9 +190,11 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
                     NgayCapNhat = dayNow;
                 }
                 _common.HideLoading();
+                IsBusy = false;
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 _common.HideLoading();
                 System.Diagnostics.Debugger.Break();
             }
