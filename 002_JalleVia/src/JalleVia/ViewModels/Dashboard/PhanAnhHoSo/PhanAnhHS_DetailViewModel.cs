@@ -103,6 +103,8 @@ namespace JalleVia.ViewModels.Dashboard.PhanAnhHoSo
             }
             catch (Exception ex)
             {
+                IsHaveData = ChiTiet_PhanAnhHoSo == null ? false : true;
+                IsLoadingInit = false;
             }
         }
 
