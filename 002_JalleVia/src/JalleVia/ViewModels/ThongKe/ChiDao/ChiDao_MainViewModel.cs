@@ -149,10 +149,9 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
             if (IsBusy) return;
             IsBusy = true;
             _common.ShowLoading("Đang xử lý");
-            // This is fire-and-forget: IsBusy is cleared before the async refresh ends, so
-            // repeated taps can start overlapping refreshes.
+            // This is fire-and-forget: the async refresh clears IsBusy when it ends, so repeated
+            // taps do not start overlapping refreshes.
             ChiDaoOnService(1);
-            IsBusy = false;
         });
         async void InitData()
         {
@@ -199,6 +198,7 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
 
         async void ChiDaoOnService(int check = 0)
         {
+            IsBusy = true;
             try
             {
                  // With a null list this compares null to 0 and gives false, so the initial
@@ -238,6 +238,7 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
                 string NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
                 _appSetting.NgayCapNhat_ChiDao = NgayCapNhat;
                 this.NgayCapNhat = NgayCapNhat;
+                IsLoadingInit = false;
                 _common.HideLoading();
                 // 1 marks a refresh the user started, which gets a confirmation toast.
                 if (check == 1)
@@ -245,10 +246,12 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
                     _common.HideLoading();
                     _common.Toast("Đã đồng bộ dữ liệu.", 3000, 3);
                 }
+                IsBusy = false;
             }
             catch (Exception ex)
             {
                 IsBusy = false;
+                IsLoadingInit = false;
                 _common.HideLoading();
                 Crashes.TrackError(ex);
                 Debugger.Break();
