@@ -71,7 +71,7 @@ namespace JalleVia.ViewModels.Chats
             // Neither load is awaited; the groups load clears IsLoading, while the units arrive
             // separately whenever the API replies.
             getDanhSachNhom();
-            System.Threading.Tasks.Task.Run(() => //Get list đơn vị
+            Device.BeginInvokeOnMainThread(() => //Get list đơn vị
 
             {
                 getDanhSachDonVi();
