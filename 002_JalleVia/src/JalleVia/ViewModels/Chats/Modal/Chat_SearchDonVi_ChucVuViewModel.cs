@@ -68,7 +68,7 @@ namespace JalleVia.ViewModels.Chats.Modal
             IsLoadingInit = true;
             // The lists are the same collection instances passed in, so the IsSelected flags set
             // here stay on them for the next visit.
-            Task.Run(() =>
+            Device.BeginInvokeOnMainThread(() =>
             {
                 if (parameters.ContainsKey("ListDV"))
                 {
