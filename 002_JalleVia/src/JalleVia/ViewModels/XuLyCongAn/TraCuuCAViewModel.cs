@@ -49,7 +49,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                 {
                     var navigationParams = new NavigationParameters();
                     navigationParams.Add("ViPhamID", itemvp.ViPhamID);
-                    await NavigationService.NavigateAsync(new Uri("/ChiTietCA", UriKind.Relative), navigationParams);
+                    await NavigationService.NavigateAsync(new Uri("ChiTietCA", UriKind.Relative), navigationParams);
                 });
             }
         }
@@ -83,7 +83,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                             // The loading indicator is hidden before navigating so it does not
                             // stay over the chat page.
                             _common.HideLoading();
-                            await NavigationService.NavigateAsync(new Uri("/ChatCongViec", UriKind.Relative), param);
+                            await NavigationService.NavigateAsync(new Uri("ChatCongViec", UriKind.Relative), param);
                         }
                         else
                         {
@@ -175,7 +175,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                     // The viewer opens at the first file; an empty or null string still opens it
                     // with an empty list.
                     param.Add("Pos", 0);
-                    await NavigationService.NavigateAsync(new Uri("/Modal_ViewMedia", UriKind.Relative), param);
+                    await NavigationService.NavigateAsync(new Uri("Modal_ViewMedia", UriKind.Relative), param);
                     IsBusy = false;
                 });
             }
