@@ -75,7 +75,7 @@ namespace JalleVia.ViewModels.XuLyCongAn{
 				navigationParameters.Add("ImgURL", imgs);
 				navigationParameters.Add("Loai", "Link");
 				navigationParameters.Add("Pos", v);
-				await NavigationService.NavigateAsync(new Uri("/Modal_ViewMedia", UriKind.Relative), navigationParameters);
+				await NavigationService.NavigateAsync(new Uri("Modal_ViewMedia", UriKind.Relative), navigationParameters);
 				IsBusy = false;
 			}
 			catch (Exception ex)
@@ -108,7 +108,7 @@ namespace JalleVia.ViewModels.XuLyCongAn{
 			navigationParameters.Add("ImgURL", imgs);
 			navigationParameters.Add("Loai", "Link");
 			navigationParameters.Add("Pos", 0);
-			await NavigationService.NavigateAsync(new Uri("/Modal_ViewMedia", UriKind.Relative), navigationParameters);
+			await NavigationService.NavigateAsync(new Uri("Modal_ViewMedia", UriKind.Relative), navigationParameters);
 			IsBusy = false;
 
 		});
@@ -183,15 +183,15 @@ namespace JalleVia.ViewModels.XuLyCongAn{
 			{
 				case "1":
 					//phan hoi
-					await NavigationService.NavigateAsync(new Uri("/PhanHoiCA", UriKind.Relative), navigationParameters);
+					await NavigationService.NavigateAsync(new Uri("PhanHoiCA", UriKind.Relative), navigationParameters);
 					break;
 				case "2":
 					//chuyen CA
-					await NavigationService.NavigateAsync(new Uri("/ChuyenCongAn", UriKind.Relative), navigationParameters);
+					await NavigationService.NavigateAsync(new Uri("ChuyenCongAn", UriKind.Relative), navigationParameters);
 					break;
 				case "3":
 					//xu lý
-					await NavigationService.NavigateAsync(new Uri("/XuLyCA", UriKind.Relative), navigationParameters);
+					await NavigationService.NavigateAsync(new Uri("XuLyCA", UriKind.Relative), navigationParameters);
 					break;
 				case "4":
 					//tin rac
