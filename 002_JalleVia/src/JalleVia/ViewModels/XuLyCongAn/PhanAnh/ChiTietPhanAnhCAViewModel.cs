@@ -131,7 +131,7 @@ namespace JalleVia.ViewModels.XuLyCongAn.PhanAnh
                 para.Add("ImgURL", lst);
                 para.Add("Loai", "Link");
                 para.Add("Pos", pos);
-                await NavigationService.NavigateAsync(new Uri("/Modal_ViewMedia", UriKind.Relative), para);
+                await NavigationService.NavigateAsync(new Uri("Modal_ViewMedia", UriKind.Relative), para);
                 IsBusy = false;
             }
             catch (Exception ex)
@@ -161,7 +161,7 @@ namespace JalleVia.ViewModels.XuLyCongAn.PhanAnh
             para.Add("ImgURL", lst);
             para.Add("Loai", "Link");
             para.Add("Pos", 0);
-            await NavigationService.NavigateAsync(new Uri("/Modal_ViewMedia", UriKind.Relative), para);
+            await NavigationService.NavigateAsync(new Uri("Modal_ViewMedia", UriKind.Relative), para);
             IsBusy = false;
         });
         /// <summary>
