@@ -86,7 +86,7 @@ namespace JalleVia.ViewModels.XuLyCongAn.PhanAnh
             parameter.Add("Loai", "Link");
             parameter.Add("Pos", 0);
 
-            await NavigationService.NavigateAsync(new System.Uri("/Modal_ViewMedia", UriKind.Relative), parameter);
+            await NavigationService.NavigateAsync(new System.Uri("Modal_ViewMedia", UriKind.Relative), parameter);
             IsBusy = false;
         });
 
@@ -342,7 +342,7 @@ namespace JalleVia.ViewModels.XuLyCongAn.PhanAnh
             parameter.Add("ViPhamID", itemvp.ViPhamID);
             parameter.Add("TinhTrangID", itemvp.TinhTrangID);
 
-            await NavigationService.NavigateAsync(new System.Uri("/ChiTietPhanAnhCA", UriKind.Relative), parameter);
+            await NavigationService.NavigateAsync(new System.Uri("ChiTietPhanAnhCA", UriKind.Relative), parameter);
 
         });
 
