@@ -90,13 +90,13 @@ namespace JalleVia.ViewModels.XuLyCongAn
                     switch (xlparam)
                     {
                         case "1":
-                            await NavigationService.NavigateAsync(new Uri("/PhanHoiCA", UriKind.Relative), param);
+                            await NavigationService.NavigateAsync(new Uri("PhanHoiCA", UriKind.Relative), param);
                             break;
                         case "2":
-                            await NavigationService.NavigateAsync(new Uri("/ChuyenCongAn", UriKind.Relative), param);
+                            await NavigationService.NavigateAsync(new Uri("ChuyenCongAn", UriKind.Relative), param);
                             break;
                         case "3":
-                            await NavigationService.NavigateAsync(new Uri("/XuLyCA", UriKind.Relative), param);
+                            await NavigationService.NavigateAsync(new Uri("XuLyCA", UriKind.Relative), param);
                             break;
                         case "4":
 #pragma warning disable CS0618 // 'Application.MainPage' is obsolete: 'This API will soon be unavailable. Use the Windows.UI.Popups API instead: https://go.microsoft.com/fwlink/?linkid=2015280'
@@ -131,7 +131,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                     var param = new NavigationParameters();
                     param.Add("ViPhamID", itemvp.ViPhamID);
                     param.Add("IsXuLy",true);
-                    await NavigationService.NavigateAsync(new Uri("/ChiTietCA",UriKind.Relative),param);
+                    await NavigationService.NavigateAsync(new Uri("ChiTietCA",UriKind.Relative),param);
                 });
             }
         }
@@ -655,7 +655,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
             param.Add("Loai", "Link");
             // The media viewer opens at the first file.
             param.Add("Pos", 0);
-            await NavigationService.NavigateAsync(new Uri("/Modal_ViewMedia", UriKind.Relative), param);
+            await NavigationService.NavigateAsync(new Uri("Modal_ViewMedia", UriKind.Relative), param);
             IsBusy = false;
         });
     }
