@@ -283,7 +283,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
             }
             nav.Add("ImgURL", lstIMGURL);
             nav.Add("Pos", pos);
-            await NavigationService.NavigateAsync(new Uri("/Modal_ViewMedia", UriKind.Relative), nav);
+            await NavigationService.NavigateAsync(new Uri("Modal_ViewMedia", UriKind.Relative), nav);
         }
 
         /// <summary>
