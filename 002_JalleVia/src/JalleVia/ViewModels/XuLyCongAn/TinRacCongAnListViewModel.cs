@@ -45,7 +45,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                        { "ViPhamID", itemvp.ViPhamID },
                        {"fromPage","" }
                    };
-                   await NavigationService.NavigateAsync(new Uri("/ChiTietViPham", UriKind.Relative), navigationParams);
+                   await NavigationService.NavigateAsync(new Uri("ChiTietViPham", UriKind.Relative), navigationParams);
                });
             }
         }
@@ -112,7 +112,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                         navigationParams.Add("ImgURL", listImg);
                         navigationParams.Add("Loai", "Link");
                         navigationParams.Add("Pos", 0);
-                        await NavigationService.NavigateAsync(new Uri("/Modal_ViewMedia", UriKind.Relative), navigationParams);
+                        await NavigationService.NavigateAsync(new Uri("Modal_ViewMedia", UriKind.Relative), navigationParams);
                         IsBusy = false;
                     }
                 );
@@ -152,7 +152,7 @@ namespace JalleVia.ViewModels.XuLyCongAn
                 {
                     { "ViPhamID", obj.ViPhamID }
                 };
-                    await NavigationService.NavigateAsync(new Uri("/XuLyLai", UriKind.Relative), navigationParams);
+                    await NavigationService.NavigateAsync(new Uri("XuLyLai", UriKind.Relative), navigationParams);
                 });
             }
         }
