@@ -59,6 +59,23 @@ namespace JalleVia.Tests
             }
         }
 
+        // J56 rule: a picture of the album that can no longer be read is dropped, without a crash.
+        [Fact]
+        public void ComplaintWithAnAlbumPictureGone()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                phone.LogIn("lanhdao", "482913");
+                Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
+                phone.Do("tap " + In(phone.WaitFor("HS-0008"), "HS-0008", "icon-f2bd"));
+                phone.Do("tap Xử lý");
+                phone.Do("tap icon-e412");
+                phone.Do("Album");
+                phone.Do("/nonexistent/anh1.jpg");
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // J57 (and J56's push key PAHS): the notified complaint is transferred to another unit.
         [Fact]
         public void NotifiedComplaintIsTransferred()

@@ -148,6 +148,8 @@ namespace JalleVia.ViewModels.XuLyHoSo
                             CameraModel media = DanhSachMedia[j];
                             media.IsUpload = true;
                             string path = string.Empty;
+                            try
+                            {
                             if (Device.RuntimePlatform == Device.Android)
                             {
                                 string newpart = DependencyService.Get<ISelectMultiMedia>().NewFilePart(fileData[i].Path);
@@ -158,6 +160,12 @@ namespace JalleVia.ViewModels.XuLyHoSo
                             {
                                 path = await App._connectAPI.UploadFile(fileData[i].Path, "VPTT");
                                 DependencyService.Get<ISelectMultiMedia>().ClearFiles(fileData[i].Path);
+                            }
+                            }
+                            catch (Exception ex)
+                            {
+                                // An IO error counts as an upload that returned nothing.
+                                Console.WriteLine(ex);
                             }
                             if (!String.IsNullOrEmpty(path))
                             {
