@@ -140,6 +140,23 @@ namespace JalleVia.Tests
             }
         }
 
+        // J58 rule: an answer that no one can be pushed (no push token) is still shown as sent.
+        [Fact]
+        public void FeedbackAnswerWithNoPushTokenIsShownAsSent()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                phone.LogIn("lanhdao", "482913");
+                var screen = Open(phone, "Xử lý phản ánh hồ sơ trễ hạn", "Tin phản ánh sau xử lý");
+                store.Remove("pushtokens", t => true);
+                phone.Do("tap " + In(screen, "Bị yêu cầu nộp lại bản vẽ", "icon-f378"));
+                phone.WaitFor("Bị yêu cầu nộp lại bản vẽ");
+                phone.Do("tap TRẢ LỜI PHẢN ÁNH");
+                phone.Do("type Nội dung phản ánh = Đã đề nghị cấp lại giấy phép");
+                Assert.Contains("toast: Đã gửi phản ánh", phone.Do("tap Gửi tin"));
+            }
+        }
+
         // J59: a spam complaint is sent back for rework and waits to be handled again.
         [Fact]
         public void SpamComplaintIsSentBackForRework()

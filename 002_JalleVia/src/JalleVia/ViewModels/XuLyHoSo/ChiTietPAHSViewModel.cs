@@ -473,10 +473,10 @@ namespace JalleVia.ViewModels.XuLyHoSo
                     PhanAnhVP = new ObservableCollection<PhananhViPham>(GuiPhanAnh?.PhanAnhList);
                     List<string> listToken = new List<string>();
                     listToken.AddRange(GuiPhanAnh?.PhanAnhToken.Select(x => x.Token));
-                    // The push is tagged with the file ID from the first token entry; an empty
-                    // token list throws here, and because the thread was already replaced, the
-                    // message is sent but the success toast never shows.
-                    await App._connectAPI.PushNotifiAsync(listToken, "Có phản ánh", "Phản ánh sau xử lý", GuiPhanAnh?.PhanAnhToken[0].ViPhamID.ToString(), "PASXL");
+                    // The push is tagged with the file ID from the first token entry, so the push
+                    // is skipped when the token list is empty.
+                    if (listToken.Count > 0)
+                        await App._connectAPI.PushNotifiAsync(listToken, "Có phản ánh", "Phản ánh sau xử lý", GuiPhanAnh?.PhanAnhToken[0].ViPhamID.ToString(), "PASXL");
                     foreach (var item in PhanAnhVP)
                     {
                         if (item != null)
