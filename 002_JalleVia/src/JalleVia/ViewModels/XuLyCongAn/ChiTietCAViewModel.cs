@@ -32,7 +32,7 @@ namespace JalleVia.ViewModels.XuLyCongAn{
 		/// call throws.
 		/// </summary>
 		public ICommand QuanTamCommnand => new Command(async () => {
-			if (IsBusy) return;
+			if (IsBusy || ChitietVP == null) return;
 			IsBusy = true;
 			var quantam = await _connectAPI.ViPhamQuanTam(ChitietVP.ViPhamID.ToString(), _appSetting.UserID.ToString(), _appSetting.DonViID.ToString());
 			if (quantam != null)
