@@ -86,7 +86,7 @@ namespace JalleVia.ViewModels.XuLyCongAn.PhanAnh
         /// </summary>
         public ICommand QuanTamCommnand => new Command(async () =>
         {
-            if (IsBusy)
+            if (IsBusy || ChitietVP == null)
                 return;
             IsBusy = true;
             // If the API call throws, IsBusy is never reset, and every command on this screen that
