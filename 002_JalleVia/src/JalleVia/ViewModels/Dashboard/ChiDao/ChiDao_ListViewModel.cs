@@ -29,8 +29,8 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
             this._common = common;
         }
         /// <summary>
-        /// Starts at 1; the first page is fetched directly and OnLoadMore asks for the next page
-        /// and increments it once the request returns, so later loads ask for page 2, 3 and so on.
+        /// Starts at 1; the first page is fetched directly and OnLoadMore increments before
+        /// fetching, so later loads ask for page 2, 3 and so on.
         /// </summary>
         private int PageIndex = 1;
         InfiniteScrollCollection<ThongKeChiDao_List> _danhsachChiDao;
@@ -255,22 +255,17 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                     OnLoadMore = async () =>
                     {
                         IsLoading = true;
-                        try
-                        {
-                            var items = await App._connectAPI.ChiDaoList((PageIndex + 1).ToString(), type, _phongBanID.ToString(), KeyWork, username, url);
-                            PageIndex++;
+                        PageIndex++;
 
-                            // A page of ten or more means more may follow; with a page size of ten, a
-                            // full last page of exactly ten costs one more empty request before paging
-                            // stops.
-                            IsPhanTrang = (items?.Count >= 10);
+                        var items = await App._connectAPI.ChiDaoList(PageIndex.ToString(), type, _phongBanID.ToString(), KeyWork, username, url);
 
-                            return items;
-                        }
-                        finally
-                        {
-                            IsLoading = false;
-                        }
+                        // A page of ten or more means more may follow; with a page size of ten, a
+                        // full last page of exactly ten costs one more empty request before paging
+                        // stops.
+                        IsPhanTrang = (items?.Count >= 10);
+                        IsLoading = false;
+
+                        return items;
                     },
                     OnCanLoadMore = () =>
                     {

@@ -45,7 +45,7 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
 
         /// <summary>
         /// Page numbers start at 1; the first fetch uses the current value and each load-more
-        /// asks for the page after it and increments it once the request returns.
+        /// increments it before it fetches.
         /// </summary>
         private int pageIndex = 1;
 
@@ -84,19 +84,11 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
                     OnLoadMore = async () =>
                     {
                         this.IsLoading = true;
-                        List<ListTraCuuViPham> _list;
+                        pageIndex++;
 
                         // The user name is passed twice, in the first and fourth arguments, and
                         // the page size "10" must match the threshold of 10 below.
-                        try
-                        {
-                            _list = await  App._connectAPI.ThongKeTinNongDS(_appSetting.UserName, trangThai, tinhTrang, _appSetting.UserName, _appSetting.DonViID.ToString(), loaiViPhamID, (pageIndex + 1).ToString(), "10", this.KeyWork);
-                        }
-                        finally
-                        {
-                            this.IsLoading = false;
-                        }
-                        pageIndex++;
+                        var _list = await  App._connectAPI.ThongKeTinNongDS(_appSetting.UserName, trangThai, tinhTrang, _appSetting.UserName, _appSetting.DonViID.ToString(), loaiViPhamID, pageIndex.ToString(), "10", this.KeyWork);
                         if (_list != null)
                         {
                             foreach (var item in _list)
@@ -121,6 +113,7 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
                         // page stops further loading. A null list is returned to the collection as
                         // it is.
                         this.IsPhanTrang = _list?.Count >= 10;
+                        this.IsLoading = false;
 
                         return _list;
                     },
