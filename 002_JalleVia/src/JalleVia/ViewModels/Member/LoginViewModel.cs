@@ -88,8 +88,6 @@ namespace JalleVia.ViewModels.Member
         public async void checkLoginbyUserName(string userName)
         {
             _common.ShowLoading("Đang xử lý");
-            try
-            {
             var a = await App._connectAPI.CheckLoginByUserName(userName, "", "", false);
             // A null result and an ISFIRST without a value are both reported as a wrong account.
             if (a != null && a.ISFIRST.HasValue == true)
@@ -112,16 +110,8 @@ namespace JalleVia.ViewModels.Member
             {
                 await Application.Current.MainPage.DisplayAlert("Thông báo", "Tài khoản không đúng.", "Đóng");
             }
-            }
-            catch (Exception)
-            {
-                IsBusy = false;
-            }
-            finally
-            {
-                // Reached after the navigation or the alert has been awaited, or after a failure.
-                _common.HideLoading();
-            }
+            // Reached only after the navigation or the alert has been awaited.
+            _common.HideLoading();
         }
 
         public ICommand GoBackLoginRemember => new Command(async () =>

@@ -434,13 +434,7 @@ namespace JalleVia.ViewModels.MenuLeft
                 // Breaks only with a debugger attached; the login screen is then opened and IsBusy
                 // is cleared below.
                 Debugger.Break();
-                try
-                {
-                    await NavigationService.NavigateToAsync(_appSetting.IsRemember ? typeof(LoginWithRememberViewModel) : typeof(LoginViewModel), containNavigationPage: PageMode.ClearOnlyNavigation);
-                }
-                catch (Exception)
-                {
-                }
+                await NavigationService.NavigateToAsync(_appSetting.IsRemember ? typeof(LoginWithRememberViewModel) : typeof(LoginViewModel), containNavigationPage: PageMode.ClearOnlyNavigation);
             }
             IsBusy = false;
         }
