@@ -1,7 +1,6 @@
 #pragma warning disable CS4014
 
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
@@ -154,7 +153,6 @@ namespace JalleVia.ViewModels.Chats
             set => SetProperty(ref _slTitle, value);
         }
         private string listIdString = "";
-        private readonly ConcurrentDictionary<string, ListMessageDetail> _pendingMediaRows = new ConcurrentDictionary<string, ListMessageDetail>();
         /// <summary>
         /// These values are read once, at construction. A settings change after that is not seen by
         /// this screen.
@@ -1066,10 +1064,10 @@ namespace JalleVia.ViewModels.Chats
         /// <summary>
         /// Sends one message to the server, stores it in Realm, and fills in the server message ID
         /// on the optimistic row. For text the caller must already have appended that row to
-        /// CurrencyList, because it is located as the last item at entry; media callers register
-        /// their pending row under the stored path.
+        /// CurrencyList, because it is located as the last item at entry; media callers pass
+        /// their pending row.
         /// </summary>
-        public async void sendMessage(string imgFlag, string tbody)
+        public async void sendMessage(string imgFlag, string tbody, ListMessageDetail row = null)
         {
             try
             {
@@ -1082,7 +1080,7 @@ namespace JalleVia.ViewModels.Chats
                 item_firebase.data = new objdata();
                 // The index of the optimistic row is captured before any await. Later appends from
                 // other sends or incoming messages cannot shift it to the wrong row.
-                var count = imgFlag != "0" && _pendingMediaRows.TryRemove(tbody, out var pendingRow) ? CurrencyList.IndexOf(pendingRow) : CurrencyList.Count - 1;
+                var count = row != null ? CurrencyList.IndexOf(row) : CurrencyList.Count - 1;
                 if (imgFlag == "0")
                 {
                     if (IsShowReply == true)
@@ -1227,8 +1225,7 @@ namespace JalleVia.ViewModels.Chats
                             // The local path on the pending row is swapped for the server URL, so
                             // tapping it later downloads from the server.
                             fileRow.Message = App._connectAPI.Url_Web + address;
-                            _pendingMediaRows[address] = fileRow;
-                            sendMessage("4", address);
+                            sendMessage("4", address, fileRow);
                         }
                         else fileRow.sended = true;//Quan trong
                     }
@@ -1285,8 +1282,7 @@ namespace JalleVia.ViewModels.Chats
                             // The first and last character are dropped, as in the file upload
                             // path.
                             string address = filenam_new.Substring(1, filenam_new.Length - 2);
-                            _pendingMediaRows[address] = videoRow;
-                            sendMessage("2", address);
+                            sendMessage("2", address, videoRow);
                         }
                         else videoRow.sended = true;//Quan trong
                     }
@@ -1326,8 +1322,7 @@ namespace JalleVia.ViewModels.Chats
                 if (!string.IsNullOrEmpty(filenam_new))
                 {
                     string address = filenam_new.Replace("~", "");
-                    _pendingMediaRows[address] = imageRow;
-                    sendMessage("1", address);
+                    sendMessage("1", address, imageRow);
                 }
                 else imageRow.sended = true;//Quan trong
             }
