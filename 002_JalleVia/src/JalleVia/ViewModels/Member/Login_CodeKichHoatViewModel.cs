@@ -182,9 +182,8 @@ namespace JalleVia.ViewModels.Member
                     _appSetting.DonViID = Item.DonViID.Value;
                     _appSetting.FullName = Item.FullName;
                     _appSetting.PhuongXaID = Item.PhuongXaID;
-                    // Round-trips through a string; a null or unparsable PhongBanID is stored as 0.
-                    int.TryParse(Item.PhongBanID?.ToString(), out int phongBanId);
-                    _appSetting.PhongBanID = phongBanId;
+                    // A null PhongBanID is stored as 0.
+                    _appSetting.PhongBanID = Item.PhongBanID ?? 0;
                     _appSetting.RoleNameXayDung = Item.RoleNameXayDung;
                     _appSetting.IsLogin = true;
                     // TenDonVi and MaDonViQLXD are both filled from MaDonVi, here and in the
