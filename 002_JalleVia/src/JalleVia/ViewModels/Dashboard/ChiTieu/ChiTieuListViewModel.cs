@@ -53,28 +53,18 @@ namespace JalleVia.ViewModels.Dashboard.ChiTieu
         }
         private async void InitData()
         {
-            // A failed call is caught here so it does not escape this async void method, and
-            // IsLoading is cleared.
-            try
+            var data = await App._connectAPI.GetChiTietChiTieu(loaiTK, isCapDonVi,donviID);
+            if (data?.Count > 0)
             {
-                var data = await App._connectAPI.GetChiTietChiTieu(loaiTK, isCapDonVi,donviID);
-                if (data?.Count > 0)
-                {
-                    ListChiTieu = new ObservableCollection<ListChiTieu>(data);
-                    IsHaveData = true;
-                }
-                else
-                {
-                    IsHaveData = false;
-                }
-                var ngayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-                NgayCapNhat = ngayCapNhat;
+                ListChiTieu = new ObservableCollection<ListChiTieu>(data);
+                IsHaveData = true;
             }
-            catch (Exception ex)
+            else
             {
-                Debug.WriteLine(ex);
                 IsHaveData = false;
             }
+            var ngayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
+            NgayCapNhat = ngayCapNhat;
             IsLoading = false;
             _common.HideLoading();
         }

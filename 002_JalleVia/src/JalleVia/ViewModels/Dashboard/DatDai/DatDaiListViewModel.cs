@@ -30,8 +30,8 @@ namespace JalleVia.ViewModels.Dashboard.DatDai
         string fieldCode;
         string staticCode;
         /// <summary>
-        /// The first page is 1; OnLoadMore asks for the page after it and increments it once the
-        /// request returns, so the second request asks for page 2.
+        /// The first page is 1; OnLoadMore increments before fetching, so the second request asks
+        /// for page 2.
         /// </summary>
         private int pageIndex = 1;
         
@@ -186,23 +186,17 @@ namespace JalleVia.ViewModels.Dashboard.DatDai
                     OnLoadMore = async () =>
                     {
                         IsLoading = true;
-                        try
-                        {
-                            // load the next page
+                        // load the next page
 
-                            // Requests 20 rows per page.
-                            var listReceived = await App._connectAPI.ThongKeDatDaiDS(fieldCode, "", staticCode, pageIndex + 1, 20);
-                            pageIndex++;
-                            // More pages are assumed while a page holds at least 10 rows. A null page
-                            // gives false, which stops paging. For example, 20 rows keeps paging on,
-                            // and 9 rows turns it off.
-                            IsPhanTrang = listReceived?.Count >= 10 ? true : false;
-                            return listReceived;
-                        }
-                        finally
-                        {
-                            IsLoading = false;
-                        }
+                        pageIndex++;
+                        // Requests 20 rows per page.
+                        var listReceived = await App._connectAPI.ThongKeDatDaiDS(fieldCode, "", staticCode, pageIndex, 20);
+                        // More pages are assumed while a page holds at least 10 rows. A null page
+                        // gives false, which stops paging. For example, 20 rows keeps paging on,
+                        // and 9 rows turns it off.
+                        IsPhanTrang = listReceived?.Count >= 10 ? true : false;
+                        IsLoading = false;
+                        return listReceived;
                     },
                     OnCanLoadMore = () =>
                     {

@@ -295,8 +295,6 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
 
         private async void GetChiTietGiaoViec(long giaoViecID)
         {
-            try
-            {
             GiaoViecItem = await App._connectAPI.ThongKe_GiaoViecChiTiet(giaoViecID.ToString());
             
             if (GiaoViecItem != null)
@@ -341,11 +339,6 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                     }
                 }
             }    
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
         }
 
         /// <summary>
