@@ -29,8 +29,8 @@ namespace JalleVia.ViewModels.Main.DatDai
         }
 
         /// <summary>
-        /// Page 1 is fetched by InitData, and each load-more requests the page after this and
-        /// increments it once the request returns, so the first extra request asks for page 2.
+        /// Page 1 is fetched by InitData, and each load-more increments this before its request, so
+        /// the first extra request asks for page 2.
         /// </summary>
         int pageIndex = 1;
 
@@ -220,21 +220,15 @@ namespace JalleVia.ViewModels.Main.DatDai
                     OnLoadMore = async () =>
                     {
                         IsLoading = true;
-                        try
-                        {
-                            var result = await _connectAPI.ThongKeDatDaiDS(fieldCode, "", staticCode, pageIndex + 1, 20);
-                            pageIndex++;
+                        pageIndex++;
+                        var result = await _connectAPI.ThongKeDatDaiDS(fieldCode, "", staticCode, pageIndex, 20);
 
-                            // Another page is allowed once a page returns at least 10 items, although
-                            // 20 are requested; a null result stops paging.
-                            IsPhanTrang = result?.Count >= 10 ? true : false;
+                        // Another page is allowed once a page returns at least 10 items, although
+                        // 20 are requested; a null result stops paging.
+                        IsPhanTrang = result?.Count >= 10 ? true : false;
+                        IsLoading = false;
 
-                            return result;
-                        }
-                        finally
-                        {
-                            IsLoading = false;
-                        }
+                        return result;
                     },
                     OnCanLoadMore = () =>
                     {

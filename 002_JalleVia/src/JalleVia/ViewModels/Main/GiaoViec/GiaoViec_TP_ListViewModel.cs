@@ -672,31 +672,25 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                 {
                     if (IsBusy == true) { return; }
                     IsBusy = true;
-                    try
+                    if (await _common.Confirm("Thông báo", "Bạn có muốn duyệt không?", "Đồng ý", "Thoát"))
                     {
-                        if (await _common.Confirm("Thông báo", "Bạn có muốn duyệt không?", "Đồng ý", "Thoát"))
+                        var Params = new GiaoViec_Params
                         {
-                            var Params = new GiaoViec_Params
-                            {
-                                GiaoViecID = obj.GiaoViecID,
-                                NguoiGiaoViecID = _appSetting.UserID,
-                                TenNguoiGiaoViec = _appSetting.FullName,
-                                IsDuyet = true
+                            GiaoViecID = obj.GiaoViecID,
+                            NguoiGiaoViecID = _appSetting.UserID,
+                            TenNguoiGiaoViec = _appSetting.FullName,
+                            IsDuyet = true
 
-                            };
-                            // Approval uses the same endpoint as returning a task, told apart by
-                            // IsDuyet true. The list reloads only when the result is not null.
-                            var result = await _connectAPI.App_Duyet_TraLai_GiaoViec(Params);
-                            if (result != null)
-                            {
-                                InitData();
-                            }
+                        };
+                        // Approval uses the same endpoint as returning a task, told apart by
+                        // IsDuyet true. The list reloads only when the result is not null.
+                        var result = await _connectAPI.App_Duyet_TraLai_GiaoViec(Params);
+                        if (result != null)
+                        {
+                            InitData();
                         }
                     }
-                    finally
-                    {
-                        IsBusy = false;
-                    }
+                    IsBusy = false;
                 });
             }
         }
