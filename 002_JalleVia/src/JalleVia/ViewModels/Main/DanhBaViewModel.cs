@@ -46,7 +46,7 @@ namespace JalleVia.ViewModels.Main
         DanhBaObject _danhbaItem;
         ObservableCollection<Grouping<string, DanhBaObject>> dataAll;
 
-        List<DanhBaObject> _datanotgroup;
+        List<DanhBaObject> _datanotgroup = new List<DanhBaObject>();
 
         #endregion
 
@@ -197,7 +197,7 @@ namespace JalleVia.ViewModels.Main
                         // each name has its diacritics removed and then is lowercased, so matching
                         // ignores both case and accents. The search always runs over the full flat
                         // list, never over an earlier filtered result.
-                        var showItems = (_datanotgroup ?? new List<DanhBaObject>())
+                        var showItems = _datanotgroup
                                 .Where(x => _common.RemoveUnicode(x.FullName).ToLower().Contains(keyword))
                                 .ToList()
                                 .OrderBy(danhba => danhba.FullName)
@@ -274,7 +274,7 @@ namespace JalleVia.ViewModels.Main
                 {
                     foreach (var id in App.listSearches)
                     {
-                        foreach (var obj in _datanotgroup ?? new List<DanhBaObject>())
+                        foreach (var obj in _datanotgroup)
                         {
                             if (obj.PhongBanId.ToString() == id)
                             {
@@ -304,7 +304,7 @@ namespace JalleVia.ViewModels.Main
                     {
                         foreach (var id in App.listSearches_CV)
                         {
-                            foreach (var obj in _datanotgroup ?? new List<DanhBaObject>())
+                            foreach (var obj in _datanotgroup)
                             {
                                 if (obj.ChucVuId.ToString() == id)
                                 {
@@ -324,7 +324,7 @@ namespace JalleVia.ViewModels.Main
                 {
                     if(App.listSearches_CV?.Count == 0)
                     {
-                        var items = (_datanotgroup ?? new List<DanhBaObject>())
+                        var items = _datanotgroup
                                  .OrderBy(danhba => danhba.FullName)
                                  .OrderBy(danhba => danhba.NameSort)
                                  .GroupBy(danhba => danhba.NameSort)
