@@ -175,10 +175,7 @@ namespace JalleVia.ViewModels.ThongKe.ISO
             {
                 // Started without awaiting; ISOMethod is async void, so its own catch is the only
                 // error handling.
-                Device.BeginInvokeOnMainThread(() =>
-                {
-                    ISOMethod(_maLV);
-                });
+                ISOMethod(_maLV);
             }
             IsLoadShimmer = false;
         }
