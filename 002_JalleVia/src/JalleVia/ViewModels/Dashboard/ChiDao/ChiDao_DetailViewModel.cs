@@ -168,10 +168,7 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
             }
             catch (Exception)
             {
-                // On failure the loading state is cleared and a message is shown.
-                IsHaveData = !(ChiTiet_ChiDao == null);
-                IsLoadingInit = false;
-                _common.Toast("Không tải được dữ liệu", 3000);
+                // On failure IsLoadingInit is left true, so the loading state stays on screen.
                 System.Diagnostics.Debugger.Break();
             }
         }

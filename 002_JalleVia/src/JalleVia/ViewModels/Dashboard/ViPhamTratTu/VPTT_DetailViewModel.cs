@@ -96,16 +96,15 @@ namespace JalleVia.ViewModels.Dashboard.ViPhamTratTu
  
                     ChiTiet_VPTT = _ChiTiet;
                 }
-                // Null details mean no data; the catch sets the same two flags if the request
-                // throws.
+                // Null details mean no data; this line and the one below it are skipped if the
+                // request throws.
                 IsHaveData = ChiTiet_VPTT != null ? true : false;
 
                 IsLoadingInit = false;
             }
             catch (Exception ex)
             {
-                IsHaveData = ChiTiet_VPTT != null ? true : false;
-                IsLoadingInit = false;
+
             }
         }
 
