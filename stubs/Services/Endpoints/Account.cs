@@ -1,4 +1,4 @@
-// Stand-in for the district services' account calls (J1-J4): the account check by user name, the
+// Stand-in for the district services' account calls: the account check by user name, the
 // first-time contact registration with its SMS code, the activation-code check and the token, the
 // profile and its change, and the sign-out. Users come from data/users.json (activation code in
 // "Code"); SMS sent are kept in "sms", sign-outs in "logouts".

@@ -1,4 +1,4 @@
-// Stand-in for the district services' chat calls (J29-J36 and the history download at sign-in):
+// Stand-in for the district services' chat calls (and the history download at sign-in):
 // conversations (private, personal and unit groups, work groups of a record), their members and
 // messages, read marks, the staff directory, units and positions the chat screens pick from, and
 // who is online. Groups are in data/chatgroups.json (members: UserIDs; ID: the unit or record a

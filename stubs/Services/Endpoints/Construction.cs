@@ -1,4 +1,4 @@
-// Stand-in for the district services' construction-violation handling (J64-J71): the catalogues
+// Stand-in for the district services' construction-violation handling: the catalogues
 // (districts, wards, streets, units, statuses, decision types), building permits and their
 // inspections, the unpermitted sites, citizens' construction reports and their handling (record,
 // on the spot, spam, reply, transfer, decision, enforcement), the history of a site, and the map's

@@ -1,4 +1,4 @@
-// Stand-in for the district services' construction-oversight figures (J72): reminders, sites not
+// Stand-in for the district services' construction-oversight figures: reminders, sites not
 // yet inspected, the dashboard's totals and per-unit tables, supervision by unit, and the lists
 // behind each figure. Every figure is counted from the records Construction and Repairs keep
 // (qlxd_permits, qlxd_inspections, qlxd_reports, qlxd_decisions, qlxd_repairs) at the time of the

@@ -1,8 +1,8 @@
-// Stand-in for the district services' search tab (J38): documents (data/documents.json, each with
+// Stand-in for the district services' search tab: documents (data/documents.json, each with
 // its attached files, kept under data/files/) found by a word in their number, subject, type or
 // issuer; one-stop dossiers found by a word in their receipt number, code, sender or summary; and a
 // document's attachment sent back as Base64 text. The directory, units and positions the staff
-// directory (J37) reads are answered by Endpoints/Chat.cs, the week's schedule (J39) by Home.cs.
+// directory reads are answered by Endpoints/Chat.cs, the week's schedule by Home.cs.
 // (The class is not named Directory, which would hide System.IO.Directory in this namespace.)
 using System;
 using System.Globalization;

@@ -1,5 +1,5 @@
 // Stand-in for the district services' late-dossier complaints, surveying units, satisfaction ratings
-// and feedback (J56-J59, J73, J75-J77). Complaints are kept in "dossiercomplaints" (states in
+// and feedback. Complaints are kept in "dossiercomplaints" (states in
 // data/dossierstates.json, kinds in data/dossiercomplainttypes.json); a unit handles those given
 // to it (DonViID). They share the report numbering of "violations", so the calls that name either
 // by ViPhamID (PhanAnhIns, TinRac, XuLyLaiViPham, registered in Violations.cs) come here for a
@@ -130,7 +130,7 @@ namespace Services.Endpoints
             x.Store.All("users").Where(u => Same(u["DonViID"], Store.Text(unitId)))
                 .Select(u => new JObject { ["Token"] = x.Store.Find("pushtokens", "UserID", Store.Text(u["UserID"]))?["Token"] }).ToList();
 
-        /// <summary>The handling report with photos (J56): the complaint takes the state sent (15, handled) and the report.</summary>
+        /// <summary>The handling report with photos: the complaint takes the state sent (15, handled) and the report.</summary>
         static object Handle(Request x)
         {
             var c = Find(x);
@@ -147,7 +147,7 @@ namespace Services.Endpoints
             return new JObject { ["Token"] = reporter?["Token"], ["ViTri"] = c["ViTri"], ["NoiDung"] = x["NoiDungBaoCao"] };
         }
 
-        /// <summary>A transfer to another unit (J57), which then handles the complaint; answers that unit's users.</summary>
+        /// <summary>A transfer to another unit, which then handles the complaint; answers that unit's users.</summary>
         static object Transfer(Request x)
         {
             var c = Find(x);
@@ -171,7 +171,7 @@ namespace Services.Endpoints
             return last == null ? null : string.IsNullOrEmpty(Store.Text(last["NguoiPhanHoi"])) ? "CXL" : "DXL";
         }
 
-        /// <summary>Adds to the feedback thread (J58); answers the thread and the tokens of the handling unit's users.</summary>
+        /// <summary>Adds to the feedback thread; answers the thread and the tokens of the handling unit's users.</summary>
         internal static object AddFeedback(Request x)
         {
             var c = Find(x);
@@ -187,7 +187,7 @@ namespace Services.Endpoints
             return new JObject { ["PhanAnhList"] = thread.DeepClone(), ["PhanAnhToken"] = new JArray(tokens) };
         }
 
-        /// <summary>The complaint goes to the spam list (J56's third step).</summary>
+        /// <summary>The complaint goes to the spam list.</summary>
         internal static object SendToSpam(Request x)
         {
             var c = Find(x);
@@ -199,7 +199,7 @@ namespace Services.Endpoints
             return "1";
         }
 
-        /// <summary>A spam complaint sent back to be handled again (J59); answers the handling unit's users.</summary>
+        /// <summary>A spam complaint sent back to be handled again; answers the handling unit's users.</summary>
         internal static object Rework(Request x)
         {
             var c = Find(x);
@@ -215,7 +215,7 @@ namespace Services.Endpoints
             Store.Page(Store.Search(x.Store.Where("surveyingunits", "TinhTrangID", state), x["KeySearch"], "TenDonViThietKe", "SoChungNhan", "SoDT", "Email", "DiaChi")
                 .OrderByDescending(s => Store.Date(s["NgayDK"])), x).Select(s => { var row = (JObject)s.DeepClone(); row.Remove("Tokens"); return row; }).ToList();
 
-        /// <summary>Approves a waiting surveying unit (J73); answers the devices to tell, null when there is none to approve.</summary>
+        /// <summary>Approves a waiting surveying unit; answers the devices to tell, null when there is none to approve.</summary>
         static object Approve(Request x)
         {
             var s = x.Store.Where("surveyingunits", "DonViThietKeID", x["DonViThietKeID"]).FirstOrDefault(u => Same(u["TinhTrangID"], 1));
@@ -230,7 +230,7 @@ namespace Services.Endpoints
             return tokens;
         }
 
-        /// <summary>The unit's ratings of its staff (IsCanBo true) or of its dossiers, in the date range, newest first (J75).</summary>
+        /// <summary>The unit's ratings of its staff (IsCanBo true) or of its dossiers, in the date range, newest first.</summary>
         static object Ratings(Request x)
         {
             var from = x.Date("TuNgay");
@@ -246,7 +246,7 @@ namespace Services.Endpoints
             }).ToList();
         }
 
-        /// <summary>The citizens' feedback, or the caller's own (isShowByUserName), found by the key words, newest first (J76).</summary>
+        /// <summary>The citizens' feedback, or the caller's own (isShowByUserName), found by the key words, newest first.</summary>
         static object FeedbackList(Request x)
         {
             var notes = Same(x["isShowByUserName"], "true")
@@ -270,7 +270,7 @@ namespace Services.Endpoints
             return true;
         }
 
-        /// <summary>The answer to a feedback (J77), kept with who gave it; false when there is no such feedback.</summary>
+        /// <summary>The answer to a feedback, kept with who gave it; false when there is no such feedback.</summary>
         static object ReplyFeedbackNote(Request x)
         {
             var note = x.Store.Find("feedback", "Id", x["Id"]);

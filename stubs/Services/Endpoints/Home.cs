@@ -1,4 +1,4 @@
-// Stand-in for the district services' home-page figures (J5, and the reminder lists of J8): module
+// Stand-in for the district services' home-page figures (and the pending-work reminder lists): module
 // totals (data/modules.json says which collection each module counts), assigned-task totals, the
 // report periods, one-stop dossier and complaint figures of vi-dashboard-api, the day's schedule and
 // the user's open directives.

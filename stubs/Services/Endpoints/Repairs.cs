@@ -1,4 +1,4 @@
-// Stand-in for the district services' repair registrations (J60-J63): the appraisal, approval and
+// Stand-in for the district services' repair registrations: the appraisal, approval and
 // lookup lists, a registration's work items, the reasons to accept or reject, the appraisal and
 // approval decisions and the site-visit appointments. Registrations are in data/qlxd_repairs.json
 // (MaTinhTrang: CTD awaiting appraisal, TLD awaiting approval, BS returned for more, HUY

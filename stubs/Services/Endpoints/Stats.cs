@@ -1,4 +1,4 @@
-// Stand-in for the district services' statistics behind the home tiles (J9-J19): totals, lists and
+// Stand-in for the district services' statistics behind the home tiles: totals, lists and
 // details counted from the records at the time of the call. Directives ("directives"), one-stop
 // dossiers ("dossiers", land dossiers are those of field 2), complaints ("complaints"), complaints
 // about late dossiers ("dossiercomplaints"), violation reports ("violations": DDN is the hotline),
@@ -182,7 +182,7 @@ namespace Services.Endpoints
 
         static string Rate(int part, int whole) => (whole == 0 ? 0 : 100.0 * part / whole).ToString("0.00", CultureInfo.InvariantCulture);
 
-        // ---- directives (J9) ----
+        // ---- directives ----
 
         static object Directives(Request x)
         {
@@ -204,7 +204,7 @@ namespace Services.Endpoints
             };
         }
 
-        // ---- one-stop dossiers (J10-J12, J16) ----
+        // ---- one-stop dossiers, land dossiers among them ----
 
         static string DossierState(JObject d) => Store.State(d, "ngayHenTra", "ngayHoanThanh", DateTime.Now);
 
@@ -318,7 +318,7 @@ namespace Services.Endpoints
 
         static DateTime Monday(DateTime day) => day.Date.AddDays(-(((int)day.DayOfWeek + 6) % 7));
 
-        // ---- complaints (J17) ----
+        // ---- complaints ----
 
         static object Complaints(Request x)
         {
@@ -345,7 +345,7 @@ namespace Services.Endpoints
             return row;
         }
 
-        // ---- violation reports (J13, J14) and complaints about late dossiers (J15) ----
+        // ---- violation reports and complaints about late dossiers ----
 
         static IEnumerable<JObject> Reports(Request x) => x.Store.All("violations").Where(v => !Store.Same(v["TinhTrangID"], 6));
 
@@ -400,7 +400,7 @@ namespace Services.Endpoints
             return row;
         }
 
-        // ---- tasks by unit (J18) and targets (J19) ----
+        // ---- tasks by unit and targets ----
 
         /// <summary>All units' records for a district unit, else the unit's own.</summary>
         static IEnumerable<JObject> InUnit(Request x, IEnumerable<JObject> records)

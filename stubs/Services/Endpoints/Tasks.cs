@@ -1,4 +1,4 @@
-// Stand-in for the district services' task assignment calls (J21-J28): tasks (data/tasks.json) are
+// Stand-in for the district services' task assignment calls: tasks (data/tasks.json) are
 // given by a user (NguoiGiaoID, portal ids as the app sends them) to a person (NguoiThucHienID) or
 // a unit (DonViThucHienID), followed by another (NguoiTheoDoiID), reported, then approved or
 // returned; each step is kept in "taskprogress". Statuses (TinhTrangID): 1 given, 2 reported and

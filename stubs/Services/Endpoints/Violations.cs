@@ -1,4 +1,4 @@
-// Stand-in for the district services' urban-order violation calls (J40-J55, J74): the wards, streets,
+// Stand-in for the district services' urban-order violation calls: the wards, streets,
 // categories, violation types, units, fields and decision types a report is filed under; reports sent
 // from the phone; the lists each handling step works from; each step's write, which moves the report
 // to its next state (data/violationstates.json); following, spam, rework, citizen feedback and the
@@ -254,7 +254,7 @@ namespace Services.Endpoints
             return 1;
         }
 
-        /// <summary>The record drawn up (J43): its number is used and the report waits for a decision.</summary>
+        /// <summary>The record drawn up: its number is used and the report waits for a decision.</summary>
         static object Record(Request x)
         {
             var v = Step(x, Recorded, new JObject
@@ -266,7 +266,7 @@ namespace Services.Endpoints
             return Result(x, v, x["NoiDungXuLy"]);
         }
 
-        /// <summary>A handling report with photos: on the spot (J44) or after enforcement (J49); the state comes with it.</summary>
+        /// <summary>A handling report with photos: on the spot or after enforcement; the state comes with it.</summary>
         static object ReportHandling(Request x)
         {
             var v = Step(x, (int)(x.Long("TinhTrangID") ?? OnTheSpot), new JObject
@@ -277,12 +277,12 @@ namespace Services.Endpoints
             return Result(x, v, x["NoiDungBaoCao"]);
         }
 
-        /// <summary>The answer to the reporter while the report waits to be handled (J45).</summary>
+        /// <summary>The answer to the reporter while the report waits to be handled.</summary>
         static object Reply(Request x) =>
             Step(x, null, new JObject { ["NguoiPhanHoi"] = x["FullName"], ["NoiDungPhanHoi"] = x["NoiDung"], ["ThoiGianPhanHoi"] = Now }) == null ? null : "1";
 
         /// <summary>
-        /// A transfer (J46): to another unit, which then handles the report, or for a decision
+        /// A transfer: to another unit, which then handles the report, or for a decision
         /// (isChuyenQuyetDinh). Answers the push tokens of the receiving unit's users.
         /// </summary>
         static object Transfer(Request x)
@@ -309,7 +309,7 @@ namespace Services.Endpoints
             return 1;
         }
 
-        /// <summary>The penalty decision (J48): the report is decided and waits for its post-enforcement report.</summary>
+        /// <summary>The penalty decision: the report is decided and waits for its post-enforcement report.</summary>
         static object Decide(Request x)
         {
             var v = Step(x, Decided, new JObject
@@ -381,7 +381,7 @@ namespace Services.Endpoints
             return rows;
         }
 
-        /// <summary>Sends a spam report back to be handled again (J53); answers the handling unit's push tokens.</summary>
+        /// <summary>Sends a spam report back to be handled again; answers the handling unit's push tokens.</summary>
         static object Rework(Request x)
         {
             var v = Step(x, New, new JObject { ["IsXuLyLai"] = true, ["NoiDungXuLyLai"] = x["NoiDungXuLy"], ["NguoiXuLyLai"] = x["UserName"] });

@@ -1,4 +1,4 @@
-// Stand-in for the statistics web pages the app shows in a WebView (J20, J52, J74): SourceWeb/ThongKe/<report>
+// Stand-in for the statistics web pages the app shows in a WebView: SourceWeb/ThongKe/<report>
 // counts the urban-order reports as the statistics calls do (MaPhuong, TuNgay, DenNgay from the address), and
 // the satisfaction server's Admin/ThongKeDashboard/TyLeHaiLong<NHS|TKQ> counts the ratings of the account named
 // by UserName (ratings' TaiKhoan) given at that step (GiaiDoan: on handing in a dossier, on its result). Each
