@@ -9,7 +9,7 @@ using Xunit;
 
 namespace JalleVia.Tests
 {
-    // [chat] J29-J36: the conversation list, private, personal, unit and work-group chats, group
+    // [chat] The conversation list, private, personal, unit and work-group chats, group
     // editing and sharing, from the start, each on the services stand-in fresh from its seed.
     [Collection("app")]
     public class ChatTests
@@ -55,7 +55,7 @@ namespace JalleVia.Tests
         JObject Message(object groupId, string text) =>
             store.All("messages").Single(m => (string)m["groupId"] == groupId.ToString() && (string)m["Message"] == text);
 
-        // J29: the conversations with their unread counts; a search without accents; opening one reads it.
+        // The conversations with their unread counts; a search without accents; opening one reads it.
         [Fact]
         public void ConversationListShowsUnreadCountsAndOpeningReads()
         {
@@ -77,7 +77,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J30: a new private chat from the staff list: a text, a photo and a file, then the text and the file deleted.
+        // A new private chat from the staff list: a text, a photo and a file, then the text and the file deleted.
         [Fact]
         public void PrivateChatSendsTextPhotoFileAndDeletes()
         {
@@ -103,7 +103,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J31: a member's message in a personal group reaches the group; the member list opens from the title and closes;
+        // A member's message in a personal group reaches the group; the member list opens from the title and closes;
         // a file the member just sent can be deleted; opened from a push, the group is still found by its name in the list.
         [Fact]
         public void PersonalGroupChatSendsToTheGroup()
@@ -189,7 +189,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J32: a group of persons is made with its name and members; a group without a name is refused.
+        // A group of persons is made with its name and members; a group without a name is refused.
         [Fact]
         public void CreateGroupWithMembers()
         {
@@ -210,7 +210,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J32: "Chọn tất cả" after a unit filter and a person already ticked lists that person once.
+        // "Chọn tất cả" after a unit filter and a person already ticked lists that person once.
         [Fact]
         public void CreateGroupSelectAllKeepsEachPersonOnce()
         {
@@ -229,7 +229,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J33: the groups list; a unit opens the user's group with that unit's staff.
+        // The groups list; a unit opens the user's group with that unit's staff.
         [Fact]
         public void BrowseGroupsOpensUnitGroup()
         {
@@ -248,7 +248,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J34: the creator of a group adds a member from the group's menu (the staff list is the
+        // The creator of a group adds a member from the group's menu (the staff list is the
         // directory the phone keeps, so the directory tab is opened first).
         [Fact]
         public void EditGroupMembers()
@@ -269,7 +269,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J35: a task's chat button opens the work group of the task with the task's details; the conversation list then finds the
+        // A task's chat button opens the work group of the task with the task's details; the conversation list then finds the
         // group by its name, as it does a work group opened from a push.
         [Fact]
         public void WorkGroupChatOfATask()
@@ -305,7 +305,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J36: a message's options: copy, share and forward to a group (its push naming it) and to a person, whose conversation then
+        // A message's options: copy, share and forward to a group (its push naming it) and to a person, whose conversation then
         // opens from the list (opened first, its unread message of yesterday is read).
         [Fact]
         public void CopyShareAndForwardAMessage()
@@ -335,7 +335,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J36: the groups of a forward ("Xem thêm"): clearing a search gives back the units as well as the groups.
+        // The groups of a forward ("Xem thêm"): clearing a search gives back the units as well as the groups.
         [Fact]
         public void ForwardGroupSearchClearedShowsUnitsAgain()
         {

@@ -9,7 +9,7 @@ using static JalleVia.Tests.RepairsTests;
 
 namespace JalleVia.Tests
 {
-    // [construction-stats] J72: the construction-oversight dashboard of the side menu's "Thống kê xây
+    // [construction-stats] The construction-oversight dashboard of the side menu's "Thống kê xây
     // dựng", by role, and the lists its figures open, from the start. Figures are counted from the
     // records [construction] works on.
     [Collection("app")]
@@ -35,7 +35,7 @@ namespace JalleVia.Tests
             return (m.Groups[1].Value, int.Parse(m.Groups[2].Value));
         }
 
-        // J72: each role sees its sections: QH reminders, sites not yet inspected and the units' tables; TP no
+        // Each role sees its sections: QH reminders, sites not yet inspected and the units' tables; TP no
         // reminders; PX its ward's figures without the units' tables.
         [Fact]
         public void DashboardFollowsTheRole()
@@ -80,7 +80,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J72 with J64: an inspection of a site not yet inspected moves the dashboard's figures.
+        // An inspection of a site not yet inspected moves the dashboard's figures.
         [Fact]
         public void InspectionMovesTheFigures()
         {
@@ -108,7 +108,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J72: the permits figure opens the permits, and a permit its inspections.
+        // The permits figure opens the permits, and a permit its inspections.
         [Fact]
         public void PermitsOpenTheirInspections()
         {
@@ -123,7 +123,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J72: the inspected violations by kind: without a permit (by address, to its inspections) and against one;
+        // The inspected violations by kind: without a permit (by address, to its inspections) and against one;
         // each figure counts the sites its list holds.
         [Fact]
         public void ViolationsByKind()
@@ -149,7 +149,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J72: the unregistered building (sites without a permit) opens a site's inspections by its address.
+        // The unregistered building (sites without a permit) opens a site's inspections by its address.
         [Fact]
         public void UnpermittedBuildingOpensItsInspections()
         {
@@ -164,7 +164,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J72: decisions carried out and not yet, each list with its own.
+        // Decisions carried out and not yet, each list with its own.
         [Fact]
         public void DecisionsCarriedOutAndNot()
         {
@@ -184,7 +184,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J72: a reminder's count opens its reports, and a report its detail.
+        // A reminder's count opens its reports, and a report its detail.
         [Fact]
         public void ReminderOpensReportDetail()
         {
@@ -203,7 +203,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J72: the sites not yet inspected, and the units' supervision figures.
+        // The sites not yet inspected, and the units' supervision figures.
         [Fact]
         public void NotInspectedSitesAndUnits()
         {

@@ -9,7 +9,7 @@ using static JalleVia.Tests.RepairsTests;
 
 namespace JalleVia.Tests
 {
-    // [construction] J64-J71: construction-violation handling from the side menu's "Xử lý xây dựng", from
+    // [construction] Construction-violation handling from the side menu's "Xử lý xây dựng", from
     // the start. Reports handled here are the tests' own (added to the store); sites and permits are the seed's.
     [Collection("app")]
     public class ConstructionTests
@@ -63,7 +63,7 @@ namespace JalleVia.Tests
             return phone.Do("tap " + images[choice].Groups[1].Value);
         }
 
-        // J64: a site is inspected against its permit (its last inspection shown) with a photo; the inspection is kept and counted on its row.
+        // A site is inspected against its permit (its last inspection shown) with a photo; the inspection is kept and counted on its row.
         [Fact]
         public void SiteIsInspectedAgainstItsPermit()
         {
@@ -94,7 +94,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J64: a site without a permit is inspected at its address once the record's number, sign and a photo are given.
+        // A site without a permit is inspected at its address once the record's number, sign and a photo are given.
         [Fact]
         public void UnpermittedInspectionNeedsRecordAndPhoto()
         {
@@ -127,7 +127,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J65: the update list holds the sites not yet finished; a permit's start and completion dates are kept as picked (day first) and the site leaves the list.
+        // The update list holds the sites not yet finished; a permit's start and completion dates are kept as picked (day first) and the site leaves the list.
         [Fact]
         public void StartDateIsUpdated()
         {
@@ -149,7 +149,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J66: a permitted site opens on the map with the device and the site; one without a permit opens directions.
+        // A permitted site opens on the map with the device and the site; one without a permit opens directions.
         [Fact]
         public void SiteOnMapAndDirections()
         {
@@ -170,7 +170,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J67: a new report gets its record drawn up (its type shown as chosen) with a photo, and is then in the decision list.
+        // A new report gets its record drawn up (its type shown as chosen) with a photo, and is then in the decision list.
         [Fact]
         public void ReportGetsItsRecord()
         {
@@ -198,7 +198,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J67: a reply, an on-the-spot handling, a transfer of the record and a spam mark each need their text and move the report.
+        // A reply, an on-the-spot handling, a transfer of the record and a spam mark each need their text and move the report.
         [Fact]
         public void OtherHandlingsMoveTheReport()
         {
@@ -236,7 +236,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J68: a decision is added to a recorded report and issued; the report then waits for its enforcement.
+        // A decision is added to a recorded report and issued; the report then waits for its enforcement.
         [Fact]
         public void PenaltyDecisionIsIssued()
         {
@@ -278,7 +278,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J69: the enforcement of a decision is recorded with its text and a photo.
+        // The enforcement of a decision is recorded with its text and a photo.
         [Fact]
         public void EnforcementIsRecorded()
         {
@@ -308,7 +308,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J70: the lookup's filter is cleared; it finds reports by address and opens one's detail; the spam list holds the spam.
+        // The lookup's filter is cleared; it finds reports by address and opens one's detail; the spam list holds the spam.
         [Fact]
         public void LookUpAndSpamList()
         {
@@ -337,7 +337,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J71: a permitted site's history lists its reports; a site without a permit, found on its tab, lists its inspections.
+        // A permitted site's history lists its reports; a site without a permit, found on its tab, lists its inspections.
         [Fact]
         public void SiteHistory()
         {

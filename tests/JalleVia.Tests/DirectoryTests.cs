@@ -6,7 +6,7 @@ using Xunit;
 
 namespace JalleVia.Tests
 {
-    // [directory] J37-J39 and J78: the staff directory, search and weekly schedule tabs, and a record's attachments, from the start.
+    // [directory] The staff directory, search and weekly schedule tabs, and a record's attachments, from the start.
     [Collection("app")]
     public class DirectoryTests
     {
@@ -30,7 +30,7 @@ namespace JalleVia.Tests
             return phone.Do("tap Đồng ý");
         }
 
-        // J37: the directory narrowed to a unit, then to a position in it; a contact's call and mail.
+        // The directory narrowed to a unit, then to a position in it; a contact's call and mail.
         [Fact]
         public void DirectoryFiltersByUnitAndPositionAndReachesAContact()
         {
@@ -57,7 +57,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J37's search: accents and case are ignored, no match shows the empty notice, an empty search brings all back.
+        // The directory's search: accents and case are ignored, no match shows the empty notice, an empty search brings all back.
         [Fact]
         public void DirectorySearchIgnoresAccentsAndCase()
         {
@@ -79,7 +79,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J37's filter: positions run over the whole directory when the chosen units hold nobody; a unit alone that
+        // The directory's filter: positions run over the whole directory when the chosen units hold nobody; a unit alone that
         // holds nobody empties the list; no choice left shows everyone.
         [Fact]
         public void DirectoryFilterFallsBackToTheWholeDirectoryForPositions()
@@ -100,7 +100,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J38: an empty search is refused; documents and dossiers are found by a word; a document's attachment opens.
+        // An empty search is refused; documents and dossiers are found by a word; a document's attachment opens.
         [Fact]
         public void SearchFindsDocumentsAndDossiersByAWord()
         {
@@ -125,7 +125,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J38's lists: 20 results a page, the next page on scrolling; no result shows the empty notice; an attachment
+        // The search's lists: 20 results a page, the next page on scrolling; no result shows the empty notice; an attachment
         // the services cannot give back is reported.
         [Fact]
         public void SearchPagesItsResultsAndReportsAFailedDownload()
@@ -151,7 +151,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J39: the user's week by day (later days left out), then the committee's.
+        // The user's week by day (later days left out), then the committee's.
         [Fact]
         public void ScheduleShowsTheWeekByDay()
         {
@@ -168,7 +168,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J39's tab: a week with nothing shows the empty notice; the tab reloads each time it is shown again.
+        // The schedule's tab: a week with nothing shows the empty notice; the tab reloads each time it is shown again.
         [Fact]
         public void ScheduleReloadsEachTimeItIsShown()
         {
@@ -188,7 +188,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J78: a followed report's photo and video open in the media viewer (saved, shared), its record file in the
+        // A followed report's photo and video open in the media viewer (saved, shared), its record file in the
         // document viewer.
         [Fact]
         public void AttachmentsOfARecordOpenInTheViewers()

@@ -7,7 +7,7 @@ using static JalleVia.Tests.PhoneApp;
 
 namespace JalleVia.Tests
 {
-    // [dossiers] J56-J59 late-dossier complaints, J73 surveying units, J75 ratings, J76-J77 feedback, from the start.
+    // [dossiers] Late-dossier complaints, surveying units, ratings, feedback, from the start.
     [Collection("app")]
     public class DossiersTests
     {
@@ -28,7 +28,7 @@ namespace JalleVia.Tests
 
         JObject LastPush() => store.All("push").LastOrDefault();
 
-        // J56: a waiting complaint is handled on the spot with a photo (not with cleared text): it is handled, with its report, whose photo opens from the list.
+        // A waiting complaint is handled on the spot with a photo (not with cleared text): it is handled, with its report, whose photo opens from the list.
         [Fact]
         public void ComplaintIsHandledWithPhotos()
         {
@@ -59,7 +59,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J56 rule: a picture of the album that can no longer be read is dropped, without a crash.
+        // Complaint handling rule: a picture of the album that can no longer be read is dropped, without a crash.
         [Fact]
         public void ComplaintWithAnAlbumPictureGone()
         {
@@ -76,7 +76,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J57 (and J56's push key PAHS): the notified complaint is transferred to another unit.
+        // The notified complaint (push key PAHS) is transferred to another unit.
         [Fact]
         public void NotifiedComplaintIsTransferred()
         {
@@ -104,7 +104,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J58: the lookup by dates (each complaint once) and state; a complaint's feedback after handling is followed, answered, and leaves the awaiting list (on the return too).
+        // The lookup by dates (each complaint once) and state; a complaint's feedback after handling is followed, answered, and leaves the awaiting list (on the return too).
         [Fact]
         public void FeedbackAfterHandlingIsAnsweredAndFollowed()
         {
@@ -140,7 +140,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J58 rule: an answer that no one can be pushed (no push token) is still shown as sent.
+        // Complaint feedback rule: an answer that no one can be pushed (no push token) is still shown as sent.
         [Fact]
         public void FeedbackAnswerWithNoPushTokenIsShownAsSent()
         {
@@ -157,7 +157,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J59: a spam complaint is sent back for rework and waits to be handled again.
+        // A spam complaint is sent back for rework and waits to be handled again.
         [Fact]
         public void SpamComplaintIsSentBackForRework()
         {
@@ -177,7 +177,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J56 rule: a complaint put in the spam list leaves the handling list and shows among the spam.
+        // Complaint handling rule: a complaint put in the spam list leaves the handling list and shows among the spam.
         [Fact]
         public void ComplaintSentToSpamMovesToTheSpamList()
         {
@@ -205,7 +205,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J56 rule: the overdue count filters the handling list to the waiting complaints past their deadline.
+        // Complaint handling rule: the overdue count filters the handling list to the waiting complaints past their deadline.
         [Fact]
         public void OverdueCountShowsTheOverdueComplaints()
         {
@@ -221,7 +221,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J73: a user of the unit the code names approves a surveying unit and deletes another.
+        // A user of the unit the code names approves a surveying unit and deletes another.
         [Fact]
         public void SurveyingUnitsAreApprovedAndDeleted()
         {
@@ -245,7 +245,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J73 rule: another unit has no menu entry, and its push DVDV shows the list without approving.
+        // Surveying units rule: another unit has no menu entry, and its push DVDV shows the list without approving.
         [Fact]
         public void SurveyingUnitsAreOnlyForTheUnitTheCodeNames()
         {
@@ -263,7 +263,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J75: the unit's staff ratings of the last month; a rating's answers open.
+        // The unit's staff ratings of the last month; a rating's answers open.
         [Fact]
         public void SatisfactionRatingsShowTheirAnswers()
         {
@@ -282,7 +282,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J76: the citizens' feedback; an empty feedback is refused, a new one is stored and listed as the user's.
+        // The citizens' feedback; an empty feedback is refused, a new one is stored and listed as the user's.
         [Fact]
         public void FeedbackIsListedAndSent()
         {
@@ -307,7 +307,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J76: back from the feedback form after a scroll to the next page, the list starts again from its first page.
+        // Back from the feedback form after a scroll to the next page, the list starts again from its first page.
         [Fact]
         public void FeedbackListStartsAgainAfterTheForm()
         {
@@ -327,7 +327,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J77: a citizen's feedback is answered; the answer is kept and shown under the feedback.
+        // A citizen's feedback is answered; the answer is kept and shown under the feedback.
         [Fact]
         public void FeedbackIsAnswered()
         {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace JalleVia.Tests
 {
-    // [home] J2-J8: account, side menu, tabs, home dashboard, reminders and notifications, from the start.
+    // [home] Account, side menu, tabs, home dashboard, reminders and notifications, from the start.
     [Collection("app")]
     public class HomeTests
     {
@@ -14,7 +14,7 @@ namespace JalleVia.Tests
         public HomeTests(ServicesFixture services) { store = services.Server.Store; }
 
         /// <summary>Logs in from the Login page with the user's activation code; the dashboard is on top.</summary>
-        // J2: after a log-out that keeps the account (the Login page then links to it), the saved account logs in again with its code.
+        // After a log-out that keeps the account (the Login page then links to it), the saved account logs in again with its code.
         [Fact]
         public void SavedAccountLogsInAgain()
         {
@@ -37,7 +37,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J3: the profile from the menu's header; a changed address and a new photo are stored, and the saved account keeps its name.
+        // The profile from the menu's header; a changed address and a new photo are stored, and the saved account keeps its name.
         [Fact]
         public void ProfileChangesAreStored()
         {
@@ -64,7 +64,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J4: log out without keeping the account: the server is told and the Login page is back.
+        // Log out without keeping the account: the server is told and the Login page is back.
         [Fact]
         public void LogOutWithoutRememberingShowsTheLoginPage()
         {
@@ -80,7 +80,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J5: the dashboard's figures come from the services; a resync fetches the user's pending work.
+        // The dashboard's figures come from the services; a resync fetches the user's pending work.
         [Fact]
         public void DashboardShowsTheFiguresAndResyncs()
         {
@@ -98,7 +98,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J6: a tapped notification opens its screen: GV the leader's task list, PADT the violation, a private
+        // A tapped notification opens its screen: GV the leader's task list, PADT the violation, a private
         // chat (groupCode 6) the chat with its sender, her unread message with its time, then her next one.
         [Fact]
         public void NotificationOpensItsScreen()
@@ -118,7 +118,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J7: a reminder added from the dashboard shows there, then is edited and completed in the list.
+        // A reminder added from the dashboard shows there, then is edited and completed in the list.
         [Fact]
         public void ReminderIsAddedEditedAndCompleted()
         {
@@ -143,7 +143,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J7 rule: a reminder that ends before it starts is refused.
+        // Reminder rule: a reminder that ends before it starts is refused.
         [Fact]
         public void ReminderEndingBeforeItsStartIsRefused()
         {
@@ -159,7 +159,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J8: after a resync the user's pending complaints open as a list of the services' records; the directives by unit name their unit.
+        // After a resync the user's pending complaints open as a list of the services' records; the directives by unit name their unit.
         [Fact]
         public void PendingWorkOpensItsList()
         {
@@ -194,7 +194,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J4 rule: declining to keep the account still offers the other saved accounts.
+        // Log-out rule: declining to keep the account still offers the other saved accounts.
         [Fact]
         public void LogOutKeepsOtherSavedAccounts()
         {

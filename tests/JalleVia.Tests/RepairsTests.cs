@@ -8,7 +8,7 @@ using static JalleVia.Tests.PhoneApp;
 
 namespace JalleVia.Tests
 {
-    // [repairs] J60-J63: repair registrations from the side menu's "Xử lý đăng ký sửa chữa", from the
+    // [repairs] Repair registrations from the side menu's "Xử lý đăng ký sửa chữa", from the
     // start, each on the services stand-in fresh from its seed (data/qlxd_repairs.json).
     [Collection("app")]
     public class RepairsTests
@@ -33,7 +33,7 @@ namespace JalleVia.Tests
 
         static string Open(PhoneApp phone, string entry) => Open(phone, "Xử lý đăng ký sửa chữa", entry);
 
-        // J60: the appraiser rates every item, attaches a photo (it opens) and accepts; the registration goes to the leader's approval list.
+        // The appraiser rates every item, attaches a photo (it opens) and accepts; the registration goes to the leader's approval list.
         [Fact]
         public void AcceptedAppraisalGoesForApproval()
         {
@@ -70,7 +70,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J60: only a registration from the web can be rejected, with its reason; it is returned for more (BS) and leaves the list.
+        // Only a registration from the web can be rejected, with its reason; it is returned for more (BS) and leaves the list.
         [Fact]
         public void RejectionNeedsItsReason()
         {
@@ -92,7 +92,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J61: an appointment in the past is refused; one ahead is kept with its date and time and shown on the row (each row once).
+        // An appointment in the past is refused; one ahead is kept with its date and time and shown on the row (each row once).
         [Fact]
         public void SiteVisitIsBookedAhead()
         {
@@ -116,7 +116,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J62: the leader approves a registration awaiting approval (LDD, with the leader's name); its empty
+        // The leader approves a registration awaiting approval (LDD, with the leader's name); its empty
         // list of appraisal files opens nothing and blocks nothing.
         [Fact]
         public void LeaderApprovesRegistration()
@@ -136,7 +136,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J63: the lookup finds a registration by its owner and opens its attached photos.
+        // The lookup finds a registration by its owner and opens its attached photos.
         [Fact]
         public void LookUpFindsRegistrationAndItsFiles()
         {

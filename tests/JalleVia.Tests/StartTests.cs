@@ -4,7 +4,7 @@ using Xunit;
 
 namespace JalleVia.Tests
 {
-    // [start] and [services]: the app started on the phone stand-in, and J1, logging in through the
+    // [start] and [services]: the app started on the phone stand-in, and logging in through the
     // services stand-in by user name and activation code.
     [Collection("app")]
     public class StartTests
@@ -26,7 +26,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J1: a user of the seed logs in with the activation code and lands on the home page; the
+        // A user of the seed logs in with the activation code and lands on the home page; the
         // services checked the code and issued the token the later calls carry.
         [Fact]
         public void LogInWithTheActivationCodeOpensTheHomePage()
@@ -44,7 +44,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J1: a user with no department id logs in as well.
+        // A user with no department id logs in as well.
         [Fact]
         public void LogInWithoutADepartment()
         {
@@ -56,7 +56,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J1, first log-in: a user with no phone gives an e-mail and a phone, the code is sent there
+        // First log-in: a user with no phone gives an e-mail and a phone, the code is sent there
         // by SMS, and that code logs in.
         [Fact]
         public void FirstLogInAsksForEmailAndPhoneThenTheCode()
@@ -83,7 +83,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J1 refused: an unknown user name, then a wrong activation code; the user stays out.
+        // Log-in refused: an unknown user name, then a wrong activation code; the user stays out.
         [Fact]
         public void UnknownUserAndWrongCodeAreRefused()
         {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace JalleVia.Tests
 {
-    // [stats] J9-J20: the home tiles' statistics, from the totals to a list and a record, from the start.
+    // [stats] The home tiles' statistics, from the totals to a list and a record, from the start.
     [Collection("app")]
     public class StatsTests
     {
@@ -63,7 +63,7 @@ namespace JalleVia.Tests
             return phone.WaitFor("[" + page + "]");
         }
 
-        // J9: a unit's directives in time, then one directive with its attachment.
+        // A unit's directives in time, then one directive with its attachment.
         [Fact]
         public void DirectivesOfAUnitOpenADirective()
         {
@@ -82,7 +82,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J10: dossiers in hand by field, the field's procedures, the overdue ones, a dossier and its steps.
+        // Dossiers in hand by field, the field's procedures, the overdue ones, a dossier and its steps.
         [Fact]
         public void DossiersByFieldOpenAnOverdueDossier()
         {
@@ -101,7 +101,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J11: commune-level dossiers by receiving desk, field and type, down to the overdue dossier.
+        // Commune-level dossiers by receiving desk, field and type, down to the overdue dossier.
         [Fact]
         public void CommuneDossiersOpenByDeskFieldAndType()
         {
@@ -119,7 +119,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J12: last week's dossiers finished on time, by level, department, field and type, down to the dossier.
+        // Last week's dossiers finished on time, by level, department, field and type, down to the dossier.
         [Fact]
         public void OnTimeDossiersOpenByLevelDownToTheDossier()
         {
@@ -140,7 +140,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J12 from the menu: the three weeks' chart by field, then one field by week.
+        // On-time statistics from the menu: the three weeks' chart by field, then one field by week.
         [Fact]
         public void MenuChartOpensAFieldByWeek()
         {
@@ -158,7 +158,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J12 late path: the fields with late dossiers; a type's count there is its late count.
+        // On-time statistics, late path: the fields with late dossiers; a type's count there is its late count.
         [Fact]
         public void LateDossiersCountLateOnes()
         {
@@ -176,7 +176,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J13: the urgent reports (the "Tin nóng" button, no filter), then the hotline's reports waiting for
+        // The urgent reports (the "Tin nóng" button, no filter), then the hotline's reports waiting for
         // a record in time, and one report.
         [Fact]
         public void HotlineReportsOpenAReport()
@@ -194,7 +194,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J14: a ward's open reports, one report, and following it.
+        // A ward's open reports, one report, and following it.
         [Fact]
         public void WardReportsOpenAndFollowAReport()
         {
@@ -225,7 +225,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J14 rule: a report deleted after the list showed it opens with no details; following it then does not crash the app.
+        // Violation statistics rule: a report deleted after the list showed it opens with no details; following it then does not crash the app.
         [Fact]
         public void ReportDeletedMeanwhileIsFollowedWithoutACrash()
         {
@@ -240,7 +240,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J15: complaints about late dossiers by kind, the overdue ones, one complaint; following toggles.
+        // Complaints about late dossiers by kind, the overdue ones, one complaint; following toggles.
         [Fact]
         public void LateDossierComplaintsOpenAndFollowOne()
         {
@@ -261,7 +261,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J16: land dossiers by kind, the overdue ones, a dossier and its steps.
+        // Land dossiers by kind, the overdue ones, a dossier and its steps.
         [Fact]
         public void LandDossiersOpenAnOverdueDossier()
         {
@@ -277,7 +277,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J17: complaints by department, the overdue ones searched, one complaint and its steps.
+        // Complaints by department, the overdue ones searched, one complaint and its steps.
         [Fact]
         public void ComplaintsOpenAnOverdueComplaint()
         {
@@ -298,7 +298,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J18: tasks by unit, a ward's tasks in time; a task's name is copied from its long-press sheet.
+        // Tasks by unit, a ward's tasks in time; a task's name is copied from its long-press sheet.
         [Fact]
         public void TasksByUnitOpenAWardsTasks()
         {
@@ -314,7 +314,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J19: commune targets by unit, a ward's targets not reached.
+        // Commune targets by unit, a ward's targets not reached.
         [Fact]
         public void TargetsByUnitOpenTargetsNotReached()
         {
@@ -328,7 +328,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J20: the satisfaction chart opens its web page for the land office's account, with its ratings counted.
+        // The satisfaction chart opens its web page for the land office's account, with its ratings counted.
         [Fact]
         public void SatisfactionChartOpensItsWebPage()
         {

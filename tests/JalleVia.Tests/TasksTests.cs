@@ -1,4 +1,4 @@
-// [tasks] Task assignment (J21-J28) as each role's user does it from the start: log in, open the
+// [tasks] Task assignment as each role's user does it from the start: log in, open the
 // screen from the home page or the side menu, act, then read the screen and what the services
 // stand-in (fresh from its seed for each test) stored. Seed (stubs/Services/data/tasks.json): lanhdao
 // gave tasks 1-2 and 5, truongphong tasks 3-4; 2 and 4 wait for approval, 5 is done.
@@ -53,7 +53,7 @@ namespace JalleVia.Tests
             ["NoiDungBaoCao"] = status == 2 ? "Đã xong" : null,
         }, "GiaoViecID");
 
-        // J21: the leader's tasks due soon (none) and overdue, one waiting for approval; its detail and steps; the task push (GV).
+        // The leader's tasks due soon (none) and overdue, one waiting for approval; its detail and steps; the task push (GV).
         [Fact]
         public void LeaderSeesOverdueTasksAndATasksDetailWithItsProgress()
         {
@@ -80,7 +80,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J22: a task with a photo given to a head of department; the alert names the count.
+        // A task with a photo given to a head of department; the alert names the count.
         [Fact]
         public void LeaderGivesATaskWithAPhoto()
         {
@@ -104,7 +104,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J22's checks: no staff chosen, then no content; nothing is sent.
+        // A new task's checks: no staff chosen, then no content; nothing is sent.
         [Fact]
         public void AGivenTaskNeedsStaffAndContent()
         {
@@ -122,7 +122,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J23: the options of a task given: edit its content, then delete it.
+        // The options of a task given: edit its content, then delete it.
         [Fact]
         public void LeaderEditsThenDeletesATask()
         {
@@ -145,7 +145,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J23 for a task without a deadline: its edit screen opens filled and saves.
+        // Editing a task without a deadline: its edit screen opens filled and saves.
         [Fact]
         public void LeaderEditsATaskWithoutADeadline()
         {
@@ -163,7 +163,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J24: a head of department gives a task to do on to a member of staff.
+        // A head of department gives a task to do on to a member of staff.
         [Fact]
         public void HeadOfDepartmentDelegatesATask()
         {
@@ -187,7 +187,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J25: a member of staff reports with a file; the task then waits for approval.
+        // A member of staff reports with a file; the task then waits for approval.
         [Fact]
         public void StaffReportsWithAFile()
         {
@@ -212,7 +212,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J26: the leader approves one report and returns another, which needs a reason.
+        // The leader approves one report and returns another, which needs a reason.
         [Fact]
         public void LeaderApprovesOneReportAndReturnsAnother()
         {
@@ -239,7 +239,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J27: the side menu's lists of tasks given, followed and reported; the push of a followed task (TD_GV).
+        // The side menu's lists of tasks given, followed and reported; the push of a followed task (TD_GV).
         [Fact]
         public void HeadOfDepartmentOpensTheTasksGivenFollowedAndReported()
         {
@@ -263,7 +263,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J28: the statistics by giver (their totals those of the home tile), then by the one doing the tasks, then their overdue tasks.
+        // The statistics by giver (their totals those of the home tile), then by the one doing the tasks, then their overdue tasks.
         [Fact]
         public void LeaderFollowsTheStatisticsDownToTheOverdueTasks()
         {
@@ -285,7 +285,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J28's refresh of the statistics by the one doing the tasks: the loading closes on the figures.
+        // The refresh of the statistics by the one doing the tasks: the loading closes on the figures.
         [Fact]
         public void RefreshingTheStatisticsByDoerClosesItsLoading()
         {

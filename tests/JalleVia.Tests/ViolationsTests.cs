@@ -8,7 +8,7 @@ using static JalleVia.Tests.PhoneApp;
 
 namespace JalleVia.Tests
 {
-    // [violations] J40-J55, J74: urban-order violation reports from the side menu's "Xử lý phản ánh",
+    // [violations] Urban-order violation reports from the side menu's "Xử lý phản ánh",
     // from the start, each on the services stand-in fresh from its seed (data/violations.json).
     [Collection("app")]
     public class ViolationsTests
@@ -28,7 +28,7 @@ namespace JalleVia.Tests
             return phone.Do("tap #" + entry);
         }
 
-        // J40: a report with a photo, a video and the device's ward and street (asked again after a ward change) goes to the sent list and to the to-handle list.
+        // A report with a photo, a video and the device's ward and street (asked again after a ward change) goes to the sent list and to the to-handle list.
         [Fact]
         public void ReportWithPhotoVideoAndLocationIsSent()
         {
@@ -66,7 +66,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J40 rule: a report needs a photo or a video before anything else.
+        // Violation report rule: a report needs a photo or a video before anything else.
         [Fact]
         public void ReportWithoutPhotoIsRefused()
         {
@@ -80,7 +80,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J41: the reports sent from this phone, and one's detail with its handling.
+        // The reports sent from this phone, and one's detail with its handling.
         [Fact]
         public void SentReportOpensItsDetail()
         {
@@ -96,7 +96,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J42: a report to handle is found by its ward (after a street of another ward), opened, followed, then marked as spam and leaves the list.
+        // A report to handle is found by its ward (after a street of another ward), opened, followed, then marked as spam and leaves the list.
         [Fact]
         public void ReportToHandleIsFollowedThenMarkedAsSpam()
         {
@@ -123,7 +123,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J43: a record with its number and photo (after a cancelled number, still asked for); the report moves to the decision list.
+        // A record with its number and photo (after a cancelled number, still asked for); the report moves to the decision list.
         [Fact]
         public void RecordIsDrawnUpAndTheReportWaitsForADecision()
         {
@@ -166,7 +166,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J44: handled on the spot with a photo (not with cleared text): the report is handled and leaves the list.
+        // Handled on the spot with a photo (not with cleared text): the report is handled and leaves the list.
         [Fact]
         public void HandledOnTheSpot()
         {
@@ -190,7 +190,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J45: a reply to the reporter; the report still waits to be handled.
+        // A reply to the reporter; the report still waits to be handled.
         [Fact]
         public void ReplyToTheReporter()
         {
@@ -209,7 +209,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J43 and J45 on a report that another user removes meanwhile: the record screen's follow and back
+        // The record and the reply on a report that another user removes meanwhile: the record screen's follow and back
         // do not crash, and the reply says it was not sent.
         [Fact]
         public void ReportRemovedMeanwhile()
@@ -231,7 +231,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J46: an "other behaviour" report is transferred to a department with its field.
+        // An "other behaviour" report is transferred to a department with its field.
         [Fact]
         public void TransferToAnotherUnit()
         {
@@ -256,7 +256,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J47: a report sent back for rework gets another violation type.
+        // A report sent back for rework gets another violation type.
         [Fact]
         public void ReworkedReportChangesItsType()
         {
@@ -274,7 +274,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J48: a penalty decision on a recorded report; it moves to the post-enforcement list.
+        // A penalty decision on a recorded report; it moves to the post-enforcement list.
         [Fact]
         public void PenaltyDecisionIsIssued()
         {
@@ -312,7 +312,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J49: the post-enforcement report of a decided report.
+        // The post-enforcement report of a decided report.
         [Fact]
         public void PostEnforcementReport()
         {
@@ -332,7 +332,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J50: the look-up shows handled reports only once "Đã xử lý" is chosen.
+        // The look-up shows handled reports only once "Đã xử lý" is chosen.
         [Fact]
         public void LookUpHandledReports()
         {
@@ -348,7 +348,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J51: the statistics by state, by violation type, then the reports and one's detail.
+        // The statistics by state, by violation type, then the reports and one's detail.
         [Fact]
         public void StatisticsDrillDownToAReport()
         {
@@ -370,7 +370,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J52: the handling statistics open as the services' web page, counted from the reports.
+        // The handling statistics open as the services' web page, counted from the reports.
         [Fact]
         public void HandlingStatisticsWebPage()
         {
@@ -384,7 +384,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J53: a spam report is sent back for rework and waits to be handled again.
+        // A spam report is sent back for rework and waits to be handled again.
         [Fact]
         public void SpamReportIsSentBackForRework()
         {
@@ -405,7 +405,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J54: a citizen's feedback after handling is answered in its thread.
+        // A citizen's feedback after handling is answered in its thread.
         [Fact]
         public void FeedbackAfterHandlingIsAnswered()
         {
@@ -428,7 +428,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J54 rule: an answer that no colleague can be pushed (no push token) is still shown as sent.
+        // Citizen feedback rule: an answer that no colleague can be pushed (no push token) is still shown as sent.
         [Fact]
         public void FeedbackAnswerWithNoPushTokenIsShownAsSent()
         {
@@ -443,7 +443,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J49 rule: a picture of the album that can no longer be read is dropped, without a crash.
+        // Post-enforcement rule: a picture of the album that can no longer be read is dropped, without a crash.
         [Fact]
         public void PostEnforcementReportWithAnAlbumPictureGone()
         {
@@ -458,7 +458,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J43 and J44 rule: the same on the record and on-the-spot screens.
+        // The same rule on the record and on-the-spot screens.
         [Fact]
         public void RecordAndOnTheSpotWithAnAlbumPictureGone()
         {
@@ -480,7 +480,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J55: the reports the user follows.
+        // The reports the user follows.
         [Fact]
         public void FollowedReports()
         {
@@ -493,7 +493,7 @@ namespace JalleVia.Tests
             }
         }
 
-        // J74: the side menu's statistics reports open as web pages.
+        // The side menu's statistics reports open as web pages.
         [Fact]
         public void StatisticsReportOpensItsWebPage()
         {
