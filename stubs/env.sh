@@ -1,4 +1,4 @@
-# The settings that point the app at the services stand-in on this machine (GUIDE §3): every HTTPS
+# The settings that point the app at the services stand-in on this machine: every HTTPS
 # call goes through the stand-in's proxy on loopback, and the stand-in's own CA is trusted.
 here="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
 export SERVICES_PORT="${SERVICES_PORT:-18443}"

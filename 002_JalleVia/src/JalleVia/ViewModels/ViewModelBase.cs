@@ -1,4 +1,4 @@
-// The base of the Prism-era view models (PACKAGES.md 2): an app class that was missing, written from
+// The base of the Prism-era view models: an app class that was missing, written from
 // their calls with only the members they use. It stands in namespace Prism.Navigation, the one that
 // every Prism-era view model imports and that no NugetNavigation-era view model does: in
 // JalleVia.ViewModels it would hide NugetNavigation.ViewModelBase from the live view models.
