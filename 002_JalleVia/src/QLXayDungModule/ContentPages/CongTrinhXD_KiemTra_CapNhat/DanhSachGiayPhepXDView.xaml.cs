@@ -14,10 +14,10 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
         public DanhSachGiayPhepXDView()
         {
             InitializeComponent();
-            kiemtrakhongphep.ItemTemplate = new DataTemplate(new nr { parentValues = new object[] { this } }.LoadDataTemplate);
+            kiemtrakhongphep.ItemTemplate = new DataTemplate(new UnpermittedItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
         }
 
-        private sealed partial class nr
+        private sealed partial class UnpermittedItemTemplate
         {
             internal object[] parentValues;
         }

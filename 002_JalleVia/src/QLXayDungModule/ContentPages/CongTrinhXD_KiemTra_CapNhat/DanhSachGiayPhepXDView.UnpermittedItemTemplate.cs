@@ -8,7 +8,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
 {
     public partial class DanhSachGiayPhepXDView : ContentPage
     {
-        private sealed partial class nr
+        private sealed partial class UnpermittedItemTemplate
         {
             internal object LoadDataTemplate()
             {
