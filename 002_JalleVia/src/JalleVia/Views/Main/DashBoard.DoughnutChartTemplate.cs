@@ -6,7 +6,7 @@ namespace JalleVia.Views.Main
 {
     public partial class DashBoard : ContentPage
     {
-        private sealed partial class cs
+        private sealed partial class DoughnutChartTemplate
         {
             internal object LoadDataTemplate()
             {

@@ -34,7 +34,7 @@ namespace JalleVia.Views.Main
 {
     public partial class DashBoard : ContentPage
     {
-        private sealed partial class db
+        private sealed partial class EnterpriseStatsTemplate
         {
             /// <summary>
             /// This builds a new cell tree on each call, so every cell gets its own views,
