@@ -8,7 +8,7 @@ namespace JalleVia.Views.Main.GiaoViec
 {
     public partial class GiaoViec_CV_List : ContentPage
     {
-        private sealed partial class eg
+        private sealed partial class GiaoViecItemTemplate
         {
             /// <summary>
             /// Builds one list cell for a task entry; each call returns a fresh ViewCell, so no
