@@ -41,18 +41,18 @@ namespace QLXayDungModule.CommonsView
                 List<string> list = (newValue is List<string>) ? (newValue as List<string>) : null;
                 if (list != null)
                 {
-                    var xuLyTaI = new List<ShareXayDung.Models.TapTinModel>();
+                    var listTapTin = new List<ShareXayDung.Models.TapTinModel>();
 
                     foreach(var item in list)
                     {
                         // The shown name is the text after the last '/', e.g. "docs/2/plan.pdf"
                         // gives "plan.pdf"; without '/' the whole string shows.
-                        xuLyTaI.Add(new ShareXayDung.Models.TapTinModel() { NameFile = item.Split('/').Last(), UrlFile = item });
+                        listTapTin.Add(new ShareXayDung.Models.TapTinModel() { NameFile = item.Split('/').Last(), UrlFile = item });
                     }
 
                     // Only a new list triggers this; adding to the same List instance does not
                     // refresh the items.
-                    BindableLayout.SetItemsSource(viewer.colec_listFile, xuLyTaI);
+                    BindableLayout.SetItemsSource(viewer.colec_listFile, listTapTin);
                 }
 
             }
@@ -100,10 +100,10 @@ namespace QLXayDungModule.CommonsView
         private void ItemClick_Tapped(object sender, EventArgs e)
         {
             // Parameter carries the tapped item's UrlFile through the CommandParameter binding.
-            object teachersDevice = ((TappedEventArgs)e).Parameter;
+            object urlFile = ((TappedEventArgs)e).Parameter;
 
             // With no command bound, a tap does nothing.
-            XemFileCommand?.Execute(teachersDevice);
+            XemFileCommand?.Execute(urlFile);
         }
 
         private void Close_Clicked(object sender, EventArgs e)

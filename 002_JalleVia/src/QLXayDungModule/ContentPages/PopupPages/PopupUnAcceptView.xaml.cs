@@ -44,8 +44,8 @@ namespace QLXayDungModule.ContentPages.PopupPages
         }
         private static void DanhMucLyDo_ResultsPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            PopupUnAcceptView onDesignResult = bindable as PopupUnAcceptView;
-            if (onDesignResult != null)
+            PopupUnAcceptView view = bindable as PopupUnAcceptView;
+            if (view != null)
             {
 
             }
