@@ -255,12 +255,12 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
                 // after each non-empty page, so with PageSize 10 the third call asks for rows 21
                 // to 30.
                 contrinh.PageNum = ItemThreshold;
-                    var commits = await _thongKe.Get_LstKTCongTrinh(contrinh);
+                    var listRequest = await _thongKe.Get_LstKTCongTrinh(contrinh);
                     if (danhSach != DSThongKe)
                         return DSThongKe.Count > 0;
-                    if (commits?.Count > 0)
+                    if (listRequest?.Count > 0)
                     {
-                        foreach (var item in commits)
+                        foreach (var item in listRequest)
                         {
                             DSThongKe.Add(item);
                         }

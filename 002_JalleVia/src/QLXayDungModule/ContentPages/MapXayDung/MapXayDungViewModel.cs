@@ -187,26 +187,26 @@ namespace QLXayDungModule.ContentPages.MapXayDung
             // looked up from the address text.
             if (lat_to == 0 || lat_to == null || long_to == 0 || long_to == null)
             {
-                List<VietBandoPOI> picture = await mapXayDungAPI.SearchMapAPI(new MapAPI() { Keyword = address });
-                if (picture != null && picture.Count > 0)
+                List<VietBandoPOI> places = await mapXayDungAPI.SearchMapAPI(new MapAPI() { Keyword = address });
+                if (places != null && places.Count > 0)
                 {
                     // Takes the first search result that has a non-empty street or name. When
                     // neither of the first two has one, the third result, when there is one, is
                     // used without checking it.
-                    if (picture[0].street != "" || picture[0].name != "")
+                    if (places[0].street != "" || places[0].name != "")
                     {
-                        lat_to = picture[0].latitude;
-                        long_to = picture[0].longitude;
+                        lat_to = places[0].latitude;
+                        long_to = places[0].longitude;
                     }
-                    else if (picture.Count > 1 && (picture[1].street != "" || picture[1].name != ""))
+                    else if (places.Count > 1 && (places[1].street != "" || places[1].name != ""))
                     {
-                        lat_to = picture[1].latitude;
-                        long_to = picture[1].longitude;
+                        lat_to = places[1].latitude;
+                        long_to = places[1].longitude;
                     }
-                    else if (picture.Count > 2)
+                    else if (places.Count > 2)
                     {
-                        lat_to = picture[2].latitude;
-                        long_to = picture[2].longitude;
+                        lat_to = places[2].latitude;
+                        long_to = places[2].longitude;
                     }
                 }
             }
