@@ -176,8 +176,7 @@ namespace QLXayDungModule.ContentPages.Medias
             {
                 var fileDirectory = new JalleVia.Dependencys.Dependency();
                 var dirpath = fileDirectory.CreateDirectory().DirectoryPath("fileQLVPXD");
-                var createDirAuth = Directory.Exists(dirpath);
-                if (!createDirAuth)
+                if (!Directory.Exists(dirpath))
                 {
                     Directory.CreateDirectory(dirpath);
                 }

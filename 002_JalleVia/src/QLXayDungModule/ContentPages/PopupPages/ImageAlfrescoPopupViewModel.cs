@@ -113,9 +113,9 @@ namespace QLXayDungModule.ContentPages.PopupPages
                     // The extension is the text after the last dot, e.g. "plan.v2.JPG" gives
                     // ".JPG". A name without a dot yields "." plus the whole name and falls into
                     // the document case.
-                    var djFile = "." + fileName.Split('.').Last();
+                    var duoiFile = "." + fileName.Split('.').Last();
                     _mediaPath = filedir;
-                    LoaiTapTinMedia = GetLoaiFile(djFile);
+                    LoaiTapTinMedia = GetLoaiFile(duoiFile);
        
                     // Set last, so the bound Image only receives a path once the file has been
                     // written.

@@ -131,7 +131,7 @@ namespace QLXayDungModule.ContentPages.PopupPages.Media.OpenFiles {
 		/// gives "filepdf.png"; unknown extensions give "filenotfound.png".
 		/// </summary>
 		public string GetImageByTypeFile(string typeFile) {
-			string paramo = null;
+			string image = null;
 			typeFile = typeFile.Replace(".", "");
 			switch (typeFile.ToLower()) {
 				case "jpg":
@@ -140,39 +140,39 @@ namespace QLXayDungModule.ContentPages.PopupPages.Media.OpenFiles {
 					return "fileimg.png";
 
 				case "mp4":
-					paramo = "filevideo.png";
+					image = "filevideo.png";
 					break;
 
 				case "doc":
 				case "docx":
-					paramo = "filedoc.png";
+					image = "filedoc.png";
 					break;
 
 				case "pdf":
-					paramo = "filepdf.png";
+					image = "filepdf.png";
 					break;
 
 				case "ppt":
 				case "pptx":
-					paramo = "fileppt.png";
+					image = "fileppt.png";
 					break;
 
 				case "xls":
 				case "xlsx":
 				case "xlsm":
-					paramo = "filexls.png";
+					image = "filexls.png";
 					break;
 
 				case "txt":
-					paramo = "filetxt.png";
+					image = "filetxt.png";
 					break;
 
 				default:
-					paramo = "filenotfound.png";
+					image = "filenotfound.png";
 					break;
 			}
 
-			return paramo;
+			return image;
 		}
 	}
 }
