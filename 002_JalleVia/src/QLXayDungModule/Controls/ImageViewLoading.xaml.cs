@@ -44,14 +44,14 @@ namespace QLXayDungModule.Controls
 
         public object ClickedCommandParameter
         {
-            get { return (object)GetValue(ClickedCommandParameterProperty); }
+            get { return GetValue(ClickedCommandParameterProperty); }
             set { SetValue(ClickedCommandParameterProperty, value); }
         }
         public static readonly BindableProperty ClickedCommandParameterProperty = Xamarin.Forms.BindableProperty.Create(nameof(ClickedCommandParameter), typeof(object), typeof(ImageViewLoading), null, Xamarin.Forms.BindingMode.TwoWay, null, null);
 
         public object LongClickedCommandParameter
         {
-            get { return (object)GetValue(LongClickedCommandParameterProperty); }
+            get { return GetValue(LongClickedCommandParameterProperty); }
             set { SetValue(LongClickedCommandParameterProperty, value); }
         }
         public static readonly BindableProperty LongClickedCommandParameterProperty = Xamarin.Forms.BindableProperty.Create(nameof(LongClickedCommandParameter), typeof(object), typeof(ImageViewLoading), null, Xamarin.Forms.BindingMode.TwoWay, null, null);

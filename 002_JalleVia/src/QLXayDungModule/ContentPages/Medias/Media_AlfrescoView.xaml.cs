@@ -88,7 +88,7 @@ namespace QLXayDungModule.ContentPages.Medias
                 {
                     if (parameters.ContainsKey(ListFileStrParam))
                     {
-                        string arrimagestr = ((object)parameters[ListFileStrParam]).ToString();
+                        string arrimagestr = parameters[ListFileStrParam].ToString();
                         // PositionsParam must be present as a boxed int whenever ListFileStrParam
                         // is passed, or the cast throws and the catch skips InitData.
                         _pos = (int)parameters[PositionsParam];

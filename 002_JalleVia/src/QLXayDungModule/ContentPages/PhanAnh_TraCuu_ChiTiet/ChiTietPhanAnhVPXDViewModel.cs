@@ -164,7 +164,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
                 {
                     // The parameter is converted to text and then to NotificationType; only the
                     // listed types enable handling, and any other parsed type turns it off.
-                    switch (((object)(parameters[NOTIFICATIONTYPE_PARAM])).ToString().ParseEnum<NotificationType>())
+                    switch (parameters[NOTIFICATIONTYPE_PARAM].ToString().ParseEnum<NotificationType>())
                     {
                         case NotificationType.CapNhatTinNhan:
                         case NotificationType.PhanPhoi:
