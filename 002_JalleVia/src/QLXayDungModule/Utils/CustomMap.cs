@@ -96,7 +96,7 @@ namespace QLXayDungModule.Utils
         public void AddPinLocationToMaps(double lat, double lng)
         {
 
-            var pinLocation = Pins.FirstOrDefault(x => x.Label == (-1).ToString());
+            var pinLocation = Pins.FirstOrDefault(x => x.Label == ((int)LoaiCustomPin.LocationCurrent).ToString());
             if (pinLocation != null)
             {
                 Pins.Remove(pinLocation);
@@ -106,7 +106,7 @@ namespace QLXayDungModule.Utils
             {
                 Type = PinType.Place,
                 Position = position,
-                Label = (-1).ToString(),
+                Label = ((int)LoaiCustomPin.LocationCurrent).ToString(),
                 LoaiPin = LoaiCustomPin.LocationCurrent
             };
             Pins.Add(pin);
@@ -125,7 +125,7 @@ namespace QLXayDungModule.Utils
             {
                 Type = PinType.Place,
                 Position = position,
-                Label = (-2).ToString(),
+                Label = ((int)LoaiCustomPin.XDKP).ToString(),
                 LoaiPin = LoaiCustomPin.XDKP,
                 IsNotReplaceIcon = true,
                 Address=address
@@ -137,7 +137,7 @@ namespace QLXayDungModule.Utils
 
         public void RemovePhanAnhXDKPToMaps()
         {
-            var pinLocation = Pins.FirstOrDefault(x => x.Label == (-2).ToString());
+            var pinLocation = Pins.FirstOrDefault(x => x.Label == ((int)LoaiCustomPin.XDKP).ToString());
             if (pinLocation != null)
             {
                 Pins.Remove(pinLocation);
