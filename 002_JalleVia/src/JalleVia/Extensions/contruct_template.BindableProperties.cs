@@ -384,7 +384,7 @@ namespace JalleVia.Extensions
             var view = (contruct_template)bindable;
             var items = (List<HangMucModel>)newValue;
             view.lbl_hangmuc.IsVisible = items?.Count > 0;
-            BindableLayout.SetItemTemplate(view.stack_hangmuc, new DataTemplate(new buk().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(view.stack_hangmuc, new DataTemplate(new RepairItemTemplate().LoadDataTemplate));
             BindableLayout.SetItemsSource(view.stack_hangmuc, items);
         }
 

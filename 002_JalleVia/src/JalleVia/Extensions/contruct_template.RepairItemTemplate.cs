@@ -9,7 +9,7 @@ namespace JalleVia.Extensions
 {
     public partial class contruct_template : ContentView
     {
-        private sealed partial class buk
+        private sealed partial class RepairItemTemplate
         {
             /// <summary>
             /// Builds one list row: a bullet in column 0 and, in column 1, two overlapping labels
