@@ -25,7 +25,7 @@ namespace JalleVia.Views.TimKiem
         void listVanBan_ItemTapped(object sender, ItemTappedEventArgs e) => listVanBan.SelectedItem = null;
         void listHoso_ItemTapped(object sender, ItemTappedEventArgs e) => listHoso.SelectedItem = null;
 
-        /// <summary>The row builders the lists' templates call (cells in TimKiemView.2 and .3).</summary>
+        /// <summary>The row builders the lists' templates call (cells in TimKiemView.DocumentCell and .DossierCell).</summary>
         class VanBanItemTemplate
         {
             public TimKiemView root;
