@@ -5,9 +5,9 @@ namespace JalleVia.Views.Dashboard.GiaoViec
 {
     public partial class GiaoViecTheoDoiListView : ContentPage
     {
-        private sealed partial class abb
+        private sealed partial class ItemTemplates
         {
-            internal sealed partial class abd
+            internal sealed partial class AttachmentItemTemplate
             {
                 /// <summary>
                 /// Builds one attachment row: a fixed 14-unit column holding a paperclip glyph and
