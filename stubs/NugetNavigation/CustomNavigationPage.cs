@@ -1,5 +1,5 @@
 // Stands in for the app maker's own NugetNavigation library (not available), written from the app's
-// calls: the navigation page the service wraps pages in, which the app styles by its type (App.3).
+// calls: the navigation page the service wraps pages in, which the app styles by its type (App.Resources).
 using Xamarin.Forms;
 
 namespace NugetNavigation
