@@ -9,7 +9,7 @@ using Xunit;
 
 namespace JalleVia.Tests
 {
-    // [chat] The conversation list, private, personal, unit and work-group chats, group
+    // The conversation list, private, personal, unit and work-group chats, group
     // editing and sharing, from the start, each on the services stand-in fresh from its seed.
     [Collection("app")]
     public class ChatTests

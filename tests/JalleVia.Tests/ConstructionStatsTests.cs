@@ -9,9 +9,9 @@ using static JalleVia.Tests.RepairsTests;
 
 namespace JalleVia.Tests
 {
-    // [construction-stats] The construction-oversight dashboard of the side menu's "Thống kê xây
+    // The construction-oversight dashboard of the side menu's "Thống kê xây
     // dựng", by role, and the lists its figures open, from the start. Figures are counted from the
-    // records [construction] works on.
+    // records that construction-violation handling works on.
     [Collection("app")]
     public class ConstructionStatsTests
     {

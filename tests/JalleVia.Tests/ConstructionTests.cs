@@ -9,7 +9,7 @@ using static JalleVia.Tests.RepairsTests;
 
 namespace JalleVia.Tests
 {
-    // [construction] Construction-violation handling from the side menu's "Xử lý xây dựng", from
+    // Construction-violation handling from the side menu's "Xử lý xây dựng", from
     // the start. Reports handled here are the tests' own (added to the store); sites and permits are the seed's.
     [Collection("app")]
     public class ConstructionTests

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace JalleVia.Tests
 {
-    // [directory] The staff directory, search and weekly schedule tabs, and a record's attachments, from the start.
+    // The staff directory, search and weekly schedule tabs, and a record's attachments, from the start.
     [Collection("app")]
     public class DirectoryTests
     {

@@ -7,7 +7,7 @@ using static JalleVia.Tests.PhoneApp;
 
 namespace JalleVia.Tests
 {
-    // [dossiers] Late-dossier complaints, surveying units, ratings, feedback, from the start.
+    // Late-dossier complaints, surveying units, ratings, feedback, from the start.
     [Collection("app")]
     public class DossiersTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace JalleVia.Tests
 {
-    // [home] Account, side menu, tabs, home dashboard, reminders and notifications, from the start.
+    // Account, side menu, tabs, home dashboard, reminders and notifications, from the start.
     [Collection("app")]
     public class HomeTests
     {

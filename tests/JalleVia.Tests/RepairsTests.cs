@@ -8,7 +8,7 @@ using static JalleVia.Tests.PhoneApp;
 
 namespace JalleVia.Tests
 {
-    // [repairs] Repair registrations from the side menu's "Xử lý đăng ký sửa chữa", from the
+    // Repair registrations from the side menu's "Xử lý đăng ký sửa chữa", from the
     // start, each on the services stand-in fresh from its seed (data/qlxd_repairs.json).
     [Collection("app")]
     public class RepairsTests

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace JalleVia.Tests
 {
-    // [start] and [services]: the app started on the phone stand-in, and logging in through the
+    // The app started on the phone stand-in, and logging in through the
     // services stand-in by user name and activation code.
     [Collection("app")]
     public class StartTests
@@ -13,7 +13,7 @@ namespace JalleVia.Tests
 
         public StartTests(ServicesFixture services) { store = services.Server.Store; }
 
-        // [start] Started with no steps, the app shows its Login page with the user-name entry and the log-in button.
+        // Started with no steps, the app shows its Login page with the user-name entry and the log-in button.
         [Fact]
         public void StartShowsTheLoginPage()
         {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace JalleVia.Tests
 {
-    // [stats] The home tiles' statistics, from the totals to a list and a record, from the start.
+    // The home tiles' statistics, from the totals to a list and a record, from the start.
     [Collection("app")]
     public class StatsTests
     {

@@ -1,4 +1,4 @@
-// [tasks] Task assignment as each role's user does it from the start: log in, open the
+// Task assignment as each role's user does it from the start: log in, open the
 // screen from the home page or the side menu, act, then read the screen and what the services
 // stand-in (fresh from its seed for each test) stored. Seed (stubs/Services/data/tasks.json): lanhdao
 // gave tasks 1-2 and 5, truongphong tasks 3-4; 2 and 4 wait for approval, 5 is done.

@@ -8,7 +8,7 @@ using static JalleVia.Tests.PhoneApp;
 
 namespace JalleVia.Tests
 {
-    // [violations] Urban-order violation reports from the side menu's "Xử lý phản ánh",
+    // Urban-order violation reports from the side menu's "Xử lý phản ánh",
     // from the start, each on the services stand-in fresh from its seed (data/violations.json).
     [Collection("app")]
     public class ViolationsTests
