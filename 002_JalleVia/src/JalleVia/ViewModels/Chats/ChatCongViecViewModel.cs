@@ -808,10 +808,9 @@ namespace JalleVia.ViewModels.Chats
                                         break;
                                 }
                             };
-                            ((IDownloadFile)download).FileDownloadProgress += (filedata, obj) =>
+                            download.FileDownloadProgress += (filedata, obj) =>
                             {
-                                var itemProgress = (FileResultProgress)obj;
-                                row.ProccessCurrent = (int)itemProgress.Percentage;
+                                row.ProccessCurrent = (int)obj.Percentage;
                             };
                             CrossFileManager.Current.StartDownloadFile(download);
                         }

@@ -130,7 +130,7 @@ namespace JalleVia.ViewModels.Chats
                             // set message end
 
                             ResultInsertMessage resultThreat = await App._connectAPI.InsertMessageInGroup
-                                (IDCrrrent, donviID, IDCrrrent, "", UrlImage, imgFlag, (long)item.groupId, item.groupCode, item_firebase);
+                                (IDCrrrent, donviID, IDCrrrent, "", UrlImage, imgFlag, item.groupId, item.groupCode, item_firebase);
                             if (resultThreat != null)
                             {
                                 _common.Toast("Đã chuyển đến " + item.groupName, 2000, 3, "", "");
@@ -143,7 +143,7 @@ namespace JalleVia.ViewModels.Chats
                                     receiverid = "",
                                     Avatar = "group.png",
                                     FullName = item.groupName,
-                                    groupId = (long)item.groupId,
+                                    groupId = item.groupId,
                                     createDate = DateTime.Now.ToString(),
                                     groupCode = "2",
                                     groupName = item.groupName,
@@ -161,7 +161,7 @@ namespace JalleVia.ViewModels.Chats
                                     senderID = IDCrrrent,
                                     StrDate = DateTime.Now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture),
                                     FullName = fullNameCurrent,
-                                    groupId = (long)item.groupId
+                                    groupId = item.groupId
                                 };
 
                                 // The message ID is known only after the insert succeeds. It is

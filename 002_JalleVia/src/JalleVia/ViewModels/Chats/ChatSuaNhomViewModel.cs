@@ -607,7 +607,7 @@ namespace JalleVia.ViewModels.Chats
                                 if(data.groupCode == "2")
                                 {
                                     Realm _realm = Realm.GetInstance(App._appSetting.UserName + ".db");
-                                    var rows = _realm.Find<TinNhanGroup>((long)lichSuModel.groupId);
+                                    var rows = _realm.Find<TinNhanGroup>(lichSuModel.groupId);
 
                                     if (rows != null)
                                     {
@@ -620,7 +620,7 @@ namespace JalleVia.ViewModels.Chats
                                 {
                                     // Work groups show a name built from their group code, not the
                                     // stored name.
-                                    lichSuModel.FullName = App._common.GetNameGroupCongViec((string)lichSuModel.groupCode);
+                                    lichSuModel.FullName = App._common.GetNameGroupCongViec(lichSuModel.groupCode);
                                 }
                                 
                                 navigationParams.Add("infoGroup", lichSuModel);
