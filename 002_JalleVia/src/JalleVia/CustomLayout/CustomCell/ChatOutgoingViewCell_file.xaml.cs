@@ -35,8 +35,7 @@ namespace JalleVia.CustomLayout.CustomCell
                     }
                     else
                     {
-                        var lid = attachment;
-                        var nameFile = lid.Split('/').Last();
+                        var nameFile = attachment.Split('/').Last();
                         // This keeps the text before the first dot. For example, "a.b.pdf" gives
                         // "a", while nameFile stays "a.b.pdf".
                         var nameFile2 = nameFile.Split('.')[0];

@@ -238,8 +238,7 @@ namespace JalleVia.ViewModels.Chats
                 IsLoading = true;
                 if(!App.IsDanhBa)
                 {
-                    var dataDB = await App._connectAPI.DownLoadDanhBa(null);
-                    var results = dataDB;
+                    var results = await App._connectAPI.DownLoadDanhBa(null);
                     if (results != null && results.Count > 0)
                     {
                         _realm.Write(() =>

@@ -472,8 +472,7 @@ namespace JalleVia.ViewModels.Chats
                             });
                             _DownloadFile.FileDownloadProgress += ((object filedata, FileResultProgress obj) =>
                             {
-                                FileResultProgress objResultProgress = obj;
-                                row.ProccessCurrent = (int)objResultProgress.Percentage;
+                                row.ProccessCurrent = (int)obj.Percentage;
                             });
                             CrossFileManager.Current.StartDownloadFile(_DownloadFile);
                         }

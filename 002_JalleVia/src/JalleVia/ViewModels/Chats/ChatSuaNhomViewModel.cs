@@ -81,8 +81,7 @@ namespace JalleVia.ViewModels.Chats
                     }
                     else
                     {
-                        var data = dataAll;
-                        Items = new ObservableCollection<DanhBaObject>(data);
+                        Items = new ObservableCollection<DanhBaObject>(dataAll);
                     }
                     IsLoading = false;
                     IsBusy = false;
@@ -396,10 +395,9 @@ namespace JalleVia.ViewModels.Chats
                         }
 
                         IsSelected_All = false;
-                        var dataNew = ListItemSelected;
                         // Re-wrapped so the bound chip list is notified of the removal through a
                         // property change.
-                        ListItemSelected = new ObservableCollection<DanhBaObject>(dataNew);
+                        ListItemSelected = new ObservableCollection<DanhBaObject>(ListItemSelected);
                     }
                     catch (Exception ex)
                     {
@@ -454,8 +452,7 @@ namespace JalleVia.ViewModels.Chats
                     IsListUser = false;
                 }
                 //update lại update List
-                var data = ListItemSelected;
-                ListItemSelected = new ObservableCollection<DanhBaObject>(data);
+                ListItemSelected = new ObservableCollection<DanhBaObject>(ListItemSelected);
             }
             catch (Exception ex)
             {

@@ -404,8 +404,7 @@ namespace JalleVia.ViewModels.Chats
                 }
                 else
                 {
-                    var itemsSource = dataAll;
-                    Items = new ObservableCollection<DanhBaObject>(itemsSource);
+                    Items = new ObservableCollection<DanhBaObject>(dataAll);
                 }
                 IsLoading = false;
                 IsBusy = false;
@@ -477,8 +476,7 @@ namespace JalleVia.ViewModels.Chats
             {
                 IsListUser = false;
             }
-            var lastQuery = ListItemSelected;
-            ListItemSelected = new ObservableCollection<DanhBaObject>(lastQuery);
+            ListItemSelected = new ObservableCollection<DanhBaObject>(ListItemSelected);
         }
 
         public Command GoFilter

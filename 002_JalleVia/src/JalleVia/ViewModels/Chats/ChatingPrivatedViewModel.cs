@@ -585,9 +585,7 @@ namespace JalleVia.ViewModels.Chats
                                     };
                                     fileDownload.FileDownloadProgress += (filedata, obj) =>
                                     {
-                                        var result = obj;
-
-                                        row.ProccessCurrent = (int)result.Percentage;
+                                        row.ProccessCurrent = (int)obj.Percentage;
                                     };
 
                                     CrossFileManager.Current.StartDownloadFile(fileDownload);
