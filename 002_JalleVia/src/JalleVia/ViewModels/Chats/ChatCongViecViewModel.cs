@@ -542,18 +542,18 @@ namespace JalleVia.ViewModels.Chats
 
         public Command CM_SelectPhoto => new Command(async () =>
         {
-            IList<MediaFile_Custom> test = await multiMediaPickerService.PickPhotosAsync(true);
-            if (test != null && test.Count > 0)
+            IList<MediaFile_Custom> pickedFiles = await multiMediaPickerService.PickPhotosAsync(true);
+            if (pickedFiles != null && pickedFiles.Count > 0)
             {
-                foreach (var item in test)
+                foreach (var item in pickedFiles)
                 {
                     if (item.Type == MediaFileType.Image)
                         await Image_Up(item.Path);
                     else
                     {
-                        string[] spliFlag = item.Path?.Split('/');
-                        string flag = spliFlag.Last()?.Split('.').Last();
-                        if (flag?.ToLower() == "mov" || flag?.ToLower() == "mp4")
+                        string[] pathParts = item.Path?.Split('/');
+                        string extension = pathParts.Last()?.Split('.').Last();
+                        if (extension?.ToLower() == "mov" || extension?.ToLower() == "mp4")
                         {
                             await Video_Up(item.Path);
                         }
