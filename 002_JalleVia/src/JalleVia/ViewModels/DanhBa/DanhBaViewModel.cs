@@ -137,9 +137,9 @@ namespace JalleVia.ViewModels.DanhBa
                     // Sorting by FullName before grouping on NameSort keeps contacts alphabetical
                     // inside each group. GroupBy keeps first-seen order, so groups appear in the
                     // order of their first member's name.
-                    var abc = _datanotgroup.OrderBy(danhba => danhba.FullName).GroupBy(danhba => danhba.NameSort)
+                    var groupedContacts = _datanotgroup.OrderBy(danhba => danhba.FullName).GroupBy(danhba => danhba.NameSort)
                   .Select(danhbaGroup => new Grouping<string, DanhBaObject>(danhbaGroup.Key, danhbaGroup));
-                    DanhbaGrouped = new ObservableCollection<Grouping<string, DanhBaObject>>(abc);
+                    DanhbaGrouped = new ObservableCollection<Grouping<string, DanhBaObject>>(groupedContacts);
                     IsHaveData = false;
                     return base.OnNavigationAsync(parameters, navigationType);
                 }

@@ -97,10 +97,10 @@ namespace JalleVia.ViewModels.DichVuCong
                     if (!string.IsNullOrEmpty(item))
                     {
                         string KeyParam = _connectAPI.Url_Web;
-                        List<string> xx = _common.SplitStringToListFile(item, null, KeyParam);
+                        List<string> fileUrls = _common.SplitStringToListFile(item, null, KeyParam);
 
                         NavigationParameters parameter = new NavigationParameters();
-                        parameter.Add("ImgURL", xx);
+                        parameter.Add("ImgURL", fileUrls);
                         parameter.Add("Pos", 0);
                         await NavigationService.NavigateToAsync(typeof(Modal_ViewMediaViewModel), parameter);
                     }

@@ -118,8 +118,8 @@ namespace JalleVia.ViewModels.LichCongTac
                     // first-seen order, so groups come out by date even though keyed by
                     // dd/MM/yyyy. Entries without a date get a null key and form their own group.
                     // Within a group, order follows the giohop string.
-                    var abc = kq.OrderBy(obj => obj.ngayhop).GroupBy(obj => obj.ngayhopStr).Select(listLich => new Grouping<string, LichCongTac_Service>(listLich.Key, listLich.OrderBy(x => x.giohop)));
-                    ListLichCongTac = new ObservableCollection<Grouping<string, LichCongTac_Service>>(abc);
+                    var groupedByDay = kq.OrderBy(obj => obj.ngayhop).GroupBy(obj => obj.ngayhopStr).Select(listLich => new Grouping<string, LichCongTac_Service>(listLich.Key, listLich.OrderBy(x => x.giohop)));
+                    ListLichCongTac = new ObservableCollection<Grouping<string, LichCongTac_Service>>(groupedByDay);
                 }
                 // Shows the empty state when nothing came back, including a null result from the
                 // service.

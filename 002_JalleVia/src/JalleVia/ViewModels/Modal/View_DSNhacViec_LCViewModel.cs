@@ -121,10 +121,10 @@ namespace JalleVia.ViewModels.Modal
             DSNhacViec_Local = new List<CalendarEvent>();
             try
             {
-                var a = await CrossCalendars.Current.GetCalendarsAsync();
+                var calendars = await CrossCalendars.Current.GetCalendarsAsync();
                 // Only a calendar whose name carries the logged-in UserID is read, so each account
                 // sees only its own reminders.
-                checkca = a.Where(ca => ca.Name == "Dashboard_BCNew_" + App._appSetting.UserID.ToString()).FirstOrDefault();
+                checkca = calendars.Where(ca => ca.Name == "Dashboard_BCNew_" + App._appSetting.UserID.ToString()).FirstOrDefault();
                 if (checkca != null)
                 {
                     var calendarEvents = await CrossCalendars.Current.GetEventsAsync(checkca, DateTime.Now.Date, DateTime.Now.Date.AddMonths(2).AddTicks(-1));
