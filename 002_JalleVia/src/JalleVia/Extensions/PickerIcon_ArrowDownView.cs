@@ -18,15 +18,15 @@ namespace JalleVia.Extensions
         /// </summary>
         private static void PlaceholderTextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var timKiem_InputView = bindable as PickerIcon_ArrowDownView;
-            if (timKiem_InputView == null)
+            var control = bindable as PickerIcon_ArrowDownView;
+            if (control == null)
             {
                 return;
             }
 
             // This needs _viewPicker to exist already, which the constructor ensures before any
             // binding applies.
-            timKiem_InputView._viewPicker.Title = (string)newValue;
+            control._viewPicker.Title = (string)newValue;
         }
 
         private static readonly BindableProperty ItemDisplayProperty = BindableProperty.Create<PickerIcon_ArrowDownView, BindingBase>
@@ -90,13 +90,13 @@ namespace JalleVia.Extensions
         /// </summary>
         private static void ItemsChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var timKiem_InputView = bindable as PickerIcon_ArrowDownView;
-            if (timKiem_InputView == null)
+            var control = bindable as PickerIcon_ArrowDownView;
+            if (control == null)
             {
                 return;
             }
 
-            timKiem_InputView._viewPicker.ItemsSource = (System.Collections.IList)newValue;
+            control._viewPicker.ItemsSource = (System.Collections.IList)newValue;
         }
 
         /// <summary>
