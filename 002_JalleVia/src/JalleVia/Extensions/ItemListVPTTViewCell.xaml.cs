@@ -24,11 +24,11 @@ namespace JalleVia.Extensions
         /// </summary>
         private static void IsNoiDungPhanAnhPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var popupItemVPTT = bindable as ItemListVPTTViewCell;
-            if (popupItemVPTT != null && newValue != null)
+            var itemVPHC = bindable as ItemListVPTTViewCell;
+            if (itemVPHC != null && newValue != null)
             {
                 var isNoiDungPhanAnh = (bool)newValue;
-                popupItemVPTT.lblNoiDungPA.IsVisible = isNoiDungPhanAnh;
+                itemVPHC.lblNoiDungPA.IsVisible = isNoiDungPhanAnh;
             }
         }
         public bool IsNoiDungPhanAnh
