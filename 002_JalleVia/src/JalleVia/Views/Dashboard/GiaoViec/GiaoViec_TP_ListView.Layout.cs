@@ -199,10 +199,10 @@ namespace JalleVia.Views.Dashboard.GiaoViec
             App.IsDiChuyenManHinh = true;
             base.OnAppearing();
 
-            // The binding context must be a GiaoViec_TP_ListViewModel; any other type makes abc
+            // The binding context must be a GiaoViec_TP_ListViewModel; any other type makes vm
             // null and the Execute call throws.
-            GiaoViec_TP_ListViewModel abc =  BindingContext as GiaoViec_TP_ListViewModel;
-            abc.GoCapNhat.Execute(null);
+            GiaoViec_TP_ListViewModel vm =  BindingContext as GiaoViec_TP_ListViewModel;
+            vm.GoCapNhat.Execute(null);
         }
 
         protected override void OnDisappearing()
