@@ -382,7 +382,7 @@ namespace JalleVia
                         // messages from one account do not show up in another.
                         var _realm = Realm.GetInstance(_appSetting.UserName + ".db");
                         var page = NugetNavigation.PageUtilities.GetCurrentPage(Application.Current.MainPage);
-                        string _curentPage = ((object)page).ToString();
+                        string _curentPage = page.ToString();
                         // The current page name is the text after the last dot of its type name;
                         // for example, "JalleVia.Views.ChatingPrivated" gives "ChatingPrivated",
                         // which is compared with the names below.
