@@ -49,8 +49,8 @@ namespace JalleVia.Extensions
                 // Visibility and spinning follow the same flag, so the spinner is shown only while
                 // it runs.
                 var value = (bool)newValue;
-                control.activityUpload.IsVisible = (bool)value;
-                control.activityUpload.IsRunningActivity = (bool)value;
+                control.activityUpload.IsVisible = value;
+                control.activityUpload.IsRunningActivity = value;
             }
         }
         public bool IsUploadMedia

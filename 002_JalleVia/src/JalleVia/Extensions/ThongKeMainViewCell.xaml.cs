@@ -32,7 +32,7 @@ namespace JalleVia.Extensions
 
         public object TappedCommandParam
         {
-            get { return (object)GetValue(TappedCommandParamProperty); }
+            get { return GetValue(TappedCommandParamProperty); }
             set { SetValue(TappedCommandParamProperty, value); }
         }
 

@@ -20,7 +20,7 @@ namespace JalleVia.Views.Dashboard.GiaoViec
         {
             if (Device.RuntimePlatform == "iOS")
             {
-                (((sender as Grid).Parent.Parent.Parent.Parent.Parent as ViewCell) as Cell).ForceUpdateSize();
+                ((sender as Grid).Parent.Parent.Parent.Parent.Parent as ViewCell).ForceUpdateSize();
             }
 
         }
@@ -32,7 +32,7 @@ namespace JalleVia.Views.Dashboard.GiaoViec
         {
             if (Device.RuntimePlatform == "iOS")
             {
-                (((sender as Label).Parent.Parent.Parent.Parent as ViewCell) as Cell).ForceUpdateSize();
+                ((sender as Label).Parent.Parent.Parent.Parent as ViewCell).ForceUpdateSize();
             }
         }
     }
