@@ -98,13 +98,13 @@ namespace JalleVia.Views.Chats
                 // Rows more than 13 above the end count as scrolled away from the newest message;
                 // with 40 items, any index below 27 shows the jump button.
                 _lastItemAppearedIdx = items.Count - 13;
-                var table = items.IndexOf(row);
+                var index = items.IndexOf(row);
 
-                if (table < _lastItemAppearedIdx)
+                if (index < _lastItemAppearedIdx)
                 {
                     showScroll.IsVisible = true;
                 }
-                else if (table >= items.Count - 3)
+                else if (index >= items.Count - 3)
                 {
                     showScroll.IsVisible = false;
                     txtNumber.IsVisible = false;
@@ -114,7 +114,7 @@ namespace JalleVia.Views.Chats
 
                 // This overwrites the threshold computed above; it is recomputed from the item
                 // count on every appearance, so only the index stored here survives.
-                _lastItemAppearedIdx = table;
+                _lastItemAppearedIdx = index;
             }
 
             
