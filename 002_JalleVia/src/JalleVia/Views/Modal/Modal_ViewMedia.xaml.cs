@@ -30,12 +30,12 @@ namespace JalleVia.Views.Modal
             if (slide != null)
             {
                 // Every item must be an ArrayImage, or Cast throws.
-                var aaa = slide.ItemsSource.Cast<ArrayImage>().ToList();
-                if (aaa != null && aaa.Count() > 0)
+                var arrImage = slide.ItemsSource.Cast<ArrayImage>().ToList();
+                if (arrImage != null && arrImage.Count() > 0)
                 {
                     // Only the item just selected gets a XemFile command, which forwards the
                     // tapped file to the view model.
-                    aaa[e.NewValue].XemFile = new Command<string>((obj) =>
+                    arrImage[e.NewValue].XemFile = new Command<string>((obj) =>
                     {
                         vm.XemFileCommand.Execute(obj);
                     });
