@@ -40,10 +40,10 @@ namespace JalleVia.CustomCell
             // A parameter of "0" sends nothing, as does any page not matched below.
             if (msg != "0")
             {
-                string contentPage = (PageUtilities.GetCurrentPage(Application.Current.MainPage)).ToString();
+                string pageName = (PageUtilities.GetCurrentPage(Application.Current.MainPage)).ToString();
                 // Keeps the text after the last '.', so "A.B.ChatCongViec" gives "ChatCongViec"; a
                 // name without '.' gives -1 + 1 = 0 and keeps the whole string.
-                var ss = contentPage.Substring(contentPage.LastIndexOf(".") + 1);
+                var ss = pageName.Substring(pageName.LastIndexOf(".") + 1);
                 if (ss == "ChatingPrivatedView")
                 {
                     MessagingCenter.Send<string>(msg, "Ms_Delete");

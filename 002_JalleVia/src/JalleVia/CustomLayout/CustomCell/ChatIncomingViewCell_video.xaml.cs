@@ -26,12 +26,12 @@ namespace JalleVia.CustomLayout.CustomCell
                 var parameter = ((TappedEventArgs)e).Parameter;
                 // The message name depends on which chat page is on top; any other page sends
                 // nothing.
-                var vvTest = PageUtilities
+                var currentPage = PageUtilities
                     .GetCurrentPage(Application.Current.MainPage)
                     .ToString();
                 // Keeps the text after the last dot, so "A.B.ChatingPrivated" gives
                 // "ChatingPrivated"; with no dot, the whole string is kept.
-                var name = vvTest.Substring(vvTest.LastIndexOf(".") + 1);
+                var name = currentPage.Substring(currentPage.LastIndexOf(".") + 1);
 
                 //chat 1-1
                 if (name == "ChatingPrivated")

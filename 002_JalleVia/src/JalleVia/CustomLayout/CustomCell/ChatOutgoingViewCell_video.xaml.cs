@@ -22,18 +22,18 @@ namespace JalleVia.CustomLayout.CustomCell
                 string pageName = PageUtilities.GetCurrentPage(Application.Current.MainPage).ToString();
                 // This keeps only the class name after the last dot. With no dot, LastIndexOf
                 // gives -1, so the whole string is used.
-                var pageInTree = pageName.Substring(pageName.LastIndexOf(".") + 1);
-                if (pageInTree == "ChatingPrivated")
+                var page = pageName.Substring(pageName.LastIndexOf(".") + 1);
+                if (page == "ChatingPrivated")
                 {
                     // The message string itself is the sender. Any page class not listed here gets
                     // no message.
                     MessagingCenter.Send(MessageText.ToString(), "showVideo");
                 }
-                else if (pageInTree == "ChatNhomCaNhan")
+                else if (page == "ChatNhomCaNhan")
                 {
                     MessagingCenter.Send(MessageText.ToString(), "showVideo_Room");
                 }
-                else if (pageInTree == "ChatCongViec")
+                else if (page == "ChatCongViec")
                 {
                     MessagingCenter.Send(MessageText.ToString(), "showVideo_CV");
                 }
@@ -56,16 +56,16 @@ namespace JalleVia.CustomLayout.CustomCell
             {
                 //get name page hiện tại
                 string pageName = PageUtilities.GetCurrentPage(Application.Current.MainPage).ToString();
-                var pageInTree = pageName.Substring(pageName.LastIndexOf(".") + 1);
-                if (pageInTree == "ChatingPrivated")
+                var page = pageName.Substring(pageName.LastIndexOf(".") + 1);
+                if (page == "ChatingPrivated")
                 {
                     MessagingCenter.Send(CheckMessageID.ToString(), "Ms_Delete");
                 }
-                else if (pageInTree == "ChatNhomCaNhan")
+                else if (page == "ChatNhomCaNhan")
                 {
                     MessagingCenter.Send(CheckMessageID.ToString(), "Ms_Delete_Room");
                 }
-                else if (pageInTree == "ChatCongViec")
+                else if (page == "ChatCongViec")
                 {
                     MessagingCenter.Send(CheckMessageID.ToString(), "Ms_Delete_CV");
                 }
