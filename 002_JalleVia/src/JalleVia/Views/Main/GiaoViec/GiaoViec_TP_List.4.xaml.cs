@@ -45,7 +45,7 @@ namespace JalleVia.Views.Main.GiaoViec
                         grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(86, GridUnitType.Star) });
                         // The icon font draws the text "attach_file" as a glyph; the resource must
                         // be an OnPlatform<string> or the cast throws.
-                        Label joinUnitIcon = new Label
+                        Label attachIcon = new Label
                         {
                             Text = "attach_file",
                             FontSize = 18,
@@ -53,21 +53,21 @@ namespace JalleVia.Views.Main.GiaoViec
                             FontFamily = (OnPlatform<string>)Application.Current.Resources["MaterialIcons"],
                             VerticalOptions = LayoutOptions.Center
                         };
-                        grid.Children.Add(joinUnitIcon);
-                        Label ColHoTen = new Label();
-                        Grid.SetColumn(ColHoTen, 1);
-                        ColHoTen.SetBinding(Label.TextProperty, "name");
+                        grid.Children.Add(attachIcon);
+                        Label fileName = new Label();
+                        Grid.SetColumn(fileName, 1);
+                        fileName.SetBinding(Label.TextProperty, "name");
 
-                        var gesTapListLoaiVBHy = new TapGestureRecognizer();
+                        var tapAttachment = new TapGestureRecognizer();
                         // The row's BindingContext is the attachment item, so the command is read
                         // from the list's BindingContext instead; without this source it would be
                         // looked up on the item.
-                        gesTapListLoaiVBHy.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TapTinDinhKiem", source: listGiaoViec));
+                        tapAttachment.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TapTinDinhKiem", source: listGiaoViec));
                         // "." passes the whole attachment item to the command, not just its name.
-                        gesTapListLoaiVBHy.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
-                        ColHoTen.GestureRecognizers.Add(gesTapListLoaiVBHy);
+                        tapAttachment.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+                        fileName.GestureRecognizers.Add(tapAttachment);
 
-                        grid.Children.Add(ColHoTen);
+                        grid.Children.Add(fileName);
                         layout.Children.Add(grid);
 
                         return layout;
