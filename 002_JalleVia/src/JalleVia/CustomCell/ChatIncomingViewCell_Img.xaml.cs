@@ -31,13 +31,13 @@ namespace JalleVia.CustomCell
         }
         private void EventViewer(System.Object sender, System.EventArgs e)
         {
-            var imgView = ((TappedEventArgs)e)?.Parameter as ListMessageDetail;
-            if (imgView != null)
+            var item = ((TappedEventArgs)e)?.Parameter as ListMessageDetail;
+            if (item != null)
             {
                 // MessageType is written onto the bound item itself, so it stays set after the
                 // command runs.
-                imgView.MessageType = "5";    //set messageType 5 to TappedCommand
-                imgView.TestCommand.Execute(imgView);
+                item.MessageType = "5";    //set messageType 5 to TappedCommand
+                item.TestCommand.Execute(item);
             }
         }
         /// <summary>
