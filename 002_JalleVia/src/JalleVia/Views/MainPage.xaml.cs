@@ -25,7 +25,7 @@ namespace JalleVia.Views {
                 // true.
                 if (info.IsLichCongTac == true) { Children.Add(new LichCongTac()); }
                 if (info.IsTimKiem==true){ Children.Add(new TimKiemQH()); }
-                MessagingCenter.Subscribe<string>(this, "SetHome", (listItem) =>
+                MessagingCenter.Subscribe<string>(this, "SetHome", (sender) =>
                 {
 
                     // The message payload is ignored, so any "SetHome" message returns to the
