@@ -76,8 +76,8 @@ namespace JalleVia.CustomLayout.CustomCell
         {
             // The XAML binds this parameter to Viewer, not to a message ID, and every page
             // receives it under the same "SendViewer" name.
-            var CheckMessageID = ((TappedEventArgs)e).Parameter;
-            MessagingCenter.Send(CheckMessageID.ToString(), "SendViewer");
+            var viewer = ((TappedEventArgs)e).Parameter;
+            MessagingCenter.Send(viewer.ToString(), "SendViewer");
         }
     }
 }
