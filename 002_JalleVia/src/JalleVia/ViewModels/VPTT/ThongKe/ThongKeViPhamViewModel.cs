@@ -98,11 +98,10 @@ namespace JalleVia.ViewModels.VPTT.ThongKe
                 var parameter = new NavigationParameters();
                 // No selected ward sends an empty string, read as all wards.
                 parameter.Add("MaPhuong", PhuongItem?.MaPhuong == null ? "" : PhuongItem?.MaPhuong);
-                // Throws if TuNgay was cleared; the catch only logs, so navigation does not
-                // happen.
-                parameter.Add("TuNgay",TuNgay.Value.ToString("dd/MM/yyyy"));
+                // A cleared TuNgay goes through as null, as GetThongKe sends it, for no start date.
+                parameter.Add("TuNgay",TuNgay?.ToString("dd/MM/yyyy"));
                 parameter.Add("DenNgay", DenNgay.Value.Date.ToString("dd/MM/yyyy"));
-                parameter.Add("TuNgayUTC", TuNgay.Value.ToString("yyyy-MM-dd"));
+                parameter.Add("TuNgayUTC", TuNgay?.ToString("yyyy-MM-dd"));
                 parameter.Add("DenNgayUTC", DenNgay.Value.ToString("yyyy-MM-dd"));
                 if (loai == "Nhan")
                 {
