@@ -298,6 +298,20 @@ namespace JalleVia.Tests
             }
         }
 
+        // No complaint on the server: the department totals end their loading and show the empty state.
+        [Fact]
+        public void ComplaintsWithNoneShowNoResult()
+        {
+            using (var phone = Home())
+            {
+                store.Remove("complaints", x => true);
+                TapMatch(phone, @"#(\d+) Khiếu nại tố cáo \| Còn hạn", "KhieuNaiToCao_MainView");
+                var main = phone.WaitFor("Không tìm thấy kết quả!");
+                Assert.Contains("Không tìm thấy kết quả!", main);
+                Assert.DoesNotContain("(loading)", main);
+            }
+        }
+
         // Tasks by unit, a ward's tasks in time; a task's name is copied from its long-press sheet.
         [Fact]
         public void TasksByUnitOpenAWardsTasks()

@@ -112,11 +112,10 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
             try
             {
                 var result = await App._connectAPI.ThongKeKhieuNaiToCao_DonVi();
-                // An empty or null result leaves the previous figures, date and IsLoadingInit
-                // untouched, so a first load that returns nothing keeps the loading state on.
+                // An empty or null result leaves the previous figures and date untouched; the
+                // loading state ends either way.
                 if (result?.Count > 0)
                 {
-                    IsLoadingInit = false;
                     int qh = 0; int ch = 0;
                     foreach (var item in result)
                     {
@@ -133,6 +132,7 @@ namespace JalleVia.ViewModels.Dashboard.KhieuNaiToCao
                     var dayNow = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
                     NgayCapNhat = dayNow;
                 }
+                IsLoadingInit = false;
                 _common.HideLoading();
             }
             catch (Exception ex)
