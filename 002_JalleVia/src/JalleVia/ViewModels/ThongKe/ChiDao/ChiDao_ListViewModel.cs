@@ -216,8 +216,7 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
         /// </summary>
         public ICommand TimKiemCommand => new Xamarin.Forms.Command<string>((string value) =>
         {
-            // KeyWork is stored, but InitData does not send it to ChiDaoList, so the search only
-            // reloads the current query.
+            // KeyWork is stored and InitData sends it to ChiDaoList with each page.
             KeyWork = value;
             InitData();
         });
@@ -241,7 +240,7 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
                         PageIndex++;
                         try
                         {
-                        var result = await _connectAPI.ChiDaoList(PageIndex.ToString(), type, _phongBanID.ToString());
+                        var result = await _connectAPI.ChiDaoList(PageIndex.ToString(), type, _phongBanID.ToString(), KeyWork);
                         if (result != null && result.Count > 0)
                         {
                             foreach (var item in result)
@@ -272,7 +271,7 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
 
                 // The first fetch uses the current PageIndex, which is 1 on first entry.
                 var current = DanhSachChiDao;
-                var data = await _connectAPI.ChiDaoList(PageIndex.ToString(), type, _phongBanID.ToString());
+                var data = await _connectAPI.ChiDaoList(PageIndex.ToString(), type, _phongBanID.ToString(), KeyWork);
                 if (current != DanhSachChiDao)
                     return;
                 if (data != null)
