@@ -34,8 +34,8 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
         private string _userID = "";
         private string _donViID = "";
         /// <summary>
-        /// PageIndex starts at 1 and only ever grows; InitData does not reset it, so a search
-        /// starts from the last page already loaded.
+        /// PageIndex starts at 1 and grows as pages load; a search puts it back to 1, so the
+        /// new query starts from its first page.
         /// </summary>
         int PageIndex = 1;
         string type;
@@ -218,6 +218,7 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
         {
             // KeyWork is stored and InitData sends it to ChiDaoList with each page.
             KeyWork = value;
+            PageIndex = 1;
             InitData();
         });
         #endregion
@@ -269,7 +270,7 @@ namespace JalleVia.ViewModels.ThongKe.ChiDao
                     }
                 };
 
-                // The first fetch uses the current PageIndex, which is 1 on first entry.
+                // The first fetch uses the current PageIndex, which is 1 on first entry and after a search.
                 var current = DanhSachChiDao;
                 var data = await _connectAPI.ChiDaoList(PageIndex.ToString(), type, _phongBanID.ToString(), KeyWork);
                 if (current != DanhSachChiDao)
