@@ -65,12 +65,12 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
                 this.trangThai = parameters["trangThai"]?.ToString();
                 this.tinhTrang = parameters["tinhTrang"]?.ToString();
                 this.loaiViPhamID = parameters["loaiViPhamID"]?.ToString();
-                InitData();
+                _ = InitData();
             }
             return base.OnNavigationAsync(parameters, navigationType);
         }
 
-        private async void InitData()
+        private async Task InitData()
         {
             try
             {
@@ -172,16 +172,15 @@ namespace JalleVia.ViewModels.Dashboard.DuongDayNong
         {
             get
             {
-                return new Command<string>((value) =>
+                return new Command<string>(async (value) =>
                 {
                     if (this.IsBusy)
                         return;
                     this.IsBusy = true;
-                    // Search resets paging and reloads. InitData is async void, so IsBusy is
-                    // cleared before the results arrive.
+                    // Search resets paging and reloads; IsBusy is held until the results arrive.
                     this.KeyWork = value;
                     this.pageIndex = 1;
-                    InitData();
+                    await InitData();
                     this.IsBusy = false;
                 });
             }
