@@ -187,6 +187,28 @@ namespace JalleVia.Tests
             }
         }
 
+        // A task given on to two members of staff and a unit at once: each of them gets it.
+        [Fact]
+        public void HeadOfDepartmentDelegatesATaskToStaffAndAUnit()
+        {
+            using (var phone = LogIn("truongphong", "730154"))
+            {
+                phone.Do("tap Còn hạn");
+                phone.Do("tap Cần làm");
+                TapIn(phone, "Kiểm tra công trình xây dựng không phép", "Phân công");
+                phone.Do("tap Chọn cán bộ");
+                phone.WaitFor("UBND Phường 3");
+                foreach (var row in new[] { "Phạm Minh Đức", "Hồ Thanh Lâm", "UBND Phường 3" }) phone.Do("tap " + row);
+                Assert.Contains("Cán Bộ/Đơn Vị đã chọn: 3", phone.Do("tap Xong"));
+                phone.Do("type Nội dung… = J24 Đo đạc lại ranh đất khu phố 4");
+                Assert.Contains("Đã phân công giao việc", phone.Do("tap Phân Công"));
+                var children = store.All("tasks").Where(t => (string)t["NoiDung"] == "J24 Đo đạc lại ranh đất khu phố 4").ToList();
+                Assert.Equal(new[] { "Hồ Thanh Lâm", "Phạm Minh Đức", "UBND Phường 3" }, children.Select(t => (string)t["TenNguoiThucHien"]).OrderBy(n => n, StringComparer.Ordinal));
+                Assert.Equal(4, (int)children.Single(t => (int)t["NguoiThucHienID"] == 0)["DonViThucHienID"]);
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // A member of staff reports with a file; the task then waits for approval.
         [Fact]
         public void StaffReportsWithAFile()

@@ -236,29 +236,34 @@ namespace Services.Endpoints
             return r.Store.Remove("tasks", t => Store.Same(t["GiaoViecID"], id));
         }
 
-        /// <summary>The doer of a task gives it on to one person (a child task, GiaoViec_ParentID); the step is kept on the task.</summary>
+        /// <summary>The doer of a task gives it on to each person or unit of ListCB_DV (a child task each, GiaoViec_ParentID); each step is kept on the task.</summary>
         static object Delegate(Request r)
         {
             var parent = Task(r.Store, r["GiaoViec_ParentID"]);
-            var doer = Doer(r.Store, "CN_" + r["NguoiThucHienID"]);
-            if (parent == null || doer == null || string.IsNullOrWhiteSpace(r["NoiDungGiaoViec"]) || Date(r, "HanXuLyGV") == null)
+            var doers = (r["ListCB_DV"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(e => Doer(r.Store, e)).ToList();
+            if (parent == null || doers.Count == 0 || doers.Contains(null) || string.IsNullOrWhiteSpace(r["NoiDungGiaoViec"]) || Date(r, "HanXuLyGV") == null)
                 return null;
-            var task = new JObject
+            JObject first = null;
+            foreach (var doer in doers)
             {
-                ["NoiDung"] = r["NoiDungGiaoViec"],
-                ["GiaoViec_ParentID"] = parent["GiaoViecID"],
-                ["NguoiGiaoID"] = Store.Number(r["NguoiGiaoViecID"]),
-                ["TenNguoiGiao"] = r["TenNguoiGiaoViec"],
-                ["NgayGiaoViec"] = Now,
-                ["HanXuLy"] = Date(r, "HanXuLyGV"),
-                ["NgayHoanThanh"] = null,
-                ["TinhTrangID"] = 1,
-                ["FileGiaoViec"] = r["TepTin"],
-            };
-            task.Merge(doer);
-            r.Store.Insert("tasks", task, "GiaoViecID");
-            Keep(r.Store, parent, Step(r["NoiDungGiaoViec"], r["TenNguoiGiaoViec"], doer["TenNguoiThucHien"], Now, 5, r["TepTin"]));
-            return Token(task, 1, "Đã phân công");
+                var task = new JObject
+                {
+                    ["NoiDung"] = r["NoiDungGiaoViec"],
+                    ["GiaoViec_ParentID"] = parent["GiaoViecID"],
+                    ["NguoiGiaoID"] = Store.Number(r["NguoiGiaoViecID"]),
+                    ["TenNguoiGiao"] = r["TenNguoiGiaoViec"],
+                    ["NgayGiaoViec"] = Now,
+                    ["HanXuLy"] = Date(r, "HanXuLyGV"),
+                    ["NgayHoanThanh"] = null,
+                    ["TinhTrangID"] = 1,
+                    ["FileGiaoViec"] = r["TepTin"],
+                };
+                task.Merge(doer);
+                var kept = r.Store.Insert("tasks", task, "GiaoViecID");
+                first = first ?? kept;
+                Keep(r.Store, parent, Step(r["NoiDungGiaoViec"], r["TenNguoiGiaoViec"], doer["TenNguoiThucHien"], Now, 5, r["TepTin"]));
+            }
+            return Token(first, doers.Count, "Đã phân công");
         }
 
         /// <summary>The doer reports on an unfinished task: it waits for approval.</summary>

@@ -4597,7 +4597,8 @@ namespace JalleVia.HttpConnect
                      {"DonViThucHienID",gv.DonViThucHienID.ToString() },
                      {"NoiDungGiaoViec",gv.NoiDungGiaoViec },
                      {"HanXuLyGV",gv.HanXuLyGV.ToString("yyyy-MM-dd HH:mm:ss")},
-                     {"TepTin",gv.TepTin }
+                     {"TepTin",gv.TepTin },
+                    {"ListCB_DV",gv.ListCB}
                 };
 
                 var url = Url_DB + "/api/App_PhanCong_Ins/";

@@ -171,8 +171,8 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
 
                         string listCB = "";
                         // Every selected entry adds its Loai value followed by a comma to the list
-                        // sent with the real-time notice; the assignee name and id end up taken
-                        // from the last entry with a positive UserID.
+                        // sent with the assignment and the real-time notice; the assignee name and
+                        // id end up taken from the last entry with a positive UserID.
                         foreach (var item in _ListSelect)
                         {
                             listCB = listCB + item.Loai + ",";
@@ -185,6 +185,7 @@ namespace JalleVia.ViewModels.Dashboard.GiaoViec
                                 }
                             }
                         }
+                        GiaoViecParams.ListCB = listCB;
 
                         var resultPhanCong = await App._connectAPI.App_PhanCong_Ins(GiaoViecParams);
                         if (resultPhanCong != null)

@@ -228,6 +228,7 @@ namespace JalleVia.ViewModels.Main.GiaoViec
                                 };
                             }
                         }
+                        GiaoViecParams.ListCB = type;
 
                         // Any non-null result from the insert counts as success. On success the
                         // page goes back with "IsGoBack" set to true, and the confirmation alert
