@@ -1,9 +1,13 @@
 // Stand-in for Xamarin.Essentials (its device calls throw off a phone): only the members the app calls,
 // answering as the phone stand-in's device does (Phone.Device): shares and launches are shown on its
-// screen, the network is this machine's, the position comes from the device's location setting.
+// screen, the network is this machine's, the position comes from the device's location setting, the
+// secure store is a file of its own in the device folder.
 using System;
+using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Phone.Device;
 
 namespace Xamarin.Essentials
@@ -92,6 +96,51 @@ namespace Xamarin.Essentials
         }
 
         public class LocationWhenInUse : BasePermission { }
+    }
+
+    /// <summary>
+    /// The phone's secure store (Android's keystore-backed store, iOS's keychain): values kept by key
+    /// apart from the settings, in securestorage.json in the device folder (Phone.Device.Storage), so
+    /// they outlive a restart as on a phone.
+    /// </summary>
+    public static class SecureStorage
+    {
+        static readonly object gate = new object();
+
+        static string FilePath => Storage.PathOf("securestorage.json");
+
+        /// <summary>The value kept under the key; null when there is none.</summary>
+        public static Task<string> GetAsync(string key)
+        {
+            lock (gate) return Task.FromResult((string)Load()[key]);
+        }
+
+        public static Task SetAsync(string key, string value)
+        {
+            if (string.IsNullOrWhiteSpace(key)) throw new ArgumentNullException(nameof(key));
+            if (value == null) throw new ArgumentNullException(nameof(value));
+            lock (gate)
+            {
+                var store = Load();
+                store[key] = value;
+                File.WriteAllText(FilePath, store.ToString(Formatting.Indented));
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>Removes the key's value; false when there was none.</summary>
+        public static bool Remove(string key)
+        {
+            lock (gate)
+            {
+                var store = Load();
+                if (!store.Remove(key)) return false;
+                File.WriteAllText(FilePath, store.ToString(Formatting.Indented));
+                return true;
+            }
+        }
+
+        static JObject Load() => File.Exists(FilePath) ? JObject.Parse(File.ReadAllText(FilePath)) : new JObject();
     }
 
     public static class VersionTracking

@@ -112,8 +112,8 @@ namespace JalleVia.ViewModels.Dashboard
                         PassWord = _appSetting.Password,
                         AvataBase64 = _base64
                     };
-                    // The stored login holds the user name, password and avatar Base64 read from
-                    // app settings.
+                    // The stored login holds the user name and avatar Base64 read from app
+                    // settings; its password goes to the secure store.
                     await _sqllogin.SaveItemAsync(_current);
                     Progress = "20";
                     // Not awaited: push registration runs alongside the dashboard requests, and

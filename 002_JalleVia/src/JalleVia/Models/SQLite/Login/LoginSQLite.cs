@@ -2,6 +2,7 @@ using SQLite;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Xamarin.Essentials;
 
 namespace JalleVia.Models.SQLite.Login
 {
@@ -25,6 +26,10 @@ namespace JalleVia.Models.SQLite.Login
         public async Task<int> SaveItemAsync(LoginObject item)
         {
             var userLogin = await GetItemAsync(item.UseName);
+            // The password goes to the platform's secure store, keyed by the user name; the
+            // database file keeps none.
+            await SecureStorage.SetAsync(nameof(LoginObject.PassWord) + "_" + item.UseName, item.PassWord ?? string.Empty);
+            item.PassWord = null;
             if (userLogin != null)
             {
                 userLogin.AvataBase64 = item.AvataBase64;
@@ -56,6 +61,7 @@ namespace JalleVia.Models.SQLite.Login
             if (userDelete != null)
             {
                 await database.DeleteAsync(userDelete);
+                SecureStorage.Remove(nameof(LoginObject.PassWord) + "_" + userName);
                 return await database.Table<LoginObject>().ToListAsync();
             }
             return null;
