@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
+using Xamarin.Essentials;
 namespace JalleVia.Commons.Settings
 {
     /// <summary>
-    /// Each property reads and writes the platform settings store under a key equal to the property
-    /// name, so renaming a property loses the stored value.
+    /// Each property reads and writes the platform settings store (Password: the platform's secure
+    /// store) under a key equal to the property name, so renaming a property loses the stored value.
     /// </summary>
     public class AppSettings: IAppSettings
     {
@@ -27,7 +28,7 @@ namespace JalleVia.Commons.Settings
         /// </summary>
         public bool IsLogin { get => _appSettings.GetValueOrDefault(nameof(IsLogin), false); set => _appSettings.AddOrUpdateValue(nameof(IsLogin), value); }
         public string UserName { get => _appSettings.GetValueOrDefault(nameof(UserName), string.Empty); set => _appSettings.AddOrUpdateValue(nameof(UserName), value); }
-        public string Password { get => _appSettings.GetValueOrDefault(nameof(Password), string.Empty); set => _appSettings.AddOrUpdateValue(nameof(Password), value); }
+        public string Password { get => SecureStorage.GetAsync(nameof(Password)).GetAwaiter().GetResult() ?? string.Empty; set => SecureStorage.SetAsync(nameof(Password), value ?? string.Empty).GetAwaiter().GetResult(); }
         /// <summary>
         /// Numeric ids read as 0 until stored, so 0 means "not set".
         /// </summary>
