@@ -26,7 +26,7 @@ using Xamarin.Forms.Internals;
 [assembly: Dependency(typeof(Common))]
 namespace JalleVia.Commons
 {
-    public class Common: ICommon
+    public class Common: ICommon, IStringProblems
     {
         IDependency _dependency = new Dependency();
         CultureInfo cul = CultureInfo.GetCultureInfo("vi-VN");

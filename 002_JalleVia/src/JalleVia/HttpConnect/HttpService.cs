@@ -24,7 +24,7 @@ namespace JalleVia.HttpConnect
 
         readonly CookieContainer _cookieContainer;
         readonly HttpClient _httpClient;
-        readonly IStringProblems stringProblems;
+        readonly IStringProblems stringProblems = new Common();
 
         public HttpService()
         {
