@@ -4792,7 +4792,7 @@ namespace JalleVia.HttpConnect
                     { "donviId",file.donviId.ToString()}
                 };
 
-                var url = Url_DB + "/api/DVC_DonViThietKe_Delete";
+                var url = Url_DB + "/api/Upload_File";
 
                 var respone = await _httpservice.PostAsync(url, param);
 
