@@ -405,6 +405,20 @@ namespace JalleVia.Tests
             }
         }
 
+        // The spam list opens on the category it shows selected, the first.
+        [Fact]
+        public void SpamListOpensOnItsFirstCategory()
+        {
+            Report(4)["TinhTrangID"] = 6; // spam of the second category
+            using (var phone = PhoneApp.Start())
+            {
+                var screen = Open(phone, 9);
+                Assert.Contains("62 Quang Trung", screen);
+                Assert.DoesNotContain("3 Nguyễn Oanh", screen);
+                Assert.Contains("3 Nguyễn Oanh", phone.Do("tap Hạ tầng đô thị"));
+            }
+        }
+
         // A citizen's feedback after handling is answered in its thread.
         [Fact]
         public void FeedbackAfterHandlingIsAnswered()
@@ -488,8 +502,9 @@ namespace JalleVia.Tests
             {
                 var screen = Open(phone, 11);
                 Assert.Contains("[DanhSachQuanTamView]", screen);
-                Assert.Contains("3 Nguyễn Oanh", screen);
                 Assert.DoesNotContain("80 Quang Trung", screen);
+                Assert.DoesNotContain("3 Nguyễn Oanh", screen); // of the second category; the first is shown selected
+                Assert.Contains("3 Nguyễn Oanh", phone.Do("tap Hạ tầng đô thị"));
             }
         }
 

@@ -418,15 +418,17 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
         {
             try
             {
-                // The first kind returned is active by default, and its categories are loaded
-                // straight away.
+                // The first kind returned is active by default, and its categories and the list
+                // filtered by it are loaded straight away.
                 var result = await App._connectAPI.GetDMLoaiPA("1,2,4");
                 if (result?.Count > 0)
                 {
                     result[0].IsActive = true;
                     result[0].BackColor = Color.FromHex("#EF9C0D");
+                    _loaiPAID = result[0].ID.ToString();
                     Dm_LoaiPA = new ObservableCollection<DMLoaiPA>(result);
                     GetLoaiViPham(result[0].ID.ToString());
+                    GetDsTraCuuViPham();
                 }
             }
             catch (Exception)

@@ -396,16 +396,16 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
             try
             {
                 // The category list is requested for codes "1,2,4", and the first result is marked
-                // active and used to load its violation types.
+                // active and used to load its violation types and to filter the list.
                 var items = await App._connectAPI.GetDMLoaiPA("1,2,4");
                 if (items?.Count > 0)
                 {
-                    // _loaiPADT is not set here, so the first load runs without a category filter
-                    // even though the first category looks selected.
                     items[0].IsActive = true;
                     items[0].BackColor = Color.FromHex("#EF9C0D");
+                    _loaiPADT = items[0].ID.ToString();
                     Dm_LoaiPA = new ObservableCollection<DMLoaiPA>(items);
                     GetLoaiViPham(items[0].ID.ToString());
+                    GetDsTraCuuViPham();
                 }
             }
             catch
