@@ -423,8 +423,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
         /// </summary>
         public ListPhuong PhuongItem { get => _phuongItem; set { SetProperty(ref _phuongItem, value); if (value != null) { PhuongDaChon(value.PhuongID); } } }
         /// <summary>
-        /// Choosing a street reloads the list; the earlier street stays selected when the ward
-        /// changes.
+        /// Choosing a street reloads the list; a ward change clears the street.
         /// </summary>
         public ListDuong DuongItem { get => _duongItem; set { SetProperty(ref _duongItem, value); if (value != null) { GetDsTraCuuViPham(); } } }
         public ObservableCollection<ListDuong> DmDuongs { get => _dmDuongs; set => SetProperty(ref _dmDuongs, value); }
@@ -452,8 +451,9 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                 if (items != null)
                 {
                     DmDuongs = items;
-                    // The reload happens only after streets arrive, and DuongItem may still hold a
-                    // street from the previous ward.
+                    // The reload happens only after streets arrive, and without the previous
+                    // ward's street.
+                    DuongItem = null;
                     GetDsTraCuuViPham();
                 }
 
