@@ -1969,7 +1969,7 @@ namespace JalleVia.HttpConnect
             }
         }
 
-        public async Task<ObservableCollection<ListTraCuuViPham>> DanhSachQuanTam(string loaiPADT, string UserID, string PhuongID, string DuongID, string LoaiVP, string PageNum)
+        public async Task<ObservableCollection<ListTraCuuViPham>> DanhSachQuanTam(string loaiPADT, string UserID, string PhuongID, string DuongID, string LoaiVP, string HanXuLy, string PageNum)
         {
             try
             {
@@ -1979,6 +1979,7 @@ namespace JalleVia.HttpConnect
                     { "DuongID",DuongID },
                     { "LoaiPADT",loaiPADT},
                     { "LoaiVP",LoaiVP  },
+                    { "HanXuLy",HanXuLy },
                     { "UserID",UserID },
                     { "PageNum",PageNum },
                     { "PageSize",pageSize }

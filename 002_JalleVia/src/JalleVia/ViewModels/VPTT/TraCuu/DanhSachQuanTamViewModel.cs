@@ -155,9 +155,9 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
             set { SetProperty(ref _dsDaGui, value); }
         }
         /// <summary>
-        /// This loads page 1 of the followed reports for the current kind, category, ward and
-        /// street, and sets up paging for later pages. It runs as async void, so callers do not
-        /// wait for it and errors end in the catch.
+        /// This loads page 1 of the followed reports for the current kind, category, ward, street
+        /// and status, and sets up paging for later pages. It runs as async void, so callers do
+        /// not wait for it and errors end in the catch.
         /// </summary>
         private async void GetDsTraCuuViPham()
         {
@@ -171,8 +171,8 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                 // scroll asks for page 2.
                 int _pageIndex = 1;
                 // The ward and street are captured once here, so any change to them needs a new
-                // call to rebuild the list. _loaiPAID and _loaivp are fields and are read each
-                // time a page loads.
+                // call to rebuild the list. _loaiPAID, _loaivp and hanxuly are fields and are read
+                // each time a page loads.
                 var maphuong = PhuongItem?.PhuongID.ToString();
                 var maduong = DuongItem?.DuongID.ToString();
                 // Each call replaces the whole collection, which resets paging and drops rows
@@ -184,7 +184,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                         IsLoading = true;
                         _pageIndex++;
                         var data = await App._connectAPI.DanhSachQuanTam(_loaiPAID, App._appSetting.UserID.ToString(), maphuong, maduong,
-                            _loaivp, _pageIndex.ToString());
+                            _loaivp, hanxuly, _pageIndex.ToString());
                         if (data != null)
                         {
                             foreach (var item in data)
@@ -219,7 +219,7 @@ namespace JalleVia.ViewModels.VPTT.TraCuu
                     }
                 };
                 var result = await App._connectAPI.DanhSachQuanTam(_loaiPAID, App._appSetting.UserID.ToString(), maphuong, maduong,
-                        _loaivp, _pageIndex.ToString());
+                        _loaivp, hanxuly, _pageIndex.ToString());
                 if (result != null)
                 {
                     foreach (var item in result)
