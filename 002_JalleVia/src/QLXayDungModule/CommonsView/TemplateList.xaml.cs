@@ -21,7 +21,7 @@ namespace QLXayDungModule.CommonsView
             InitializeComponent();
         }
 
-        public static BindableProperty ItemVPTTSourceProperty = BindableProperty.Create(nameof(ItemVPTTSource), typeof(DanhSachCacThongKe_Model), typeof(TemplateList), null, BindingMode.TwoWay, null, ItemVPTTSourcePropertyChanged);
+        public static BindableProperty ItemVPTTSourceProperty = BindableProperty.Create(nameof(ItemVPTTSource), typeof(PhanAnhVPXD_TraCuu_Result), typeof(TemplateList), null, BindingMode.TwoWay, null, ItemVPTTSourcePropertyChanged);
 
         public bool IsXuLy
         {
@@ -71,25 +71,23 @@ namespace QLXayDungModule.CommonsView
 
         /// <summary>
         /// Copies the item's fields into the labels each time the bound item changes. A value that
-        /// is not a DanhSachCacThongKe_Model, including null, leaves the labels as they were.
+        /// is not a PhanAnhVPXD_TraCuu_Result, including null, leaves the labels as they were.
         /// </summary>
         private static void ItemVPTTSourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var control = (TemplateList)bindable;
-            var item = newValue as DanhSachCacThongKe_Model;
+            var item = newValue as PhanAnhVPXD_TraCuu_Result;
             if(item != null)
             {
-                control.lblViTri.Text = item.DiaChi;
-                // NgayKiemTra must have a value, because reading Value on an empty nullable
-                // throws.
-                control.lblThoiGian.Text = item.NgayKiemTra.Value.ToString("HH:mm dd/MM/yyyy");
-                control.frameTinhTrang.BackgroundColor = ColorCommand.TinhTrangByID(item.TinhTrang);
+                control.lblViTri.Text = item.ViTri;
+                control.lblThoiGian.Text = item.ThoiGianPhanAnh.ToString("HH:mm dd/MM/yyyy");
+                control.frameTinhTrang.BackgroundColor = ColorCommand.TinhTrangByID(item.TinhTrangID);
 
                 // The content label starts hidden in the XAML and is shown only when there is
                 // content to show.
-                if (!string.IsNullOrEmpty(item.NoiDung))
+                if (!string.IsNullOrEmpty(item.NoiDungPhanAnh))
                 {
-                    control.lblNoiDung.Text = item.NoiDung;
+                    control.lblNoiDung.Text = item.NoiDungPhanAnh;
                     control.lblNoiDung.IsVisible = true;
                 }
                 else
