@@ -170,11 +170,11 @@ namespace QLXayDungModule.CommonsView
             grid.Children.Add(grid_filebanve);
 
             grid_filebienban = CreateFileGrid(16, "Xem biên bản", ShowListFileBienBan_Tapped,
-                new DataTemplate(CreateFileBienBanTemplate), out lstFile_bb);
+                CreateFileBienBanTemplate(), out lstFile_bb);
             grid.Children.Add(grid_filebienban);
 
             grid_filequyetdinh = CreateFileGrid(17, "Xem quyết định", ShowListFileQuyetDinh_Tapped,
-                new DataTemplate(CreateFileQuyetDinhTemplate), out lstFile_qd);
+                CreateFileQuyetDinhTemplate(), out lstFile_qd);
             grid_filequyetdinh.RowSpacing = 0;
             grid.Children.Add(grid_filequyetdinh);
 
