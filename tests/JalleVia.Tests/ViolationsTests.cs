@@ -80,18 +80,25 @@ namespace JalleVia.Tests
             }
         }
 
-        // The reports sent from this phone, and one's detail with its handling.
+        // The reports sent from this phone, of the category shown selected (the first, again on coming back), and one's detail with its handling.
         [Fact]
         public void SentReportOpensItsDetail()
         {
+            Report(4)["Imei"] = "phone-stand-in-0001"; // sent from this phone too, of the second category
             using (var phone = PhoneApp.Start())
             {
                 var screen = Open(phone, 2);
                 Assert.Contains("[ViPhamDaGuiView]", screen);
+                Assert.DoesNotContain("3 Nguyễn Oanh", screen);
                 screen = phone.Do("tap " + In(screen, "11 Lê Đức Thọ", "image"));
                 Assert.Contains("[ChiTietViPhamView]", screen);
                 Assert.Contains("Đã xử lý tại chỗ", screen);
                 Assert.Contains("Đã yêu cầu chủ công trình dọn vật liệu khỏi lòng đường", screen);
+                phone.Do("back");
+                phone.Do("tap Hạ tầng đô thị");
+                screen = phone.Do("tap Hư hỏng hạ tầng");
+                phone.Do("tap " + In(screen, "3 Nguyễn Oanh", "image"));
+                Assert.Contains("11 Lê Đức Thọ", phone.Do("back")); // by the first category again, with no type
                 Assert.Equal(0, phone.Crashes);
             }
         }
@@ -282,6 +289,8 @@ namespace JalleVia.Tests
             {
                 var screen = Open(phone, 4);
                 Assert.Contains("[DanhSachQuyetDinhView]", screen);
+                Assert.DoesNotContain("3 Nguyễn Oanh", screen); // of the second category; the first is shown selected
+                screen = phone.Do("tap Hạ tầng đô thị");
                 phone.Do("tap " + In(screen, "3 Nguyễn Oanh", "image"));
                 phone.Do("tap Chuyển"); // from its detail too, it is sent for a decision and stays in the list
                 phone.Do("pick Chọn Phường - Phòng = Phòng Quản lý đô thị");
@@ -291,7 +300,8 @@ namespace JalleVia.Tests
                 phone.Do("Đóng");
                 phone.Do("menu");
                 phone.Do("tap Xử lý phản ánh");
-                screen = phone.Do("tap #4");
+                phone.Do("tap #4");
+                screen = phone.Do("tap Hạ tầng đô thị");
                 phone.Do("tap " + In(screen, "3 Nguyễn Oanh", "[icon-f2bd]"));
                 Assert.Contains("[LapQuyetDinhView]", phone.Do("tap Lập quyết định"));
                 phone.Do("type Số quyết định = 30/QĐ-XPHC");
@@ -423,11 +433,15 @@ namespace JalleVia.Tests
         [Fact]
         public void FeedbackAfterHandlingIsAnswered()
         {
+            Report(4)["PhanAnh"] = Report(9)["PhanAnh"].DeepClone(); // feedback on a report of the second category
             using (var phone = PhoneApp.Start())
             {
                 var screen = Open(phone, 10);
                 store.Remove("pushtokens", t => (string)t["Token"] == "phone-stand-in-push-token"); // as on a start already signed in
                 Assert.Contains("[DanhSachView]", screen);
+                Assert.DoesNotContain("3 Nguyễn Oanh", screen); // the first category is shown selected
+                Assert.Contains("3 Nguyễn Oanh", phone.Do("tap Hạ tầng đô thị"));
+                screen = phone.Do("tap Trật tự đô thị");
                 Assert.Contains("[ChiTietPhanAnhView]", phone.Do("tap " + In(screen, "30 Phan Văn Trị", "image")));
                 screen = phone.Do("tap TRẢ LỜI PHẢN ÁNH");
                 Assert.Contains("Sau khi xử lý, buổi tối xe vẫn đậu chiếm lòng đường", screen);

@@ -138,7 +138,7 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
         {
             // These three loads are async void and fire concurrently. The first list request can
             // therefore run before the category and ward lists arrive, and before a category id
-            // has been chosen.
+            // has been chosen; Get_DM_LoaiPA loads the list again by the first category.
             Get_DM_LoaiPA();
             GetPhuong();
             GetDsTraCuuViPham();
@@ -292,15 +292,18 @@ namespace JalleVia.ViewModels.VPTT.BaoCaoViPham
             try
             {
                 // The categories requested are the codes "1,2,4". The first one returned is marked
-                // active and its types are loaded. _loaiPAID is not set here, so the first list
-                // load runs without a category id until one is tapped.
+                // active, its types are loaded and the list is reloaded by it; as with a tapped
+                // category, the type filter of the one before is dropped.
                 var item = await App._connectAPI.GetDMLoaiPA("1,2,4");
                 if (item?.Count > 0)
                 {
                     item[0].IsActive = true;
                     item[0].BackColor = Color.FromHex("#EF9C0D");
+                    _loaiPAID = item[0].ID.ToString();
+                    _hanhvi = null;
                     Dm_LoaiPA = new ObservableCollection<DMLoaiPA>(item);
                     GetLoaiViPham(item[0].ID.ToString());
+                    GetDsTraCuuViPham();
                 }
             }
             catch (Exception e)

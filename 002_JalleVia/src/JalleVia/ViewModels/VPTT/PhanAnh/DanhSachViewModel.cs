@@ -324,17 +324,17 @@ namespace JalleVia.ViewModels.VPTT.PhanAnh
             try
             {
                 // Requests the report-type catalog with the fixed type list "1,2,4". The first
-                // entry is highlighted and its kinds are loaded.
+                // entry is highlighted, its kinds are loaded and the list is reloaded by it.
                 var result = await App._connectAPI.GetDMLoaiPA("1,2,4");
 
                 if (result?.Count > 0)
                 {
-                    // The highlight is shown, but _loaiPAID stays null until the user picks a
-                    // type, so the first list is not filtered by type.
                     result[0].IsActive = true;
                     result[0].BackColor = Color.FromHex("#EF9C0D");
+                    _loaiPAID = result[0].ID.ToString();
                     Dm_LoaiPA = new ObservableCollection<DMLoaiPA>(result);
                     GetLoaiViPham(result[0].ID.ToString()); //- Lấy loại vi pham
+                    GetDsTraCuuViPham();
                 }
             }
             catch (Exception) { System.Diagnostics.Debugger.Break(); }

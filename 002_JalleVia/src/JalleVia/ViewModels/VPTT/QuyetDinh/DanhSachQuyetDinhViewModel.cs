@@ -373,13 +373,14 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
                 var result = await App._connectAPI.GetDMLoaiPA("1,2,4");
                 if (result?.Count > 0)
                 {
-                    // The first case type is shown as preselected and its violation types are
-                    // loaded. _loaiPAID is still unset until a case type is tapped, so the first
-                    // list load runs without it.
+                    // The first case type is shown as preselected, its violation types are
+                    // loaded and the list is reloaded by it.
                     result[0].IsActive = true;
                     result[0].BackColor = Color.FromHex("#EF9C0D");
+                    _loaiPAID = result[0].ID.ToString();
                     Dm_LoaiPA = new ObservableCollection<DMLoaiPA>(result);
                     GetLoaiViPham(result[0].ID.ToString());
+                    GetDsTraCuuViPham();
                 }
             }
             catch (Exception ex)
