@@ -317,7 +317,8 @@ namespace JalleVia.Tests
                 Assert.Equal("30/QĐ-XPHC", (string)report["SoQD"]);
                 Assert.Equal(3, (int)report["LoaiQuyetDinhID"]);
                 phone.Do("back");
-                Assert.Contains("3 Nguyễn Oanh", phone.Do("tap #5"));
+                Assert.DoesNotContain("3 Nguyễn Oanh", phone.Do("tap #5")); // of the second category; the first is shown selected
+                Assert.Contains("3 Nguyễn Oanh", phone.Do("tap Hạ tầng đô thị"));
                 Assert.Equal(0, phone.Crashes);
             }
         }

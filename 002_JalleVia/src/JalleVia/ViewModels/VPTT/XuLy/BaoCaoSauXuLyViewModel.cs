@@ -393,17 +393,18 @@ namespace JalleVia.ViewModels.VPTT.XuLy
 
         private async void Get_DM_LoaiPA()
         {
-            // The first returned plan type is marked active and its violation types are loaded.
-            // _loaiPAID is not set here, so the list query keeps whatever value it already had
-            // until the user picks a plan type.
+            // The first returned plan type is marked active, its violation types are loaded and
+            // the list is reloaded by it.
             var _obj = await App._connectAPI.GetDMLoaiPA("1,2,4");
             if (_obj?.Count > 0)
             {
                 _obj[0].IsActive = true;
                 _obj[0].BackColor = Color.FromHex("#EF9C0D");
+                _loaiPAID = _obj[0].ID.ToString();
                 Dm_LoaiPA = new ObservableCollection<DMLoaiPA>(_obj);
 
                 GetLoaiViPham(_obj[0].ID.ToString());
+                GetDsTraCuuViPham();
             }
         }
 
