@@ -206,6 +206,7 @@ namespace JalleVia.Tests
                 phone.Do("menu");
                 phone.Do("tap Xử lý phản ánh");
                 phone.Do("tap Danh sách vi phạm quan tâm");
+                phone.Do("tap Hạ tầng đô thị"); // the list opens on the first category; the report is of the second
                 Assert.Contains("[ChiTietViPhamView]", phone.Do("tap hientruong.jpg"));
                 Assert.Contains("== 1/2  [Modal_ViewMediaView]", phone.Do("tap hientruong.jpg"));
                 Assert.Contains("share: 1/2: https://vptt.district.example/app.portal/SourceWeb/Upload/Images/hientruong.jpg", phone.Do("tap ic_share_white.png"));
