@@ -181,30 +181,39 @@ namespace Services.Endpoints
             return null;
         }
 
+        /// <summary>The people and units ListCB_DV names, each as task fields (null for one not known).</summary>
+        static List<JObject> Doers(Request r) =>
+            (r["ListCB_DV"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(e => Doer(r.Store, e)).ToList();
+
+        /// <summary>Stores a new task of the request's content, deadline and files for the doer, with the fields of its own kind.</summary>
+        static JObject Give(Request r, JObject doer, JObject own)
+        {
+            var task = new JObject
+            {
+                ["NoiDung"] = r["NoiDungGiaoViec"],
+                ["NguoiGiaoID"] = Store.Number(r["NguoiGiaoViecID"]),
+                ["TenNguoiGiao"] = r["TenNguoiGiaoViec"],
+                ["NgayGiaoViec"] = Now,
+                ["HanXuLy"] = Date(r, "HanXuLyGV"),
+                ["NgayHoanThanh"] = null,
+                ["TinhTrangID"] = 1,
+                ["FileGiaoViec"] = r["TepTin"],
+            };
+            task.Merge(own);
+            task.Merge(doer);
+            return r.Store.Insert("tasks", task, "GiaoViecID");
+        }
+
         /// <summary>Gives one task to each person or unit of ListCB_DV; none is given without content, deadline or a known doer.</summary>
         static object Create(Request r)
         {
-            var doers = (r["ListCB_DV"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(e => Doer(r.Store, e)).ToList();
+            var doers = Doers(r);
             if (string.IsNullOrWhiteSpace(r["NoiDungGiaoViec"]) || Date(r, "HanXuLyGV") == null || doers.Count == 0 || doers.Contains(null))
                 return Token(null, 0, "Không giao được việc");
             JObject first = null;
             foreach (var doer in doers)
             {
-                var task = new JObject
-                {
-                    ["NoiDung"] = r["NoiDungGiaoViec"],
-                    ["NguoiGiaoID"] = Store.Number(r["NguoiGiaoViecID"]),
-                    ["TenNguoiGiao"] = r["TenNguoiGiaoViec"],
-                    ["NguoiTheoDoiID"] = Store.Number(r["NguoiTheoDoiID"]) ?? 0,
-                    ["TenNguoiTheoDoi"] = r["TenNguoiTheoDoi"],
-                    ["NgayGiaoViec"] = Now,
-                    ["HanXuLy"] = Date(r, "HanXuLyGV"),
-                    ["NgayHoanThanh"] = null,
-                    ["TinhTrangID"] = 1,
-                    ["FileGiaoViec"] = r["TepTin"],
-                };
-                task.Merge(doer);
-                var kept = r.Store.Insert("tasks", task, "GiaoViecID");
+                var kept = Give(r, doer, new JObject { ["NguoiTheoDoiID"] = Store.Number(r["NguoiTheoDoiID"]) ?? 0, ["TenNguoiTheoDoi"] = r["TenNguoiTheoDoi"] });
                 first = first ?? kept;
             }
             return Token(first, doers.Count, "Đã giao việc cho " + doers.Count + " cán bộ/đơn vị");
@@ -240,26 +249,13 @@ namespace Services.Endpoints
         static object Delegate(Request r)
         {
             var parent = Task(r.Store, r["GiaoViec_ParentID"]);
-            var doers = (r["ListCB_DV"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(e => Doer(r.Store, e)).ToList();
+            var doers = Doers(r);
             if (parent == null || doers.Count == 0 || doers.Contains(null) || string.IsNullOrWhiteSpace(r["NoiDungGiaoViec"]) || Date(r, "HanXuLyGV") == null)
                 return null;
             JObject first = null;
             foreach (var doer in doers)
             {
-                var task = new JObject
-                {
-                    ["NoiDung"] = r["NoiDungGiaoViec"],
-                    ["GiaoViec_ParentID"] = parent["GiaoViecID"],
-                    ["NguoiGiaoID"] = Store.Number(r["NguoiGiaoViecID"]),
-                    ["TenNguoiGiao"] = r["TenNguoiGiaoViec"],
-                    ["NgayGiaoViec"] = Now,
-                    ["HanXuLy"] = Date(r, "HanXuLyGV"),
-                    ["NgayHoanThanh"] = null,
-                    ["TinhTrangID"] = 1,
-                    ["FileGiaoViec"] = r["TepTin"],
-                };
-                task.Merge(doer);
-                var kept = r.Store.Insert("tasks", task, "GiaoViecID");
+                var kept = Give(r, doer, new JObject { ["GiaoViec_ParentID"] = parent["GiaoViecID"] });
                 first = first ?? kept;
                 Keep(r.Store, parent, Step(r["NoiDungGiaoViec"], r["TenNguoiGiaoViec"], doer["TenNguoiThucHien"], Now, 5, r["TepTin"]));
             }
