@@ -12,9 +12,10 @@ namespace JalleVia.Tests
     [Collection("app")]
     public class StatsTests
     {
+        readonly Server server;
         readonly Store store;
 
-        public StatsTests(ServicesFixture services) { store = services.Server.Store; }
+        public StatsTests(ServicesFixture services) { server = services.Server; store = server.Store; }
 
         static string Day(int days) => DateTime.Today.AddDays(days).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
 
@@ -78,6 +79,9 @@ namespace JalleVia.Tests
                 Assert.Contains("125-TB-UBND.pdf", detail);
                 Assert.Matches(@"document: \S*125-TB-UBND\.pdf", phone.Do("tap 125-TB-UBND.pdf"));
                 Assert.Contains("Lê Thị Cúc (Phòng Quản lý đô thị)", detail);
+                phone.Do("back");
+                server.Stop(); // the network is lost: the list's request fails
+                Assert.Contains("Không tìm thấy kết quả", phone.Do("tap icon-f375"));
                 Assert.Equal(0, phone.Crashes);
             }
         }

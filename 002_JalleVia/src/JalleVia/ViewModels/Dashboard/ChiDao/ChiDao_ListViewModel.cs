@@ -276,15 +276,14 @@ namespace JalleVia.ViewModels.Dashboard.ChiDao
                 List<ThongKeChiDao_List> data = await App._connectAPI.ChiDaoList(PageIndex.ToString(), type, _phongBanID.ToString(), KeyWork, username, url);
                 if (_currentItems != DanhSachChiDao)
                     return;
-                // A null response leaves IsLoadingInit true and IsHaveData true with an empty
-                // list.
+                // A null response counts as no data: the loading ends and the no-result view shows.
                 if (data != null)
                 {
                     DanhSachChiDao.AddRange(data);
-                    IsPhanTrang = (data?.Count >= 10);
-                    IsHaveData = (data?.Count > 0);
-                    IsLoadingInit = false;
                 }
+                IsPhanTrang = (data?.Count >= 10);
+                IsHaveData = (data?.Count > 0);
+                IsLoadingInit = false;
             }
             catch (Exception)
             {
