@@ -337,6 +337,7 @@ namespace JalleVia.ViewModels.XuLyHoSo
                 // Dates go to the API as yyyy-MM-dd, for example 2024-03-05; the category is
                 // passed as null when no ItemLoaiViPham is selected.
                 var ds = await App._connectAPI.TraCuu_All_PAHS(isPhanAnhLai, ItemLoaiViPham?.LoaiViPhamID.ToString(), LoaiXuLy, TuNgay.Value.ToString("yyyy-MM-dd"), DenNgay.Value.ToString("yyyy-MM-dd"), _pageIndex.ToString());
+                if (dsDaGui != DSDaGui) return;
                 if (ds != null)
                 {
 
