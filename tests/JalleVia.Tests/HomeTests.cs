@@ -159,6 +159,19 @@ namespace JalleVia.Tests
             }
         }
 
+        // Reminder rule: a late start puts the end one hour later, within the same day.
+        [Fact]
+        public void LateReminderEndsWithinItsDay()
+        {
+            using (var phone = PhoneApp.Start())
+            {
+                phone.LogIn("lanhdao", "482913");
+                phone.Do("tap +");
+                Assert.Contains("time timeKetThuc: 23:59", phone.Do("pick timeBatDau = 23:30"));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // After a resync the user's pending complaints open as a list of the services' records; the directives by unit name their unit.
         [Fact]
         public void PendingWorkOpensItsList()

@@ -43,9 +43,8 @@ namespace JalleVia.ViewModels.Modal
                 SetProperty(ref _gioBatDau, value);
                 // Setting the start time always resets the end time to one hour later, so a time
                 // set on GioKetThuc must come after GioBatDau. Example: start 09:30 gives end
-                // 10:30; start 23:30 gives a TimeSpan of 24:30, which rolls into the next day once
-                // added to a date.
-                GioKetThuc = value + TimeSpan.FromMinutes(60);
+                // 10:30; the end stays within the day, so start 23:30 gives end 23:59.
+                GioKetThuc = value < TimeSpan.FromHours(23) ? value + TimeSpan.FromMinutes(60) : new TimeSpan(23, 59, 0);
             }
         }
         private DateTime _ngayKetThuc;
