@@ -208,10 +208,9 @@ namespace JalleVia.ViewModels.Modal
                 }
                 else
                 {
-                    // The mode suffix is appended to the bound title itself, so every attempt that
-                    // reaches this line adds it again, even one that later fails.
-                    TieuDeNV += " " + _loaiLich;
-                    _event.Name = TieuDeNV;
+                    // The mode suffix goes on the event's name only, so the bound title stays as
+                    // typed and an attempt that fails adds nothing to the next one.
+                    _event.Name = TieuDeNV + " " + _loaiLich;
                     var allCalendars = await CrossCalendars.Current.GetCalendarsAsync();
                     var checkca = allCalendars.Where(ca => ca.Name == _calendar.Name).FirstOrDefault();
 
