@@ -158,14 +158,14 @@ namespace JalleVia.ViewModels.Modal
             // end-date field.
             if (loaiTheoCongViecStr.Contains(value))
             {
-                NgayKetThuc = DateTime.Now.AddDays(365);
+                NgayKetThuc = DateTime.Now.Date.AddDays(365);
                 isNgayKetThuc = false;
                 isCheckTheoNgay = false;
             }
             else
             {
                 isCheckTheoNgay = true;
-                NgayKetThuc = DateTime.Now.AddDays(1);
+                NgayKetThuc = DateTime.Now.Date.AddDays(1);
                 isNgayKetThuc = true;
             }
             IsBusy = false;
