@@ -103,6 +103,26 @@ namespace JalleVia.Tests
             }
         }
 
+        // Pulling a private chat down loads the older messages after those held (the newest 40): a message sent since
+        // opening it does not bring the oldest one shown back again.
+        [Fact]
+        public void PrivateChatLoadsOlderMessagesAfterASend()
+        {
+            for (var i = 1; i <= 42; i++)
+                store.Insert("messages", new JObject { ["MessageID"] = null, ["groupId"] = 1, ["senderID"] = 102, ["Message"] = "Tin số " + i, ["MessageType"] = "0",
+                    ["CreateDate"] = System.DateTime.Today.AddMinutes(i).ToString(Store.DateFormat), ["readBy"] = new JArray(101, 102) }, "MessageID");
+            using (var phone = OpenChatTab("lanhdao", "482913"))
+            {
+                phone.WaitFor("Lê Thị Cúc");
+                Assert.DoesNotContain("Tin số 2 |", phone.Do("tap Lê Thị Cúc"));
+                Send(phone, "Em gửi thêm ảnh");
+                var screen = phone.Do("refresh");
+                foreach (var text in new[] { "Tin số 1 |", "Tin số 2 |", "Tin số 3 |", "Tin số 42 |", "Em gửi thêm ảnh" })
+                    Assert.Single(screen.Split('\n'), l => l.Contains(text));
+                Assert.Equal(0, phone.Crashes);
+            }
+        }
+
         // A member's message in a personal group reaches the group; the member list opens from the title and closes;
         // a file the member just sent can be deleted; opened from a push, the group is still found by its name in the list.
         [Fact]

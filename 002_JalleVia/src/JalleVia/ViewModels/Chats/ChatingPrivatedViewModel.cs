@@ -59,7 +59,7 @@ namespace JalleVia.ViewModels.Chats
         long IDCrrrent = App._appSetting.UserID;
         long donviID = App._appSetting.DonViID;
         /// <summary>
-        /// Row offset into local history for paging. It steps by 40.
+        /// Row offset into local history for paging: the stored messages held, counted at each load.
         /// </summary>
         int _pageIndex;
         ICommon _common;
@@ -641,6 +641,9 @@ namespace JalleVia.ViewModels.Chats
                     try
                     {
                         IsLoading = true;
+                        // The messages held are the pages loaded, short ones too, and those sent or
+                        // received since, which are stored newer; a failed send is not stored.
+                        _pageIndex = CurrencyList.Count(x => !x.sended);
                         var list_Local = _common.GetDataLocal_Detail(_pageIndex, 40, Item.groupId, _realm);
                         if (list_Local?.Count > 0)
                         {
@@ -717,13 +720,10 @@ namespace JalleVia.ViewModels.Chats
 
                             // Scrolls to keep roughly the previous top message in view after a
                             // page is prepended. For example, after a second page Count is 80 and
-                            // _pageIndex is 40, giving index 43.
-                            GoBottom.Execute(CurrencyList[CurrencyList.Count - _pageIndex + 3]);
+                            // _pageIndex is 40, giving index 43; the last row when fewer are held.
+                            GoBottom.Execute(CurrencyList[Math.Min(CurrencyList.Count - _pageIndex + 3, CurrencyList.Count - 1)]);
 
                             IsLoading = false;
-                            // _pageIndex is a row offset, not a page number. It advances by the
-                            // page size of 40 only when rows were found.
-                            _pageIndex += 40;
                         }
                         else
                         {
@@ -805,11 +805,10 @@ namespace JalleVia.ViewModels.Chats
                                 }
                                 else
                                 {
-                                    GoBottom.Execute(CurrencyList[CurrencyList.Count - _pageIndex + 3]);
+                                    GoBottom.Execute(CurrencyList[Math.Min(CurrencyList.Count - _pageIndex + 3, CurrencyList.Count - 1)]);
                                 }
 
                                 IsLoading = false;
-                                _pageIndex += 40;
                             }
                         }
                         IsLoading = false;
@@ -1044,7 +1043,6 @@ namespace JalleVia.ViewModels.Chats
                     }
                     GoBottom?.Execute(CurrencyList.LastOrDefault());
                     IsLoadingInit = false;
-                    _pageIndex += 40;
                 }
                 else
                 {
