@@ -103,18 +103,22 @@ namespace JalleVia.Tests
             }
         }
 
-        // Pulling a private chat down loads the older messages after those held (the newest 40): a message sent since
-        // opening it does not bring the oldest one shown back again.
-        [Fact]
-        public void PrivateChatLoadsOlderMessagesAfterASend()
+        // Pulling a chat (private, personal group, work group) down loads the older messages after those held (the newest
+        // 40): a message sent since opening it does not bring the oldest one shown back again.
+        [Theory]
+        [InlineData(1, 102, "Lê Thị Cúc", "[ChatingPrivatedView]")]
+        [InlineData(3, 103, "Tổ kiểm tra trật tự đô thị", "[ChatNhomCaNhan]")]
+        [InlineData(4, 104, "Lấn chiếm vỉa hè", "[ChatCongViec]")]
+        public void ChatLoadsOlderMessagesAfterASend(long groupId, long sender, string chat, string page)
         {
             for (var i = 1; i <= 42; i++)
-                store.Insert("messages", new JObject { ["MessageID"] = null, ["groupId"] = 1, ["senderID"] = 102, ["Message"] = "Tin số " + i, ["MessageType"] = "0",
-                    ["CreateDate"] = System.DateTime.Today.AddMinutes(i).ToString(Store.DateFormat), ["readBy"] = new JArray(101, 102) }, "MessageID");
+                store.Insert("messages", new JObject { ["MessageID"] = null, ["groupId"] = groupId, ["senderID"] = sender, ["Message"] = "Tin số " + i, ["MessageType"] = "0",
+                    ["CreateDate"] = System.DateTime.Today.AddMinutes(i).ToString(Store.DateFormat), ["readBy"] = new JArray(101, sender) }, "MessageID");
             using (var phone = OpenChatTab("lanhdao", "482913"))
             {
-                phone.WaitFor("Lê Thị Cúc");
-                Assert.DoesNotContain("Tin số 2 |", phone.Do("tap Lê Thị Cúc"));
+                phone.WaitFor(chat);
+                Assert.Contains(page, phone.Do("tap " + chat));
+                Assert.DoesNotContain("Tin số 2 |", phone.WaitFor("Tin số 42 |"));
                 Send(phone, "Em gửi thêm ảnh");
                 var screen = phone.Do("refresh");
                 foreach (var text in new[] { "Tin số 1 |", "Tin số 2 |", "Tin số 3 |", "Tin số 42 |", "Em gửi thêm ảnh" })

@@ -449,9 +449,6 @@ namespace JalleVia.ViewModels.Chats
                     }
                     GoBottom?.Execute(CurrencyList.LastOrDefault());
                     IsLoadingInit = false;
-                    // _pageIndex counts messages already loaded, 40 per page, and is passed as the
-                    // skip offset for the next page.
-                    _pageIndex += 40;
                 }
                 else
                 {
@@ -896,6 +893,10 @@ namespace JalleVia.ViewModels.Chats
                 try
                 {
                     IsLoading = true;
+                    // _pageIndex, the skip offset for the next page, counts the stored messages
+                    // held: the pages loaded, short ones too, and those sent or received since,
+                    // which are stored newer; a failed send is not stored.
+                    _pageIndex = CurrencyList.Count(x => !x.sended);
                     List<Messageobj_v2> listMessobjMore = _common.GetDataLocal_Detail(_pageIndex, 40, Item.groupId, _realm);
                     if (listMessobjMore?.Count > 0)
                     {
@@ -963,9 +964,6 @@ namespace JalleVia.ViewModels.Chats
                         // loading.
                         GoBottom.Execute(CurrencyList[Math.Min(CurrencyList.Count - _pageIndex + 3, CurrencyList.Count - 1)]);
                         IsLoading = false;
-                        // The offset advances only when a page was found, so an empty read repeats
-                        // the same offset next time.
-                        _pageIndex = _pageIndex + 40;
                     }
                     else
                     {
@@ -1035,7 +1033,6 @@ namespace JalleVia.ViewModels.Chats
                             }
                             GoBottom.Execute(CurrencyList[Math.Min(CurrencyList.Count - _pageIndex + 3, CurrencyList.Count - 1)]);
                             IsLoading = false;
-                            _pageIndex = _pageIndex + 40;
                         }
                     }
                     IsLoading = false;

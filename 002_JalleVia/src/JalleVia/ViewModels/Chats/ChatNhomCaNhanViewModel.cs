@@ -677,9 +677,6 @@ namespace JalleVia.ViewModels.Chats
                     CurrencyList = new ObservableCollection<ListMessageDetail>(m_ListDataResult);
                     GoBottom?.Execute(CurrencyList.LastOrDefault());
                     IsLoadingInit = false;
-                    // _pageIndex is the offset of the next page in the local store. It grows by 40
-                    // for each page shown, so the next read skips the rows already loaded.
-                    _pageIndex += 40;
                 }
                 else
                 {
@@ -707,6 +704,10 @@ namespace JalleVia.ViewModels.Chats
             try
             {
                 IsLoading = true;
+                // The offset of the next page in the local store is the stored messages held: the
+                // pages loaded, short ones too, and those sent or received since, which are stored
+                // newer; a failed send is not stored.
+                _pageIndex = CurrencyList.Count(x => !x.sended);
                 var data = _common.GetDataLocal_Detail(_pageIndex, 40, Item.groupId, this._realm);
                 if (data?.Count > 0)
                 {
@@ -774,11 +775,8 @@ namespace JalleVia.ViewModels.Chats
                     // This scrolls so that the view stays near the messages that were on top
                     // before the insert. Example: 40 rows are shown and _pageIndex is 40; after 40
                     // more are inserted, Count is 80, and the target index is 80 - 40 + 3 = 43.
-                    GoBottom.Execute(CurrencyList[(CurrencyList.Count) - _pageIndex + 3]);
+                    GoBottom.Execute(CurrencyList[Math.Min((CurrencyList.Count) - _pageIndex + 3, CurrencyList.Count - 1)]);
                     IsLoading = false;
-                    // The offset advances only after a non-empty page, so an empty read leaves it
-                    // in place.
-                    _pageIndex += 40;
                 }
                 else
                 {
@@ -853,7 +851,6 @@ namespace JalleVia.ViewModels.Chats
                         // above, kept within the bounds of the list.
                         GoBottom.Execute(CurrencyList[Math.Max(0, Math.Min(CurrencyList.Count - 1, (CurrencyList.Count) - _pageIndex + 3))]);
                         IsLoading = false;
-                        _pageIndex += 40;
                     }
                 }
                 IsLoading = false;
