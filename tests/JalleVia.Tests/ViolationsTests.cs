@@ -308,6 +308,11 @@ namespace JalleVia.Tests
                 Assert.Contains("alert: Thông báo — Chưa chụp hình biên bản", phone.Do("tap Gửi Tin"));
                 phone.Do("Đóng");
                 phone.Do("pick Chọn loại quyết định = Quyết định buộc khắc phục hậu quả");
+                var empty = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "anh-rong.jpg");
+                System.IO.File.WriteAllBytes(empty, new byte[0]);
+                phone.Do("tap #4");
+                phone.Do("Album");
+                phone.Do(empty); // an empty file of the album: its upload is refused, so the photo is not kept
                 phone.Photo("#4");
                 phone.Do("type Nội dung báo cáo = Buộc thay nắp cống trong 3 ngày");
                 Assert.Contains("alert: Thông báo — Đã gửi thông tin thành công", phone.Do("tap Gửi Tin"));
@@ -316,6 +321,7 @@ namespace JalleVia.Tests
                 Assert.Equal(3, (int)report["TinhTrangID"]);
                 Assert.Equal("30/QĐ-XPHC", (string)report["SoQD"]);
                 Assert.Equal(3, (int)report["LoaiQuyetDinhID"]);
+                Assert.Matches("^/Upload/Images/[^@]+@$", (string)report["FileQD"]); // the taken photo only
                 phone.Do("back");
                 Assert.DoesNotContain("3 Nguyễn Oanh", phone.Do("tap #5")); // of the second category; the first is shown selected
                 Assert.Contains("3 Nguyễn Oanh", phone.Do("tap Hạ tầng đô thị"));

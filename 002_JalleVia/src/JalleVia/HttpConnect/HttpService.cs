@@ -357,8 +357,12 @@ namespace JalleVia.HttpConnect
                     uploadContent.Add(fileContent, "file", nameFile);
 
                     var response = await _httpClient.PostAsync(url, uploadContent);
+                    if (response.StatusCode == HttpStatusCode.OK)
+                    {
+                        return await response.Content.ReadAsStringAsync();
+                    }
 
-                    return await response.Content.ReadAsStringAsync();
+                    return null;
                 }
                 catch (Exception ex)
                 {
