@@ -298,7 +298,7 @@ namespace JalleVia.ViewModels.VPTT.QuyetDinh
             {
                 _common.ShowLoading("Đang xử lý");
                 // The checks run in a fixed order and only the first missing input is reported.
-                // NoiDungQD is tested for null only, so an empty string passes.
+                // NoiDungQD is tested for null or empty, so an empty string is refused too.
                 if (string.IsNullOrEmpty(ChitietVP.SoQD))
                 {
                     await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa nhập số quyết định", "Đóng");
