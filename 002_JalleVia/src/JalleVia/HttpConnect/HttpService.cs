@@ -461,8 +461,12 @@ namespace JalleVia.HttpConnect
                 }).Wait();
 
                 var response  = await _httpClient.PostAsync(url, content);
+                if (response.StatusCode == HttpStatusCode.OK)
+                {
+                    return await response.Content.ReadAsStringAsync();
+                }
 
-                return await response.Content.ReadAsStringAsync();
+                return null;
 
             }
             catch (Exception ex)
